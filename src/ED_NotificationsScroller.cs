@@ -1,0 +1,196 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using BestHTTP;
+using frame8.ScrollRectItemsAdapter.Util;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_NotificationsViewsHolder>
+{
+	bool _Fetching;
+	int _pageNumber;
+    ED_NotificationsViewsHolder _PreloadDummyEntry;
+
+	[HideInInspector]
+	public ED_ScreenV2 Screen;
+
+	protected override void Start()
+	{
+		_PreloadDummyEntry = CreateViewsHolder(-1);
+		_PreloadDummyEntry.root.name = "ToolEntryDummyItem";
+		_PreloadDummyEntry.root.SetParent(_Params.itemPrefab.parent, false);
+		_PreloadDummyEntry.root.transform.SetPositionAndRotation(_Params.itemPrefab.position, _Params.itemPrefab.rotation);
+		_PreloadDummyEntry.contentSizeFitter.enabled = true;
+
+        base.Start();
+        _Fetching = false;
+        if (!string.IsNullOrEmpty(ED_GreedCityManager.ScreenData))
+        {
+            isDelay = true;
+            _Fetching = true;
+        }
+        else
+            GetFromServer();
+	}
+
+    protected override ED_NotificationsViewsHolder CreateViewsHolder(int itemIndex)
+	{
+		var instance = new ED_NotificationsViewsHolder();
+		instance.Init(_Params.itemPrefab, itemIndex);
+
+		return instance;
+	}
+
+	protected override void UpdateViewsHolder(ED_NotificationsViewsHolder newOrRecycled)
+	{
+		var model = _Params.Data[newOrRecycled.ItemIndex];
+        model.itemIndexId = newOrRecycled.ItemIndex;
+        // This is called just before the item is displayed (just after it has been recycled or newly created)
+        newOrRecycled.UpdateFromModel(model);
+	}
+
+	protected override void CollectItemsSizes(ItemCountChangeMode changeMode, int count, int indexIfInsertingOrRemoving, ItemsDescriptor itemsDesc)
+	{
+        base.CollectItemsSizes(changeMode, count, indexIfInsertingOrRemoving, itemsDesc);
+        itemsDesc.BeginChangingItemsSizes(lastIndex);
+
+        _PreloadDummyEntry.root.gameObject.SetActive(true);
+        for (int i = lastIndex; i < _Params.Data.Count; ++i)
+        {
+            _PreloadDummyEntry.UpdateFromModel(_Params.Data[i]);
+            LayoutRebuilder.ForceRebuildLayoutImmediate(_PreloadDummyEntry.root);
+            itemsDesc[i] = _PreloadDummyEntry.root.rect.height;
+        }
+        lastIndex = _Params.Data.Count;
+        _PreloadDummyEntry.root.gameObject.SetActive(false);
+        itemsDesc.EndChangingItemsSizes();
+    }
+    List<NotificationsV2> allBusinesses = new List<NotificationsV2>();
+    bool isDelay = false;
+    int delayId = 0;
+    int lastIndex = 0;
+    protected override void Update()
+    {
+        if (isDelay)
+        {
+            delayId++;
+            if (delayId > 2)
+            {
+                isDelay = false;
+                delayId = 0;
+                GetFromFile();
+            }
+        }
+        base.Update();
+        if (_Fetching) // this simple check-flag is sufficient to ensure we won't request new data twice
+            return;
+
+        // See how many items are missing towards the end of the list
+        int maxVisibleItemIndex = -1;
+        if (_VisibleItemsCount > 0)
+            maxVisibleItemIndex = _VisibleItems[_VisibleItemsCount - 1].ItemIndex;
+        int remainingItemsCountTowardsEnd = _Params.Data.Count - (maxVisibleItemIndex + 1);
+
+        // If it's less than a threshold, request a new batch
+        if (remainingItemsCountTowardsEnd < _Params.preFetchedItemsCount)
+        {
+            // total number we need
+            int expectedCount = _Params.Data.Count + _Params.preFetchedItemsCount;
+            int dontExceedCount = expectedCount;
+            if (_Params.totalCapacity > -1) // if capacity is limited
+                dontExceedCount = Mathf.Min(dontExceedCount, _Params.totalCapacity); // don't exceed it
+
+            if (dontExceedCount > _Params.Data.Count)
+            {
+                GetFromServer();
+            }
+        }
+    }
+
+    private void GetFromFile()
+    {
+        _Fetching = true;
+        ED_SaveScreenInfo SaveScreenData = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
+        LoadData(SaveScreenData.SerializedData);
+        _pageNumber = SaveScreenData.PageNumber;
+        SetVirtualAbstractNormalizedScrollPosition(SaveScreenData.NormalizedScrollPosition);
+        Screen.EndLoading();
+    }
+
+    public void SaveData()
+    {
+        ED_SaveScreenInfo SaveScreenData = new ED_SaveScreenInfo();
+        SaveScreenData.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
+        SaveScreenData.PageNumber = _pageNumber;
+        SaveScreenData.SerializedData = JsonConvert.SerializeObject(allBusinesses);
+        Screen.ScreenData.Data = JsonConvert.SerializeObject(SaveScreenData);
+    }
+
+
+    void GetFromServer()
+    {
+        _Fetching = true;
+        Screen.MainMenuBar.StartLoading();
+        var fcomRequest = new HTTPRequest(new Uri(ED_Globals.GreedURL + $"API/Notifications/?pageNumber={_pageNumber}"), HTTPMethods.Get, (req, response) =>
+        {
+            if (response == null || !response.IsSuccess)
+            {
+                ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                Screen.EndLoading();
+                return;
+            }
+            LoadData(response.DataAsText);
+
+        Screen.EndLoading();
+        });
+        ED_Helper.HttpInfoAuthorized(fcomRequest, 2);
+    }
+
+    private List<NotificationsV2> LoadData(string response)
+    {
+        var businesses = JsonConvert.DeserializeObject<List<NotificationsV2>>(response);
+        allBusinesses.AddRange(businesses);
+        List<ED_NotificationsItemModel> models = new List<ED_NotificationsItemModel>();
+        for (int i = 0; i < businesses.Count; i++)
+        {
+            ED_NotificationsItemModel data = new ED_NotificationsItemModel()
+            {
+                UserId = businesses[i].UserId,
+                Alias = businesses[i].Alias,
+                ImageURL = businesses[i].Thumbnail,
+                DateNotified = businesses[i].DateTime,
+                Message = businesses[i].Message,
+                TypeId = businesses[i].TypeId,
+                TransactionTypeId = businesses[i].TransactionId,
+                hasRead = businesses[i].hasRead,
+            };
+            models.Add(data);
+        }
+
+        if (businesses.Count != 0)
+        {
+            OnPreFetchingFinished(models);
+            _pageNumber++;
+        }
+        else
+        {
+            _Params.totalCapacity = _Params.Data.Count;
+        }
+        if (allBusinesses.Count == 0)
+            Screen.NoResults.SetActive(true);
+        else
+            Screen.NoResults.SetActive(false);
+        return businesses;
+    }
+
+    void OnPreFetchingFinished(List<ED_NotificationsItemModel> models)
+    {
+        int _previousDataCount = _Params.Data.Count;
+        _Params.Data.AddRange(models);
+        
+        InsertItems(_previousDataCount, models.Count);
+        _Fetching = false;
+    }
+}

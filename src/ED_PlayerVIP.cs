@@ -1,0 +1,103 @@
+using UnityEngine;
+using System.Collections.Generic;
+using BestHTTP;
+using System;
+using Newtonsoft.Json;
+
+/// <summary>
+/// Paged list of one player's VIP businesses, with a header each time the country changes.
+/// </summary>
+public class ED_PlayerVIP : ED_LongListScreen 
+{
+	/// <summary>
+	/// This is kept across pages, so a country that carries over from one page to the next does not
+	/// get a second header.
+	/// </summary>
+	private string lastCategory = string.Empty;
+
+	#region PREFABS
+	[Header("PREFABS")]
+	public ED_CellView HeaderPrefab;
+    public ED_CellView RowPrefab;
+    #endregion
+
+	protected override void Start ()
+	{
+		ScreenData = new ScreenStack();
+		ScreenData.Screen = ScreenName.PlayerProfileVIP;
+		ScreenData.SelectedPlayer.Id = ED_GreedCityManager.SelectedPlayer.Id;
+		ScreenData.SelectedPlayer.Alias = ED_GreedCityManager.SelectedPlayer.Alias;
+		
+		// The ScreenData copy is taken before this fallback, so it keeps the empty alias.
+		if (String.IsNullOrEmpty(ED_GreedCityManager.SelectedPlayer.Alias))
+		{
+			ED_GreedCityManager.SelectedPlayer.Alias = "DemoPlayer";
+			ED_GreedCityManager.SelectedPlayer.Id = 3;
+		}
+
+		base.Start();
+		TopMenuBar.StartLoading();
+		Header.text = ED_GreedCityManager.SelectedPlayer.Alias;
+	}
+
+	public override void Refresh ()
+	{
+		base.Refresh ();
+		GetData();
+	}
+
+	public override void GetData ()
+	{
+		base.GetData ();
+		HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/PlayerVIP/" + ED_GreedCityManager.SelectedPlayer.Id + "?pageNumber=" + _pageNumber), HTTPMethods.Get, OnBusinessesFinished);
+		ED_Helper.HttpInfoAuthorized(request);
+	}
+
+	private void OnBusinessesFinished(HTTPRequest originalRequest, HTTPResponse response)
+	{
+		isSearching = false;
+		FinishedLoading();
+		TopMenuBar.EndLoading();
+
+		if (response == null)
+			return;
+		
+		if (response.IsSuccess)
+		{
+			try
+			{
+				List<myBusinesses> NearbyBusiness = JsonConvert.DeserializeObject<List<myBusinesses>>(response.DataAsText);
+				// An empty page marks the end, so paging stops requesting more.
+				if (NearbyBusiness.Count == 0)
+				{
+					isEnd = true;
+					return;
+				}
+				for (int i = 0; i < NearbyBusiness.Count; i++)
+				{
+					if (lastCategory != NearbyBusiness[i].Country)
+					{
+						lastCategory = NearbyBusiness[i].Country;
+						ED_BusinessHeaderDataItem headerItem = new ED_BusinessHeaderDataItem ();
+						headerItem.Name = NearbyBusiness[i].Country;
+						headerItem.Prefab = HeaderPrefab;
+						list.AddRow (headerItem);	
+					}
+					ED_BusinessInfoItem item = new ED_BusinessInfoItem ();
+					item.BusinessId = NearbyBusiness[i].Id;
+					item.BusinessName = NearbyBusiness[i].Name;
+					item.Description = NearbyBusiness[i].OrderBy;
+					item.Location = NearbyBusiness[i].Location;
+					item.Prefab = RowPrefab;
+					item.Screen = this;
+					list.AddRow (item);
+				}
+                list.ReloadScroller();
+            }
+			catch (Exception e)
+			{
+				Debug.Log("ERROR: " + e.InnerException);
+			}
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Cycles AnimFrame sprites on the Image, one frame every 0.3 seconds.
+/// </summary>
+public class ED_SateliteAnim : MonoBehaviour {
+    private FadeTimer animSpeed = new FadeTimer();
+
+    Image image;
+    public Sprite[] AnimFrame;
+    int iAnimFrame = 0;
+	
+    void Awake()
+    {
+        image = GetComponent<Image>();
+    }
+
+	// Use this for initialization
+	void Start () {
+        // Starting on a random frame keeps several instances out of step; AnimFrame must not be
+        // empty.
+        iAnimFrame = Random.Range(0, AnimFrame.Length);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        animSpeed.UpdateTransition(Time.deltaTime, System.TimeSpan.FromSeconds(0.3f), true);
+        // When the timer reaches its end it is reset, and the next sprite is shown, wrapping to
+        // the first.
+        if (animSpeed.TransitionPosition == 1)
+		{
+            animSpeed.TransitionPosition = 0;
+            iAnimFrame++;
+            if (iAnimFrame >= AnimFrame.Length)
+                iAnimFrame = 0;
+
+            image.sprite = AnimFrame[iAnimFrame];
+		}
+
+	}
+}

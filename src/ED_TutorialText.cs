@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ED_TutorialText : MonoBehaviour
+{
+    public float TimeBetweenCharacters = 0.2f;
+    float elapsedTime = 0;
+    Text Text;
+    string text;
+	void Awake ()
+    {
+        // The lookup is scene-wide by name, not limited to children, so it binds the first object
+        // named "Text".
+        Text = GameObject.Find("Text").GetComponent<Text>();
+        text = Text.text;
+        Text.text = "";
+	}
+
+    void Update()
+    {
+        if (text.Length == 0) return;
+
+        elapsedTime += Time.deltaTime;
+        if (elapsedTime >= TimeBetweenCharacters)
+        {
+            elapsedTime = TimeBetweenCharacters - elapsedTime;
+            // The first character moves from the pending text into the label, one character each
+            // TimeBetweenCharacters.
+            string newText = text.Remove(1, text.Length - 1);
+            text = text.Remove(0, 1);
+            Text.text += newText;
+        }
+    }
+}
