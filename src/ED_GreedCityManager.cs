@@ -4,58 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-public enum ScreenName
-{
-    WelcomeScreen,
-    CreateAlias,
-    LoginMain,
-    LoginForgotPassword,
-    Home,
-    LeaderboardsMain,
-    Leaderboard,
-    LeaderboardTopCountries,
-    CheckIn,
-    CheckinResults,
-    Empire,
-    EmpireSortBy,
-    BusinessMain,
-    PlayerProfile,
-    PlayerProfileBusinesses,
-    PlayerProfileVIP,
-    PlayerProfilePlayers,
-    Search,
-    Notifications,
-    Income,
-    TournamentSelection,
-    QuickFriends,
-    QuickBusinesses,
-    Store,
-    LoginFacebook,
-    BusinessLeaderboard,
-    BusinessPurchase,
-    BusinessStock,
-    BusinessUpgrade,
-    BusinessCustomers,
-    ViewCard,
-    WhatsNew,
-    About,
-    SaveGame,
-    Chat,
-    WorldMap,
-    GameRules,
-    ProfilePicture,
-    AddBusiness,
-    AddABusinessMap,
-    PurchaseFraud,
-    EditPlayerProfile,
-    Settings,
-    DebugScene,
-    ListTest,
-    Achievement,
-    ReportBusiness,
-    LeaderboardRecentBusinessesAdded
-}
-
 /// <summary>
 /// Values are powers of two so a diagonal swipe can combine flags, e.g. Left | Up = 5.
 /// </summary>

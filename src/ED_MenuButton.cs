@@ -1,13 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum OpenType
-{
-    Scene,
-    MenuPanel, 
-    TabPanel
-}
-
 /// <summary>
 /// Opens a scene, menu panel or tab. Only the field that matches OpenType is used.
 /// </summary>

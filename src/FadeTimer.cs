@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// Position of a timed transition between 0 (hidden) and 1 (shown): each update moves it by the
+/// elapsed share of the duration, towards 1 when showing and towards 0 when hiding.
+/// </summary>
+public class FadeTimer
+{
+    public float TransitionPosition;
+
+    public void UpdateTransition(float deltaTime, TimeSpan duration, bool show)
+    {
+        float step = duration.TotalSeconds > 0 ? (float)(deltaTime / duration.TotalSeconds) : 1f;
+        TransitionPosition = Math.Min(1f, Math.Max(0f, TransitionPosition + (show ? step : -step)));
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>One run of the Player against the game server stand-in serving a data folder that the test writes.</summary>
+public sealed class PlayerRun : IDisposable
+{
+    readonly string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    public string Data => Path.Combine(root, "data");
+    public string Prefs => Path.Combine(root, "prefs");
+    public Player Player { get; private set; }
+
+    public PlayerRun() { Directory.CreateDirectory(Data); Directory.CreateDirectory(Prefs); }
+
+    /// <summary>Writes an answer of the stand-in server, e.g. Serve("API/Rules.json", "\"text\"").</summary>
+    public PlayerRun Serve(string path, string body)
+    {
+        var file = Path.Combine(Data, path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, body);
+        return this;
+    }
+
+    /// <summary>Stores PlayerPrefs as an earlier run would have left them.</summary>
+    public PlayerRun Pref(string json)
+    {
+        File.WriteAllText(Path.Combine(Prefs, "prefs.json"), json);
+        return this;
+    }
+
+    public PlayerRun Start(params string[] args)
+    {
+        Player = new Player(new[] { "--serve", Data, "--data", Prefs }.Concat(args).ToArray());
+        return this;
+    }
+
+    /// <summary>Runs the typed commands, then returns what `show` prints.</summary>
+    public List<string> Do(params string[] commands)
+    {
+        foreach (var c in commands) Player.Execute(c);
+        return Player.Show();
+    }
+
+    public List<string> Requests { get { lock (Player.Server.Requests) return Player.Server.Requests.ToList(); } }
+
+    public void Dispose()
+    {
+        Player?.Dispose();
+        try { Directory.Delete(root, true); } catch (IOException) { }
+    }
+}
