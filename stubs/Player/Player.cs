@@ -51,7 +51,13 @@ namespace StandIn
         /// <summary>Points the game and the other stand-ins at this run's settings.</summary>
         static void Settings(string url, Dictionary<string, string> options)
         {
-            Engine.FindType("ED_Globals").GetField("GreedURL").SetValue(null, url);
+            ED_Globals.GreedURL = url;
+            var facebook = options.TryGetValue("facebook", out var fb) ? fb.Split(',') : new string[2];
+            FacebookAccount.StandInUserId = facebook[0];
+            FacebookAccount.StandInEmail = facebook.Length > 1 ? facebook[1] : null;
+            Device.ImageFile = options.TryGetValue("image", out var image) ? image : null;
+            Device.NextAnswer = null;
+            MapServices.BaseUrl = url;
         }
 
         static void LoadSceneTable()

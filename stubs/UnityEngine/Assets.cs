@@ -228,6 +228,14 @@ namespace UnityEngine
         public static void ForceUpdateCanvases() { }
     }
 
+    public class SpriteRenderer : Component
+    {
+        public Sprite sprite { get; set; }
+        public bool flipX { get; set; }
+    }
+
+    public class BoxCollider : Component { }
+
     public class CanvasRenderer : Component
     {
         float alpha = 1f;

@@ -230,6 +230,8 @@ namespace UnityEngine
         public void Rotate(float x, float y, float z) => localRotation = Quaternion.Euler(localEulerAngles + new Vector3(x, y, z));
         public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
         public void Translate(Vector3 v) => localPosition += v;
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
+        public void LookAt(Vector3 worldPosition) { } // no 3D view: nothing to turn
 
         public Transform parent { get => m_Parent; set => SetParent(value); }
         public void SetParent(Transform newParent) => SetParent(newParent, true);

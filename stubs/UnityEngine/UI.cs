@@ -400,4 +400,5 @@ namespace UnityEngine.Audio
     }
 }
 
-namespace UnityEngine.Networking { }
+// src/ only imports this namespace; an (internal) type makes it exist for other assemblies.
+namespace UnityEngine.Networking { internal static class NamespaceMarker { } }
