@@ -489,10 +489,17 @@ namespace StandIn
                 var comp = AddComponent(t.gameObject, type, false);
                 foreach (var kv in so.Fields)
                 {
-                    var parts = kv.Key.Split('.');
-                    if (parts.Length == 2 && parts[0] != typeName) continue;
-                    var f = InstanceFields(type).FirstOrDefault(x => x.Name == parts[parts.Length - 1]);
-                    if (f != null) f.SetValue(comp, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
+                    // "field", "Type.field" or a path into a nested object: "Type.field.inner".
+                    var parts = kv.Key.Split('.').ToList();
+                    if (so.Components.Contains(parts[0])) { if (parts[0] != typeName) continue; parts.RemoveAt(0); }
+                    object target = comp;
+                    for (int i = 0; target != null && i < parts.Count; i++)
+                    {
+                        var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
+                        if (f == null) break;
+                        if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
+                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
+                    }
                 }
                 Fill(comp, new HashSet<Type>());
             }
