@@ -145,7 +145,7 @@ public class ED_ChatScreen : ED_ScrollerScreen
 
 
 
-    protected override void LateUpdate()
+    public override void LateUpdate()
     {
         // Fetches the next older page once the top visible row is within 5 of the oldest loaded
         // row. With 40 rows loaded, a top index of 35 or more triggers it. isSearching blocks

@@ -56,4 +56,27 @@ namespace CallaRel
 	}
 
 	#endregion
+
+	/// <summary>
+	/// The project's scroller: the EnhancedScroller with a delegate that is handed this scroller.
+	/// All cells are made (no virtualisation), so the last one loaded is the last one shown.
+	/// </summary>
+	public class ED_EnhancedScroller : EnhancedScroller, IEnhancedScrollerDelegate
+	{
+		IED_EnhancedScrollerDelegate _delegate;
+
+		public new IED_EnhancedScrollerDelegate Delegate
+		{
+			get { return _delegate; }
+			set { _delegate = value; base.Delegate = value == null ? null : this; }
+		}
+
+		public float ScrollPosition { get; set; }
+
+		public int EndDataIndex { get { return (_delegate == null ? 0 : _delegate.GetNumberOfCells(this)) - 1; } }
+
+		int IEnhancedScrollerDelegate.GetNumberOfCells(EnhancedScroller scroller) { return _delegate.GetNumberOfCells(this); }
+		float IEnhancedScrollerDelegate.GetCellViewSize(EnhancedScroller scroller, int dataIndex) { return _delegate.GetCellViewSize(this, dataIndex); }
+		EnhancedScrollerCellView IEnhancedScrollerDelegate.GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex) { return _delegate.GetCellView(this, dataIndex, cellIndex); }
+	}
 }
