@@ -100,6 +100,13 @@ namespace StandIn
                         break;
                     }
                 case "toggle": { var t = Find(rest)?.GetComponent<Toggle>(); if (t != null) t.isOn = !t.isOn; break; }
+                case "scroll": // scroll PATH POSITION: the ScrollRect's vertical position, 1 the top, 0 the bottom
+                    {
+                        var parts = rest.Split(' ');
+                        var s = Find(parts[0])?.GetComponent<ScrollRect>();
+                        if (s != null) s.verticalNormalizedPosition = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    }
                 case "back": Input.PressKey(KeyCode.Escape); break;
                 case "focus": Engine.ApplicationFocus(true); break;
                 case "answer": Device.NextAnswer = rest; break;

@@ -474,15 +474,7 @@ namespace StandIn
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
         static void Build(SceneObject so, string scene, List<GameObject> made)
         {
-            Transform t = null;
-            foreach (var part in so.Path.Split('/'))
-            {
-                var next = t == null
-                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
-                    : t.m_Children.FirstOrDefault(c => c.name == part);
-                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
-                t = next;
-            }
+            var t = PathOf(so.Path, scene, made);
             if (!so.Active) t.gameObject.m_ActiveSelf = false;
             foreach (var typeName in so.Components)
             {
@@ -501,7 +493,7 @@ namespace StandIn
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
-                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene)
+                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
                             : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
@@ -510,20 +502,28 @@ namespace StandIn
         }
 
         /// <summary>A reference field set by the scene: a script name is a prefab holding that script; else the path of an
-        /// object of the scene listed before (the reference is to that object or its component of the field's type).</summary>
-        static object SceneRef(string value, Type ft, string scene)
+        /// object of the scene (the reference is to that object or its component of the field's type).</summary>
+        static object SceneRef(string value, Type ft, string scene, List<GameObject> made)
         {
             var type = FindType(value);
-            Transform t;
-            if (type != null) t = AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform;
-            else
-            {
-                var parts = value.Split('/');
-                t = AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == parts[0])?.transform;
-                foreach (var part in parts.Skip(1)) t = t?.m_Children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
+            var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
+                : PathOf(value, scene, made);
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
+        }
+
+        /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
+        static Transform PathOf(string path, string scene, List<GameObject> made)
+        {
+            Transform t = null;
+            foreach (var part in path.Split('/'))
+            {
+                var next = t == null
+                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
+                    : t.m_Children.FirstOrDefault(c => c.name == part);
+                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
+                t = next;
+            }
+            return t;
         }
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
