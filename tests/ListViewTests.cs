@@ -1,0 +1,106 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>Issue "List views": the What's New and Notifications screens on the list replacements.</summary>
+public class ListViewTests
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
+
+    static string Notifications(int count, int typeId = 1) => "[" + string.Join(",", Enumerable.Range(1, count).Select(i =>
+        $"{{\"UserId\":{i},\"Alias\":\"player{i}\",\"Message\":\"message {i}\",\"DateTime\":\"2020-01-01T00:00:00Z\",\"hasRead\":true,\"TypeId\":{typeId}}}")) + "]";
+
+    static PlayerRun Start(string scene, string file, string body)
+    {
+        var run = new PlayerRun();
+        if (body != null) run.Serve(file, body);
+        return run.Pref(LoggedIn).Start("--scene", scene);
+    }
+
+    static void NoException(PlayerRun run) => Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+
+    [Fact]
+    public void WhatsNewShowsEachEntryUnderItsGroup()
+    {
+        using var run = Start("WhatsNew", "API/WhatsNew.json", "[{\"Group\":\"v68\",\"Item\":\"Faster lists\"},{\"Group\":\"v68\",\"Item\":\"New alerts\"}]");
+        var shown = run.Do("wait 1", "show");
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/WhatsNew/68 "));
+        Assert.Single(shown, l => l.EndsWith("/Header: v68"));
+        Assert.Contains(shown, l => l.EndsWith("/Description: Faster lists"));
+        Assert.Contains(shown, l => l.EndsWith("/Description: New alerts"));
+        NoException(run);
+    }
+
+    [Fact]
+    public void WhatsNewWithAnEmptyLogShowsNoRows()
+    {
+        using var run = Start("WhatsNew", "API/WhatsNew.json", "[]");
+        var shown = run.Do("wait 1", "show");
+        Assert.DoesNotContain(shown, l => l.StartsWith("Canvas/WhatsNew/"));
+        NoException(run);
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Error"));
+    }
+
+    [Fact]
+    public void NotificationsShowAliasMessageAndTime()
+    {
+        using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
+        var shown = run.Do("wait 1", "show");
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/ ?pageNumber=0"));
+        Assert.Equal(10, shown.Count(l => l.Contains("/Info/Alias: player")));
+        Assert.Contains(shown, l => l.EndsWith("Item(Clone)/Info/Message: message 3"));
+        Assert.Contains(shown, l => l.EndsWith("Item(Clone)/Info/Since: " + ED_RelativeTimeConverter.GetLocalRelativeTime(new System.DateTime(2020, 1, 1, 0, 0, 0, System.DateTimeKind.Utc))));
+        NoException(run);
+    }
+
+    [Fact]
+    public void NotificationsAskForTheNextPageNearTheEnd()
+    {
+        using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
+        run.Do("wait 1");
+        Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=1"));
+        var shown = run.Do("scroll Canvas/Notifications/Scroller 0", "wait 1", "show");
+        Assert.Single(run.Requests, r => r.Contains("pageNumber=1"));
+        Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=2"));
+        Assert.Equal(20, shown.Count(l => l.Contains("/Info/Alias: player")));
+    }
+
+    [Fact]
+    public void NotificationsEmptyShowNoResultsAndStopPaging()
+    {
+        using var run = Start("Notifications", "API/Notifications.json", "[]");
+        var shown = run.Do("wait 1", "scroll Canvas/Notifications/Scroller 0", "wait 1", "show");
+        Assert.Contains("Canvas/Notifications/NoResults: No notifications yet", shown);
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/"));
+        NoException(run);
+    }
+
+    [Fact]
+    public void NotificationsFailedRequestShowsTheErrorAlert()
+    {
+        using var run = Start("Notifications", null, null);
+        run.Do("wait 1");
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] ERROR: unable to get data"));
+        NoException(run);
+    }
+
+    [Fact]
+    public void MessageNotificationOpensTheChatWithThatPlayer()
+    {
+        using var run = Start("Notifications", "API/Notifications.json", Notifications(10, typeId: 9));
+        run.Do("wait 1", "click Item(Clone)", "wait 1");
+        Assert.Equal(1, ED_GreedCityManager.SelectedPlayer.Id);
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'ChatScreen' couldn't be loaded"));
+    }
+
+    [Fact]
+    public void OtherNotificationOpensTheProfileAndBackShowsTheSavedList()
+    {
+        using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
+        run.Do("wait 1", "click Item(Clone)", "wait 1");
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'PlayerProfile' couldn't be loaded"));
+        var shown = run.Do("back", "wait 1", "show");
+        Assert.Equal(10, shown.Count(l => l.Contains("/Info/Alias: player")));
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/"));
+        NoException(run);
+    }
+}
