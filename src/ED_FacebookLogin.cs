@@ -142,7 +142,7 @@ public class ED_FacebookLogin : ED_Screen
             //user prefs load
             PlayerPrefs.SetInt("PushAccepted", userResponse.UserSettings.isToastEnabled ? 1 : 0);
             PlayerPrefs.SetInt("isLocationEnabled", userResponse.UserSettings.isLocationEnabled ? 1 : 0);
-            PlayerPrefs.SetInt("isMetricEnabled", userResponse.UserSettings.isMetricSystemEnabled ? 1 : 0);
+            PlayerPrefs.SetInt("isMetricEnable", userResponse.UserSettings.isMetricSystemEnabled ? 1 : 0);
             PlayerPrefs.SetInt("chatLockStatusId", (int)userResponse.UserSettings.ChatLockStatusId);
             PlayerPrefs.SetInt("ToastOnAvailableCheckins", userResponse.UserSettings.ToastOnAvailableCheckins ? 1 : 0);
             PlayerPrefs.SetInt("ToastNewChatMessage", userResponse.UserSettings.ToastNewChatMessage ? 1 : 0);

@@ -30,6 +30,8 @@ public class ED_SettingsSound : MonoBehaviour
 
 
         PlayerPrefs.SetInt("isSFXEnabled", 0);
+        ED_GreedCityManager.isSFXEnabled = false;
+        AudioListener.volume = 0;
     }
 
     public void EnableSFX()
@@ -37,5 +39,7 @@ public class ED_SettingsSound : MonoBehaviour
         sfxON.color = new Color(1f, 1f, 1f, 1f);
         sfxOFF.color = new Color(1f, 1f, 1f, 0.35f);
         PlayerPrefs.SetInt("isSFXEnabled", 1);
+        ED_GreedCityManager.isSFXEnabled = true;
+        AudioListener.volume = 1;
     }
 }
