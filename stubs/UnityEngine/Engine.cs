@@ -17,6 +17,8 @@ namespace StandIn
         public string Path;
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
+        /// <summary>Events the scene wires to a public method of the script: "field.event" (or "Type.field.event") -> "Method".</summary>
+        public Dictionary<string, string> Listeners = new Dictionary<string, string>();
     }
 
     public static class Engine
@@ -495,8 +497,26 @@ namespace StandIn
                     if (f != null) f.SetValue(comp, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
                 }
                 Fill(comp, new HashSet<Type>());
+                foreach (var kv in so.Listeners) Listen(comp, so, kv.Key, kv.Value);
             }
         }
+
+        /// <summary>A persistent listener of the scene file: the event at PATH from the script calls its public METHOD.</summary>
+        static void Listen(Component comp, SceneObject so, string path, string method)
+        {
+            var parts = path.Split('.').ToList();
+            if (so.Components.Contains(parts[0])) { if (parts[0] != comp.GetType().Name) return; parts.RemoveAt(0); }
+            object ev = comp;
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            foreach (var p in parts) ev = ev?.GetType().GetField(p, all)?.GetValue(ev) ?? ev?.GetType().GetProperty(p, all)?.GetValue(ev);
+            var add = ev?.GetType().GetMethod("AddListener");
+            var m = comp.GetType().GetMethod(method, Type.EmptyTypes);
+            if (add == null || m == null) { Debug.LogError("Scene listener " + path + " -> " + method + " not found"); return; }
+            var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), comp, m);
+            var pt = add.GetParameters()[0].ParameterType;
+            add.Invoke(ev, new object[] { pt.IsGenericType ? typeof(Engine).GetMethod(nameof(IgnoreArg), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(pt.GetGenericArguments()).Invoke(null, new object[] { call }) : call });
+        }
+        static UnityEngine.Events.UnityAction<T> IgnoreArg<T>(UnityEngine.Events.UnityAction call) => _ => call();
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
         public static GameObject Create(SceneObject so)

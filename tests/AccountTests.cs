@@ -1,0 +1,117 @@
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Issue "Sign-in, settings, profile editing, profile picture and the debug screen".</summary>
+public class AccountTests
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
+    const string Registered = "{\"UserGuid\":\"6f1c2a3e-0000-4000-8000-000000000001\",\"Alias\":\"fbuser\",\"Id\":7," +
+        "\"UserSettings\":{\"isMetricSystemEnabled\":true,\"isToastEnabled\":true,\"FromTimeHour\":22}}";
+    const string Profile = "{\"Alias\":\"tester\",\"Email\":\"me@example.com\",\"Description\":\"Owner\"}";
+
+    [Fact]
+    public void FacebookLoginRegistersStoresTheAccountAndGoesHome()
+    {
+        using var run = new PlayerRun().Serve("API/Register.json", Registered).Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com");
+        run.Do("wait 1");
+        var post = Assert.Single(run.Requests, r => r.StartsWith("POST /API/Register/"));
+        Assert.Contains("\"Email\":\"me@example.com\"", post);
+        Assert.Contains("\"FacebookId\":\"1234\"", post);
+        Assert.Equal("fbuser", PlayerPrefs.GetString("Alias"));
+        Assert.Equal("6f1c2a3e-0000-4000-8000-000000000001", PlayerPrefs.GetString("UserGuid"));
+        Assert.Equal(7, PlayerPrefs.GetInt("UserId"));
+        Assert.Equal(1, PlayerPrefs.GetInt("isLoggedIn"));
+        Assert.Equal(22, PlayerPrefs.GetInt("FromTimeHour"));
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'HomePage'"));
+    }
+
+    [Fact]
+    public void FacebookLoginCancelledShowsStatus()
+    {
+        using var run = new PlayerRun().Start("--scene", "FacebookLogin");
+        var shown = run.Do("wait 0.5", "show");
+        Assert.Contains("Canvas/FacebookLogin/status: Login cancelled", shown);
+        Assert.Empty(run.Requests);
+    }
+
+    [Fact]
+    public void FacebookLoginErrorAnswerShowsAlert()
+    {
+        using var run = new PlayerRun().Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com");
+        run.Do("wait 1");
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] ERROR:"));
+        Assert.Equal(0, PlayerPrefs.GetInt("isLoggedIn"));
+    }
+
+    static bool SaveEnabled() => Player.Find("SaveButton").GetComponent<CanvasGroup>().interactable;
+
+    [Fact]
+    public void EditProfileFillsCountsAndSavesTheNewAlias()
+    {
+        using var run = new PlayerRun().Serve("API/PlayerProfile.json", Profile)
+            .Serve("POST/API/PlayerProfile.json", Profile.Replace("\"tester\"", "\"newname\"")).Pref(LoggedIn).Start("--scene", "EditPlayer");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains("Canvas/EditPlayer/Email: me@example.com", shown);
+        Assert.Contains("Canvas/EditPlayer/remainingAliasCharacters: 6/15", shown);
+        Assert.Contains("Canvas/EditPlayer/remainingDescriptionCharacters: 5/160", shown);
+        Assert.True(SaveEnabled());
+        run.Do("type Alias ab");
+        Assert.False(SaveEnabled());
+        run.Do("type Alias newname", "tap Canvas/EditPlayer SaveChanges", "wait 1");
+        Assert.True(SaveEnabled());
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /API/PlayerProfile/") && r.Contains("\"Alias\":\"newname\""));
+        Assert.Equal("newname", PlayerPrefs.GetString("Alias"));
+    }
+
+    [Theory]
+    [InlineData("Yes", "Scene 'SaveGame'")]
+    [InlineData("No", "Scene 'HomePage'")]
+    public void EditProfileWithoutEmailOffersSaveGame(string answer, string asked)
+    {
+        using var run = new PlayerRun().Serve("API/PlayerProfile.json", "{\"Alias\":\"tester\",\"Email\":\"\"}").Pref(LoggedIn).Start("--scene", "EditPlayer");
+        run.Do("answer " + answer, "wait 1.5");
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Save Game:"));
+        Assert.Contains(run.Player.Log, l => l.Contains(asked));
+        Assert.False(SaveEnabled());
+    }
+
+    /// <summary>A PNG of w x h: red bands outside the centred square, green inside.</summary>
+    static string Image(PlayerRun run, int w, int h)
+    {
+        var t = new Texture2D(w, h);
+        int s = System.Math.Min(w, h), x0 = (w - s) / 2, y0 = (h - s) / 2;
+        t.SetPixels(Enumerable.Range(0, w * h).Select(i => i % w >= x0 && i % w < x0 + s && i / w >= y0 && i / w < y0 + s ? Color.green : Color.red).ToArray());
+        var file = Path.Combine(run.Data, "pick.png");
+        File.WriteAllBytes(file, t.EncodeToPNG());
+        return file;
+    }
+
+    [Theory]
+    [InlineData(40, 100)]
+    [InlineData(100, 40)]
+    public void ProfilePictureCropsResizesAndUploads(int w, int h)
+    {
+        using var run = new PlayerRun().Serve("POST/API/UploadPhoto.json", "\"ok\"").Pref(LoggedIn);
+        run.Start("--scene", "ProfilePicture", "--image", Image(run, w, h));
+        run.Do("wait 0.3", "tap Canvas/ProfilePicture ChooseFromLibrary", "wait 1");
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /API/UploadPhoto") && r.Contains("image/jpeg"));
+        var shown = Player.Find("Canvas/ProfilePicture/Image").GetComponent<Image>().sprite.texture;
+        Assert.Equal((256, 256), (shown.width, shown.height));
+        Assert.All(new[] { shown.GetPixel(2, 2), shown.GetPixel(253, 253), shown.GetPixel(128, 128) }, c => Assert.True(c.g > 0.9f && c.r < 0.1f));
+    }
+
+    [Fact]
+    public void ProfilePictureCancelledChangesNothing()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "ProfilePicture");
+        var before = run.Do("wait 0.3", "show");
+        var after = run.Do("tap Canvas/ProfilePicture ChooseFromLibrary", "wait 0.5", "show");
+        Assert.Equal(before, after);
+        Assert.Contains(run.Player.Log, l => l == "[image] picking cancelled");
+        Assert.DoesNotContain(run.Requests, r => r.Contains("UploadPhoto"));
+    }
+}
