@@ -100,6 +100,7 @@ public class ED_DebugScene : ED_Screen
 
     public void ClearNotifications()
     {
+        NPBinding.NotificationService.ClearNotifications();
     }
 
     public void SignOut()
