@@ -91,11 +91,19 @@ namespace UnityEngine.UI
         public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => color = target;
         public virtual void SetAllDirty() { }
         public virtual void SetVerticesDirty() { }
+        protected virtual void OnPopulateMesh(VertexHelper toFill) { }
     }
+
+    public class VertexHelper { }
+    public struct TextGenerationSettings { }
 
     public abstract class MaskableGraphic : Graphic { public bool maskable = true; }
 
-    public class TextGenerator { public int lineCount { get; internal set; } = 1; public int characterCount { get; internal set; } }
+    public class TextGenerator
+    {
+        public int lineCount { get; internal set; } = 1; public int characterCount { get; internal set; }
+        public bool Populate(string str, TextGenerationSettings settings) { lineCount = 1 + str.Count(c => c == '\n'); characterCount = str.Length; return true; }
+    }
 
     public class Text : MaskableGraphic
     {
@@ -113,6 +121,7 @@ namespace UnityEngine.UI
         public float preferredHeight => 20f * (1 + m_Text.Count(c => c == '\n'));
         public float preferredWidth => fontSize * 0.5f * m_Text.Split('\n').Max(l => l.Length);
         public TextGenerator cachedTextGenerator => new TextGenerator { lineCount = 1 + m_Text.Count(c => c == '\n'), characterCount = m_Text.Length };
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => default;
     }
 
     public class Image : MaskableGraphic
