@@ -9,7 +9,7 @@ namespace AsPerSpec
     public class CarouselToggler : MonoBehaviour
     {
         public RectTransform contentRectTransform;
-        public Toggle targetToggle;
+        protected Toggle targetToggle;
 
         protected virtual void Start() { }
 

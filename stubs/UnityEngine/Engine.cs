@@ -17,6 +17,8 @@ namespace StandIn
         public string Path;
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
+        /// <summary>False: the object starts inactive (e.g. a holder of templates that the code instantiates).</summary>
+        public bool Active = true;
     }
 
     public static class Engine
@@ -482,6 +484,7 @@ namespace StandIn
                 if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
                 t = next;
             }
+            if (!so.Active) t.gameObject.m_ActiveSelf = false;
             foreach (var typeName in so.Components)
             {
                 var type = FindType(typeName);
@@ -498,11 +501,24 @@ namespace StandIn
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
-                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
+                        else f.SetValue(target, SceneValue(f.FieldType, kv.Value, scene));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
             }
+        }
+
+        /// <summary>A number, string or enum the scene sets; for an object or component field, the path of an object of the
+        /// scene built before this one.</summary>
+        static object SceneValue(Type type, object value, string scene)
+        {
+            if (type.IsEnum) return Enum.ToObject(type, Convert.ToInt32(value));
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Convert.ChangeType(value, type);
+            Transform t = null;
+            foreach (var part in ((string)value).Split('/'))
+                if ((t = t == null ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
+                                   : t.m_Children.FirstOrDefault(c => c.name == part)) == null) return null;
+            return type == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(type) ? t : (object)t.GetComponent(type);
         }
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>

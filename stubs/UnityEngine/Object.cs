@@ -229,6 +229,7 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public void Rotate(float x, float y, float z) => localRotation = Quaternion.Euler(localEulerAngles + new Vector3(x, y, z));
         public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
+        public void Rotate(Vector3 axis, float angle) => Rotate(axis * angle);
         public void Translate(Vector3 v) => localPosition += v;
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
         public void LookAt(Vector3 worldPosition) { } // no 3D view: nothing to turn
