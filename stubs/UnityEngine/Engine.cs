@@ -376,8 +376,17 @@ namespace StandIn
             path = new HashSet<Type>(path) { target.GetType() };
             foreach (var f in InstanceFields(target.GetType()))
             {
+                if (owner != null && IsSerialized(f) && f.GetValue(target) is Array slots && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()))
+                    for (int i = 0; i < slots.Length; i++)  // an array the code sized: the scene fills each slot with a child
+                        if (slots.GetValue(i) == null && !path.Contains(f.FieldType.GetElementType()))
+                        {
+                            var slot = new GameObject(f.Name + i) { m_FromScene = true };
+                            slot.transform.SetParent(owner.transform, false);
+                            slots.SetValue(AddComponent(slot, f.FieldType.GetElementType(), true, path), i);
+                        }
                 if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.GetValue(target) != null) continue;
                 var ft = f.FieldType;
+                var label = f.Name.TrimStart('<').Split('>')[0];  // an auto-property's backing field: the property's name
                 object value = null;
                 bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 if (ft == typeof(string)) value = "";
@@ -392,12 +401,12 @@ namespace StandIn
                     else go.transform.SetParent(owner.transform, false);
                     value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path);
                 }
-                else if (ft == typeof(Sprite)) value = new Sprite { name = f.Name };
-                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = f.Name };
+                else if (ft == typeof(Sprite)) value = new Sprite { name = label };
+                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = label };
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     value = Activator.CreateInstance(ft);
-                    ((Object)value).name = f.Name;
+                    ((Object)value).name = label;
                 }
                 else if (!ft.IsValueType && !ft.IsAbstract && ft.IsSerializable && !path.Contains(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
