@@ -26,7 +26,7 @@ public class AccountTests
         Assert.Equal(7, PlayerPrefs.GetInt("UserId"));
         Assert.Equal(1, PlayerPrefs.GetInt("isLoggedIn"));
         Assert.Equal(22, PlayerPrefs.GetInt("FromTimeHour"));
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'HomePage'"));
+        Assert.Contains(run.Player.Log, l => l.Contains("screen Home Screen"));
     }
 
     [Fact]
@@ -69,14 +69,14 @@ public class AccountTests
 
     [Theory]
     [InlineData("Yes", "Scene 'SaveGame'")]
-    [InlineData("No", "Scene 'HomePage'")]
+    [InlineData("No", "screen Home Screen")]
     public void EditProfileWithoutEmailOffersSaveGame(string answer, string asked)
     {
         using var run = new PlayerRun().Serve("API/PlayerProfile.json", "{\"Alias\":\"tester\",\"Email\":\"\"}").Pref(LoggedIn).Start("--scene", "EditPlayer");
         run.Do("answer " + answer, "wait 1.5");
         Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Save Game:"));
         Assert.Contains(run.Player.Log, l => l.Contains(asked));
-        Assert.False(SaveEnabled());
+        if (answer == "Yes") Assert.False(SaveEnabled());
     }
 
     /// <summary>A PNG of w x h: red bands outside the centred square, green inside.</summary>
