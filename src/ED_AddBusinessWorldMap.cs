@@ -314,9 +314,9 @@ public class ED_AddBusinessWorldMap : ED_Screen
             SetMapPosition(coordinates, 15);
             Longitude = coordinates.x;
             Latitude = coordinates.y;
-            // Moves the local marker to the found spot, then stores it as the add-business
-            // location as if it had been dropped there.
-            SetMapPosition(Longitude, Latitude);
+            // Moves the local marker to the found spot (the map keeps the glide and zoom 15 set
+            // above), then stores it as the add-business location as if it had been dropped there.
+            SetMapPosition(Longitude, Latitude, false);
             LocalBusinessPrefab_OnDrop();
             GetData();
 

@@ -61,7 +61,8 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
-        public static Vector3 mousePosition { get; set; }
+        /// <summary>With no pointer moved, it rests at the screen's centre.</summary>
+        public static Vector3 mousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         public static LocationService location { get; } = new LocationService();
         public static int touchCount => 0;
         public static bool GetKey(KeyCode key) => held.Contains(key);
