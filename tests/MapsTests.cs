@@ -1,0 +1,115 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue "Maps": the world map, the add-a-business map and the add-a-business screen.</summary>
+public class MapsTests
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1,\"Longitude\":-0.13,\"Latitude\":51.5}";
+    const string Businesses = "[{\"BusinessId\":7,\"canPurchase\":true,\"Latitude\":51.6,\"Longitude\":-0.2,\"Level\":2},"
+        + "{\"BusinessId\":8,\"canPurchase\":false,\"Latitude\":51.4,\"Longitude\":0.0,\"Level\":5}]";
+    const string Paris = "<GeocodeResponse><status>OK</status><result><geometry><location><lat>48.8566</lat><lng>2.3522</lng></location></geometry></result></GeocodeResponse>";
+
+    static PlayerRun Start(string scene, PlayerRun run)
+    {
+        // The game keeps these in statics across screens; each test starts as a fresh install would.
+        ED_GreedCityManager.ScreenData = null;
+        ED_GreedCityManager.AddBusinessLocation = new Vector2();
+        ED_GreedCityManager.CurrentScreen = ScreenName.Home;
+        return run.Serve("API/Map/1.json", Businesses).Serve("maps/api/geocode/xml", Paris).Pref(LoggedIn).Start("--scene", scene);
+    }
+
+    static void Near(float expected, float actual) => Assert.InRange(actual, expected - 0.001f, expected + 0.001f);
+
+    [Fact]
+    public void WorldMapShowsMarkersCentresOpensAndSearches()
+    {
+        using var run = Start("WorldMap", new PlayerRun());
+        var shown = run.Do("wait 2.5", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Map/1 ?longitude=-0.13&latitude=51.5 ") && r.EndsWith("=> 200"));
+        var markers = OnlineMaps.instance.markers;
+        Assert.Equal(2, markers.Length);
+        Assert.Contains(markers, m => m.position == new Vector2(-0.2f, 51.6f));
+        Near(-0.1f, OnlineMaps.instance.position.x);
+        Near(51.5f, OnlineMaps.instance.position.y);
+        Assert.Contains("Canvas/WorldMap/Marker(Clone)/Level: 2", shown);
+        Assert.Contains("Canvas/WorldMap/Marker(Clone)/Level: 5", shown);
+
+        // The search moves the map to the place; the businesses answered there are fitted in view.
+        run.Serve("API/Map/1.json", "[{\"BusinessId\":9,\"canPurchase\":true,\"Latitude\":48.86,\"Longitude\":2.35,\"Level\":1}]");
+        run.Do("type inputField Paris", "tap Canvas/WorldMap Search", "wait 2.5");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /maps/api/geocode/xml ?address=Paris"));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 "));
+        Near(2.35f, OnlineMaps.instance.position.x);
+        Near(48.86f, OnlineMaps.instance.position.y);
+
+        // Tapping a marker opens its business page.
+        run.Do("click Marker(Clone)", "wait 0.5");
+        Assert.Equal(9, ED_GreedCityManager.SelectedBusiness.Id);
+        Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void AddBusinessMapDropAndSearchSetTheLocation()
+    {
+        using var run = Start("AddABusinessMap", new PlayerRun());
+        var shown = run.Do("wait 1", "tap LocalBusinessPrefab Drop false", "wait 0.5", "show");
+        Near(-0.13f, ED_GreedCityManager.AddBusinessLocation.x);
+        Near(51.5f, ED_GreedCityManager.AddBusinessLocation.y);
+        Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ")));
+        Assert.Contains("Canvas/AddABusinessMap/Marker(Clone)/Level: 5", shown);
+
+        run.Do("type inputField Paris", "tap Canvas/AddABusinessMap Search", "wait 2.5");
+        Assert.Equal(new Vector2(2.3522f, 48.8566f), ED_GreedCityManager.AddBusinessLocation);
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 "));
+        // The found place is shown close up, not with the whole world in view.
+        Assert.Equal(15, OnlineMaps.instance.zoom);
+        Near(48.8566f, OnlineMaps.instance.position.y);
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
+
+    static PlayerRun AddBusiness(PlayerRun run) => Start("AddABusiness", run
+        .Serve("API/BusinessCategories.json", "{\"Key\":\"6f9619ff-8b86-d011-b42d-00c04fc964ff\",\"isUnlocked\":true,\"MainCategories\":[{\"Id\":1,\"Name\":\"Food\",\"Description\":\"Cafes\"}]}")
+        .Serve("API/BusinessCategories/1.json", "[{\"Id\":2,\"Name\":\"Cafe\",\"RequiredDiamonds\":2,\"RequiredCredits\":500,\"LevelName\":\"Level 1\"}]"));
+
+    [Fact]
+    public void AddBusinessChoosesNamesKeepsAndPurchases()
+    {
+        using var run = AddBusiness(new PlayerRun().Serve("PUT/API/Business.json", "101"));
+        var shown = run.Do("wait 2", "click MainCategoryPrefab(Clone)", "wait 2", "click SubCategoryPrefab(Clone)",
+            "type KeyboardEntryfield J", "tap AddABusiness UpdateBusinessName", "show");
+        Assert.Contains("Canvas/AddABusiness/CategoryName: Food", shown);
+        Assert.Contains("Canvas/AddABusiness/SubCategoryName: Cafe", shown);
+        Assert.Contains("Canvas/AddABusiness/Cost: 500 credits, 2 diamonds", shown);
+        Assert.Contains("Canvas/AddABusiness/remainingCharacters: 299/300", shown);
+        Assert.Null(StandIn.Player.Find("PurchaseButton"));
+        run.Do("type KeyboardEntryfield Joe's", "tap AddABusiness UpdateBusinessName");
+        Assert.NotNull(StandIn.Player.Find("PurchaseButton"));
+
+        // To the map and back: what was chosen and typed is still there, with the map's location.
+        shown = run.Do("tap AddABusiness OpenMap", "wait 1.5", "back", "wait 1.5", "show");
+        Assert.Contains("Canvas/AddABusiness/SubCategoryName: Cafe", shown);
+        Assert.Contains("Canvas/AddABusiness/KeyboardEntryfield: Joe's", shown);
+        Assert.Contains("Canvas/AddABusiness/remainingCharacters: 295/300", shown);
+        Assert.Equal(1, run.Requests.Count(r => r.StartsWith("GET /API/BusinessCategories/ ")));
+
+        run.Do("tap AddABusiness Purchase", "wait 1");
+        var put = Assert.Single(run.Requests, r => r.StartsWith("PUT /API/Business/"));
+        Assert.Contains("Body={\"SubCategoryId\":2,\"Name\":\"Joe's\",\"Latitude\":51.5,\"Longitude\":-0.129999", put);
+        Assert.Contains("\"Key\":\"6f9619ff-8b86-d011-b42d-00c04fc964ff\"", put);
+        Assert.Equal(101, ED_GreedCityManager.SelectedBusiness.Id);
+        Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+    }
+
+    [Fact]
+    public void AddBusinessRefusedShowsTheAnswer()
+    {
+        using var run = AddBusiness(new PlayerRun());
+        run.Do("wait 2", "click MainCategoryPrefab(Clone)", "wait 2", "click SubCategoryPrefab(Clone)",
+            "type KeyboardEntryfield Joe's", "tap AddABusiness UpdateBusinessName", "tap AddABusiness Purchase", "wait 1");
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Business/") && r.EndsWith("=> 404"));
+        Assert.Contains(run.Player.Log, l => l.Contains("unable to add business"));
+        Assert.NotEqual(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+    }
+}
