@@ -22,13 +22,4 @@ public class FadeTimer
         float step = duration.TotalSeconds > 0 ? (float)(deltaTime / duration.TotalSeconds) : 1f;
         TransitionPosition = Math.Min(1f, Math.Max(0f, TransitionPosition + (show ? step : -step)));
     }
-
-    bool pulseDown;
-
-    /// <summary>Goes back and forth between 0 and 1, one way per duration.</summary>
-    public void PulseTransition(float deltaTime, TimeSpan duration)
-    {
-        UpdateTransition(deltaTime, duration, !pulseDown);
-        if (TransitionPosition == 0 || TransitionPosition == 1) pulseDown = TransitionPosition == 1;
-    }
 }

@@ -3,21 +3,25 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Issue "Maps": the world map, the add-a-business map and the add-a-business screen.</summary>
-public class MapsTests
+public class MapsTests : System.IDisposable
 {
+    // The game keeps these in statics across screens; each test starts, and leaves, them as a fresh install would.
+    public MapsTests() => Dispose();
+
+    public void Dispose()
+    {
+        ED_GreedCityManager.ScreenData = null;
+        ED_GreedCityManager.AddBusinessLocation = new Vector2();
+        ED_GreedCityManager.CurrentScreen = ScreenName.Home;
+    }
+
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1,\"Longitude\":-0.13,\"Latitude\":51.5}";
     const string Businesses = "[{\"BusinessId\":7,\"canPurchase\":true,\"Latitude\":51.6,\"Longitude\":-0.2,\"Level\":2},"
         + "{\"BusinessId\":8,\"canPurchase\":false,\"Latitude\":51.4,\"Longitude\":0.0,\"Level\":5}]";
     const string Paris = "<GeocodeResponse><status>OK</status><result><geometry><location><lat>48.8566</lat><lng>2.3522</lng></location></geometry></result></GeocodeResponse>";
 
-    static PlayerRun Start(string scene, PlayerRun run)
-    {
-        // The game keeps these in statics across screens; each test starts as a fresh install would.
-        ED_GreedCityManager.ScreenData = null;
-        ED_GreedCityManager.AddBusinessLocation = new Vector2();
-        ED_GreedCityManager.CurrentScreen = ScreenName.Home;
-        return run.Serve("API/Map/1.json", Businesses).Serve("maps/api/geocode/xml", Paris).Pref(LoggedIn).Start("--scene", scene);
-    }
+    static PlayerRun Start(string scene, PlayerRun run) =>
+        run.Serve("API/Map/1.json", Businesses).Serve("maps/api/geocode/xml", Paris).Pref(LoggedIn).Start("--scene", scene);
 
     static void Near(float expected, float actual) => Assert.InRange(actual, expected - 0.001f, expected + 0.001f);
 
@@ -32,8 +36,8 @@ public class MapsTests
         Assert.Contains(markers, m => m.position == new Vector2(-0.2f, 51.6f));
         Near(-0.1f, OnlineMaps.instance.position.x);
         Near(51.5f, OnlineMaps.instance.position.y);
-        Assert.Contains("Canvas/WorldMap/Marker(Clone)/Level: 2", shown);
-        Assert.Contains("Canvas/WorldMap/Marker(Clone)/Level: 5", shown);
+        Assert.Contains("Canvas/WorldMap/ED_MapMarker(Clone)/Level: 2", shown);
+        Assert.Contains("Canvas/WorldMap/ED_MapMarker(Clone)/Level: 5", shown);
 
         // The search moves the map to the place; the businesses answered there are fitted in view.
         run.Serve("API/Map/1.json", "[{\"BusinessId\":9,\"canPurchase\":true,\"Latitude\":48.86,\"Longitude\":2.35,\"Level\":1}]");
@@ -44,7 +48,7 @@ public class MapsTests
         Near(48.86f, OnlineMaps.instance.position.y);
 
         // Tapping a marker opens its business page.
-        run.Do("click Marker(Clone)", "wait 0.5");
+        run.Do("click ED_MapMarker(Clone)", "wait 0.5");
         Assert.Equal(9, ED_GreedCityManager.SelectedBusiness.Id);
         Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
@@ -54,11 +58,11 @@ public class MapsTests
     public void AddBusinessMapDropAndSearchSetTheLocation()
     {
         using var run = Start("AddABusinessMap", new PlayerRun());
-        var shown = run.Do("wait 1", "tap LocalBusinessPrefab Drop false", "wait 0.5", "show");
+        var shown = run.Do("wait 1", "tap LocalBusiness Drop false", "wait 0.5", "show");
         Near(-0.13f, ED_GreedCityManager.AddBusinessLocation.x);
         Near(51.5f, ED_GreedCityManager.AddBusinessLocation.y);
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ")));
-        Assert.Contains("Canvas/AddABusinessMap/Marker(Clone)/Level: 5", shown);
+        Assert.Contains("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5", shown);
 
         run.Do("type inputField Paris", "tap Canvas/AddABusinessMap Search", "wait 2.5");
         Assert.Equal(new Vector2(2.3522f, 48.8566f), ED_GreedCityManager.AddBusinessLocation);

@@ -386,15 +386,6 @@ namespace StandIn
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
-                    // An object the scene file already holds under the field's name is the one referenced.
-                    var held = owner.transform.m_Children.FirstOrDefault(c => c.name == f.Name)?.gameObject;
-                    if (held != null)
-                    {
-                        value = ft == typeof(GameObject) ? held : typeof(Transform).IsAssignableFrom(ft) ? held.transform
-                            : (object)held.m_Components.FirstOrDefault(c => ft.IsInstanceOfType(c)) ?? AddComponent(held, ft, true, path);
-                        f.SetValue(target, value);
-                        continue;
-                    }
                     var go = new GameObject(f.Name) { m_FromScene = true };
                     if (prefab) { go.m_IsAsset = true; go.m_Scene = null; }
                     else go.transform.SetParent(owner.transform, false);
