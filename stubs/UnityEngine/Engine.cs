@@ -590,6 +590,7 @@ namespace StandIn
             }
             RunCoroutines(false);
             foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "LateUpdate");
+            foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "OnGUI");
             RunCoroutines(true);
             foreach (var d in toDestroy.Where(d => d.time <= Time.time).ToList()) { toDestroy.Remove(d); DestroyNow(d.obj); }
             Input.EndFrame();
