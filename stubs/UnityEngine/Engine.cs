@@ -486,7 +486,8 @@ namespace StandIn
             {
                 var type = FindType(typeName);
                 if (type == null) { Debug.LogError("The referenced script (" + typeName + ") on this Behaviour is missing!"); continue; }
-                var comp = AddComponent(t.gameObject, type, false);
+                // A script already made for a field of another (the deserializer stand-in) gets this entry's fields.
+                var comp = t.gameObject.m_Components.FirstOrDefault(c => c.GetType() == type) ?? AddComponent(t.gameObject, type, false);
                 foreach (var kv in so.Fields)
                 {
                     // "field", "Type.field" or a path into a nested object: "Type.field.inner".
@@ -498,11 +499,21 @@ namespace StandIn
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
-                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
+                        else f.SetValue(target, SceneValue(f.FieldType, kv.Value));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
             }
+        }
+
+        /// <summary>A value the scene sets: a number, text or enum, or for an object field the path of an object made
+        /// before it ("Canvas/Screen"), as a scene refers to another of its objects.</summary>
+        static object SceneValue(Type t, object v)
+        {
+            if (t.IsEnum) return Enum.ToObject(t, Convert.ToInt32(v));
+            if (!typeof(Object).IsAssignableFrom(t)) return Convert.ChangeType(v, t);
+            var go = Find((string)v);
+            return go == null ? null : t == typeof(GameObject) ? go : (object)go.GetComponent(t);
         }
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
