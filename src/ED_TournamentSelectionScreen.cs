@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
+using EnhancedUI;
 
 /// <summary>
 /// Shape of each JSON entry; a null MyRank means the player did not take part, and MyProfit may be

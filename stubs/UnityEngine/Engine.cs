@@ -17,6 +17,7 @@ namespace StandIn
         public string Path;
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
+        public bool Active = true;
     }
 
     public static class Engine
@@ -482,6 +483,7 @@ namespace StandIn
                 if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
                 t = next;
             }
+            if (!so.Active) t.gameObject.m_ActiveSelf = false;
             foreach (var typeName in so.Components)
             {
                 var type = FindType(typeName);
@@ -498,22 +500,40 @@ namespace StandIn
                     {
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
+                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene)); break; }
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
-                        else f.SetValue(target, SceneValue(f.FieldType, kv.Value));
+                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
+                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene)
+                            : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
             }
         }
 
-        /// <summary>A value the scene sets: a number, text or enum, or for an object field the path of an object made
-        /// before it ("Canvas/Screen"), as a scene refers to another of its objects.</summary>
-        static object SceneValue(Type t, object v)
+        /// <summary>A reference field set by the scene: a script name is a prefab holding that script; else the path of an
+        /// object of the scene listed before (the reference is to that object or its component of the field's type).</summary>
+        static object SceneRef(string value, Type ft, string scene)
         {
-            if (t.IsEnum) return Enum.ToObject(t, Convert.ToInt32(v));
-            if (!typeof(Object).IsAssignableFrom(t)) return Convert.ChangeType(v, t);
-            var go = Find((string)v);
-            return go == null ? null : t == typeof(GameObject) ? go : (object)go.GetComponent(t);
+            var type = FindType(value);
+            Transform t;
+            if (type != null) t = AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform;
+            else
+            {
+                var parts = value.Split('/');
+                t = AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == parts[0])?.transform;
+                foreach (var part in parts.Skip(1)) t = t?.m_Children.FirstOrDefault(c => c.name == part);
+                if (t == null) return null;
+            }
+            return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
+        }
+
+        /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
+        static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene)
+        {
+            var list = (IList)Activator.CreateInstance(ft);
+            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene));
+            return list;
         }
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>

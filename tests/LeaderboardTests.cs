@@ -1,0 +1,86 @@
+using System.Linq;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Issue "Leaderboards and tournaments".</summary>
+public class LeaderboardTests
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
+    const string Names = "[{\"Id\":7,\"TournamentName\":\"June\",\"MyRank\":3,\"MyProfit\":1500},{\"Id\":6,\"TournamentName\":\"May\"}]";
+    const string Players = "[{\"Rank\":1,\"UserId\":21,\"Alias\":\"anna\",\"TotalWorth\":9000},{\"Rank\":2,\"UserId\":22,\"Alias\":\"ben\",\"Trophy\":\"winner\"},{\"Rank\":3,\"UserId\":23,\"Alias\":\"carl\"}]";
+
+    static PlayerRun Tournament() => new PlayerRun().Serve("API/MonthlyTournaments.json", Names).Serve("API/MonthlyTournaments/-1.json", Players)
+        .Serve("API/MonthlyTournaments/6.json", "[{\"Rank\":1,\"UserId\":30,\"Alias\":\"dora\"}]").Pref(LoggedIn);
+
+    static bool Asked(PlayerRun run, string pathAndQuery) => run.Requests.Any(r => r.StartsWith("GET " + pathAndQuery + " "));
+
+    static void ScrollToEnd(string path) => StandIn.Player.Find(path).GetComponent<ScrollRect>().verticalNormalizedPosition = 0;
+
+    [Fact]
+    public void TournamentShowsNamePlacementAndRowsAndPagesOn()
+    {
+        using var run = Tournament().Start("--scene", "TournamentLeaderboard");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains("Canvas/Leaderboard/DropDownList/Name: June", shown);
+        Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
+        Assert.Contains(shown, l => l.EndsWith("PlayerPrefab(Clone)/Alias Details/Alias: anna"));
+        Assert.Contains(shown, l => l.EndsWith("PlayerTrophyPrefb(Clone)/TrophyBar/AwardDescription: winner"));
+        Assert.True(Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=0") && !Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=1"));
+        ScrollToEnd("Canvas/Leaderboard/Scroller");
+        run.Do("wait 1");
+        Assert.True(Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=1"));
+    }
+
+    [Fact]
+    public void TournamentFailingShowsTheErrorAlert()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "TournamentLeaderboard");
+        run.Do("wait 1");
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] ERROR: unable to get data"));
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void ChoosingATournamentReloadsTheBoardUnderTheOverlay()
+    {
+        using var run = Tournament().Start("--scene", "TournamentLeaderboard");
+        var shown = run.Do("wait 1", "tap Leaderboard ShowTournamentSelectionScreen", "wait 0.5", "show");
+        Assert.Contains(shown, l => l.EndsWith("ED_TournamentNameRow(Clone)/TournamentName: MAY"));
+        Object.FindObjectsOfType<ED_TournamentNameRow>().First(r => r.TournamentName.text == "MAY").Button.onClick.Invoke();
+        shown = run.Do("wait 1.5", "show");
+        Assert.Contains("Canvas/Leaderboard/DropDownList/Name: MAY", shown);
+        Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you did not compete in this tournament", shown);
+        Assert.Contains(shown, l => l.EndsWith("Alias: dora"));
+        Assert.DoesNotContain(shown, l => l.EndsWith("Alias: anna") || l.Contains("TournamentSelection"));
+        Assert.True(Asked(run, "/API/MonthlyTournaments/6 ?pageNumber=0"));
+    }
+
+    [Fact]
+    public void TopCountriesListsRankAndValueAndPagesOn()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardTopCountries.json",
+            "[{\"Rank\":1,\"Country\":\"Canada\",\"Count\":120,\"Type\":\"businesses\"},{\"Rank\":2,\"Country\":\"France\",\"Count\":80},{\"Rank\":3,\"Country\":\"Japan\",\"Count\":40}]")
+            .Start("--scene", "TopCountriesLeaderboard");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Flag/Rank: 1"));
+        Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Country: Canada"));
+        Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Value: 120"));
+        Assert.True(Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=0") && !Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=1"));
+        ScrollToEnd("Canvas/TopCountries/Scroller");
+        run.Do("wait 1");
+        Assert.True(Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=1"));
+    }
+
+    [Fact]
+    public void BackFromAPlayerRestoresTheBoardFromSavedData()
+    {
+        using var run = Tournament().Start("--scene", "TournamentLeaderboard");
+        run.Do("wait 1", "click PlayerPrefab(Clone)", "wait 1");
+        Assert.Equal(21, ED_GreedCityManager.SelectedPlayer.Id);
+        var shown = run.Do("back", "wait 1.5", "show");
+        Assert.Contains(shown, l => l.EndsWith("Alias: anna"));
+        Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/MonthlyTournaments/-1 "));
+    }
+}
