@@ -10,6 +10,9 @@ public class LeaderboardTests
     const string Names = "[{\"Id\":7,\"TournamentName\":\"June\",\"MyRank\":3,\"MyProfit\":1500},{\"Id\":6,\"TournamentName\":\"May\"}]";
     const string Players = "[{\"Rank\":1,\"UserId\":21,\"Alias\":\"anna\",\"TotalWorth\":9000},{\"Rank\":2,\"UserId\":22,\"Alias\":\"ben\",\"Trophy\":\"winner\"},{\"Rank\":3,\"UserId\":23,\"Alias\":\"carl\"}]";
 
+    // The game manager's statics outlive a Player run in this process; a new start of the game has no saved screen.
+    public LeaderboardTests() => ED_GreedCityManager.ScreenData = null;
+
     static PlayerRun Tournament() => new PlayerRun().Serve("API/MonthlyTournaments.json", Names).Serve("API/MonthlyTournaments/-1.json", Players)
         .Serve("API/MonthlyTournaments/6.json", "[{\"Rank\":1,\"UserId\":30,\"Alias\":\"dora\"}]").Pref(LoggedIn);
 
@@ -82,5 +85,21 @@ public class LeaderboardTests
         Assert.Contains(shown, l => l.EndsWith("Alias: anna"));
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/MonthlyTournaments/-1 "));
+    }
+
+    [Fact]
+    public void RecentlyAddedListsBusinessesOpensOneAndComesBackFromSavedData()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardBusiness/8.json",
+            "[{\"Rank\":1,\"Id\":31,\"Name\":\"Corner Cafe\"},{\"Rank\":2,\"Id\":32,\"Name\":\"Noodle Bar\"}]").Start("--scene", "LeaderboardsRecentlyAdded");
+        var shown = run.Do("wait 2", "show");
+        Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Panel/Panel/BusinessName: Corner Cafe"));
+        Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?pageNumber=0"));
+        run.Do("click itemPrefab(Clone)", "wait 1");
+        Assert.Equal(31, ED_GreedCityManager.SelectedBusiness.Id);
+        Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+        shown = run.Do("back", "wait 1.5", "show");
+        Assert.Contains(shown, l => l.EndsWith("BusinessName: Noodle Bar"));
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/8 ?pageNumber=0 "));
     }
 }
