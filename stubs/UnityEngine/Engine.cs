@@ -18,6 +18,8 @@ namespace StandIn
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
         public bool Active = true;
+        /// <summary>Events the scene wires to a public method of the script: "field.event" (or "Type.field.event") -> "Method".</summary>
+        public Dictionary<string, string> Listeners = new Dictionary<string, string>();
     }
 
     public static class Engine
@@ -474,15 +476,7 @@ namespace StandIn
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
         static void Build(SceneObject so, string scene, List<GameObject> made)
         {
-            Transform t = null;
-            foreach (var part in so.Path.Split('/'))
-            {
-                var next = t == null
-                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
-                    : t.m_Children.FirstOrDefault(c => c.name == part);
-                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
-                t = next;
-            }
+            var t = PathOf(so.Path, scene, made);
             if (!so.Active) t.gameObject.m_ActiveSelf = false;
             foreach (var typeName in so.Components)
             {
@@ -500,41 +494,66 @@ namespace StandIn
                     {
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
-                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene)); break; }
+                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene, made)); break; }
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
-                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene)
+                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
                             : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
+                foreach (var kv in so.Listeners) Listen(comp, so, kv.Key, kv.Value);
             }
         }
 
         /// <summary>A reference field set by the scene: a script name is a prefab holding that script; else the path of an
-        /// object of the scene listed before (the reference is to that object or its component of the field's type).</summary>
-        static object SceneRef(string value, Type ft, string scene)
+        /// object of the scene (the reference is to that object or its component of the field's type).</summary>
+        static object SceneRef(string value, Type ft, string scene, List<GameObject> made)
         {
             var type = FindType(value);
-            Transform t;
-            if (type != null) t = AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform;
-            else
-            {
-                var parts = value.Split('/');
-                t = AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == parts[0])?.transform;
-                foreach (var part in parts.Skip(1)) t = t?.m_Children.FirstOrDefault(c => c.name == part);
-                if (t == null) return null;
-            }
+            var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
+                : PathOf(value, scene, made);
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
         }
 
         /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
-        static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene)
+        static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene, List<GameObject> made)
         {
             var list = (IList)Activator.CreateInstance(ft);
-            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene));
+            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene, made));
             return list;
         }
+
+        /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
+        static Transform PathOf(string path, string scene, List<GameObject> made)
+        {
+            Transform t = null;
+            foreach (var part in path.Split('/'))
+            {
+                var next = t == null
+                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
+                    : t.m_Children.FirstOrDefault(c => c.name == part);
+                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
+                t = next;
+            }
+            return t;
+        }
+        /// <summary>A persistent listener of the scene file: the event at PATH from the script calls its public METHOD.</summary>
+        static void Listen(Component comp, SceneObject so, string path, string method)
+        {
+            var parts = path.Split('.').ToList();
+            if (so.Components.Contains(parts[0])) { if (parts[0] != comp.GetType().Name) return; parts.RemoveAt(0); }
+            object ev = comp;
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            foreach (var p in parts) ev = ev?.GetType().GetField(p, all)?.GetValue(ev) ?? ev?.GetType().GetProperty(p, all)?.GetValue(ev);
+            var add = ev?.GetType().GetMethod("AddListener");
+            var m = comp.GetType().GetMethod(method, Type.EmptyTypes);
+            if (add == null || m == null) { Debug.LogError("Scene listener " + path + " -> " + method + " not found"); return; }
+            var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), comp, m);
+            var pt = add.GetParameters()[0].ParameterType;
+            add.Invoke(ev, new object[] { pt.IsGenericType ? typeof(Engine).GetMethod(nameof(IgnoreArg), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(pt.GetGenericArguments()).Invoke(null, new object[] { call }) : call });
+        }
+        static UnityEngine.Events.UnityAction<T> IgnoreArg<T>(UnityEngine.Events.UnityAction call) => _ => call();
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
         public static GameObject Create(SceneObject so)
