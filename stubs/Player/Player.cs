@@ -26,6 +26,7 @@ namespace StandIn
             var options = new Dictionary<string, string>();
             for (int i = 0; i + 1 < args.Length; i += 2) options[args[i].TrimStart('-')] = args[i + 1];
             Engine.Reset();
+            FreshStatics();
             Debug.Logged += Log.Add;
             PlayerPrefs.DataFolder = options.TryGetValue("data", out var data) ? data : Path.Combine(Path.GetTempPath(), "game-player-data");
             LocationService.DeviceLocation = null;
@@ -46,6 +47,22 @@ namespace StandIn
             Engine.Create(new SceneObject { Path = "GreedCityManager", Components = new[] { "ED_GreedCityManager" } });
             SceneManager.LoadScene(options.TryGetValue("scene", out var scene) ? scene : "HomePage");
             Frame();
+        }
+
+        static Dictionary<FieldInfo, object> initialStatics;
+
+        /// <summary>A new start of the player: the game's static fields take the values they start with, as in a new
+        /// process (a new object where they start with one).</summary>
+        static void FreshStatics()
+        {
+            var fields = typeof(ED_Globals).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly);
+            if (initialStatics == null) { initialStatics = fields.ToDictionary(f => f, f => f.GetValue(null)); return; }
+            foreach (var (f, v) in initialStatics)
+                f.SetValue(null, v is Array a ? Array.CreateInstance(a.GetType().GetElementType(), a.Length)
+                    : v == null || v is string || v.GetType().IsValueType || v.GetType().GetConstructor(Type.EmptyTypes) == null ? v
+                    : Activator.CreateInstance(v.GetType()));
         }
 
         /// <summary>Points the game and the other stand-ins at this run's settings.</summary>
