@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using StbImageSharp;
 using StbImageWriteSharp;
@@ -272,6 +273,7 @@ namespace UnityEngine
         public string url { get; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
+        public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public WWW(string url)
         {
             this.url = url;
@@ -281,6 +283,7 @@ namespace UnityEngine
                 {
                     var resp = t.Result;
                     data = resp.Content.ReadAsByteArrayAsync().Result;
+                    foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
                 catch (Exception e) { error = e.GetBaseException().Message; }
