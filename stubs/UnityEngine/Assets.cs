@@ -23,6 +23,11 @@ namespace UnityEngine
         public FilterMode filterMode { get; set; }
     }
 
+    public static class ImageConversion
+    {
+        public static bool LoadImage(Texture2D tex, byte[] data) => tex.LoadImage(data);
+    }
+
     public class Texture2D : Texture
     {
         Color32[] pixels;
