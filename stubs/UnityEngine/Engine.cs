@@ -382,6 +382,7 @@ namespace StandIn
                 else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                 else if (owner == null && (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                else if (owner != null && ft.Assembly != typeof(Component).Assembly && Enclosing(owner, ft) is Component up) value = up; // a game script the owner sits in: its screen
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
@@ -404,6 +405,13 @@ namespace StandIn
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        static Component Enclosing(Component owner, Type type)
+        {
+            for (var t = owner.transform; t != null; t = t.m_Parent)
+                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
         }
 
         static void FillPlain(object value, Component owner, HashSet<Type> path)
@@ -498,6 +506,8 @@ namespace StandIn
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
+                        else if (typeof(Component).IsAssignableFrom(f.FieldType) && kv.Value is string at && at.StartsWith("@"))
+                            f.SetValue(target, SceneObjectAt(scene, at.Substring(1))?.GetComponent(f.FieldType)); // "@path": an object made earlier in this scene
                         else if (typeof(Component).IsAssignableFrom(f.FieldType) && target is Component owner && kv.Value is string tn && FindType(tn) is Type sub)
                             f.SetValue(target, FieldObject(f.Name, sub, owner)); // a script name: the field's object holds that script
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
@@ -505,6 +515,13 @@ namespace StandIn
                 }
                 Fill(comp, new HashSet<Type>());
             }
+        }
+
+        static GameObject SceneObjectAt(string scene, string path)
+        {
+            var parts = path.Split(new[] { '/' }, 2);
+            var root = AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == parts[0]);
+            return parts.Length == 1 ? root : root?.transform.Find(parts[1])?.gameObject;
         }
 
         /// <summary>The object a reference field names in the scene: a child of its owner, or an asset for a prefab field.</summary>
