@@ -168,8 +168,8 @@ public class ED_BusinessStockScreen : ED_ScreenOverlay {
         PurchasePanel.interactable = false;
         PurchaseStockV2 data = new PurchaseStockV2();
         data.BusinessId = businessId;
-        data.PurchaseCreditsQuote = maxStock;
-        data.PurchaseStockQuote = stockCost;
+        data.PurchaseCreditsQuote = stockCost;
+        data.PurchaseStockQuote = maxStock;
         data.AmountStockPurchasing = stockToPurchase;
         String SendingData = JsonConvert.SerializeObject(data);
         Header.text = Language.Get("PurchasingStock", "BUSINESS");

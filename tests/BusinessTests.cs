@@ -1,0 +1,186 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Issue "Business screens": the business page, stock, upgrade, cards, card view, history, customers, leaderboard, report.</summary>
+public class BusinessTests
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
+    const string Business = "{\"Owner\":{\"UserId\":11,\"Alias\":\"anna\",\"ImageURL\":\"IMG\",\"isOwner\":true,\"OwnedSince\":\"2024-03-05T10:00:00Z\"},"
+        + "\"BusinessName\":\"Corner Cafe\",\"CategoryId\":1,\"SubCategoryId\":2,\"BusinessType\":\"Cafe\",\"BusinessValueCredits\":52000,\"Level\":2,"
+        + "\"RemainingStock\":10,\"NumFollowers\":5,\"NumCheckIns\":230,\"CanUpgrade\":true,\"isFollowing\":false}";
+    const string Stock = "{\"StockCost\":20,\"StockQuantity\":50,\"RemainingStock\":#,\"PurchaseStockQuantity\":40,\"isOwner\":true}";
+    const string Upgrade = "{\"isOwner\":true,\"CurrentLevel\":2,\"CostCredits\":300,\"CostDiamonds\":2,\"isUpgrading\":#,\"MinutesPerDiamond\":30,\"UpgradeTime\":\"02:30:00\","
+        + "\"CurrentLevelDetails\":{\"BusinessValue\":1000,\"MaxStock\":50},\"NextLevelDetails\":{\"BusinessValue\":1500,\"RemainingTime\":\"1.02:00:00\",\"MaxStock\":75}}";
+
+    /// <summary>Starts on About with no screen data left from an earlier run.</summary>
+    static void Begin(PlayerRun run)
+    {
+        run.Pref(LoggedIn).Start("--scene", "About");
+        ED_GreedCityManager.ScreenData = null;
+    }
+
+    /// <summary>Starts on About, selects business 42 (and the local player), then opens SCENE.</summary>
+    static PlayerRun Open(PlayerRun run, string scene, int playerId = 3)
+    {
+        Begin(run);
+        ED_GreedCityManager.SelectedBusiness.Id = 42;
+        ED_GreedCityManager.Player.Id = playerId;
+        run.Do("scene " + scene, "wait 1.5");
+        return run;
+    }
+
+    static void TapRow(string name) =>
+        Object.FindObjectsOfType<ED_BusinessButtonRow>().First(r => r.ButtonName.text == name).Button.onClick.Invoke();
+
+    [Fact]
+    public void BusinessPageShowsDetailsLoadsOwnerPictureAndFollows()
+    {
+        using var run = new PlayerRun().Serve("PUT/API/FollowBusiness.json", "{\"isFollowing\":true,\"FollowingCount\":6}");
+        Begin(run);
+        File.WriteAllBytes(Path.Combine(run.Data, "anna.png"), new Texture2D(3, 2).EncodeToPNG());
+        run.Serve("API/Business.json", Business.Replace("IMG", run.Player.Server.Url + "anna.png"));
+        ED_GreedCityManager.SelectedBusiness.Id = 42;
+        var shown = run.Do("scene BusinessMain", "wait 1.5", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business/42 ?longitude="));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /anna.png") && r.EndsWith("200"));
+        foreach (var s in new[] { "BusinessName: Corner Cafe", "Alias: anna", "Value: 52000", "Value: 2", "10 items of stock remaining", "230 check-ins in total" })
+            Assert.Contains(shown, l => l.EndsWith(s));
+        shown = run.Do("click Info(Clone)/InfoButton", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/FollowBusiness/42 ") && r.Contains("Body=42"));
+        Assert.Contains(shown, l => l.EndsWith("Info(Clone)/ButtonName: Unfollow"));
+        Assert.Contains(shown, l => l.EndsWith("6 followers"));
+    }
+
+    [Fact]
+    public void StockOverlayBuysSendsTheQuoteAndBackLeavesThePage()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Stock.json", Stock.Replace("#", "10"))
+            .Serve("POST/API/Stock.json", "\"ok\"");
+        Open(run, "BusinessMain", 11);
+        TapRow("Stock");
+        var shown = run.Do("wait 1", "show");
+        File.WriteAllLines("/work/wt/i7/dump.txt", shown.Concat(run.Requests).Concat(run.Player.Log));
+        Assert.Contains(shown, l => l.EndsWith("Stock/RemainingStockItems: 10"));
+        run.Serve("API/Stock.json", Stock.Replace("#", "50"));
+        shown = run.Do("tap StockCanvas/Stock PurchaseStock", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /API/Stock/") && r.Contains("\"PurchaseCreditsQuote\":20,\"PurchaseStockQuote\":50,\"AmountStockPurchasing\":40"));
+        Assert.Contains(shown, l => l.EndsWith("Stock/RemainingStockItems: 50"));
+        shown = run.Do("back", "wait 1", "show");
+        Assert.DoesNotContain(shown, l => l.StartsWith("StockCanvas"));
+        Assert.Contains(shown, l => l.EndsWith("BusinessName: Corner Cafe"));
+        Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Business/42")));
+    }
+
+    [Fact]
+    public void UpgradeOverlayUpgradesThenQuickUpgradeRefusalShowsTheAnswer()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Upgrade.json", Upgrade.Replace("#", "false"))
+            .Serve("PUT/API/Upgrade.json", "\"ok\"");
+        Open(run, "BusinessMain", 11);
+        TapRow("Level");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/Header: UPGRADE TO LEVEL 3"));
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/NextMaxStock: 75 items"));
+        run.Serve("API/Upgrade.json", Upgrade.Replace("#", "true"));
+        shown = run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Upgrade/") && r.Contains("\"QuotedCostCredits\":300"));
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/Header: UPGRADING"));
+        run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed", "wait 1");
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Quick/") && r.Contains("\"QuotedCostDiamonds\":5") && r.EndsWith("404"));
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Not Found"));
+    }
+
+    [Fact]
+    public void CardsShowSlotsListAvailableCardsAndPlayOne()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
+            .Serve("API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"BusinessCards\":{\"RewardCard\":{\"CardId\":7,\"PlayerCardId\":31,\"Name\":\"Happy Hour\",\"Rank\":3,\"CardImage\":\"x.png\"}}}")
+            .Serve("API/CardsMyAvailable.json", "{\"CardDetails\":[{\"CardId\":9,\"Name\":\"Price War\",\"Rank\":2,\"HoursInPlay\":24}]}")
+            .Serve("POST/API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"PopMessage\":\"Card played\",\"BusinessCards\":{\"AttackCard\":{\"CardId\":9,\"PlayerCardId\":32,\"Name\":\"Price War\",\"CardImage\":\"x.png\"}}}");
+        var shown = Open(run, "BusinessMain").Do("show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsBusiness/42 "));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsMyAvailable/1 ?businessId=42"));
+        Assert.Contains(shown, l => l.EndsWith("RewardCard/Stars: <Star3>"));
+        Assert.Contains(shown, l => l.EndsWith("PlayCardPanel/Description: you have <b>1 card</b> available to attack this business"));
+        Assert.Contains(shown, l => l.EndsWith("CardName: Price War"));
+        shown = run.Do("tap Canvas/Business SelectCard", "click PlayCardButtonPrefab(Clone)", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /API/CardsBusiness/") && r.Contains("{\"BusinessId\":42,\"CardId\":9}"));
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Price War: Card played"));
+        Assert.Contains(shown, l => l.EndsWith("MainHeader: PRICE WAR"));
+    }
+
+    [Fact]
+    public void ViewCardShowsTheCardOrAPickedRewardCard()
+    {
+        const string card = "{\"CardId\":7,\"Name\":\"Happy Hour\",\"CardTypeId\":3,\"Rank\":3,\"HoursInPlay\":50,\"CardImage\":\"x.png\",\"CardItems\":[{\"Prefix\":\"customers get\",\"BoldValue\":\"+2\",\"Suffix\":\"credits\"}]}";
+        using var run = new PlayerRun().Serve("API/Cards.json", card).Serve("API/CardPickRandom.json", card.Replace("Happy Hour", "Lucky Draw"));
+        Begin(run);
+        ED_GreedCityManager.SelectedCardId = 7;
+        var shown = run.Do("scene ViewCard", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Cards/7 ?isCard=1"));
+        Assert.Contains(shown, l => l.EndsWith("ViewCard/Header: HAPPY HOUR"));
+        Assert.Contains(shown, l => l.EndsWith("ViewCard/TimeInPlayFor: <size=60><b>2</b></size> days"));
+        ED_GreedCityManager.Params["CardClaimId"] = "5";
+        ED_GreedCityManager.Params["CardTypeId"] = "3";
+        shown = run.Do("scene ViewCard", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardPickRandom/5 ?typeId=3"));
+        Assert.Contains(shown, l => l.EndsWith("ViewCard/Header: LUCKY DRAW"));
+    }
+
+    [Fact]
+    public void HistoryListsEventsAndPagesOn()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
+            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"Description\":\"bought it\",\"Credits\":5000,\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]");
+        Open(run, "BusinessMain").Do("tap Canvas/Business HistoryTabSelected", "wait 0.5");
+        run.Serve("API/BusinessHistory.json", "[]");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=0"));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1"));
+        Assert.Contains(shown, l => l.EndsWith("/Who: anna"));
+        Assert.Contains(shown, l => l.EndsWith("/Status: purchased"));
+        var count = run.Requests.Count(r => r.Contains("BusinessHistory"));
+        run.Do("wait 0.5");
+        Assert.Equal(count, run.Requests.Count(r => r.Contains("BusinessHistory")));
+    }
+
+    [Fact]
+    public void CustomersListsPlayersAndATapOpensOne()
+    {
+        using var run = new PlayerRun().Serve("API/BusinessCustomers.json", "[{\"UserId\":12,\"Alias\":\"ben\",\"OrderByDate\":\"2024-05-01T09:00:00Z\"}]");
+        var shown = Open(run, "Customers").Do("show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessCustomers/42 ?pageNumber=0&typeId=1"));
+        Assert.Contains(shown, l => l.EndsWith("Player Details/Alias: ben"));
+        run.Do("click itemPrefab(Clone)", "wait 1");
+        Assert.Equal(12, ED_GreedCityManager.SelectedPlayer.Id);
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'PlayerProfile'"));
+    }
+
+    [Fact]
+    public void BusinessLeaderboardListsAndOpensABusiness()
+    {
+        using var run = new PlayerRun().Serve("API/LeaderboardBusiness.json", "[{\"Rank\":1,\"Id\":101,\"Name\":\"City Gym\",\"Value\":48000,\"ValueType\":\"credits\"}]");
+        Begin(run);
+        ED_GreedCityManager.Params["LeaderboardType"] = "6";
+        var shown = run.Do("scene BusinessLeaderboard", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/6 ?pageNumber=0"));
+        Assert.Contains(shown, l => l.EndsWith("Header: TOP BUSINESSES"));
+        Assert.Contains(shown, l => l.EndsWith("Panel/Panel/BusinessName: City Gym"));
+        Assert.Contains(shown, l => l.EndsWith("Panel/PlayerProfile/Rank: 1"));
+        Assert.Contains(shown, l => l.EndsWith("Panel/Panel/Value: 48000"));
+        run.Do("click itemPrefab(Clone)", "wait 1.5");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business/101 "));
+    }
+
+    [Fact]
+    public void ReportSendsTheReasonAndShowsTheAnswer()
+    {
+        using var run = new PlayerRun().Serve("PUT/API/ReportBusiness.json", "\"ok\"");
+        Open(run, "ReportBusiness").Do("tap Canvas/ReportBusiness ReportAsClosed", "wait 1");
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/ReportBusiness ") && r.Contains("Body={\"BusinessId\":42,\"ReportTypeId\":3}"));
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] SUCCESS: Details have been submitted"));
+    }
+}
