@@ -207,9 +207,9 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							attackCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to attack this business", attackOwnerDetails.CardDetails.Count, attackOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							attackCardPanelDetails.ButtonName = "SELECT CARD";
 
-							// The attack branch does not call ReloadScroller, unlike the defence
-							// and reward branches.
 							CardDetails (results, 1);
+
+							SelectCardList.ReloadScroller ();
 
 						} else {
 

@@ -62,7 +62,6 @@ public class BusinessTests
         Open(run, "BusinessMain", 11);
         TapRow("Stock");
         var shown = run.Do("wait 1", "show");
-        File.WriteAllLines("/work/wt/i7/dump.txt", shown.Concat(run.Requests).Concat(run.Player.Log));
         Assert.Contains(shown, l => l.EndsWith("Stock/RemainingStockItems: 10"));
         run.Serve("API/Stock.json", Stock.Replace("#", "50"));
         shown = run.Do("tap StockCanvas/Stock PurchaseStock", "wait 1", "show");
@@ -97,9 +96,9 @@ public class BusinessTests
     public void CardsShowSlotsListAvailableCardsAndPlayOne()
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
-            .Serve("API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"BusinessCards\":{\"RewardCard\":{\"CardId\":7,\"PlayerCardId\":31,\"Name\":\"Happy Hour\",\"Rank\":3,\"CardImage\":\"x.png\"}}}")
+            .Serve("API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"BusinessCards\":{\"RewardCard\":{\"CardId\":7,\"PlayerCardId\":31,\"Name\":\"Happy Hour\",\"Rank\":3,\"CardImage\":\"http://localhost:1/x.png\"}}}")
             .Serve("API/CardsMyAvailable.json", "{\"CardDetails\":[{\"CardId\":9,\"Name\":\"Price War\",\"Rank\":2,\"HoursInPlay\":24}]}")
-            .Serve("POST/API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"PopMessage\":\"Card played\",\"BusinessCards\":{\"AttackCard\":{\"CardId\":9,\"PlayerCardId\":32,\"Name\":\"Price War\",\"CardImage\":\"x.png\"}}}");
+            .Serve("POST/API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"PopMessage\":\"Card played\",\"BusinessCards\":{\"AttackCard\":{\"CardId\":9,\"PlayerCardId\":32,\"Name\":\"Price War\",\"CardImage\":\"http://localhost:1/x.png\"}}}");
         var shown = Open(run, "BusinessMain").Do("show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsBusiness/42 "));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsMyAvailable/1 ?businessId=42"));
@@ -115,7 +114,7 @@ public class BusinessTests
     [Fact]
     public void ViewCardShowsTheCardOrAPickedRewardCard()
     {
-        const string card = "{\"CardId\":7,\"Name\":\"Happy Hour\",\"CardTypeId\":3,\"Rank\":3,\"HoursInPlay\":50,\"CardImage\":\"x.png\",\"CardItems\":[{\"Prefix\":\"customers get\",\"BoldValue\":\"+2\",\"Suffix\":\"credits\"}]}";
+        const string card = "{\"CardId\":7,\"Name\":\"Happy Hour\",\"CardTypeId\":3,\"Rank\":3,\"HoursInPlay\":50,\"CardImage\":\"http://localhost:1/x.png\",\"CardItems\":[{\"Prefix\":\"customers get\",\"BoldValue\":\"+2\",\"Suffix\":\"credits\"}]}";
         using var run = new PlayerRun().Serve("API/Cards.json", card).Serve("API/CardPickRandom.json", card.Replace("Happy Hour", "Lucky Draw"));
         Begin(run);
         ED_GreedCityManager.SelectedCardId = 7;
@@ -140,8 +139,8 @@ public class BusinessTests
         var shown = run.Do("wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=0"));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1"));
-        Assert.Contains(shown, l => l.EndsWith("/Who: anna"));
-        Assert.Contains(shown, l => l.EndsWith("/Status: purchased"));
+        var row = (ED_HistoryRowItem)Object.FindObjectOfType<ED_BusinessHistoryScreen>().HistoryScroller.List[0];
+        Assert.Equal(("anna", "Purchased", "bought it"), (row.Alias, row.Status, row.Message));
         var count = run.Requests.Count(r => r.Contains("BusinessHistory"));
         run.Do("wait 0.5");
         Assert.Equal(count, run.Requests.Count(r => r.Contains("BusinessHistory")));
