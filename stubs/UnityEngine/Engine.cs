@@ -17,6 +17,9 @@ namespace StandIn
         public string Path;
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
+        public bool Active = true;
+        /// <summary>Events the scene wires to a public method of the script: "field.event" (or "Type.field.event") -> "Method".</summary>
+        public Dictionary<string, string> Listeners = new Dictionary<string, string>();
     }
 
     public static class Engine
@@ -481,15 +484,8 @@ namespace StandIn
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
         static void Build(SceneObject so, string scene, List<GameObject> made)
         {
-            Transform t = null;
-            foreach (var part in so.Path.Split('/'))
-            {
-                var next = t == null
-                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
-                    : t.m_Children.FirstOrDefault(c => c.name == part);
-                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
-                t = next;
-            }
+            var t = PathOf(so.Path, scene, made);
+            if (!so.Active) t.gameObject.m_ActiveSelf = false;
             foreach (var typeName in so.Components)
             {
                 var type = FindType(typeName);
@@ -506,32 +502,56 @@ namespace StandIn
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
-                        else if (typeof(Component).IsAssignableFrom(f.FieldType) && kv.Value is string at && at.StartsWith("@"))
-                            f.SetValue(target, SceneObjectAt(scene, at.Substring(1))?.GetComponent(f.FieldType)); // "@path": an object made earlier in this scene
-                        else if (typeof(Component).IsAssignableFrom(f.FieldType) && target is Component owner && kv.Value is string tn && FindType(tn) is Type sub)
-                            f.SetValue(target, FieldObject(f.Name, sub, owner)); // a script name: the field's object holds that script
-                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
+                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
+                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
+                            : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
+                foreach (var kv in so.Listeners) Listen(comp, so, kv.Key, kv.Value);
             }
         }
 
-        static GameObject SceneObjectAt(string scene, string path)
+        /// <summary>A reference field set by the scene: a script name is a prefab holding that script; else the path of an
+        /// object of the scene (the reference is to that object or its component of the field's type).</summary>
+        static object SceneRef(string value, Type ft, string scene, List<GameObject> made)
         {
-            var parts = path.Split(new[] { '/' }, 2);
-            var root = AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == parts[0]);
-            return parts.Length == 1 ? root : root?.transform.Find(parts[1])?.gameObject;
+            var type = FindType(value);
+            var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
+                : PathOf(value, scene, made);
+            return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
         }
 
-        /// <summary>The object a reference field names in the scene: a child of its owner, or an asset for a prefab field.</summary>
-        static Component FieldObject(string name, Type type, Component owner)
+        /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
+        static Transform PathOf(string path, string scene, List<GameObject> made)
         {
-            var go = new GameObject(name) { m_FromScene = true };
-            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) { go.m_IsAsset = true; go.m_Scene = null; }
-            else go.transform.SetParent(owner.transform, false);
-            return AddComponent(go, type, true, new HashSet<Type>());
+            Transform t = null;
+            foreach (var part in path.Split('/'))
+            {
+                var next = t == null
+                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
+                    : t.m_Children.FirstOrDefault(c => c.name == part);
+                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
+                t = next;
+            }
+            return t;
         }
+        /// <summary>A persistent listener of the scene file: the event at PATH from the script calls its public METHOD.</summary>
+        static void Listen(Component comp, SceneObject so, string path, string method)
+        {
+            var parts = path.Split('.').ToList();
+            if (so.Components.Contains(parts[0])) { if (parts[0] != comp.GetType().Name) return; parts.RemoveAt(0); }
+            object ev = comp;
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            foreach (var p in parts) ev = ev?.GetType().GetField(p, all)?.GetValue(ev) ?? ev?.GetType().GetProperty(p, all)?.GetValue(ev);
+            var add = ev?.GetType().GetMethod("AddListener");
+            var m = comp.GetType().GetMethod(method, Type.EmptyTypes);
+            if (add == null || m == null) { Debug.LogError("Scene listener " + path + " -> " + method + " not found"); return; }
+            var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), comp, m);
+            var pt = add.GetParameters()[0].ParameterType;
+            add.Invoke(ev, new object[] { pt.IsGenericType ? typeof(Engine).GetMethod(nameof(IgnoreArg), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(pt.GetGenericArguments()).Invoke(null, new object[] { call }) : call });
+        }
+        static UnityEngine.Events.UnityAction<T> IgnoreArg<T>(UnityEngine.Events.UnityAction call) => _ => call();
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
         public static GameObject Create(SceneObject so)
