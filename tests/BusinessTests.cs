@@ -48,9 +48,9 @@ public class BusinessTests
         Assert.Contains(run.Requests, r => r.StartsWith("GET /anna.png") && r.EndsWith("200"));
         foreach (var s in new[] { "BusinessName: Corner Cafe", "Alias: anna", "Value: 52000", "Value: 2", "10 items of stock remaining", "230 check-ins in total" })
             Assert.Contains(shown, l => l.EndsWith(s));
-        shown = run.Do("click Info(Clone)/InfoButton", "wait 1", "show");
+        shown = run.Do("click ED_StatsRow(Clone)/InfoButton", "wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/FollowBusiness/42 ") && r.Contains("Body=42"));
-        Assert.Contains(shown, l => l.EndsWith("Info(Clone)/ButtonName: Unfollow"));
+        Assert.Contains(shown, l => l.EndsWith("ED_StatsRow(Clone)/ButtonName: Unfollow"));
         Assert.Contains(shown, l => l.EndsWith("6 followers"));
     }
 
