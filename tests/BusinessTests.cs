@@ -67,7 +67,7 @@ public class BusinessTests
         shown = run.Do("tap StockCanvas/Stock PurchaseStock", "wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("POST /API/Stock/") && r.Contains("\"PurchaseCreditsQuote\":20,\"PurchaseStockQuote\":50,\"AmountStockPurchasing\":40"));
         Assert.Contains(shown, l => l.EndsWith("Stock/RemainingStockItems: 50"));
-        shown = run.Do("back", "wait 1", "show");
+        shown = run.Do("tap StockCanvas/Stock OnBackPressed", "wait 1", "show");
         Assert.DoesNotContain(shown, l => l.StartsWith("StockCanvas"));
         Assert.Contains(shown, l => l.EndsWith("BusinessName: Corner Cafe"));
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Business/42")));
