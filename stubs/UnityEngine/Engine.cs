@@ -394,6 +394,7 @@ namespace StandIn
                 else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                 else if (owner == null && (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                else if (owner != null && ft.Assembly != typeof(Component).Assembly && Enclosing(owner, ft) is Component up) value = up; // a game script the owner sits in: its screen
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
@@ -416,6 +417,13 @@ namespace StandIn
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        static Component Enclosing(Component owner, Type type)
+        {
+            for (var t = owner.transform; t != null; t = t.m_Parent)
+                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
         }
 
         static void FillPlain(object value, Component owner, HashSet<Type> path)
