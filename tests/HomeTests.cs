@@ -1,0 +1,184 @@
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Xunit;
+
+/// <summary>Issue "Home screen, the menus and the back stack".</summary>
+public class HomeTests
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1,\"UserId\":5,\"Credits\":100";
+    const string Home = "{\"Alias\":\"boss\",\"Credits\":1500,\"Diamonds\":1,\"TournamentRank\":2,\"TournamentName\":\"City cup\",\"isRegistered\":true,"
+        + "\"Notificatinos\":4,\"DeckCards\":[{\"Id\":11,\"Description\":\"Pick a card\"}],"
+        + "\"TournamentCard\":[{\"Header\":\"LOCAL\",\"TypeId\":2,\"Players\":[{\"UserId\":8,\"Alias\":\"leader\",\"Credits\":900,\"Rank\":1}]}],"
+        + "\"Cards\":[{\"Id\":7,\"TypeId\":3,\"Header\":\"FREE DIAMONDS\",\"IconName\":\"DiamondHiRes\",\"Diamonds\":5,\"Credits\":100,\"Priority\":1}],"
+        + "\"MissionCompleteTiles\":[" + Mission + "," + Daily + "]}";
+    const string Mission = "{\"Id\":21,\"TypeId\":1,\"Mission\":\"Check in 3 times\",\"Priority\":2}";
+    const string Daily = "{\"Id\":22,\"TypeId\":2,\"Mission\":\"Daily reward\",\"Priority\":3}";
+
+    static PlayerRun Home_(string prefs = LoggedIn + "}") => Fresh().Serve("API/MainHome.json", Home).Pref(prefs);
+
+    /// <summary>The manager's statics outlive a Player in this process: start them as a new program would.</summary>
+    static PlayerRun Fresh()
+    {
+        ED_GreedCityManager.ScreenData = null;
+        ED_GreedCityManager.RefreshHomeScreen = false;
+        ED_GreedCityManager.BookmarkScreen = null;
+        return new PlayerRun();
+    }
+    static bool Clean(PlayerRun run) => !run.Player.Log.Any(l => l.StartsWith("Exception"));
+
+    [Fact]
+    public void SignedOutAsksForTheWelcomeScreen()
+    {
+        using var run = Home_("{\"isLoggedIn\":0}").Start();
+        run.Do("wait 0.5");
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'WelcomeScreen' couldn't be loaded"));
+        Assert.DoesNotContain(run.Requests, r => r.Contains("/API/MainHome/"));
+        Assert.True(Clean(run));
+    }
+
+    [Fact]
+    public void HomeShowsTheAnswerAndOneCardPerItem()
+    {
+        using var run = Home_().Start();
+        Assert.Contains(run.Do(), l => l == "Canvas/Home/Credits: 100");   // the cached total, before the answer
+        var shown = run.Do("wait 2.6");
+        foreach (var line in new[] { "Alias: boss", "Credits: 1500", "Diamonds: 1 diamond", "Rank: 2", "RankOrdinal: nd", "TournamentName: City cup", "Notifications/Text: 4" })
+            Assert.Contains("Canvas/Home/" + line, shown);
+        Assert.Contains(shown, l => l.StartsWith("Canvas/Home/Days: "));
+        Assert.Contains(shown, l => l.EndsWith("HomeDeckCardPrefab(Clone)/Description: Pick a card"));
+        Assert.Contains(shown, l => l.EndsWith("HomeTournamentCardPrefab(Clone)/Players0/Alias: leader"));
+        Assert.Contains(shown, l => l.EndsWith("HomeCardPrefab(Clone)/Header: FREE DIAMONDS"));
+        Assert.Equal(2, shown.Count(l => l.EndsWith("MissionCompletePrefab(Clone): [ ]")));
+        Assert.Equal(5, shown.Count(l => l.StartsWith("Canvas/Home/ToggleGroup/")));
+        Assert.DoesNotContain(shown, l => l.Contains("SignupTile"));
+        Assert.True(Clean(run));
+    }
+
+    [Fact]
+    public void GuestGetsTheSignUpTile()
+    {
+        using var run = Fresh().Serve("API/MainHome.json", "{\"Alias\":\"guest\",\"isRegistered\":false}").Pref(LoggedIn + "}").Start();
+        Assert.Contains(run.Do("wait 1"), l => l == "Canvas/Home/ScrollerContainer/SignupTile(Clone): [x]");
+    }
+
+    [Fact]
+    public void ServerDownKeepsTheCachedValues()
+    {
+        using var run = Fresh().Pref(LoggedIn + ",\"Alias\":\"cached\",\"Diamonds\":3}").Start("--server", "http://127.0.0.1:1/");
+        var shown = run.Do("wait 1");
+        Assert.Contains("Canvas/Home/Alias: cached", shown);
+        Assert.Contains("Canvas/Home/Credits: 100", shown);
+        Assert.Contains("Canvas/Home/Diamonds: 3 diamonds", shown);
+        Assert.True(Clean(run));
+    }
+
+    [Fact]
+    public void UnauthorizedAsksForCreateAlias()
+    {
+        var tcp = new TcpListener(IPAddress.Loopback, 0);
+        tcp.Start();
+        var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
+        tcp.Stop();
+        using var listener = new HttpListener();
+        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Start();
+        _ = Task.Run(async () => { try { while (true) { var c = await listener.GetContextAsync(); c.Response.StatusCode = 401; c.Response.Close(); } } catch (HttpListenerException) { } catch (System.ObjectDisposedException) { } });
+        using var run = Fresh().Pref(LoggedIn + "}").Start("--server", $"http://127.0.0.1:{port}/");
+        run.Do("wait 1");
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'CreateAlias' couldn't be loaded"));
+    }
+
+    [Fact]
+    public void ClaimsUpdateTotalsRemoveTilesAndTellTheServer()
+    {
+        using var run = Home_().Start();
+        run.Do("wait 2.6");
+        var shown = run.Do("tap HomeCardPrefab(Clone) OnClick", "wait 2.6");
+        Assert.Contains("Canvas/Home/Credits: 1600", shown);
+        Assert.Contains("Canvas/Home/Diamonds: 6 diamonds", shown);
+        Assert.DoesNotContain(shown, l => l.Contains("HomeCardPrefab(Clone)"));
+        Assert.Equal(4, shown.Count(l => l.StartsWith("Canvas/Home/ToggleGroup/")));
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Profile/") && r.Contains("Body={\"Id\":7,\"TypeId\":3}"));
+
+        run.Serve("API/MainHome.json", Home.Replace(Mission + ",", ""));   // the server drops the claimed mission
+        Assert.DoesNotContain(run.Do("tap MissionCompletePrefab(Clone) OnClick"), l => l.Contains("Check in 3 times"));
+        Assert.DoesNotContain(run.Do("wait 1"), l => l.Contains("Check in 3 times"));
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Mission/") && r.Contains("Body={\"MissionRewardId\":21}"));
+        Assert.DoesNotContain(run.Do("tap MissionCompletePrefab(Clone) OnClick"), l => l.Contains("Daily reward"));
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/DailyReward/") && r.Contains("Body={\"MissionRewardId\":22}"));
+        Assert.True(Clean(run));
+    }
+
+    [Fact]
+    public void ChangedLanguageIsSentOnce()
+    {
+        using var run = Home_(LoggedIn + ",\"CurrentLanguage\":\"FR\"}").Start();
+        run.Do("wait 0.5", "focus", "wait 0.5");
+        Assert.Single(run.Requests, r => r.StartsWith("PUT /API/Language/") && r.Contains("Body={\"LanugageCode\":\"EN\"}"));
+        Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/MainHome/")));
+    }
+
+    [Fact]
+    public void NewVersionGoesToWhatsNewOnce()
+    {
+        using var run = Home_(LoggedIn + ",\"RateUsCount\":2,\"LastVersion\":60}").Start();
+        run.Do("wait 0.5");
+        Assert.Equal(ScreenName.WhatsNew, ED_GreedCityManager.CurrentScreen);
+        Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
+        Assert.DoesNotContain(run.Requests, r => r.Contains("/API/MainHome/"));
+        Assert.Contains("Canvas/Home/Alias: boss", run.Do("scene HomePage", "wait 1"));
+    }
+
+    [Fact]
+    public void MainMenuLoadsTheScreensInTheTable()
+    {
+        using var run = Home_().Serve("API/Rules.json", "\"Rule one\"").Start();
+        Assert.Contains(run.Do("wait 0.5", "tap MainMenuBar GoToRules", "wait 0.5"), l => l.EndsWith("Rules: Rule one"));
+        run.Do("tap MainMenuBar GoToAbout", "wait 0.5");
+        Assert.Equal("About", StandIn.Engine.ActiveScene);
+        Assert.Contains("Canvas/Home/Alias: boss", run.Do("tap MainMenuBar GoToHome", "wait 0.5"));
+        run.Do("tap MainMenuBar GoToSettings", "wait 0.5");
+        Assert.Equal(ScreenName.Settings, ED_GreedCityManager.CurrentScreen);
+        Assert.Empty(ED_GreedCityManager.ScreenStack);   // the menu bar does not push
+    }
+
+    [Fact]
+    public void BackPopsTheScreenAndRestoresItsData()
+    {
+        using var run = Home_().Serve("API/Rules.json", "\"Rule one\"").Start();
+        run.Do("wait 0.5");
+        ED_GreedCityManager.AddScreenSetting("Sort", "2");
+        Assert.Contains(run.Do("tap Canvas/Home GoToRulesScreen", "wait 0.5"), l => l.EndsWith("Rules: Rule one"));
+        Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
+        Assert.Null(ED_GreedCityManager.GetScreenSettings("Sort"));
+        Assert.Contains("Canvas/Home/Alias: boss", run.Do("back", "wait 0.5"));
+        Assert.Equal("2", ED_GreedCityManager.GetScreenSettings("Sort"));
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/MainHome/"));   // shown again from the saved answer
+    }
+
+    [Fact]
+    public void BackWithAnEmptyStackGoesHome()
+    {
+        using var run = Home_().Start("--scene", "Rules");
+        Assert.Contains("Canvas/Home/Alias: boss", run.Do("wait 0.3", "back", "wait 1"));
+    }
+
+    [Fact]
+    public void ReturnToBookmarkedScreenDropsWhatCameAfter()
+    {
+        using var run = Home_().Start("--scene", "Rules");
+        run.Do("wait 0.3");
+        var bookmark = new ScreenStack { Screen = ScreenName.About, Data = "saved" };
+        bookmark.SelectedPlayer.Id = 9;
+        ED_GreedCityManager.ScreenStack.AddRange(new[] { new ScreenStack { Screen = ScreenName.Home }, bookmark, new ScreenStack { Screen = ScreenName.GameRules } });
+        ED_GreedCityManager.BookmarkScreen = bookmark;
+        ED_GreedCityManager.ReturnToBookmarkedScreen();
+        run.Do("wait 0.3");
+        Assert.Equal("About", StandIn.Engine.ActiveScene);
+        Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
+        Assert.Equal("saved", ED_GreedCityManager.ScreenData);
+        Assert.Equal(9, ED_GreedCityManager.SelectedPlayer.Id);
+    }
+}
