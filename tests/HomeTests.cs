@@ -16,16 +16,8 @@ public class HomeTests
     const string Mission = "{\"Id\":21,\"TypeId\":1,\"Mission\":\"Check in 3 times\",\"Priority\":2}";
     const string Daily = "{\"Id\":22,\"TypeId\":2,\"Mission\":\"Daily reward\",\"Priority\":3}";
 
-    static PlayerRun Home_(string prefs = LoggedIn + "}") => Fresh().Serve("API/MainHome.json", Home).Pref(prefs);
+    static PlayerRun Home_(string prefs = LoggedIn + "}") => new PlayerRun().Serve("API/MainHome.json", Home).Pref(prefs);
 
-    /// <summary>The manager's statics outlive a Player in this process: start them as a new program would.</summary>
-    static PlayerRun Fresh()
-    {
-        ED_GreedCityManager.ScreenData = null;
-        ED_GreedCityManager.RefreshHomeScreen = false;
-        ED_GreedCityManager.BookmarkScreen = null;
-        return new PlayerRun();
-    }
     static bool Clean(PlayerRun run) => !run.Player.Log.Any(l => l.StartsWith("Exception"));
 
     [Fact]
@@ -43,7 +35,7 @@ public class HomeTests
     {
         using var run = Home_().Start();
         Assert.Contains(run.Do(), l => l == "Canvas/Home/Credits: 100");   // the cached total, before the answer
-        var shown = run.Do("wait 2.6");
+        var shown = run.Do("wait 3");
         foreach (var line in new[] { "Alias: boss", "Credits: 1500", "Diamonds: 1 diamond", "Rank: 2", "RankOrdinal: nd", "TournamentName: City cup", "Notifications/Text: 4" })
             Assert.Contains("Canvas/Home/" + line, shown);
         Assert.Contains(shown, l => l.StartsWith("Canvas/Home/Days: "));
@@ -59,14 +51,14 @@ public class HomeTests
     [Fact]
     public void GuestGetsTheSignUpTile()
     {
-        using var run = Fresh().Serve("API/MainHome.json", "{\"Alias\":\"guest\",\"isRegistered\":false}").Pref(LoggedIn + "}").Start();
+        using var run = new PlayerRun().Serve("API/MainHome.json", "{\"Alias\":\"guest\",\"isRegistered\":false}").Pref(LoggedIn + "}").Start();
         Assert.Contains(run.Do("wait 1"), l => l == "Canvas/Home/ScrollerContainer/SignupTile(Clone): [x]");
     }
 
     [Fact]
     public void ServerDownKeepsTheCachedValues()
     {
-        using var run = Fresh().Pref(LoggedIn + ",\"Alias\":\"cached\",\"Diamonds\":3}").Start("--server", "http://127.0.0.1:1/");
+        using var run = new PlayerRun().Pref(LoggedIn + ",\"Alias\":\"cached\",\"Diamonds\":3}").Start("--server", "http://127.0.0.1:1/");
         var shown = run.Do("wait 1");
         Assert.Contains("Canvas/Home/Alias: cached", shown);
         Assert.Contains("Canvas/Home/Credits: 100", shown);
@@ -85,7 +77,7 @@ public class HomeTests
         listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         listener.Start();
         _ = Task.Run(async () => { try { while (true) { var c = await listener.GetContextAsync(); c.Response.StatusCode = 401; c.Response.Close(); } } catch (HttpListenerException) { } catch (System.ObjectDisposedException) { } });
-        using var run = Fresh().Pref(LoggedIn + "}").Start("--server", $"http://127.0.0.1:{port}/");
+        using var run = new PlayerRun().Pref(LoggedIn + "}").Start("--server", $"http://127.0.0.1:{port}/");
         run.Do("wait 1");
         Assert.Contains(run.Player.Log, l => l.Contains("Scene 'CreateAlias' couldn't be loaded"));
     }
@@ -94,7 +86,7 @@ public class HomeTests
     public void ClaimsUpdateTotalsRemoveTilesAndTellTheServer()
     {
         using var run = Home_().Start();
-        run.Do("wait 2.6");
+        run.Do("wait 3.5");   // a claim adds to the totals shown: let them reach the answer first
         var shown = run.Do("tap HomeCardPrefab(Clone) OnClick", "wait 2.6");
         Assert.Contains("Canvas/Home/Credits: 1600", shown);
         Assert.Contains("Canvas/Home/Diamonds: 6 diamonds", shown);

@@ -52,6 +52,10 @@ namespace StandIn
         static void Settings(string url, Dictionary<string, string> options)
         {
             ED_Globals.GreedURL = url;
+            // The manager's navigation statics outlive a Player in one process: a new start begins without them.
+            ED_GreedCityManager.ScreenData = null;
+            ED_GreedCityManager.BookmarkScreen = null;
+            ED_GreedCityManager.RefreshHomeScreen = false;
             var facebook = options.TryGetValue("facebook", out var fb) ? fb.Split(',') : new string[2];
             FacebookAccount.StandInUserId = facebook[0];
             FacebookAccount.StandInEmail = facebook.Length > 1 ? facebook[1] : null;
@@ -100,6 +104,13 @@ namespace StandIn
                         break;
                     }
                 case "toggle": { var t = Find(rest)?.GetComponent<Toggle>(); if (t != null) t.isOn = !t.isOn; break; }
+                case "scroll": // scroll PATH POSITION: the ScrollRect's vertical position, 1 the top, 0 the bottom
+                    {
+                        var parts = rest.Split(' ');
+                        var s = Find(parts[0])?.GetComponent<ScrollRect>();
+                        if (s != null) s.verticalNormalizedPosition = float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    }
                 case "back": Input.PressKey(KeyCode.Escape); break;
                 case "focus": Engine.ApplicationFocus(true); break;
                 case "answer": Device.NextAnswer = rest; break;

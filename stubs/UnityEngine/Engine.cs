@@ -17,8 +17,9 @@ namespace StandIn
         public string Path;
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
-        /// <summary>False: the object starts inactive (e.g. a holder of templates that the code instantiates).</summary>
         public bool Active = true;
+        /// <summary>Events the scene wires to a public method of the script: "field.event" (or "Type.field.event") -> "Method".</summary>
+        public Dictionary<string, string> Listeners = new Dictionary<string, string>();
     }
 
     public static class Engine
@@ -484,15 +485,7 @@ namespace StandIn
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
         static void Build(SceneObject so, string scene, List<GameObject> made)
         {
-            Transform t = null;
-            foreach (var part in so.Path.Split('/'))
-            {
-                var next = t == null
-                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
-                    : t.m_Children.FirstOrDefault(c => c.name == part);
-                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
-                t = next;
-            }
+            var t = PathOf(so.Path, scene, made);
             if (!so.Active) t.gameObject.m_ActiveSelf = false;
             foreach (var typeName in so.Components)
             {
@@ -510,25 +503,56 @@ namespace StandIn
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
-                        else f.SetValue(target, SceneValue(f.FieldType, kv.Value, scene));
+                        else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
+                            : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
+                            : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
+                foreach (var kv in so.Listeners) Listen(comp, so, kv.Key, kv.Value);
             }
         }
 
-        /// <summary>A number, string or enum the scene sets; for an object or component field, the path of an object of the
-        /// scene built before this one.</summary>
-        static object SceneValue(Type type, object value, string scene)
+        /// <summary>A reference field set by the scene: a script name is a prefab holding that script; else the path of an
+        /// object of the scene (the reference is to that object or its component of the field's type).</summary>
+        static object SceneRef(string value, Type ft, string scene, List<GameObject> made)
         {
-            if (type.IsEnum) return Enum.ToObject(type, Convert.ToInt32(value));
-            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Convert.ChangeType(value, type);
-            Transform t = null;
-            foreach (var part in ((string)value).Split('/'))
-                if ((t = t == null ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
-                                   : t.m_Children.FirstOrDefault(c => c.name == part)) == null) return null;
-            return type == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(type) ? t : (object)t.GetComponent(type);
+            var type = FindType(value);
+            var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
+                : PathOf(value, scene, made);
+            return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
         }
+
+        /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
+        static Transform PathOf(string path, string scene, List<GameObject> made)
+        {
+            Transform t = null;
+            foreach (var part in path.Split('/'))
+            {
+                var next = t == null
+                    ? AllObjects().FirstOrDefault(g => g.transform.parent == null && g.m_Scene == scene && g.name == part)?.transform
+                    : t.m_Children.FirstOrDefault(c => c.name == part);
+                if (next == null) { next = new GameObject(part) { m_FromScene = true }.transform; next.SetParent(t, false); next.gameObject.m_Scene = scene; made.Add(next.gameObject); }
+                t = next;
+            }
+            return t;
+        }
+        /// <summary>A persistent listener of the scene file: the event at PATH from the script calls its public METHOD.</summary>
+        static void Listen(Component comp, SceneObject so, string path, string method)
+        {
+            var parts = path.Split('.').ToList();
+            if (so.Components.Contains(parts[0])) { if (parts[0] != comp.GetType().Name) return; parts.RemoveAt(0); }
+            object ev = comp;
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            foreach (var p in parts) ev = ev?.GetType().GetField(p, all)?.GetValue(ev) ?? ev?.GetType().GetProperty(p, all)?.GetValue(ev);
+            var add = ev?.GetType().GetMethod("AddListener");
+            var m = comp.GetType().GetMethod(method, Type.EmptyTypes);
+            if (add == null || m == null) { Debug.LogError("Scene listener " + path + " -> " + method + " not found"); return; }
+            var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), comp, m);
+            var pt = add.GetParameters()[0].ParameterType;
+            add.Invoke(ev, new object[] { pt.IsGenericType ? typeof(Engine).GetMethod(nameof(IgnoreArg), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(pt.GetGenericArguments()).Invoke(null, new object[] { call }) : call });
+        }
+        static UnityEngine.Events.UnityAction<T> IgnoreArg<T>(UnityEngine.Events.UnityAction call) => _ => call();
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
         public static GameObject Create(SceneObject so)
