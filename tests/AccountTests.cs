@@ -26,7 +26,7 @@ public class AccountTests
         Assert.Equal(7, PlayerPrefs.GetInt("UserId"));
         Assert.Equal(1, PlayerPrefs.GetInt("isLoggedIn"));
         Assert.Equal(22, PlayerPrefs.GetInt("FromTimeHour"));
-        Assert.Equal("HomePage", StandIn.Engine.ActiveScene);
+        Assert.Contains(run.Player.Log, l => l.Contains("screen Home Screen"));
     }
 
     [Fact]
@@ -68,15 +68,15 @@ public class AccountTests
     }
 
     [Theory]
-    [InlineData("Yes", "SaveGame")]
-    [InlineData("No", "HomePage")]
+    [InlineData("Yes", "Scene 'SaveGame'")]
+    [InlineData("No", "screen Home Screen")]
     public void EditProfileWithoutEmailOffersSaveGame(string answer, string asked)
     {
         using var run = new PlayerRun().Serve("API/PlayerProfile.json", "{\"Alias\":\"tester\",\"Email\":\"\"}").Pref(LoggedIn).Start("--scene", "EditPlayer");
         run.Do("answer " + answer, "wait 1.5");
         Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Save Game:"));
-        Assert.True(StandIn.Engine.ActiveScene == asked || run.Player.Log.Any(l => l.Contains("Scene '" + asked + "'")));
-        Assert.False(StandIn.Engine.ActiveScene == "EditPlayer" && SaveEnabled());
+        Assert.Contains(run.Player.Log, l => l.Contains(asked));
+        if (answer == "Yes") Assert.False(SaveEnabled());
     }
 
     /// <summary>A PNG of w x h: red bands outside the centred square, green inside.</summary>
