@@ -69,10 +69,6 @@ namespace StandIn
         static void Settings(string url, Dictionary<string, string> options)
         {
             ED_Globals.GreedURL = url;
-            // The manager's navigation statics outlive a Player in one process: a new start begins without them.
-            ED_GreedCityManager.ScreenData = null;
-            ED_GreedCityManager.BookmarkScreen = null;
-            ED_GreedCityManager.RefreshHomeScreen = false;
             var facebook = options.TryGetValue("facebook", out var fb) ? fb.Split(',') : new string[2];
             FacebookAccount.StandInUserId = facebook[0];
             FacebookAccount.StandInEmail = facebook.Length > 1 ? facebook[1] : null;
