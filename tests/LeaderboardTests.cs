@@ -86,4 +86,20 @@ public class LeaderboardTests
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/MonthlyTournaments/-1 "));
     }
+
+    [Fact]
+    public void RecentlyAddedListsBusinessesOpensOneAndComesBackFromSavedData()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardBusiness/8.json",
+            "[{\"Rank\":1,\"Id\":31,\"Name\":\"Corner Cafe\"},{\"Rank\":2,\"Id\":32,\"Name\":\"Noodle Bar\"}]").Start("--scene", "LeaderboardsRecentlyAdded");
+        var shown = run.Do("wait 2", "show");
+        Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Panel/Panel/BusinessName: Corner Cafe"));
+        Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?pageNumber=0"));
+        run.Do("click itemPrefab(Clone)", "wait 1");
+        Assert.Equal(31, ED_GreedCityManager.SelectedBusiness.Id);
+        Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+        shown = run.Do("back", "wait 1.5", "show");
+        Assert.Contains(shown, l => l.EndsWith("BusinessName: Noodle Bar"));
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/8 ?pageNumber=0 "));
+    }
 }
