@@ -102,4 +102,21 @@ public class LeaderboardTests
         Assert.Contains(shown, l => l.EndsWith("BusinessName: Noodle Bar"));
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/8 ?pageNumber=0 "));
     }
+
+    [Fact]
+    public void LeaderboardsHomeListsLocalBoardsAsksStatesAndOpensABoardWithTheCountry()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardLocal.json",
+            "{\"Countries\":[{\"CountryId\":1,\"Name\":\"Canada\"},{\"CountryId\":2,\"Name\":\"France\"}],\"CountrySelectedId\":1,\"States\":[{\"StateId\":0,\"Name\":\"National\"}],\"StateSelectedId\":0}")
+            .Serve("API/LeaderboardLocal/2.json", "[{\"StateId\":0,\"Name\":\"National\"},{\"StateId\":9,\"Name\":\"Brittany\"}]").Start("--scene", "LeaderboardsMainScreen");
+        var shown = run.Do("wait 1", "tap Canvas/Leaderboards LoadLocalLeaderboards", "wait 1", "show");
+        Assert.Contains("Canvas/Leaderboards/CountryDropdownText: Canada", shown);
+        run.Do("tap Canvas/Leaderboards DropDownCountryClicked");
+        Object.FindObjectsOfType<ED_DropDownListButton>().Single(b => b.Model.Name == "France").GetComponent<Button>().onClick.Invoke();
+        run.Do("wait 1");
+        Assert.True(Asked(run, "/API/LeaderboardLocal/2"));
+        run.Do("tap Canvas/Leaderboards GoToLocal 8", "wait 1");
+        Assert.Equal("2", ED_GreedCityManager.Params["CountryId"]);
+        Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0"));
+    }
 }
