@@ -496,6 +496,7 @@ namespace StandIn
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
                             : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
+                            : kv.Value is Newtonsoft.Json.Linq.JArray items ? SceneList(items, f.FieldType, scene, made)
                             : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
@@ -512,6 +513,18 @@ namespace StandIn
             var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
                 : PathOf(value, scene, made);
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
+        }
+
+        /// <summary>A list or array field set by the scene: the paths of the objects it holds.</summary>
+        static object SceneList(Newtonsoft.Json.Linq.JArray items, Type ft, string scene, List<GameObject> made)
+        {
+            var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
+            foreach (var item in items) list.Add(SceneRef((string)item, et, scene, made));
+            if (!ft.IsArray) return list;
+            var array = Array.CreateInstance(et, list.Count);
+            list.CopyTo(array, 0);
+            return array;
         }
 
         /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
