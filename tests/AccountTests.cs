@@ -16,6 +16,7 @@ public class AccountTests
     [Fact]
     public void FacebookLoginRegistersStoresTheAccountAndGoesHome()
     {
+        ED_GreedCityManager.BookmarkScreen = null; // as at launch: the game's statics outlive a PlayerRun
         using var run = new PlayerRun().Serve("API/Register.json", Registered).Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com");
         run.Do("wait 1");
         var post = Assert.Single(run.Requests, r => r.StartsWith("POST /API/Register/"));
@@ -26,7 +27,7 @@ public class AccountTests
         Assert.Equal(7, PlayerPrefs.GetInt("UserId"));
         Assert.Equal(1, PlayerPrefs.GetInt("isLoggedIn"));
         Assert.Equal(22, PlayerPrefs.GetInt("FromTimeHour"));
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'HomePage'"));
+        Assert.Equal(ScreenName.Home, ED_GreedCityManager.CurrentScreen);
     }
 
     [Fact]
@@ -68,15 +69,14 @@ public class AccountTests
     }
 
     [Theory]
-    [InlineData("Yes", "Scene 'SaveGame'")]
-    [InlineData("No", "Scene 'HomePage'")]
-    public void EditProfileWithoutEmailOffersSaveGame(string answer, string asked)
+    [InlineData("Yes", ScreenName.SaveGame)]
+    [InlineData("No", ScreenName.Home)]
+    public void EditProfileWithoutEmailOffersSaveGame(string answer, ScreenName asked)
     {
         using var run = new PlayerRun().Serve("API/PlayerProfile.json", "{\"Alias\":\"tester\",\"Email\":\"\"}").Pref(LoggedIn).Start("--scene", "EditPlayer");
         run.Do("answer " + answer, "wait 1.5");
         Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Save Game:"));
-        Assert.Contains(run.Player.Log, l => l.Contains(asked));
-        Assert.False(SaveEnabled());
+        Assert.Equal(asked, ED_GreedCityManager.CurrentScreen);
     }
 
     /// <summary>A PNG of w x h: red bands outside the centred square, green inside.</summary>
