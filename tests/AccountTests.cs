@@ -16,7 +16,6 @@ public class AccountTests
     [Fact]
     public void FacebookLoginRegistersStoresTheAccountAndGoesHome()
     {
-        ED_GreedCityManager.BookmarkScreen = null; // as at launch: the game's statics outlive a PlayerRun
         using var run = new PlayerRun().Serve("API/Register.json", Registered).Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com");
         run.Do("wait 1");
         var post = Assert.Single(run.Requests, r => r.StartsWith("POST /API/Register/"));

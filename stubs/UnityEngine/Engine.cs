@@ -377,14 +377,24 @@ namespace StandIn
             path = new HashSet<Type>(path) { target.GetType() };
             foreach (var f in InstanceFields(target.GetType()))
             {
+                if (owner != null && IsSerialized(f) && f.GetValue(target) is Array slots && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()))
+                    for (int i = 0; i < slots.Length; i++)  // an array the code sized: the scene fills each slot with a child
+                        if (slots.GetValue(i) == null && !path.Contains(f.FieldType.GetElementType()))
+                        {
+                            var slot = new GameObject(f.Name + i) { m_FromScene = true };
+                            slot.transform.SetParent(owner.transform, false);
+                            slots.SetValue(AddComponent(slot, f.FieldType.GetElementType(), true, path), i);
+                        }
                 if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.GetValue(target) != null) continue;
                 var ft = f.FieldType;
+                var label = f.Name.TrimStart('<').Split('>')[0];  // an auto-property's backing field: the property's name
                 object value = null;
                 bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 if (ft == typeof(string)) value = "";
                 else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                 else if (owner == null && (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                else if (owner != null && ft.Assembly != typeof(Component).Assembly && Enclosing(owner, ft) is Component up) value = up; // a game script the owner sits in: its screen
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
@@ -393,12 +403,12 @@ namespace StandIn
                     else go.transform.SetParent(owner.transform, false);
                     value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path);
                 }
-                else if (ft == typeof(Sprite)) value = new Sprite { name = f.Name };
-                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = f.Name };
+                else if (ft == typeof(Sprite)) value = new Sprite { name = label };
+                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = label };
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     value = Activator.CreateInstance(ft);
-                    ((Object)value).name = f.Name;
+                    ((Object)value).name = label;
                 }
                 else if (!ft.IsValueType && !ft.IsAbstract && ft.IsSerializable && !path.Contains(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
@@ -407,6 +417,13 @@ namespace StandIn
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        static Component Enclosing(Component owner, Type type)
+        {
+            for (var t = owner.transform; t != null; t = t.m_Parent)
+                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
         }
 
         static void FillPlain(object value, Component owner, HashSet<Type> path)
@@ -482,7 +499,8 @@ namespace StandIn
             {
                 var type = FindType(typeName);
                 if (type == null) { Debug.LogError("The referenced script (" + typeName + ") on this Behaviour is missing!"); continue; }
-                var comp = AddComponent(t.gameObject, type, false);
+                // A script already made for a field of another (the deserializer stand-in) gets this entry's fields.
+                var comp = t.gameObject.m_Components.FirstOrDefault(c => c.GetType() == type) ?? AddComponent(t.gameObject, type, false);
                 foreach (var kv in so.Fields)
                 {
                     // "field", "Type.field" or a path into a nested object: "Type.field.inner".
@@ -493,10 +511,10 @@ namespace StandIn
                     {
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
+                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene, made)); break; }
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
                             : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
-                            : kv.Value is Newtonsoft.Json.Linq.JArray items ? SceneList(items, f.FieldType, scene, made)
                             : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
@@ -515,16 +533,12 @@ namespace StandIn
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
         }
 
-        /// <summary>A list or array field set by the scene: the paths of the objects it holds.</summary>
-        static object SceneList(Newtonsoft.Json.Linq.JArray items, Type ft, string scene, List<GameObject> made)
+        /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
+        static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene, List<GameObject> made)
         {
-            var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
-            foreach (var item in items) list.Add(SceneRef((string)item, et, scene, made));
-            if (!ft.IsArray) return list;
-            var array = Array.CreateInstance(et, list.Count);
-            list.CopyTo(array, 0);
-            return array;
+            var list = (IList)Activator.CreateInstance(ft);
+            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene, made));
+            return list;
         }
 
         /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
@@ -594,6 +608,7 @@ namespace StandIn
             }
             RunCoroutines(false);
             foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "LateUpdate");
+            foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "OnGUI");
             RunCoroutines(true);
             foreach (var d in toDestroy.Where(d => d.time <= Time.time).ToList()) { toDestroy.Remove(d); DestroyNow(d.obj); }
             Input.EndFrame();
