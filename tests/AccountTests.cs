@@ -113,4 +113,72 @@ public class AccountTests
         Assert.Contains(run.Player.Log, l => l == "[image] picking cancelled");
         Assert.DoesNotContain(run.Requests, r => r.Contains("UploadPhoto"));
     }
+
+    static float Alpha(string path) => Player.Find(path).GetComponent<Text>().color.a;
+
+    [Fact]
+    public void SettingsSoundSwitchesFlagVolumeAndPreference()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Settings");
+        run.Do("wait 0.3", "click SoundButton", "wait 0.6", "tap SoundPanel DisableSFX");
+        Assert.Equal((false, 0f, 0), (ED_GreedCityManager.isSFXEnabled, AudioListener.volume, PlayerPrefs.GetInt("isSFXEnabled", 1)));
+        Assert.Equal(0.35f, Alpha("SoundPanel/sfxON"));
+        run.Do("tap SoundPanel EnableSFX");
+        Assert.Equal((true, 1f, 1), (ED_GreedCityManager.isSFXEnabled, AudioListener.volume, PlayerPrefs.GetInt("isSFXEnabled", 1)));
+    }
+
+    [Fact]
+    public void SettingsUnitsReadTheServerAndSaveTheChoice()
+    {
+        using var run = new PlayerRun().Serve("API/Settings.json", "{\"isMetricSystem\":true}").Serve("PUT/API/Settings.json", "{}").Pref(LoggedIn).Start("--scene", "Settings");
+        run.Do("wait 0.3", "click RegionalButton", "wait 1");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Settings/"));
+        Assert.Equal((true, 1f, 0.35f), (ED_GreedCityManager.isMetricEnabled, Alpha("Kilometers"), Alpha("Miles")));
+        run.Do("tap RegionalPanel SetMiles", "wait 0.5");
+        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Settings/") && r.Contains("{\"isMetricSystem\":false}"));
+        Assert.Equal((false, 0), (ED_GreedCityManager.isMetricEnabled, PlayerPrefs.GetInt("isMetricEnable", 1)));
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("[alert]"));
+    }
+
+    [Fact]
+    public void SettingsUnitsUseTheChoiceStoredBySignIn()
+    {
+        using var run = new PlayerRun().Serve("API/Register.json", Registered).Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com");
+        run.Do("wait 1", "scene Settings", "wait 0.3", "click RegionalButton", "wait 0.5");
+        Assert.True(ED_GreedCityManager.isMetricEnabled);
+        Assert.Equal(1f, Alpha("Kilometers"));
+    }
+
+    [Fact]
+    public void SettingsNotificationsAndFullscreenAreStored()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Settings");
+        run.Do("wait 0.3", "click NotificationsButton", "wait 0.6");
+        foreach (var m in new[] { "CheckinNotificationsON", "CheckinSoundON", "CheckinVibrateON", "UpgradeNotificationON", "UpgradeSoundON", "UpgradeVibrateON" })
+            run.Do($"tap NotificationsPanel {m} {m.Contains("Vibrate")}");
+        Assert.Equal(new[] { 0, 0, 1, 0, 0, 1 }, new[] { "CheckinEnabled", "CheckinSound", "CheckinVibrate", "UpgradeEnabled", "UpgradeSound", "UpgradeVibrate" }
+            .Select(k => PlayerPrefs.GetInt("Notification" + k, -1)));
+        Assert.Null(Player.Find("CheckinPanel"));
+        run.Do("back", "wait 0.6", "click FullscreenButton", "wait 0.6", "tap FullscreenPanel EnableFullscreen");
+        Assert.Equal((true, 1), (Screen.fullScreen, PlayerPrefs.GetInt("isFullscreenEnabled")));
+        run.Do("tap FullscreenPanel DisableFullscreen");
+        Assert.Equal((false, 0), (Screen.fullScreen, PlayerPrefs.GetInt("isFullscreenEnabled")));
+    }
+
+    [Fact]
+    public void DebugScreenButtons()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Settings");
+        var shown = run.Do("wait 0.3", "click NotificationsButton", "wait 0.6", "scene DebugScene", "wait 0.3", "tap DebugScene ScheduleNotification", "tap DebugScene ClearNotifications",
+            "tap DebugScene RateApp", "tap DebugScene Popup", "wait 0.3", "show");
+        Assert.Contains("Canvas/DebugScene/debug: button clicked", shown);
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[notifications] scheduled") && l.EndsWith("(sound checkins.mp3)"));
+        Assert.Contains("[notifications] cleared", run.Player.Log);
+        Assert.Contains("[device] review requested", run.Player.Log);
+        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] WHAT!!: This is the message"));
+        run.Do("tap DebugScene GoToAchievementScreen", "wait 1");
+        Assert.Equal(ScreenName.Achievement, ED_GreedCityManager.CurrentScreen);
+        run.Do("scene DebugScene", "wait 0.3", "tap DebugScene SignOut", "wait 1");
+        Assert.Equal((ScreenName.WelcomeScreen, 0), (ED_GreedCityManager.CurrentScreen, PlayerPrefs.GetInt("isLoggedIn")));
+    }
 }
