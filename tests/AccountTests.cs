@@ -30,6 +30,15 @@ public class AccountTests
     }
 
     [Fact]
+    public void FacebookLoginReturnsToTheBookmarkedScreen()
+    {
+        using var run = new PlayerRun().Serve("API/PlayerProfile.json", "{\"Alias\":\"tester\",\"Email\":\"\"}").Serve("API/Register.json", Registered)
+            .Pref(LoggedIn.Replace("guid-1", "6f1c2a3e-0000-4000-8000-000000000001")).Start("--scene", "EditPlayer", "--facebook", "1234,me@example.com");
+        run.Do("answer Yes", "wait 1.5", "scene FacebookLogin", "wait 1.5");
+        Assert.Equal(2, run.Player.Log.Count(l => l == "[analytics] screen Player (EditPlayer)"));
+    }
+
+    [Fact]
     public void FacebookLoginCancelledShowsStatus()
     {
         using var run = new PlayerRun().Start("--scene", "FacebookLogin");
