@@ -1,0 +1,161 @@
+using frame8.Logic.Misc.Other.Extensions;
+using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
+using frame8.ScrollRectItemsAdapter.MultiplePrefabsExample;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Scroller over business search results: as ED_SearchScroller, with typeId 1 and rows that open the
+/// business. A result's Id is the business id, kept in the model's UserId.
+/// </summary>
+public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusinessViewHolder>
+{
+    [HideInInspector]
+    public ED_SearchScreen Screen;
+
+    [HideInInspector]
+    public string SearchField;
+
+    bool _Fetching = true;
+    int _pageNumber;
+    PlayerSearchResult allBusinesses = new PlayerSearchResult();
+
+    public void Load()
+    {
+        if (!string.IsNullOrEmpty(ED_GreedCityManager.ScreenData))
+            GetFromFile();
+        else
+            GetFromServer();
+    }
+
+    public void RefreshLeaderboard()
+    {
+        _Fetching = false;
+        allBusinesses = new PlayerSearchResult();
+        _pageNumber = 0;
+        _Params.Data = new List<ED_SearchItemModel>();
+        _Params.totalCapacity = 10000;
+        ResetItems(0, true);
+        Screen.Status.text = "";
+        Screen.Status.enabled = false;
+        Screen.ShowNoResults(false);
+        Load();
+    }
+
+    void GetFromFile()
+    {
+        _Fetching = true;
+        var screenInfo = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
+        LoadData(screenInfo.SerializedData);
+        _pageNumber = screenInfo.PageNumber;
+        SetVirtualAbstractNormalizedScrollPosition(screenInfo.NormalizedScrollPosition);
+        Screen.EndLoading();
+    }
+
+    void GetFromServer()
+    {
+        _Fetching = true;
+        Screen.MainMenuBar.StartLoading();
+        var request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Search/?search=" + SearchField + "&typeId=" + 1 + "&pageNumber=" + _pageNumber), BestHTTP.HTTPMethods.Get, (req, response) =>
+        {
+            Screen.EndLoading();
+            if (response == null || !response.IsSuccess)
+            {
+                ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                return;
+            }
+            LoadData(response.DataAsText);
+        });
+        ED_Helper.HttpInfoAuthorized(request);
+    }
+
+    void LoadData(string dataAsText)
+    {
+        var temp = JsonConvert.DeserializeObject<PlayerSearchResult>(dataAsText);
+        if (_pageNumber == 0)
+            allBusinesses = temp;
+        else
+            allBusinesses.SearchResults.AddRange(temp.SearchResults);
+
+        Screen.Status.text = string.Format("{0} {1} found", temp.TotalResults, temp.TotalResults == 1 ? "business" : "businesses");
+        Screen.Status.enabled = true;
+
+        if (allBusinesses.SearchResults.Count == 0)
+            Screen.ShowNoResults(true);
+
+        if (temp.SearchResults.Count == 0)
+        {
+            _Params.totalCapacity = _Params.Data.Count;
+            return;
+        }
+        int start = _Params.Data.Count;
+        foreach (var r in temp.SearchResults)
+            _Params.Data.Add(new ED_SearchItemModel { UserId = r.Id, Name = r.Alias, ImageURL = r.Image, Location = r.Location });
+        InsertItems(start, temp.SearchResults.Count);
+        _pageNumber += 1;
+        _Fetching = false;
+    }
+
+    protected override void Update()
+    {
+        base.Update();
+        if (_Fetching)
+            return;
+
+        int last = _VisibleItemsCount > 0 ? _VisibleItems[_VisibleItemsCount - 1].ItemIndex : -1;
+        if (_Params.Data.Count - (last + 1) < _Params.preFetchedItemsCount && Mathf.Min(_Params.Data.Count + _Params.preFetchedItemsCount, _Params.totalCapacity) > _Params.Data.Count)
+            GetFromServer();
+    }
+
+    protected override ED_SearchBusinessViewHolder CreateViewsHolder(int itemIndex)
+    {
+        var instance = new ED_SearchBusinessViewHolder();
+        instance.Init(_Params.itemPrefab, itemIndex);
+        return instance;
+    }
+
+    protected override void UpdateViewsHolder(ED_SearchBusinessViewHolder newOrRecycled)
+    {
+        newOrRecycled.UpdateFromModel(_Params.Data[newOrRecycled.ItemIndex]);
+    }
+
+    internal void SaveData()
+    {
+        ED_SaveScreenInfo saveInfo = new ED_SaveScreenInfo();
+        saveInfo.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
+        saveInfo.PageNumber = _pageNumber;
+        saveInfo.SerializedData = JsonConvert.SerializeObject(allBusinesses);
+        Screen.ScreenData.Data = JsonConvert.SerializeObject(saveInfo);
+    }
+}
+
+/// <summary>
+/// The views of a business search result: name, location, picture and the button that opens it.
+/// </summary>
+public class ED_SearchBusinessViewHolder : BaseItemViewsHolder
+{
+    Text Name;
+    Text Location;
+    RemoteImageBehaviour RemoteImage;
+    ED_SearchBusinessButton Button;
+
+    public override void CollectViews()
+    {
+        base.CollectViews();
+        root.GetComponentAtPath("Alias Details/Alias", out Name);
+        root.GetComponentAtPath("Alias Details/Message", out Location);
+        root.GetComponentAtPath("Profile Pic/Profile/Image", out RemoteImage);
+        root.GetComponentAtPath("", out Button);
+    }
+
+    public void UpdateFromModel(ED_SearchItemModel model)
+    {
+        Name.text = model.Name;
+        Location.text = model.Location;
+        Button.BusinessId = model.UserId;
+        RemoteImage.Load(model.ImageURL);
+    }
+}
