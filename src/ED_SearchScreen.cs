@@ -67,6 +67,7 @@ public class ED_SearchScreen : ED_ScreenV2
 			if(actionType == "Business")
 			{
 				SearchDropDown_ItemClicked1(2, "Business");
+				Input.text = ED_GreedCityManager.GetScreenSettings("SearchName");
 				BusinessScroller.gameObject.SetActive(true);
 				BusinessScroller.SearchField = Search.text;
 				BusinessScroller.Load();
