@@ -93,6 +93,7 @@ public class ED_HomeFriends : ED_LongListScreen
                     // Converted to local time and shown as day, full month name, comma, year.
                     item.Message = string.Format("friends since {0}", models[i].FollowDateTime.ToLocalTime().ToString("d MMMM, yyyy"));
                     item.Screen = this;
+                    item.Prefab = RowPrefab;
 
                     if (item.ProfileURL != null)
                     {

@@ -95,7 +95,7 @@ private ED_ScrollCellView temp = null;
         sizeCalculator = sizeG.transform;
         sizeCalculator.localPosition = new Vector3(-10000,0,0);
         sizeCalculator.gameObject.AddComponent<VerticalLayoutGroup>();
-        VerticalLayoutGroup verticalLG = sizeCalculator.gameObject.GetComponent<VerticalLayoutGroup>();
+        verticalLG = sizeCalculator.gameObject.GetComponent<VerticalLayoutGroup>();
         verticalLG.childForceExpandHeight = true;
         verticalLG.childForceExpandWidth = true;
         verticalLG.padding = Padding;
