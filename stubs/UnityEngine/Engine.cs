@@ -394,6 +394,7 @@ namespace StandIn
                 else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                 else if (owner == null && (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                else if (owner != null && ft.Assembly != typeof(Component).Assembly && Enclosing(owner, ft) is Component up) value = up; // a game script the owner sits in: its screen
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
@@ -416,6 +417,13 @@ namespace StandIn
                 }
                 if (value != null) f.SetValue(target, value);
             }
+        }
+
+        static Component Enclosing(Component owner, Type type)
+        {
+            for (var t = owner.transform; t != null; t = t.m_Parent)
+                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
         }
 
         static void FillPlain(object value, Component owner, HashSet<Type> path)
@@ -491,7 +499,8 @@ namespace StandIn
             {
                 var type = FindType(typeName);
                 if (type == null) { Debug.LogError("The referenced script (" + typeName + ") on this Behaviour is missing!"); continue; }
-                var comp = AddComponent(t.gameObject, type, false);
+                // A script already made for a field of another (the deserializer stand-in) gets this entry's fields.
+                var comp = t.gameObject.m_Components.FirstOrDefault(c => c.GetType() == type) ?? AddComponent(t.gameObject, type, false);
                 foreach (var kv in so.Fields)
                 {
                     // "field", "Type.field" or a path into a nested object: "Type.field.inner".
@@ -502,6 +511,7 @@ namespace StandIn
                     {
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
+                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene, made)); break; }
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
                             : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
@@ -521,6 +531,14 @@ namespace StandIn
             var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
                 : PathOf(value, scene, made);
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
+        }
+
+        /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
+        static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene, List<GameObject> made)
+        {
+            var list = (IList)Activator.CreateInstance(ft);
+            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene, made));
+            return list;
         }
 
         /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
