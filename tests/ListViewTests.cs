@@ -89,7 +89,7 @@ public class ListViewTests
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10, typeId: 9));
         run.Do("wait 1", "click Item(Clone)", "wait 1");
         Assert.Equal(1, ED_GreedCityManager.SelectedPlayer.Id);
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'ChatScreen' couldn't be loaded"));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Chat/ ?userId=1&pageNumber=0"));
     }
 
     [Fact]

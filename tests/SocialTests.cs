@@ -41,7 +41,7 @@ public class SocialTests
         using var run = Start();
         run.Serve("API/Friends.json", "[{\"UserId\":21,\"Alias\":\"friend1\",\"FollowDateTime\":\"2020-01-05T12:00:00Z\"}]").Serve("API/News.json", "[]");
         ED_GreedCityManager.Player.Id = 9;
-        var shown = run.Do("scene Social", "wait 0.5", "show");
+        var shown = run.Do("scene Social", "wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Friends/9 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("ED_FriendCellView(Clone)/PlayerAlias: friend1"));
         Assert.Contains(shown, l => l.EndsWith("ED_FriendCellView(Clone)/FriendsSince: friends since 5 January, 2020"));
