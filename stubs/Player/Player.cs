@@ -44,6 +44,9 @@ namespace StandIn
             Settings(url, options);
             LoadSceneTable();
             Engine.Create(new SceneObject { Path = "GreedCityManager", Components = new[] { "ED_GreedCityManager" } });
+            // The screen parameters an earlier screen would have handed on: --params Key=Value,Key=Value
+            if (options.TryGetValue("params", out var ps))
+                foreach (var kv in ps.Split(',')) { var p = kv.Split('=', 2); ED_GreedCityManager.Params[p[0]] = p.Length > 1 ? p[1] : ""; }
             SceneManager.LoadScene(options.TryGetValue("scene", out var scene) ? scene : "HomePage");
             Frame();
         }

@@ -374,7 +374,12 @@ namespace StandIn
             path = new HashSet<Type>(path) { target.GetType() };
             foreach (var f in InstanceFields(target.GetType()))
             {
-                if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.GetValue(target) != null) continue;
+                if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true)) continue;
+                var current = f.GetValue(target);
+                // A game's plain class that the scene table already set some fields of gets the rest filled.
+                if (current != null && owner != null && current.GetType().IsSerializable && current.GetType().Assembly != typeof(Engine).Assembly
+                    && !current.GetType().IsValueType && !(current is IEnumerable) && !(current is Object)) FillPlain(current, owner, path);
+                if (current != null) continue;
                 var ft = f.FieldType;
                 object value = null;
                 bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
@@ -382,13 +387,17 @@ namespace StandIn
                 else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                 else if (owner == null && (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
+                else if (!prefab && Enclosing(owner, ft) is Component up) value = up;
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
-                    if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
-                    var go = new GameObject(f.Name) { m_FromScene = true };
+                    // A child named after the field that the scene table made is the one the field holds.
+                    var go = prefab ? null : owner.transform.m_Children.FirstOrDefault(c => c.name == f.Name)?.gameObject;
+                    var held = go?.m_Components.FirstOrDefault(c => !c.m_Destroyed && ft.IsInstanceOfType(c));
+                    if (held == null && ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
+                    if (go == null) go = new GameObject(f.Name) { m_FromScene = true };
                     if (prefab) { go.m_IsAsset = true; go.m_Scene = null; }
                     else go.transform.SetParent(owner.transform, false);
-                    value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path);
+                    value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)(held ?? AddComponent(go, ft, true, path));
                 }
                 else if (ft == typeof(Sprite)) value = new Sprite { name = f.Name };
                 else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = f.Name };
@@ -406,6 +415,16 @@ namespace StandIn
             }
         }
 
+        /// <summary>A game script that the owner's object or an enclosing one holds: the scene points a row's or panel's
+        /// reference to its screen, panel or list there.</summary>
+        static Component Enclosing(Component owner, Type ft)
+        {
+            if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.Assembly == typeof(Engine).Assembly) return null;
+            for (var t = owner.transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && ft.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
         static void FillPlain(object value, Component owner, HashSet<Type> path)
         {
             // A plain [Serializable] class: its own reference fields hang their objects under the owning component.
@@ -417,9 +436,10 @@ namespace StandIn
                 if (ft == typeof(string)) f.SetValue(value, "");
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !path.Contains(ft))
                 {
-                    var go = new GameObject(f.Name) { m_FromScene = true };
+                    var go = owner.transform.m_Children.FirstOrDefault(c => c.name == f.Name)?.gameObject ?? new GameObject(f.Name) { m_FromScene = true };
                     go.transform.SetParent(owner.transform, false);
-                    f.SetValue(value, ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path));
+                    f.SetValue(value, ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform
+                        : go.m_Components.FirstOrDefault(c => !c.m_Destroyed && ft.IsInstanceOfType(c)) ?? AddComponent(go, ft, true, path));
                 }
                 else if (ft == typeof(Sprite)) f.SetValue(value, new Sprite { name = f.Name });
             }
@@ -464,14 +484,17 @@ namespace StandIn
             ActiveScene = name;
             suspended = true;
             var made = new List<GameObject>();
-            foreach (var so in SceneTable[name]) Build(so, name, made);
+            // Every script of the scene is there before any is filled, so fills find what the table made.
+            var built = new List<Component>();
+            foreach (var so in SceneTable[name]) Build(so, name, made, built);
+            foreach (var c in built) Fill(c, new HashSet<Type>());
             suspended = false;
             foreach (var root in made.Where(g => g.transform.parent == null)) ActiveChanged(root, false);
             if (additive) ActiveScene = previous;
         }
 
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
-        static void Build(SceneObject so, string scene, List<GameObject> made)
+        static void Build(SceneObject so, string scene, List<GameObject> made, List<Component> built)
         {
             Transform t = null;
             foreach (var part in so.Path.Split('/'))
@@ -501,7 +524,7 @@ namespace StandIn
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
-                Fill(comp, new HashSet<Type>());
+                built.Add(comp);
             }
         }
 
@@ -510,7 +533,9 @@ namespace StandIn
         {
             var made = new List<GameObject>();
             suspended = true;
-            Build(so, ActiveScene, made);
+            var built = new List<Component>();
+            Build(so, ActiveScene, made, built);
+            foreach (var c in built) Fill(c, new HashSet<Type>());
             suspended = false;
             foreach (var root in made.Where(g => g.transform.parent == null)) ActiveChanged(root, false);
             return made.FirstOrDefault();
