@@ -57,7 +57,7 @@ namespace frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter
         float offset; // from the content's top edge to the viewport's top edge
         bool writing;
 
-        protected virtual void Start() => ResetItems(0);
+        protected virtual void Start() => ResetItems(holders.Count); // items inserted before Start stay
         protected virtual void Update() => ComputeVisibility();
 
         protected abstract TItemViewsHolder CreateViewsHolder(int itemIndex);
