@@ -97,8 +97,8 @@ public class ListViewTests
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
         run.Do("wait 1", "click Item(Clone)", "wait 1");
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'PlayerProfile' couldn't be loaded"));
-        var shown = run.Do("back", "wait 1", "show");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/PlayerHistory/"));
+        var shown = run.Do("back", "wait 1.5", "show");
         Assert.Equal(10, shown.Count(l => l.Contains("/Info/Alias: player")));
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/"));
         NoException(run);
