@@ -18,6 +18,8 @@ namespace StandIn
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
         public bool Active = true;
+        /// <summary>Events the scene wires to a public method of the script: "field.event" (or "Type.field.event") -> "Method".</summary>
+        public Dictionary<string, string> Listeners = new Dictionary<string, string>();
     }
 
     public static class Engine
@@ -375,6 +377,14 @@ namespace StandIn
             path = new HashSet<Type>(path) { target.GetType() };
             foreach (var f in InstanceFields(target.GetType()))
             {
+                if (owner != null && IsSerialized(f) && f.GetValue(target) is Array slots && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()))
+                    for (int i = 0; i < slots.Length; i++)  // an array the code sized: the scene fills each slot with a child
+                        if (slots.GetValue(i) == null && !path.Contains(f.FieldType.GetElementType()))
+                        {
+                            var slot = new GameObject(f.Name + i) { m_FromScene = true };
+                            slot.transform.SetParent(owner.transform, false);
+                            slots.SetValue(AddComponent(slot, f.FieldType.GetElementType(), true, path), i);
+                        }
                 if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true)) continue;
                 var current = f.GetValue(target);
                 // A game's plain class that the scene table already set some fields of gets the rest filled.
@@ -382,6 +392,7 @@ namespace StandIn
                     && !current.GetType().IsValueType && !(current is IEnumerable) && !(current is Object)) FillPlain(current, owner, path);
                 if (current != null) continue;
                 var ft = f.FieldType;
+                var label = f.Name.TrimStart('<').Split('>')[0];  // an auto-property's backing field: the property's name
                 object value = null;
                 bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 if (ft == typeof(string)) value = "";
@@ -400,12 +411,12 @@ namespace StandIn
                     else go.transform.SetParent(owner.transform, false);
                     value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)(held ?? AddComponent(go, ft, true, path));
                 }
-                else if (ft == typeof(Sprite)) value = new Sprite { name = f.Name };
-                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = f.Name };
+                else if (ft == typeof(Sprite)) value = new Sprite { name = label };
+                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = label };
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     value = Activator.CreateInstance(ft);
-                    ((Object)value).name = f.Name;
+                    ((Object)value).name = label;
                 }
                 else if (!ft.IsValueType && !ft.IsAbstract && ft.IsSerializable && !path.Contains(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
@@ -486,16 +497,17 @@ namespace StandIn
             suspended = true;
             var made = new List<GameObject>();
             // Every script of the scene is there before any is filled, so fills find what the table made.
-            var built = new List<Component>();
+            var built = new List<(Component c, SceneObject so)>();
             foreach (var so in SceneTable[name]) Build(so, name, made, built);
-            foreach (var c in built) Fill(c, new HashSet<Type>());
+            foreach (var (c, _) in built) Fill(c, new HashSet<Type>());
+            foreach (var (c, so) in built) foreach (var kv in so.Listeners) Listen(c, so, kv.Key, kv.Value);
             suspended = false;
             foreach (var root in made.Where(g => g.transform.parent == null)) ActiveChanged(root, false);
             if (additive) ActiveScene = previous;
         }
 
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
-        static void Build(SceneObject so, string scene, List<GameObject> made, List<Component> built)
+        static void Build(SceneObject so, string scene, List<GameObject> made, List<(Component c, SceneObject so)> built)
         {
             var t = PathOf(so.Path, scene, made);
             if (!so.Active) t.gameObject.m_ActiveSelf = false;
@@ -503,7 +515,8 @@ namespace StandIn
             {
                 var type = FindType(typeName);
                 if (type == null) { Debug.LogError("The referenced script (" + typeName + ") on this Behaviour is missing!"); continue; }
-                var comp = AddComponent(t.gameObject, type, false);
+                // A script already made for a field of another (the deserializer stand-in) gets this entry's fields.
+                var comp = t.gameObject.m_Components.FirstOrDefault(c => c.GetType() == type) ?? AddComponent(t.gameObject, type, false);
                 foreach (var kv in so.Fields)
                 {
                     // "field", "Type.field" or a path into a nested object: "Type.field.inner".
@@ -514,13 +527,14 @@ namespace StandIn
                     {
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
+                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene, made)); break; }
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
                             : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)
                             : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
-                built.Add(comp);
+                built.Add((comp, so));
             }
         }
 
@@ -532,6 +546,14 @@ namespace StandIn
             var t = type != null ? AddComponent(new GameObject(value) { m_FromScene = true, m_IsAsset = true, m_Scene = null }, type, true).transform
                 : PathOf(value, scene, made);
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
+        }
+
+        /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
+        static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene, List<GameObject> made)
+        {
+            var list = (IList)Activator.CreateInstance(ft);
+            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene, made));
+            return list;
         }
 
         /// <summary>The object at path in scene; the objects along it that do not exist yet are made.</summary>
@@ -548,15 +570,32 @@ namespace StandIn
             }
             return t;
         }
+        /// <summary>A persistent listener of the scene file: the event at PATH from the script calls its public METHOD.</summary>
+        static void Listen(Component comp, SceneObject so, string path, string method)
+        {
+            var parts = path.Split('.').ToList();
+            if (so.Components.Contains(parts[0])) { if (parts[0] != comp.GetType().Name) return; parts.RemoveAt(0); }
+            object ev = comp;
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            foreach (var p in parts) ev = ev?.GetType().GetField(p, all)?.GetValue(ev) ?? ev?.GetType().GetProperty(p, all)?.GetValue(ev);
+            var add = ev?.GetType().GetMethod("AddListener");
+            var m = comp.GetType().GetMethod(method, Type.EmptyTypes);
+            if (add == null || m == null) { Debug.LogError("Scene listener " + path + " -> " + method + " not found"); return; }
+            var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), comp, m);
+            var pt = add.GetParameters()[0].ParameterType;
+            add.Invoke(ev, new object[] { pt.IsGenericType ? typeof(Engine).GetMethod(nameof(IgnoreArg), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(pt.GetGenericArguments()).Invoke(null, new object[] { call }) : call });
+        }
+        static UnityEngine.Events.UnityAction<T> IgnoreArg<T>(UnityEngine.Events.UnityAction call) => _ => call();
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
         public static GameObject Create(SceneObject so)
         {
             var made = new List<GameObject>();
             suspended = true;
-            var built = new List<Component>();
+            var built = new List<(Component c, SceneObject so)>();
             Build(so, ActiveScene, made, built);
-            foreach (var c in built) Fill(c, new HashSet<Type>());
+            foreach (var (c, _) in built) Fill(c, new HashSet<Type>());
+            foreach (var (c, o) in built) foreach (var kv in o.Listeners) Listen(c, o, kv.Key, kv.Value);
             suspended = false;
             foreach (var root in made.Where(g => g.transform.parent == null)) ActiveChanged(root, false);
             return made.FirstOrDefault();
@@ -587,6 +626,7 @@ namespace StandIn
             }
             RunCoroutines(false);
             foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "LateUpdate");
+            foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "OnGUI");
             RunCoroutines(true);
             foreach (var d in toDestroy.Where(d => d.time <= Time.time).ToList()) { toDestroy.Remove(d); DestroyNow(d.obj); }
             Input.EndFrame();
