@@ -73,8 +73,9 @@ public class PlayerScreensTests
     [Fact]
     public void OwnNewAchievementShowsMarksSeenAndShares()
     {
-        using var run = Start("Achievement", "AchievementId=5").Serve("API/ViewAchievement.json",
-            "{\"Id\":5,\"Name\":\"Ten check-ins\",\"Description\":\"Check in ten times\",\"DateAchieved\":\"2020-05-01T12:00:00Z\",\"ColorTint\":{\"Red\":1}}");
+        using var run = new PlayerRun().Serve("API/ViewAchievement.json",
+            "{\"Id\":5,\"Name\":\"Ten check-ins\",\"Description\":\"Check in ten times\",\"DateAchieved\":\"2020-05-01T12:00:00Z\",\"ColorTint\":{\"Red\":1}}")
+            .Pref(LoggedIn).Start("--scene", "Achievement", "--params", "AchievementId=5");
         var shown = run.Do("wait 2", "tap Canvas/Achievement ShareOnTwitter", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/ViewAchievement/5 ?userId=0"));
         Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/ViewAchievement/5") && r.Contains("\"AchievementId\":5"));
