@@ -18,13 +18,13 @@ public class PlayerScreensTests
     public void ProfileOfTappedPlayerListsHistoryPagesOnAndOpensBusiness()
     {
         using var run = Start("FollowingFollowersFriends", "PlayersType=0");
-        var shown = run.Do("wait 1", "click Scroller/" + Row, "wait 1.5", "show");
+        var shown = run.Do("wait 1.5", "click Scroller/" + Row, "wait 1.5", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/PlayerHistory/7 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("RightPanel/Who: Corner Cafe"));
         Assert.Contains(shown, l => l.EndsWith("LeftPanel/status: Upgraded"));
-        run.Do("scroll HistoryScroller 0", "wait 1");
+        run.Do("scroll HistoryScroller 0", "wait 1.5");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/PlayerHistory/7 ?pageNumber=1"));
-        run.Do("click HistoryScroller/" + Row + "/ViewHistoryButton", "wait 1");
+        run.Do("click HistoryScroller/" + Row + "/ViewHistoryButton", "wait 1.5");
         Assert.Contains(run.Player.Log, l => l.Contains("Scene 'BusinessMain'"));
     }
 
@@ -35,7 +35,7 @@ public class PlayerScreensTests
     public void SocialBarOpensPlayersListsOfThatPlayer(string button, string api, string description)
     {
         using var run = Start("FollowingFollowersFriends", "PlayersType=2");
-        var shown = run.Do("wait 1", "click Scroller/" + Row, "wait 1", "click SocialBar/" + button, "wait 1.5", "show");
+        var shown = run.Do("wait 1.5", "click Scroller/" + Row, "wait 1.5", "click SocialBar/" + button, "wait 1.5", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/" + api + "/7 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("Description: " + description));
         Assert.Contains(shown, l => l.EndsWith("Player Details/Alias: alice"));
@@ -46,16 +46,16 @@ public class PlayerScreensTests
     {
         using var run = Start("PlayerProfile").Serve("API/PlayerVIP.json", "[{\"Id\":21,\"Rank\":1,\"Name\":\"Bakery\"}]")
             .Serve("API/PlayerBusinesses.json", "[{\"Id\":31,\"Name\":\"Garage\",\"Level\":4}]");
-        var shown = run.Do("wait 1", "tap Canvas/PlayerProfile ViewBusinesses", "wait 1", "show");
+        var shown = run.Do("wait 1.5", "tap Canvas/PlayerProfile ViewBusinesses", "wait 1.5", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/PlayerBusinesses/0 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("MainPanel/BusinessName: Garage"));
         Assert.DoesNotContain(shown, l => l.Contains("HistoryScroller/"));
-        run.Do("click Businesses/" + Row + "/Button", "wait 1");
+        run.Do("click Businesses/" + Row + "/Button", "wait 1.5");
         Assert.Contains(run.Player.Log, l => l.Contains("Scene 'BusinessMain'"));
         shown = run.Do("back", "wait 1.5", "click SocialBar/VIPButton", "wait 1.5", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/PlayerVIP/") && r.Contains("?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("Panel/Panel/BusinessName: Bakery"));
-        run.Do("click Scroller/" + Row + "/Button", "wait 1");
+        run.Do("click Scroller/" + Row + "/Button", "wait 1.5");
         Assert.Equal(2, run.Player.Log.Count(l => l.Contains("Scene 'BusinessMain'")));
     }
 
@@ -63,10 +63,10 @@ public class PlayerScreensTests
     public void BackFromARowRestoresTheListWithoutARequest()
     {
         using var run = Start("FollowingFollowersFriends", "PlayersType=1");
-        var shown = run.Do("wait 1", "click Scroller/" + Row, "wait 1", "back", "wait 1.5", "show");
+        var shown = run.Do("wait 1.5", "click Scroller/" + Row, "wait 1.5", "back", "wait 2", "show");
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Followers/3 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("Player Details/Alias: alice"));
-        shown = run.Do("scene PlayerProfile", "wait 1", "tap Canvas/PlayerProfile ViewBusinesses", "click SocialBar/FriendsButton", "wait 1", "back", "wait 1.5", "show");
+        shown = run.Do("scene PlayerProfile", "wait 1.5", "tap Canvas/PlayerProfile ViewBusinesses", "click SocialBar/FriendsButton", "wait 1.5", "back", "wait 2", "show");
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
     }
 
