@@ -525,11 +525,13 @@ namespace StandIn
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
         }
 
-        /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
+        /// <summary>A list or array field set by the scene: the objects at the paths listed.</summary>
         static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene, List<GameObject> made)
         {
-            var list = (IList)Activator.CreateInstance(ft);
-            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene, made));
+            var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+            var list = ft.IsArray ? Array.CreateInstance(et, paths.Count) : (IList)Activator.CreateInstance(ft);
+            for (int i = 0; i < paths.Count; i++)
+                if (ft.IsArray) list[i] = SceneRef((string)paths[i], et, scene, made); else list.Add(SceneRef((string)paths[i], et, scene, made));
             return list;
         }
 
