@@ -65,6 +65,8 @@ namespace StandIn
             var response = context.Response;
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
             string file = Find(request.HttpMethod, path);
+            // A file named NAME.NNN.json is answered with the status NNN (e.g. TransactionConfirm.403.json).
+            int status = file == null ? 404 : file.EndsWith(".json") && int.TryParse(Path.GetExtension(file[..^5]).TrimStart('.'), out var code) && code >= 100 ? code : 200;
 
             var bodyBytes = new MemoryStream();
             request.InputStream.CopyTo(bodyBytes);
@@ -73,13 +75,12 @@ namespace StandIn
                 : Encoding.UTF8.GetString(bodyBytes.ToArray()).Replace("\r", "").Replace("\n", " ");
             string line = $"{request.HttpMethod} {path} {request.Url.Query} Authorization={request.Headers["Authorization"]}"
                 + $" Version={request.Headers["Version"]} X-Api-Version={request.Headers["X-Api-Version"]} Body={body}"
-                + $" => {(file == null ? 404 : 200)}";
+                + $" => {status}";
             lock (Requests) Requests.Add(line);
             Console.Out.WriteLine(line);
 
-            if (file == null)
-                response.StatusCode = 404;
-            else
+            response.StatusCode = status;
+            if (file != null)
             {
                 byte[] bytes = File.ReadAllBytes(file);
                 response.ContentType = Path.GetExtension(file).ToLowerInvariant() switch
@@ -104,8 +105,13 @@ namespace StandIn
             string asIs = Path.Combine(dir, relative);
             if (File.Exists(asIs)) return asIs;
             for (; relative.Length > 0; relative = relative.Contains('/') ? relative.Substring(0, relative.LastIndexOf('/')) : "")
-                foreach (string candidate in new[] { Path.Combine(dir, method, relative + ".json"), Path.Combine(dir, relative + ".json") })
-                    if (File.Exists(candidate)) return candidate;
+                foreach (string candidate in new[] { Path.Combine(dir, method, relative), Path.Combine(dir, relative) })
+                {
+                    if (File.Exists(candidate + ".json")) return candidate + ".json";
+                    string parent = Path.GetDirectoryName(candidate), coded = null;
+                    if (Directory.Exists(parent)) foreach (string f in Directory.GetFiles(parent, Path.GetFileName(candidate) + ".???.json")) coded = f;
+                    if (coded != null) return coded;
+                }
             return null;
         }
     }
