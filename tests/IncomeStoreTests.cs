@@ -1,0 +1,165 @@
+using System.Collections.Generic;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue "Income, my empire, the market screen and the store".</summary>
+public class IncomeStoreTests : System.IDisposable
+{
+    const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
+    const string Packs = "{\"Message\":\"Packs\",\"Items\":[{\"Id\":1,\"Name\":\"Micro pack\",\"ProductId\":\"micro\",\"StoreImageId\":1,"
+        + "\"ProductItems\":[{\"ItemTypeId\":1,\"Value\":1000,\"SpecialValue\":250},{\"ItemTypeId\":2,\"Value\":5}]},{\"Id\":2,\"Name\":\"Not sold\",\"ProductItems\":[]}]}";
+
+    // The game keeps these in statics for the whole session; each test starts, and leaves, them as a fresh start would.
+    public IncomeStoreTests() => Dispose();
+
+    public void Dispose()
+    {
+        ED_GreedCityManager.ScreenData = null;
+        ED_GreedCityManager.Params = new Dictionary<string, string>();
+        ED_Store.Instance = null;
+        ED_IAPStoreListener.storeController = null;
+        ED_IAPStoreListener.StoreExtensionProvider = null;
+    }
+
+    static PlayerRun Start(string scene, string file, string body) => new PlayerRun().Serve(file, body).Pref(LoggedIn).Start("--scene", scene);
+
+    static void NoException(PlayerRun run) => Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+
+    [Fact]
+    public void IncomeShowsRowsAndBarsAndClaimAddsToBalance()
+    {
+        using var run = Start("Income", "API/Income.json", "{\"Credits\":1000,\"Diamonds\":5,\"IncomePerDay\":[50,200],"
+            + "\"CollectList\":[{\"RowId\":70,\"Id\":7,\"TypeId\":2,\"Name\":\"Cafe\",\"Credits\":500,\"Diamonds\":1}],\"CheckingCollectList\":[]}");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains("Canvas/Income/Credits: 1000", shown);
+        Assert.Contains(shown, l => l.EndsWith("ED_IncomeRow(Clone)/BusinessName: Cafe"));
+        Assert.Contains(shown, l => l.EndsWith("ED_IncomeRow(Clone)/Credits: +500"));
+        Assert.Contains(shown, l => l.EndsWith("ED_IncomeRow(Clone)/Diamonds: 1 diamond"));
+        // The last day is the first bar, scaled to the 140 high graph.
+        Assert.Equal(140f, Player.Find("Day1").GetComponent<RectTransform>().sizeDelta.y, 1);
+        Assert.Equal(35f, Player.Find("Day2").GetComponent<RectTransform>().sizeDelta.y, 1);
+
+        shown = run.Do("click ED_IncomeRow(Clone)/ClaimIncomeButton", "wait 0.5", "show");
+        Assert.Contains("Canvas/Income/Credits: 1500", shown);
+        Assert.Contains("Canvas/Income/Diamonds: 6 diamonds", shown);
+        Assert.DoesNotContain(shown, l => l.Contains("ED_IncomeRow(Clone)"));
+        Assert.Single(run.Requests, r => r.StartsWith("PUT /API/Profile ") && r.Contains("Body={\"Id\":70,\"TypeId\":2}"));
+        NoException(run);
+    }
+
+    [Fact]
+    public void IncomeWithNothingToClaimShowsNoResults()
+    {
+        using var run = Start("Income", "API/Income.json", "{\"Credits\":1,\"Diamonds\":0,\"CollectList\":[],\"CheckingCollectList\":[]}");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains(shown, l => l.StartsWith("Canvas/Income/NoIncome: "));
+        Assert.DoesNotContain(shown, l => l.Contains("Scroller/content/"));
+        NoException(run);
+    }
+
+    static string Businesses(int from, int count) => "[" + string.Join(",", Enumerable.Range(from, count).Select(i =>
+        $"{{\"Id\":{i},\"Name\":\"Shop {i}\",\"Location\":\"Street {i}\",\"OrderBy\":\"Stock: {i * 10}\",\"Level\":{i % 5 + 1}}}")) + "]";
+
+    [Fact]
+    public void EmpireListsPagesSortsAndOpens()
+    {
+        // The sort picker (not in this code) returns to the list with the chosen sort in Params.
+        using var run = Start("HomeBusinesses", "API/myEmpire/1.json", Businesses(1, 10));
+        ED_GreedCityManager.Params["EmpireId"] = "1";
+        var shown = run.Do("scene myEmpire", "wait 1", "show");
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/myEmpire/1 ?pageNumber=0 "));
+        Assert.Contains("Canvas/myEmpire/SortEmpireBy/Name: Business Value", shown);
+        Assert.Equal(10, shown.Count(l => l.Contains("Item(Clone)/MainPanel/BusinessName: Shop ")));
+        Assert.Contains("Canvas/myEmpire/Scroller/content/Item(Clone)/MainPanel/Value: Stock: 30", shown);
+        Assert.Contains("Canvas/myEmpire/Scroller/content/Item(Clone)/LevelPanel/LevelPanel/LevelNum: 4", shown);
+
+        shown = run.Do("scroll Canvas/myEmpire/Scroller 0", "wait 1", "show");
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/myEmpire/1 ?pageNumber=1 "));
+        Assert.Equal(20, shown.Count(l => l.Contains("/MainPanel/BusinessName: ")));
+
+        run.Do("click Item(Clone)", "wait 1");
+        Assert.Equal(1, ED_GreedCityManager.SelectedBusiness.Id);
+        Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+        NoException(run);
+    }
+
+    [Fact]
+    public void EmpireAddButtonOpensAddABusinessAndSortPickerIsMissing()
+    {
+        using var run = Start("myEmpire", "API/myEmpire.json", "[]");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains("Canvas/myEmpire/SortEmpireBy/Name: Remaining Stock", shown);
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/myEmpire/0 ?pageNumber=0 "));
+        run.Do("tap Canvas/myEmpire GoToSortEmpireByScreen", "wait 1");
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'myEmpireSort' couldn't be loaded"));
+        run.Do("tap Canvas/myEmpire GoToAddBusinessScreen", "wait 1");
+        Assert.Equal(ScreenName.AddBusiness, ED_GreedCityManager.CurrentScreen);
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessCategories/"));
+    }
+
+    [Fact]
+    public void MarketTranslatesAndOpensLeaderboardAndSearch()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "HomeBusinesses");
+        var shown = run.Do("wait 0.5", "show");
+        Assert.Contains("Canvas/HomeBusinesses/Header: BUSINESSES", shown);
+        Assert.Contains("Canvas/HomeBusinesses/BargainBin: Bargain bin", shown);
+        run.Do("tap Canvas/HomeBusinesses GoTo 4", "wait 1");
+        Assert.Equal(ScreenName.BusinessLeaderboard, ED_GreedCityManager.CurrentScreen);
+        Assert.Equal("4", ED_GreedCityManager.Params["LeaderboardType"]);
+
+        run.Do("scene HomeBusinesses", "wait 0.5", "tap Canvas/HomeBusinesses GoToSearchScreen", "wait 1");
+        Assert.Equal(ScreenName.Search, ED_GreedCityManager.CurrentScreen);
+    }
+
+    static bool Usable() => Player.Find("Canvas/Store").GetComponent<CanvasGroup>().interactable && !Player.Find("Canvas/Store").GetComponent<ED_Store>().DarkCanvas.gameObject.activeSelf;
+
+    [Fact]
+    public void StoreListsPacksAndAnUnpaidPurchaseFails()
+    {
+        using var run = Start("Store", "API/Transaction/3.json", Packs).Serve("POST/API/Transaction.json", "\"\"");
+        var shown = run.Do("wait 1", "show");
+        Assert.Contains(shown, l => l.EndsWith("Item(Clone)/Panel/CardHeader: MICRO PACK"));
+        Assert.Contains(shown, l => l.EndsWith("Item(Clone)/BottomPanel/Items/Credits/Special: <b>1250</b> <size=35>credits</size>"));
+        Assert.Contains(shown, l => l.EndsWith("Item(Clone)/BottomPanel/Items/Diamonds/Original: <b>5</b> <size=35>diamonds</size>"));
+        Assert.DoesNotContain(shown, l => l.Contains("NOT SOLD"));
+
+        run.Do("click Item(Clone)", "wait 1");
+        var reserve = Assert.Single(run.Requests, r => r.StartsWith("POST /API/Transaction/ "));
+        Assert.Contains("\"ProductId\":\"micro\"", reserve);
+        Assert.Contains(run.Player.Log, l => l.Contains("Purchase Failed") && l.Contains("PaymentDeclined"));
+        Assert.True(Usable());
+        Assert.DoesNotContain(run.Requests, r => r.Contains("TransactionConfirm"));
+        NoException(run);
+    }
+
+    [Fact]
+    public void StoreCompletedPurchaseIsConfirmedAndTheBalanceShows()
+    {
+        using var run = Start("Store", "API/Transaction/3.json", Packs).Serve("API/RefreshBalance.json", "{\"Credits\":2250,\"Diamonds\":5}")
+            .Serve("POST/API/TransactionConfirm.json", "\"\"");
+        run.Do("wait 1");
+        Billing.CompletePurchaseForTest("micro", "receipt-1");
+        run.Do("wait 1");
+        Assert.Single(run.Requests, r => r.StartsWith("POST /API/TransactionConfirm/ ") && r.Contains("\"ProductId\":\"micro\",\"Receipt\":\"receipt-1\""));
+        Assert.Contains(run.Player.Log, l => l.Contains("confirmed"));
+        Assert.True(Usable());
+        var shown = run.Do("tap MainMenuBar OpenMenu", "wait 1", "show");
+        Assert.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 2250", shown);
+        NoException(run);
+    }
+
+    [Fact]
+    public void StoreRefusedReceiptOpensPurchaseFraud()
+    {
+        using var run = Start("Store", "API/Transaction/3.json", Packs).Serve("POST/API/TransactionConfirm.403.json", "\"refused\"");
+        run.Do("wait 1");
+        Billing.CompletePurchaseForTest("micro", "forged");
+        run.Do("wait 1.5");
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /API/TransactionConfirm/ ") && r.EndsWith("=> 403"));
+        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'PurchaseFraud' couldn't be loaded"));
+        Assert.DoesNotContain(run.Player.Log, l => l.Contains("confirmed"));
+    }
+}
