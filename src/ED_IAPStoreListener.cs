@@ -66,6 +66,8 @@ public class ED_IAPStoreListener : IStoreListener
     public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
     {    
         ED_Helper.ShowMessageBox("Purchase Failed", string.Format("Product: '{0}', PurchaseFailureReason: {1}", i.definition.storeSpecificId, p), "Ok");
+        if (store == null)
+            store = GameObject.Find("Store").GetComponent<ED_Store>();
         store.BusyPurchasing(false);
     }
 

@@ -136,6 +136,16 @@ public class IncomeStoreTests : System.IDisposable
     }
 
     [Fact]
+    public void StoreOpenedAgainIsUsableAfterAFailedPurchase()
+    {
+        using var run = Start("Store", "API/Transaction/3.json", Packs).Serve("POST/API/Transaction.json", "\"\"");
+        run.Do("wait 1", "scene HomeBusinesses", "wait 0.5", "scene Store", "wait 1", "click Item(Clone)", "wait 1");
+        Assert.Contains(run.Player.Log, l => l.Contains("Purchase Failed"));
+        Assert.True(Usable());
+        NoException(run);
+    }
+
+    [Fact]
     public void StoreCompletedPurchaseIsConfirmedAndTheBalanceShows()
     {
         using var run = Start("Store", "API/Transaction/3.json", Packs).Serve("API/RefreshBalance.json", "{\"Credits\":2250,\"Diamonds\":5}")
