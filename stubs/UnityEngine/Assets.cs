@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using StbImageSharp;
 using StbImageWriteSharp;
@@ -20,6 +21,11 @@ namespace UnityEngine
         public virtual int height { get; protected set; }
         public TextureWrapMode wrapMode { get; set; }
         public FilterMode filterMode { get; set; }
+    }
+
+    public static class ImageConversion
+    {
+        public static bool LoadImage(Texture2D tex, byte[] data) => tex.LoadImage(data);
     }
 
     public class Texture2D : Texture
@@ -272,6 +278,7 @@ namespace UnityEngine
         public string url { get; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
+        public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public WWW(string url)
         {
             this.url = url;
@@ -281,6 +288,7 @@ namespace UnityEngine
                 {
                     var resp = t.Result;
                     data = resp.Content.ReadAsByteArrayAsync().Result;
+                    foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
                 catch (Exception e) { error = e.GetBaseException().Message; }
