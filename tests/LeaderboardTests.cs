@@ -86,4 +86,37 @@ public class LeaderboardTests
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/MonthlyTournaments/-1 "));
     }
+
+    [Fact]
+    public void RecentlyAddedListsBusinessesOpensOneAndComesBackFromSavedData()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardBusiness/8.json",
+            "[{\"Rank\":1,\"Id\":31,\"Name\":\"Corner Cafe\"},{\"Rank\":2,\"Id\":32,\"Name\":\"Noodle Bar\"}]").Start("--scene", "LeaderboardsRecentlyAdded");
+        var shown = run.Do("wait 2", "show");
+        Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Panel/Panel/BusinessName: Corner Cafe"));
+        Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?pageNumber=0"));
+        run.Do("click itemPrefab(Clone)", "wait 1");
+        Assert.Equal(31, ED_GreedCityManager.SelectedBusiness.Id);
+        Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
+        shown = run.Do("back", "wait 1.5", "show");
+        Assert.Contains(shown, l => l.EndsWith("BusinessName: Noodle Bar"));
+        Assert.Single(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/8 ?pageNumber=0 "));
+    }
+
+    [Fact]
+    public void LeaderboardsHomeListsLocalBoardsAsksStatesAndOpensABoardWithTheCountry()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardLocal.json",
+            "{\"Countries\":[{\"CountryId\":1,\"Name\":\"Canada\"},{\"CountryId\":2,\"Name\":\"France\"}],\"CountrySelectedId\":1,\"States\":[{\"StateId\":0,\"Name\":\"National\"}],\"StateSelectedId\":0}")
+            .Serve("API/LeaderboardLocal/2.json", "[{\"StateId\":0,\"Name\":\"National\"},{\"StateId\":9,\"Name\":\"Brittany\"}]").Start("--scene", "LeaderboardsMainScreen");
+        var shown = run.Do("wait 1", "tap Canvas/Leaderboards LoadLocalLeaderboards", "wait 1", "show");
+        Assert.Contains("Canvas/Leaderboards/CountryDropdownText: Canada", shown);
+        run.Do("tap Canvas/Leaderboards DropDownCountryClicked");
+        Object.FindObjectsOfType<ED_DropDownListButton>().Single(b => b.Model.Name == "France").GetComponent<Button>().onClick.Invoke();
+        run.Do("wait 1");
+        Assert.True(Asked(run, "/API/LeaderboardLocal/2"));
+        run.Do("tap Canvas/Leaderboards GoToLocal 8", "wait 1");
+        Assert.Equal("2", ED_GreedCityManager.Params["CountryId"]);
+        Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0"));
+    }
 }
