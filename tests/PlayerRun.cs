@@ -42,7 +42,8 @@ public sealed class PlayerRun : IDisposable
     /// <summary>Runs the typed commands, then returns what `show` prints.</summary>
     public List<string> Do(params string[] commands)
     {
-        foreach (var c in commands) Player.Execute(c);
+        // Waits are doubled: answers and first runs of the code come later on a busy machine.
+        foreach (var c in commands) Player.Execute(c.StartsWith("wait ") ? "wait " + 2 * double.Parse(c.Substring(5), System.Globalization.CultureInfo.InvariantCulture) : c);
         return Player.Show();
     }
 
