@@ -153,6 +153,27 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
         RetryWindow.gameObject.SetActive(false);
         FindingAnimation.isFadeIn = true;
         UpdateStatus(Language.Get("GettingLocation", "CHECKIN"));
+        StartCoroutine(FindLocation());
+    }
+
+    /// <summary>
+    /// Asks the device for its location, stores it, then asks for the businesses near it.
+    /// </summary>
+    IEnumerator FindLocation()
+    {
+        Input.location.Start();
+        while (Input.location.status == LocationServiceStatus.Initializing)
+            yield return null;
+        if (Input.location.status != LocationServiceStatus.Running)
+        {
+            UnableToGetLocation();
+            yield break;
+        }
+        ED_GreedCityManager.Latitude = Input.location.lastData.latitude;
+        ED_GreedCityManager.Longitude = Input.location.lastData.longitude;
+        PlayerPrefs.SetFloat("Latitude", ED_GreedCityManager.Latitude);
+        PlayerPrefs.SetFloat("Longitude", ED_GreedCityManager.Longitude);
+        GetNearbyBusinesses();
     }
 
     public void UpdateStatus(string status)
@@ -235,6 +256,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 		else
 		{
 			FindingAnimation.isFadeIn = true;
+			StartCoroutine(FindLocation());
 		}
 		#endregion
 	}

@@ -141,6 +141,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null);
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value);
+        public void SendMessageUpwards(string methodName, object value)
+        {
+            for (var t = transform; t != null; t = t.m_Parent) Engine.SendMessage(t.gameObject, methodName, value);
+        }
 
         public static GameObject Find(string name) => Engine.Find(name);
         public static GameObject FindWithTag(string tag) => Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
@@ -168,6 +172,7 @@ namespace UnityEngine
         public bool CompareTag(string t) => gameObject.CompareTag(t);
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
+        public void SendMessageUpwards(string methodName, object value) => gameObject.SendMessageUpwards(methodName, value);
     }
 
     public class Behaviour : Component

@@ -184,6 +184,7 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
+        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type);
         public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
     }
 
