@@ -498,22 +498,11 @@ namespace StandIn
                         var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
                         if (f == null) break;
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
-                        else if (typeof(Component).IsAssignableFrom(f.FieldType) && target is Component owner && kv.Value is string tn && FindType(tn) is Type sub)
-                            f.SetValue(target, FieldObject(f.Name, sub, owner)); // a script name: the field's object holds that script
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value)) : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
                 Fill(comp, new HashSet<Type>());
             }
-        }
-
-        /// <summary>The object a reference field names in the scene: a child of its owner, or an asset for a prefab field.</summary>
-        static Component FieldObject(string name, Type type, Component owner)
-        {
-            var go = new GameObject(name) { m_FromScene = true };
-            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) { go.m_IsAsset = true; go.m_Scene = null; }
-            else go.transform.SetParent(owner.transform, false);
-            return AddComponent(go, type, true, new HashSet<Type>());
         }
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
