@@ -116,6 +116,7 @@ public class CheckinTests
         shown = run.Do("back", "wait 0.5", "back", "wait 1.5", "show");
         Assert.Contains(shown, l => l.EndsWith("ED_NearbyBusinessCell(Clone)/BusinessName: Corner Cafe"));
         Assert.Equal(2, shown.Count(l => l.Contains("ED_NearbyBusinessCell(Clone)/Status: You checked in here")));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business ") && r.EndsWith("=> 404"));
         Assert.Single(run.Requests, r => r.StartsWith("POST /API/Checkin/"));
     }
 
