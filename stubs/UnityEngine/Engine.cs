@@ -18,6 +18,8 @@ namespace StandIn
         public string[] Components = new string[0];
         public Dictionary<string, object> Fields = new Dictionary<string, object>();
         public bool Active = true;
+        /// <summary>Events the scene wires to a public method of the script: "field.event" (or "Type.field.event") -> "Method".</summary>
+        public Dictionary<string, string> Listeners = new Dictionary<string, string>();
     }
 
     public static class Engine
@@ -375,8 +377,17 @@ namespace StandIn
             path = new HashSet<Type>(path) { target.GetType() };
             foreach (var f in InstanceFields(target.GetType()))
             {
+                if (owner != null && IsSerialized(f) && f.GetValue(target) is Array slots && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()))
+                    for (int i = 0; i < slots.Length; i++)  // an array the code sized: the scene fills each slot with a child
+                        if (slots.GetValue(i) == null && !path.Contains(f.FieldType.GetElementType()))
+                        {
+                            var slot = new GameObject(f.Name + i) { m_FromScene = true };
+                            slot.transform.SetParent(owner.transform, false);
+                            slots.SetValue(AddComponent(slot, f.FieldType.GetElementType(), true, path), i);
+                        }
                 if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.GetValue(target) != null) continue;
                 var ft = f.FieldType;
+                var label = f.Name.TrimStart('<').Split('>')[0];  // an auto-property's backing field: the property's name
                 object value = null;
                 bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
                 if (ft == typeof(string)) value = "";
@@ -391,12 +402,12 @@ namespace StandIn
                     else go.transform.SetParent(owner.transform, false);
                     value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path);
                 }
-                else if (ft == typeof(Sprite)) value = new Sprite { name = f.Name };
-                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = f.Name };
+                else if (ft == typeof(Sprite)) value = new Sprite { name = label };
+                else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = label };
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     value = Activator.CreateInstance(ft);
-                    ((Object)value).name = f.Name;
+                    ((Object)value).name = label;
                 }
                 else if (!ft.IsValueType && !ft.IsAbstract && ft.IsSerializable && !path.Contains(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
@@ -498,6 +509,7 @@ namespace StandIn
                     }
                 }
                 Fill(comp, new HashSet<Type>());
+                foreach (var kv in so.Listeners) Listen(comp, so, kv.Key, kv.Value);
             }
         }
 
@@ -525,6 +537,22 @@ namespace StandIn
             }
             return t;
         }
+        /// <summary>A persistent listener of the scene file: the event at PATH from the script calls its public METHOD.</summary>
+        static void Listen(Component comp, SceneObject so, string path, string method)
+        {
+            var parts = path.Split('.').ToList();
+            if (so.Components.Contains(parts[0])) { if (parts[0] != comp.GetType().Name) return; parts.RemoveAt(0); }
+            object ev = comp;
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            foreach (var p in parts) ev = ev?.GetType().GetField(p, all)?.GetValue(ev) ?? ev?.GetType().GetProperty(p, all)?.GetValue(ev);
+            var add = ev?.GetType().GetMethod("AddListener");
+            var m = comp.GetType().GetMethod(method, Type.EmptyTypes);
+            if (add == null || m == null) { Debug.LogError("Scene listener " + path + " -> " + method + " not found"); return; }
+            var call = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), comp, m);
+            var pt = add.GetParameters()[0].ParameterType;
+            add.Invoke(ev, new object[] { pt.IsGenericType ? typeof(Engine).GetMethod(nameof(IgnoreArg), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(pt.GetGenericArguments()).Invoke(null, new object[] { call }) : call });
+        }
+        static UnityEngine.Events.UnityAction<T> IgnoreArg<T>(UnityEngine.Events.UnityAction call) => _ => call();
 
         /// <summary>Makes an object in the active scene as a scene file would, and wakes it.</summary>
         public static GameObject Create(SceneObject so)
@@ -562,6 +590,7 @@ namespace StandIn
             }
             RunCoroutines(false);
             foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "LateUpdate");
+            foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "OnGUI");
             RunCoroutines(true);
             foreach (var d in toDestroy.Where(d => d.time <= Time.time).ToList()) { toDestroy.Remove(d); DestroyNow(d.obj); }
             Input.EndFrame();
