@@ -7,19 +7,28 @@ using StandIn;
 using Xunit;
 
 /// <summary>Issue "Check-in": the nearby businesses screen and the check-in results.</summary>
-public class CheckinTests
+public class CheckinTests : IDisposable
 {
+    // The game keeps these in statics across screens; each test starts, and leaves, them as a fresh install would.
+    public CheckinTests() => Dispose();
+
+    public void Dispose()
+    {
+        ED_GreedCityManager.ScreenData = null;
+        ED_GreedCityManager.CheckinBusinessId = 0;
+        ED_GreedCityManager.Latitude = ED_GreedCityManager.Longitude = 0;
+        ED_GreedCityManager.RefreshHomeScreen = false;
+        ED_GreedCityManager.CurrentScreen = ScreenName.Home;
+    }
+
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1";
     const string Rows = "\"NearbyBusinesses\":[{\"Id\":101,\"Name\":\"Corner Cafe\",\"Group\":\"Food\",\"CheckinReward\":25,\"distance\":120,\"isInRange\":true,\"Stock\":5},"
         + "{\"Id\":102,\"Name\":\"City Books\",\"Group\":\"Shops\",\"distance\":480,\"isInRange\":true,\"Stock\":5,\"LastCheckin\":\"2020-01-01T00:00:00Z\"}]";
     const string Checkin = "{\"CreditsReceived\":25,\"ResultItems\":[{\"Message\":\"Check-in reward\",\"BonusCredits\":25}],"
         + "\"Recent\":[{\"Id\":7,\"Alias\":\"sam\",\"TotalCheckins\":12,\"DateTime\":\"2026-01-01T10:00:00Z\"}]}";
 
-    /// <summary>A first visit: no answer kept from an earlier screen of this process.</summary>
-    static PlayerRun Fresh() { ED_GreedCityManager.ScreenData = null; return new PlayerRun(); }
-
     static PlayerRun Nearby(string answer, string prefs = "}") =>
-        Fresh().Serve("API/Business.json", "{" + answer + "}").Pref(LoggedIn + prefs)
+        new PlayerRun().Serve("API/Business.json", "{" + answer + "}").Pref(LoggedIn + prefs)
             .Start("--scene", "NearbyBusinesses", "--location", "51.5,-0.12");
 
     static string Shown(System.Collections.Generic.List<string> lines, string end) => lines.FirstOrDefault(l => l.EndsWith(end));
@@ -35,6 +44,9 @@ public class CheckinTests
         Assert.Contains(shown, l => l.EndsWith("ED_CheckinResultsHeaderView(Clone)/Description: Shops"));
         Assert.Contains(shown, l => l.Contains("ED_NearbyBusinessCell(Clone)/Status: You checked in here"));
         Assert.Contains("Canvas/NearbyBusinesses/CheckinsRemaining: 3", shown);
+        run.Serve("API/QuickNews.json", "{\"Cards\":\"2\",\"Diamonds\":\"5\"}").Do("tap Cards GetCheckInInfo", "wait 1");
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/QuickNews ") && r.EndsWith("=> 200"));
+        Assert.NotNull(Player.Find("ED_CheckinAvailableCard(Clone)"));
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
     }
 
@@ -53,7 +65,7 @@ public class CheckinTests
     [Fact]
     public void WithoutLocationTheRetryWindowShowsAndNothingIsAsked()
     {
-        using var run = Fresh().Pref(LoggedIn + "}").Start("--scene", "NearbyBusinesses");
+        using var run = new PlayerRun().Pref(LoggedIn + "}").Start("--scene", "NearbyBusinesses");
         run.Do("wait 1");
         Assert.NotNull(Player.Find("RetryWindow"));
         Assert.DoesNotContain(run.Requests, r => r.Contains("/API/Business"));
@@ -128,7 +140,7 @@ public class CheckinTests
         server.Prefixes.Add(url);
         server.Start();
         Task.Run(async () => { var c = await server.GetContextAsync(); c.Response.StatusCode = 406; await c.Response.OutputStream.WriteAsync("Too far away"u8.ToArray()); c.Response.Close(); });
-        using var run = Fresh().Pref(LoggedIn + "}").Start("--scene", "CheckInResults", "--server", url);
+        using var run = new PlayerRun().Pref(LoggedIn + "}").Start("--scene", "CheckInResults", "--server", url);
         run.Do("wait 1.5");
         Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] unable to check-in: Too far away"));
     }
