@@ -84,9 +84,7 @@ public class CheckinTests : IDisposable
         shown = run.Do("tap NearbyBusinesses GetNearbyBusinesses false", "wait 1", "show");
         Assert.Contains("Canvas/NearbyBusinesses/CardTile/Description: Pick one", shown);
         run.Do("click CardTile/DefenseButton", "wait 1");
-        Assert.Equal("5", ED_GreedCityManager.Params["CardClaimId"]);
-        Assert.Equal("2", ED_GreedCityManager.Params["CardTypeId"]);
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'ViewCard'"));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardPickRandom/5 ?typeId=2 "));
     }
 
     [Fact]
@@ -122,7 +120,7 @@ public class CheckinTests : IDisposable
 
         run.Do("click ED_CheckinResultsPlayerRowView(Clone)", "wait 0.5");
         Assert.Equal(7, ED_GreedCityManager.SelectedPlayer.Id);
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'PlayerProfile'"));
+        Assert.Equal(ScreenName.PlayerProfile, ED_GreedCityManager.CurrentScreen);
 
         File.Delete(Path.Combine(run.Data, "API/Business.json"));
         shown = run.Do("back", "wait 0.5", "back", "wait 1.5", "show");
