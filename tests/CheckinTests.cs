@@ -7,20 +7,8 @@ using StandIn;
 using Xunit;
 
 /// <summary>Issue "Check-in": the nearby businesses screen and the check-in results.</summary>
-public class CheckinTests : IDisposable
+public class CheckinTests
 {
-    // The game keeps these in statics across screens; each test starts, and leaves, them as a fresh install would.
-    public CheckinTests() => Dispose();
-
-    public void Dispose()
-    {
-        ED_GreedCityManager.ScreenData = null;
-        ED_GreedCityManager.CheckinBusinessId = 0;
-        ED_GreedCityManager.Latitude = ED_GreedCityManager.Longitude = 0;
-        ED_GreedCityManager.RefreshHomeScreen = false;
-        ED_GreedCityManager.CurrentScreen = ScreenName.Home;
-    }
-
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1";
     const string Rows = "\"NearbyBusinesses\":[{\"Id\":101,\"Name\":\"Corner Cafe\",\"Group\":\"Food\",\"CheckinReward\":25,\"distance\":120,\"isInRange\":true,\"Stock\":5},"
         + "{\"Id\":102,\"Name\":\"City Books\",\"Group\":\"Shops\",\"distance\":480,\"isInRange\":true,\"Stock\":5,\"LastCheckin\":\"2020-01-01T00:00:00Z\"}]";
@@ -134,7 +122,10 @@ public class CheckinTests : IDisposable
     public void RefusedCheckInShowsTheServersMessage()
     {
         using var server = new HttpListener();
-        var url = "http://127.0.0.1:" + new Random().Next(20000, 60000) + "/";
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
         server.Prefixes.Add(url);
         server.Start();
         Task.Run(async () => { var c = await server.GetContextAsync(); c.Response.StatusCode = 406; await c.Response.OutputStream.WriteAsync("Too far away"u8.ToArray()); c.Response.Close(); });
