@@ -155,7 +155,7 @@ public class BusinessTests
         Assert.Contains(shown, l => l.EndsWith("Player Details/Alias: ben"));
         run.Do("click itemPrefab(Clone)", "wait 1");
         Assert.Equal(12, ED_GreedCityManager.SelectedPlayer.Id);
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'PlayerProfile'"));
+        Assert.Equal(ScreenName.PlayerProfile, ED_GreedCityManager.CurrentScreen);
     }
 
     [Fact]

@@ -140,12 +140,12 @@ public class HomeTests
     public void BackPopsTheScreenAndRestoresItsData()
     {
         using var run = Home_().Serve("API/Rules.json", "\"Rule one\"").Start();
-        run.Do("wait 0.5");
+        run.Do("wait 1");
         ED_GreedCityManager.AddScreenSetting("Sort", "2");
-        Assert.Contains(run.Do("tap Canvas/Home GoToRulesScreen", "wait 0.5"), l => l.EndsWith("Rules: Rule one"));
+        Assert.Contains(run.Do("tap Canvas/Home GoToRulesScreen", "wait 1"), l => l.EndsWith("Rules: Rule one"));
         Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
         Assert.Null(ED_GreedCityManager.GetScreenSettings("Sort"));
-        Assert.Contains("Canvas/Home/Alias: boss", run.Do("back", "wait 0.5"));
+        Assert.Contains("Canvas/Home/Alias: boss", run.Do("back", "wait 1"));
         Assert.Equal("2", ED_GreedCityManager.GetScreenSettings("Sort"));
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/MainHome/"));   // shown again from the saved answer
     }

@@ -385,7 +385,12 @@ namespace StandIn
                             slot.transform.SetParent(owner.transform, false);
                             slots.SetValue(AddComponent(slot, f.FieldType.GetElementType(), true, path), i);
                         }
-                if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true) || f.GetValue(target) != null) continue;
+                if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true)) continue;
+                var current = f.GetValue(target);
+                // A game's plain class that the scene table already set some fields of gets the rest filled.
+                if (current != null && owner != null && current.GetType().IsSerializable && current.GetType().Assembly != typeof(Engine).Assembly
+                    && !current.GetType().IsValueType && !(current is IEnumerable) && !(current is Object)) FillPlain(current, owner, path);
+                if (current != null) continue;
                 var ft = f.FieldType;
                 var label = f.Name.TrimStart('<').Split('>')[0];  // an auto-property's backing field: the property's name
                 object value = null;
@@ -394,14 +399,17 @@ namespace StandIn
                 else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                 else if (owner == null && (typeof(Component).IsAssignableFrom(ft) || ft == typeof(GameObject))) continue;
-                else if (owner != null && ft.Assembly != typeof(Component).Assembly && Enclosing(owner, ft) is Component up) value = up; // a game script the owner sits in: its screen
+                else if (!prefab && Enclosing(owner, ft) is Component up) value = up;
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
-                    if (ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
-                    var go = new GameObject(f.Name) { m_FromScene = true };
+                    // A child named after the field that the scene table made is the one the field holds.
+                    var go = prefab ? null : owner.transform.m_Children.FirstOrDefault(c => c.name == f.Name)?.gameObject;
+                    var held = go?.m_Components.FirstOrDefault(c => !c.m_Destroyed && ft.IsInstanceOfType(c));
+                    if (held == null && ft != typeof(GameObject) && (ft.IsAbstract || path.Contains(ft))) continue;
+                    if (go == null) go = new GameObject(f.Name) { m_FromScene = true };
                     if (prefab) { go.m_IsAsset = true; go.m_Scene = null; }
                     else go.transform.SetParent(owner.transform, false);
-                    value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path);
+                    value = ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)(held ?? AddComponent(go, ft, true, path));
                 }
                 else if (ft == typeof(Sprite)) value = new Sprite { name = label };
                 else if (ft == typeof(Texture2D) || ft == typeof(Texture)) value = new Texture2D(2, 2) { name = label };
@@ -419,10 +427,13 @@ namespace StandIn
             }
         }
 
-        static Component Enclosing(Component owner, Type type)
+        /// <summary>A game script that the owner's object or an enclosing one holds: the scene points a row's or panel's
+        /// reference to its screen, panel or list there.</summary>
+        static Component Enclosing(Component owner, Type ft)
         {
-            for (var t = owner.transform; t != null; t = t.m_Parent)
-                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            if (!typeof(MonoBehaviour).IsAssignableFrom(ft) || ft.Assembly == typeof(Engine).Assembly) return null;
+            for (var t = owner.transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject.m_Components) if (c != owner && !c.m_Destroyed && ft.IsInstanceOfType(c)) return c;
             return null;
         }
 
@@ -437,9 +448,10 @@ namespace StandIn
                 if (ft == typeof(string)) f.SetValue(value, "");
                 else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !path.Contains(ft))
                 {
-                    var go = new GameObject(f.Name) { m_FromScene = true };
+                    var go = owner.transform.m_Children.FirstOrDefault(c => c.name == f.Name)?.gameObject ?? new GameObject(f.Name) { m_FromScene = true };
                     go.transform.SetParent(owner.transform, false);
-                    f.SetValue(value, ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform : (object)AddComponent(go, ft, true, path));
+                    f.SetValue(value, ft == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(ft) ? go.transform
+                        : go.m_Components.FirstOrDefault(c => !c.m_Destroyed && ft.IsInstanceOfType(c)) ?? AddComponent(go, ft, true, path));
                 }
                 else if (ft == typeof(Sprite)) f.SetValue(value, new Sprite { name = f.Name });
             }
@@ -484,14 +496,18 @@ namespace StandIn
             ActiveScene = name;
             suspended = true;
             var made = new List<GameObject>();
-            foreach (var so in SceneTable[name]) Build(so, name, made);
+            // Every script of the scene is there before any is filled, so fills find what the table made.
+            var built = new List<(Component c, SceneObject so)>();
+            foreach (var so in SceneTable[name]) Build(so, name, made, built);
+            foreach (var (c, _) in built) Fill(c, new HashSet<Type>());
+            foreach (var (c, so) in built) foreach (var kv in so.Listeners) Listen(c, so, kv.Key, kv.Value);
             suspended = false;
             foreach (var root in made.Where(g => g.transform.parent == null)) ActiveChanged(root, false);
             if (additive) ActiveScene = previous;
         }
 
         /// <summary>Makes one object of a scene as the scene file would: its path, scripts, fields set, the rest filled.</summary>
-        static void Build(SceneObject so, string scene, List<GameObject> made)
+        static void Build(SceneObject so, string scene, List<GameObject> made, List<(Component c, SceneObject so)> built)
         {
             var t = PathOf(so.Path, scene, made);
             if (!so.Active) t.gameObject.m_ActiveSelf = false;
@@ -518,8 +534,7 @@ namespace StandIn
                             : Convert.ChangeType(kv.Value, f.FieldType));
                     }
                 }
-                Fill(comp, new HashSet<Type>());
-                foreach (var kv in so.Listeners) Listen(comp, so, kv.Key, kv.Value);
+                built.Add((comp, so));
             }
         }
 
@@ -533,11 +548,13 @@ namespace StandIn
             return ft == typeof(GameObject) ? t.gameObject : typeof(Transform).IsAssignableFrom(ft) ? t : (object)t.gameObject.GetComponent(ft);
         }
 
-        /// <summary>A list field set by the scene: the objects at the paths listed.</summary>
+        /// <summary>A list or array field set by the scene: the objects at the paths listed.</summary>
         static IList SceneRefs(Newtonsoft.Json.Linq.JArray paths, Type ft, string scene, List<GameObject> made)
         {
-            var list = (IList)Activator.CreateInstance(ft);
-            foreach (var p in paths) list.Add(SceneRef((string)p, ft.GetGenericArguments()[0], scene, made));
+            var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+            var list = ft.IsArray ? Array.CreateInstance(et, paths.Count) : (IList)Activator.CreateInstance(ft);
+            for (int i = 0; i < paths.Count; i++)
+                if (ft.IsArray) list[i] = SceneRef((string)paths[i], et, scene, made); else list.Add(SceneRef((string)paths[i], et, scene, made));
             return list;
         }
 
@@ -577,7 +594,10 @@ namespace StandIn
         {
             var made = new List<GameObject>();
             suspended = true;
-            Build(so, ActiveScene, made);
+            var built = new List<(Component c, SceneObject so)>();
+            Build(so, ActiveScene, made, built);
+            foreach (var (c, _) in built) Fill(c, new HashSet<Type>());
+            foreach (var (c, o) in built) foreach (var kv in o.Listeners) Listen(c, o, kv.Key, kv.Value);
             suspended = false;
             foreach (var root in made.Where(g => g.transform.parent == null)) ActiveChanged(root, false);
             return made.FirstOrDefault();
