@@ -44,9 +44,6 @@ namespace StandIn
             }
             Settings(url, options);
             LoadSceneTable();
-            // A new start: the game's statics that its manager does not set again start empty, as in a new process.
-            ED_GreedCityManager.ScreenData = null;
-            ED_GreedCityManager.PreviouScreen = ED_GreedCityManager.CurrentScreen = ScreenName.Home;
             Engine.Create(new SceneObject { Path = "GreedCityManager", Components = new[] { "ED_GreedCityManager" } });
             // The screen parameters an earlier screen would have handed on: --params Key=Value,Key=Value
             if (options.TryGetValue("params", out var ps))

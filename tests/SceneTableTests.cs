@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Issue "Every remaining file builds": every scene of the Player's table runs with the sample data.</summary>
+public class SceneTableTests
+{
+    /// <summary>Overlays are loaded over the screen that opens them, as the code does.</summary>
+    static readonly (string scene, string over, Action open)[] Overlays =
+    {
+        ("StockScene", "BusinessMain", () => SceneManager.LoadScene("StockScene", LoadSceneMode.Additive)),
+        ("UpgradeScene", "BusinessMain", () => SceneManager.LoadScene("UpgradeScene", LoadSceneMode.Additive)),
+        ("TournamentSelection", "TournamentLeaderboard", () => StandIn.Player.Find("Leaderboard").GetComponent<ED_TournamentLeaderboardV2>().ShowTournamentSelectionScreen()),
+    };
+
+    [Fact]
+    public void EverySceneRunsWithTheSampleDataWithoutAnException()
+    {
+        using var run = new PlayerRun().Pref("{\"Alias\":\"tester\",\"UserGuid\":\"6f1c2a3e-0000-4000-8000-000000000001\",\"UserId\":7,\"isLoggedIn\":1}")
+            .Start("--serve", Path.Combine(AppContext.BaseDirectory, "GameServerData"), "--scene", "About", "--location", "51.5,-0.12");
+        foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Scenes"), "*.json").OrderBy(f => f))
+        {
+            var scene = Path.GetFileNameWithoutExtension(file);
+            var overlay = Overlays.FirstOrDefault(o => o.scene == scene);
+            // The parameters the screens that open these hand on.
+            ED_GreedCityManager.Params = scene switch
+            {
+                "BusinessLeaderboard" => new() { ["LeaderboardType"] = "6" },
+                "FollowingFollowersFriends" => new() { ["PlayersType"] = "0" },
+                "Achievement" => new() { ["AchievementId"] = "5" },
+                _ => new()
+            };
+            ED_GreedCityManager.ScreenData = null;   // `scene` bypasses the manager, which clears it going forward
+            ED_GreedCityManager.SelectedBusiness.Id = 101;
+            ED_GreedCityManager.SelectedPlayer.Id = 7;
+            run.Do("scene " + (overlay.scene == null ? scene : overlay.over), "wait 1");
+            overlay.open?.Invoke();
+            Assert.NotEmpty(run.Do("wait 1"));
+            Assert.Contains(scene, StandIn.Engine.LoadedScenes);
+            Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+        }
+    }
+}
