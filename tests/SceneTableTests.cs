@@ -42,4 +42,13 @@ public class SceneTableTests
             Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
         }
     }
+
+    [Fact]
+    public void AchievementShareButtonSharesTheAchievementToTheFeed()
+    {
+        using var run = new PlayerRun().Pref("{\"Alias\":\"tester\",\"UserGuid\":\"g\",\"isLoggedIn\":1}")
+            .Start("--serve", Path.Combine(AppContext.BaseDirectory, "GameServerData"), "--scene", "Achievement", "--params", "AchievementId=5");
+        run.Do("wait 1", "tap Share shareImage", "wait 1");
+        Assert.Contains("[facebook] feed share https://game.example/ cancelled", run.Player.Log);
+    }
 }
