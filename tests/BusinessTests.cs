@@ -15,12 +15,8 @@ public class BusinessTests
     const string Upgrade = "{\"isOwner\":true,\"CurrentLevel\":2,\"CostCredits\":300,\"CostDiamonds\":2,\"isUpgrading\":#,\"MinutesPerDiamond\":30,\"UpgradeTime\":\"02:30:00\","
         + "\"CurrentLevelDetails\":{\"BusinessValue\":1000,\"MaxStock\":50},\"NextLevelDetails\":{\"BusinessValue\":1500,\"RemainingTime\":\"1.02:00:00\",\"MaxStock\":75}}";
 
-    /// <summary>Starts on About with no screen data left from an earlier run.</summary>
-    static void Begin(PlayerRun run)
-    {
-        run.Pref(LoggedIn).Start("--scene", "About");
-        ED_GreedCityManager.ScreenData = null;
-    }
+    /// <summary>Starts on About.</summary>
+    static void Begin(PlayerRun run) => run.Pref(LoggedIn).Start("--scene", "About");
 
     /// <summary>Starts on About, selects business 42 (and the local player), then opens SCENE.</summary>
     static PlayerRun Open(PlayerRun run, string scene, int playerId = 3)

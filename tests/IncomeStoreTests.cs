@@ -5,23 +5,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Issue "Income, my empire, the market screen and the store".</summary>
-public class IncomeStoreTests : System.IDisposable
+public class IncomeStoreTests
 {
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
     const string Packs = "{\"Message\":\"Packs\",\"Items\":[{\"Id\":1,\"Name\":\"Micro pack\",\"ProductId\":\"micro\",\"StoreImageId\":1,"
         + "\"ProductItems\":[{\"ItemTypeId\":1,\"Value\":1000,\"SpecialValue\":250},{\"ItemTypeId\":2,\"Value\":5}]},{\"Id\":2,\"Name\":\"Not sold\",\"ProductItems\":[]}]}";
-
-    // The game keeps these in statics for the whole session; each test starts, and leaves, them as a fresh start would.
-    public IncomeStoreTests() => Dispose();
-
-    public void Dispose()
-    {
-        ED_GreedCityManager.ScreenData = null;
-        ED_GreedCityManager.Params = new Dictionary<string, string>();
-        ED_Store.Instance = null;
-        ED_IAPStoreListener.storeController = null;
-        ED_IAPStoreListener.StoreExtensionProvider = null;
-    }
 
     static PlayerRun Start(string scene, string file, string body) => new PlayerRun().Serve(file, body).Pref(LoggedIn).Start("--scene", scene);
 

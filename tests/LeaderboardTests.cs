@@ -10,9 +10,6 @@ public class LeaderboardTests
     const string Names = "[{\"Id\":7,\"TournamentName\":\"June\",\"MyRank\":3,\"MyProfit\":1500},{\"Id\":6,\"TournamentName\":\"May\"}]";
     const string Players = "[{\"Rank\":1,\"UserId\":21,\"Alias\":\"anna\",\"TotalWorth\":9000},{\"Rank\":2,\"UserId\":22,\"Alias\":\"ben\",\"Trophy\":\"winner\"},{\"Rank\":3,\"UserId\":23,\"Alias\":\"carl\"}]";
 
-    // The game manager's statics outlive a Player run in this process; a new start of the game has no saved screen.
-    public LeaderboardTests() => ED_GreedCityManager.ScreenData = null;
-
     static PlayerRun Tournament() => new PlayerRun().Serve("API/MonthlyTournaments.json", Names).Serve("API/MonthlyTournaments/-1.json", Players)
         .Serve("API/MonthlyTournaments/6.json", "[{\"Rank\":1,\"UserId\":30,\"Alias\":\"dora\"}]").Pref(LoggedIn);
 

@@ -3,18 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Issue "Maps": the world map, the add-a-business map and the add-a-business screen.</summary>
-public class MapsTests : System.IDisposable
+public class MapsTests
 {
-    // The game keeps these in statics across screens; each test starts, and leaves, them as a fresh install would.
-    public MapsTests() => Dispose();
-
-    public void Dispose()
-    {
-        ED_GreedCityManager.ScreenData = null;
-        ED_GreedCityManager.AddBusinessLocation = new Vector2();
-        ED_GreedCityManager.CurrentScreen = ScreenName.Home;
-    }
-
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1,\"Longitude\":-0.13,\"Latitude\":51.5}";
     const string Businesses = "[{\"BusinessId\":7,\"canPurchase\":true,\"Latitude\":51.6,\"Longitude\":-0.2,\"Level\":2},"
         + "{\"BusinessId\":8,\"canPurchase\":false,\"Latitude\":51.4,\"Longitude\":0.0,\"Level\":5}]";
