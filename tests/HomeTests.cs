@@ -49,6 +49,18 @@ public class HomeTests
     }
 
     [Fact]
+    public void SteppingTheCarouselReachesTheThirdCard()
+    {
+        using var run = new PlayerRun().Serve("API/MainHome.json", "{\"isRegistered\":true,\"DeckCards\":[{\"Id\":11,\"Description\":\"Pick a card\"}],"
+            + "\"MissionCompleteTiles\":[" + Mission + "," + Daily + "]}").Pref(LoggedIn + "}").Start();
+        string[] Cards() => StandIn.Player.Show().Where(l => l.StartsWith("Canvas/Home/ScrollerContainer/") && l.EndsWith("]")).Select(l => l[^3..]).ToArray();
+        Assert.True(run.WaitFor(() => Cards().Length == 3));
+        run.Do("tap Carousel NextToggle", "tap Carousel NextToggle");
+        Assert.Equal(new[] { "[ ]", "[ ]", "[x]" }, Cards());
+        Assert.Equal("", string.Join("\n", run.Player.Log.Where(l => l.StartsWith("Exception"))));
+    }
+
+    [Fact]
     public void GuestGetsTheSignUpTile()
     {
         using var run = new PlayerRun().Serve("API/MainHome.json", "{\"Alias\":\"guest\",\"isRegistered\":false}").Pref(LoggedIn + "}").Start();

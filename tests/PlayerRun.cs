@@ -47,6 +47,21 @@ public sealed class PlayerRun : IDisposable
         return Player.Show();
     }
 
+    /// <summary>Runs frames until done holds or the deadline passes; returns whether it holds.</summary>
+    public bool WaitFor(Func<bool> done, double seconds = 20)
+    {
+        var until = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < until) Player.Frame();
+        return done();
+    }
+
+    /// <summary>Runs frames until what `show` prints holds a line ending with line (or the deadline passes), then returns it.</summary>
+    public List<string> ShowWhen(string line)
+    {
+        WaitFor(() => Player.Show().Any(l => l.EndsWith(line)));
+        return Player.Show();
+    }
+
     public List<string> Requests { get { lock (Player.Server.Requests) return Player.Server.Requests.ToList(); } }
 
     public void Dispose()

@@ -32,7 +32,6 @@ public class SceneTableTests
                 "Achievement" => new() { ["AchievementId"] = "5" },
                 _ => new()
             };
-            ED_GreedCityManager.ScreenData = null;   // `scene` bypasses the manager, which clears it going forward
             ED_GreedCityManager.SelectedBusiness.Id = 101;
             ED_GreedCityManager.SelectedPlayer.Id = 7;
             run.Do("scene " + (overlay.scene == null ? scene : overlay.over), "wait 1");
@@ -41,6 +40,17 @@ public class SceneTableTests
             Assert.Contains(scene, StandIn.Engine.LoadedScenes);
             Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
         }
+    }
+
+    [Fact]
+    public void ASceneTypedAfterTheHomeScreenShowsItsOwnRows()
+    {
+        using var run = new PlayerRun().Pref("{\"Alias\":\"tester\",\"UserGuid\":\"g\",\"UserId\":7,\"isLoggedIn\":1}")
+            .Start("--serve", Path.Combine(AppContext.BaseDirectory, "GameServerData"), "--scene", "HomePage");
+        Assert.True(run.WaitFor(() => ED_GreedCityManager.ScreenData != null));   // the home screen keeps its answer
+        run.Do("scene myEmpire");
+        Assert.Contains(run.ShowWhen("MainPanel/BusinessName: Corner Cafe"), l => l.StartsWith("Canvas/myEmpire/") && l.EndsWith("BusinessName: Corner Cafe"));
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

@@ -36,6 +36,19 @@ public class SocialTests
     }
 
     [Fact]
+    public void ScrollingTheNewsToTheEndShowsTheRowsBelowTheWindow()
+    {
+        using var run = Start();
+        run.Serve("API/Friends.json", "[]").Serve("API/News.json", "[" + string.Join(",", Enumerable.Range(1, 3)
+            .Select(i => $"{{\"UserId\":{i},\"Alias\":\"player{i}\",\"NewsType\":1,\"Description\":\"news {i}\",\"DateTime\":\"2020-01-01T00:00:00Z\"}}")) + "]");
+        run.Do("scene Social");
+        run.ShowWhen("Content/ED_NewsCellView(Clone)/Description: news 2");
+        run.Do("scroll News/Scroller 0");
+        Assert.Contains("Canvas/Social/News/Scroller/Viewport/Content/ED_NewsCellView(Clone)/Description: news 3", run.ShowWhen("Content/ED_NewsCellView(Clone)/Description: news 3"));
+        NoException(run);
+    }
+
+    [Fact]
     public void FriendsListTheOwnFriendsOpenOneAndSearchOpensSearch()
     {
         using var run = Start();

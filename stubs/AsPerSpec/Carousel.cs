@@ -1,5 +1,5 @@
 // Stand-in for the AsPerSpec carousel UI library (CarouselToggler, CarouselRotator): the members src/ calls. No drawing:
-// centring a toggle makes it the target and turns it on.
+// centring a toggle makes it the target and turns it on, and the carousel's other toggles off.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,6 +15,7 @@ namespace AsPerSpec
 
         public void CenterToggleOnRect(Toggle toggle)
         {
+            foreach (var other in contentRectTransform.GetComponentsInChildren<Toggle>()) if (other != toggle) other.isOn = false;
             targetToggle = toggle;
             toggle.isOn = true;
         }

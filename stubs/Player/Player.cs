@@ -54,11 +54,11 @@ namespace StandIn
 
         static Dictionary<FieldInfo, object> initialStatics;
 
-        /// <summary>A new start of the player: the game's static fields take the values they start with, as in a new
-        /// process (a new object where they start with one).</summary>
+        /// <summary>A new start of the player: the static fields of the game and of the stand-ins take the values they
+        /// start with, as in a new process (a new object where they start with one).</summary>
         static void FreshStatics()
         {
-            var fields = typeof(ED_Globals).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+            var fields = new[] { typeof(ED_Globals).Assembly, typeof(Engine).Assembly }.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition)
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly);
             if (initialStatics == null) { initialStatics = fields.ToDictionary(f => f, f => f.GetValue(null)); return; }
@@ -107,7 +107,12 @@ namespace StandIn
             switch (words[0])
             {
                 case "": break;
-                case "scene": SceneManager.LoadScene(rest); break;
+                case "scene": // as the game's own forward navigation leaves the manager: the outgoing screen's data goes
+                    ED_GreedCityManager.LevelUnload.Invoke();
+                    ED_GreedCityManager.ScreenData = null;
+                    ED_GreedCityManager.Settings = new Dictionary<string, string>();
+                    SceneManager.LoadScene(rest);
+                    break;
                 case "wait": Wait(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return true;
                 case "show": foreach (var l in Show()) Console.WriteLine(l); break;
                 case "click": Find(rest)?.GetComponent<Button>().onClick.Invoke(); break;

@@ -525,9 +525,14 @@ namespace StandIn
                     object target = comp;
                     for (int i = 0; target != null && i < parts.Count; i++)
                     {
-                        var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i]);
+                        // A field, or the value behind a property (a RectTransform's "pivot").
+                        var f = InstanceFields(target.GetType()).FirstOrDefault(x => x.Name == parts[i] || x.Name == "<" + parts[i] + ">k__BackingField");
                         if (f == null) break;
-                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs) { f.SetValue(target, SceneRefs(refs, f.FieldType, scene, made)); break; }
+                        if (kv.Value is Newtonsoft.Json.Linq.JArray refs)
+                        {
+                            f.SetValue(target, f.FieldType == typeof(Vector2) ? new Vector2((float)refs[0], (float)refs[1]) : SceneRefs(refs, f.FieldType, scene, made));
+                            break;
+                        }
                         if (i < parts.Count - 1) { var inner = f.GetValue(target) ?? Activator.CreateInstance(f.FieldType, true); f.SetValue(target, inner); target = inner; }
                         else f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, Convert.ToInt32(kv.Value))
                             : kv.Value is string s && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) ? SceneRef(s, f.FieldType, scene, made)

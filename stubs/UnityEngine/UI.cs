@@ -161,7 +161,7 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        ToggleGroup m_Group;
+        [HideInInspector] ToggleGroup m_Group;   // not filled: a toggle is in a group only where the scene or the code puts it
         bool m_IsOn;
         public Graphic graphic;
         public ToggleGroup group
@@ -298,7 +298,22 @@ namespace UnityEngine.UI
         public Vector2 normalizedPosition
         {
             get => m_Normalized;
-            set { if (m_Normalized == value) return; m_Normalized = value; onValueChanged.Invoke(value); }
+            set
+            {
+                if (m_Normalized == value) return;
+                m_Normalized = value;
+                // The content, anchored at its pivot, moves by the part of it that the viewport hides: at 1 its top is in
+                // view, at 0 its bottom (and its left and right edges likewise).
+                if (content != null)
+                {
+                    var window = (viewport ?? (RectTransform)transform).sizeDelta;
+                    var p = content.anchoredPosition;
+                    if (horizontal) p.x = (content.pivot.x - value.x) * Math.Max(0, content.sizeDelta.x - window.x);
+                    if (vertical) p.y = (content.pivot.y - value.y) * Math.Max(0, content.sizeDelta.y - window.y);
+                    content.anchoredPosition = p;
+                }
+                onValueChanged.Invoke(value);
+            }
         }
         public float verticalNormalizedPosition { get => m_Normalized.y; set => normalizedPosition = new Vector2(m_Normalized.x, value); }
         public float horizontalNormalizedPosition { get => m_Normalized.x; set => normalizedPosition = new Vector2(value, m_Normalized.y); }
