@@ -54,6 +54,7 @@ namespace BestHTTP
         {
             State = HTTPRequestStates.Processing;
             var message = BuildMessage();
+            var run = StandIn.MainThread.Run;
             Task.Run(async () =>
             {
                 HTTPResponse response = null;
@@ -65,7 +66,7 @@ namespace BestHTTP
                 }
                 catch (Exception e) { error = e; }
                 finally { message.Dispose(); }
-                StandIn.MainThread.Post(() => Finish(response, error));
+                StandIn.MainThread.Post(run, () => Finish(response, error));
             });
         }
 

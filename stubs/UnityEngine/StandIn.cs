@@ -9,8 +9,15 @@ namespace StandIn
     {
         static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
 
+        /// <summary>This start of the player; each start of the Player makes a new one (its fresh statics).</summary>
+        public static object Run = new object();
+
         /// <summary>Runs the action on the main thread at the start of the next frame.</summary>
-        public static void Post(Action action) => queue.Enqueue(action);
+        public static void Post(Action action) => Post(Run, action);
+
+        /// <summary>Runs the action at the start of the next frame, unless the player has started again since run, as a new
+        /// process gets nothing of the last one's work.</summary>
+        public static void Post(object run, Action action) => queue.Enqueue(() => { if (run == Run) action(); });
 
         internal static void RunPending()
         {
