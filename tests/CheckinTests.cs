@@ -39,6 +39,16 @@ public class CheckinTests
     }
 
     [Fact]
+    public void NearbyNamesThePlaceFromTheReverseLookUpAtTheDeviceLocation()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", "{" + Rows + "}").Pref(LoggedIn + "}")
+            .Serve("reverse.json", "{\"address\":{\"road\":\"Baker Street\",\"suburb\":\"Marylebone\",\"city\":\"London\"}}")
+            .Start("--scene", "NearbyBusinesses", "--location", "51.5,-0.12");
+        Assert.Contains("Canvas/NearbyBusinesses/CurrentLocation: Baker Street, Marylebone", run.ShowWhen("CurrentLocation: Baker Street, Marylebone"));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /reverse ?") && r.Contains("&lat=51.5&lon=-0.12&"));
+    }
+
+    [Fact]
     public void DistanceInFeetAndTheNextCheckinCountsDown()
     {
         var next = DateTime.UtcNow.AddMinutes(2).AddSeconds(30).ToString("o");

@@ -33,6 +33,23 @@ public class LeaderboardTests
     }
 
     [Fact]
+    public void RichListShowsThePlacementAndRowsPagesOnAndOpensAPlayer()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/GlobalRichList.json", "{\"Rank\":12,\"NetWorth\":250000}")
+            .Serve("API/GlobalRichList/index.json", "[{\"Rank\":1,\"UserId\":31,\"Alias\":\"dora\",\"TotalWorth\":990000}]").Start("--scene", "LeaderboardsMainScreen");
+        run.Do("wait 0.5", "tap Canvas/Leaderboards GoTo 10");
+        var shown = run.ShowWhen("PlayerPrefab(Clone)/Alias Details/Alias: dora");
+        Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 12th with a Net Worth of 250000 credits", run.ShowWhen("credits"));
+        Assert.Contains(shown, l => l.EndsWith("PlayerPrefab(Clone)/Alias Details/Value: 990000"));
+        ScrollToEnd("Canvas/Leaderboard/Scroller");
+        Assert.True(run.WaitFor(() => Asked(run, "/API/GlobalRichList/ ?pageNumber=1")));
+        run.Do("click PlayerPrefab(Clone)");
+        Assert.True(run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.PlayerProfile));
+        Assert.Equal(31, ED_GreedCityManager.SelectedPlayer.Id);
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void TournamentFailingShowsTheErrorAlert()
     {
         using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "TournamentLeaderboard");

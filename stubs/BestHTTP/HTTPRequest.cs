@@ -1,6 +1,7 @@
 // Stand-in for BestHTTP's HTTPRequest, HTTPMethods, HTTPRequestStates and OnRequestFinishedDelegate, on one shared
 // System.Net.Http.HttpClient. Send() works in the background; the outcome and the callback arrive on the main thread
-// in the next frame (StandIn.MainThread), as the library's HTTP manager delivers them.
+// in the next frame (StandIn.MainThread), as the library's HTTP manager delivers them. Requests to hosts other than the
+// game server go to the game server (StandIn.Http.ServerUrl).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,7 +80,7 @@ namespace BestHTTP
 
         HttpRequestMessage BuildMessage()
         {
-            var message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), uri);
+            var message = new HttpRequestMessage(new HttpMethod(method.ToString().ToUpperInvariant()), StandIn.Http.Local(uri));
             if (UploadStream != null) message.Content = new StreamContent(UploadStream);
             else if (RawData != null) message.Content = new ByteArrayContent(RawData);
             // Content-Type and the other content headers belong to the body; without a body they are left out.
@@ -103,6 +104,19 @@ namespace BestHTTP
             }
             Callback?.Invoke(this, response);
         }
+    }
+}
+
+namespace StandIn
+{
+    public static class Http
+    {
+        /// <summary>The game server ("http://host:port/"), set by the Player: a request to any other host goes to it, with
+        /// its path and query, so that no request leaves this machine.</summary>
+        public static string ServerUrl;
+
+        public static Uri Local(Uri uri) =>
+            ServerUrl == null || uri.Authority == new Uri(ServerUrl).Authority ? uri : new Uri(new Uri(ServerUrl), uri.PathAndQuery);
     }
 }
 

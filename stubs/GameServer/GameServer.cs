@@ -96,12 +96,15 @@ namespace StandIn
             response.Close();
         }
 
-        // A file as named (images and other files with their extension), else the nearest METHOD/a/b/c.json or a/b/c.json,
-        // going one level up at a time.
+        // A file as named (images and other files with their extension), for a path ending in / its METHOD/a/b/index.json or
+        // a/b/index.json, else the nearest METHOD/a/b/c.json or a/b/c.json, going one level up at a time.
         string Find(string method, string path)
         {
             string relative = path.Trim('/');
             if (relative.Length == 0) return null;
+            if (path.EndsWith('/'))
+                foreach (string index in new[] { Path.Combine(dir, method, relative, "index.json"), Path.Combine(dir, relative, "index.json") })
+                    if (File.Exists(index)) return index;
             string asIs = Path.Combine(dir, relative);
             if (File.Exists(asIs)) return asIs;
             for (; relative.Length > 0; relative = relative.Contains('/') ? relative.Substring(0, relative.LastIndexOf('/')) : "")

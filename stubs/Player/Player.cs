@@ -78,6 +78,7 @@ namespace StandIn
             Device.ImageFile = options.TryGetValue("image", out var image) ? image : null;
             Device.NextAnswer = null;
             MapServices.BaseUrl = url;
+            Http.ServerUrl = url;
         }
 
         static void LoadSceneTable()

@@ -270,7 +270,8 @@ namespace UnityEngine
         public int fontSize { get; set; }
     }
 
-    /// <summary>Loads a URL over HTTP; yield it from a coroutine, then read text, bytes, texture or error.</summary>
+    /// <summary>Loads a URL over HTTP (another host than the game server's goes to it: StandIn.Http); yield it from a coroutine,
+    /// then read text, bytes, texture or error.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
@@ -282,7 +283,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            client.GetAsync(url).ContinueWith(t =>
+            client.GetAsync(StandIn.Http.Local(new Uri(url))).ContinueWith(t =>
             {
                 try
                 {
