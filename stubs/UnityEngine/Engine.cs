@@ -168,9 +168,9 @@ namespace StandIn
 
         // ---- coroutines and Invoke ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             coroutines.Add(co);
             Step(co);
@@ -228,7 +228,6 @@ namespace StandIn
 
         internal static void Invoke(MonoBehaviour mb, string method, float time, float repeat) => invokes.Add((mb, method, Time.time + time, repeat));
         internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.mb == mb && i.method == method);
 
         // ---- destroy ----
 
@@ -621,7 +620,7 @@ namespace StandIn
                 if (!mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed)
                 {
                     mb.m_Started = true;
-                    if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine, null);
+                    if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
                 }
             foreach (var mb in behaviours) if (mb.m_Started && mb.isActiveAndEnabled && !mb.m_Destroyed) Call(mb, "Update");
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
