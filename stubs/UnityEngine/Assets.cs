@@ -11,16 +11,14 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { ARGB32 = 5 }
+    public enum TextureWrapMode { Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; }
     }
 
     public static class ImageConversion
@@ -34,7 +32,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { }
-        public TextureFormat format => TextureFormat.RGBA32;
 
         internal override Object CloneAsset()
         {
@@ -83,7 +80,6 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        public byte[] EncodeToJPG() => EncodeToJPG(75);
         public byte[] EncodeToJPG(int quality)
         {
             using var ms = new MemoryStream();
@@ -92,7 +88,6 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
         public Color[] GetPixels() => GetPixels(0, 0, width, height);
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -101,7 +96,6 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = pixels[(y + j) * width + x + i];
             return result;
         }
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
         public void SetPixels(Color[] colors) => SetPixels(0, 0, width, height, colors);
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -110,57 +104,33 @@ namespace UnityEngine
         }
         public bool Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; return true; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public Rect textureRect => rect;
-        public Vector4 border => default;
-        public float pixelsPerUnit { get; private set; } = 100;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            new Sprite { texture = texture, name = texture != null ? texture.name : "" };
     }
 
-    public class Material : Object
-    {
-        public Color color { get; set; } = Color.white;
-        public Material() { }
-        public Material(Material source) { color = source.color; }
-        public void SetFloat(string property, float value) { }
-        public void SetColor(string property, Color value) { }
-    }
+    public class Material : Object { }
 
     public class Font : Object { }
-    public class Shader : Object { public static Shader Find(string name) => new Shader { name = name }; }
-    public class AudioClip : Object { public float length => 0f; }
-    public class TextAsset : Object { public string text { get; set; } = ""; public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text); }
-    public class ScriptableObject : Object { public static T CreateInstance<T>() where T : ScriptableObject, new() => new T(); }
-
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+    public class AudioClip : Object { }
+    public class TextAsset : Object { }
+    public class ScriptableObject : Object { }
 
     [Serializable]
     public struct Keyframe
     {
         public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys = new Keyframe[0];
-        public WrapMode preWrapMode, postWrapMode;
-        public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) => Linear(timeStart, valueStart, timeEnd, valueEnd);
-        public int length => keys.Length;
         /// <summary>Linear between keys; an empty curve gives 0.</summary>
         public float Evaluate(float time)
         {
@@ -175,13 +145,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public bool mute, loop, playOnAwake;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
@@ -189,48 +152,14 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
-    public class Animator : Behaviour
-    {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed { get; set; } = 1f;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public void Play(string stateName) { }
-        public void Rebind() { }
-    }
+    public class Animator : Behaviour { }
 
-    public class Animation : Behaviour
-    {
-        public bool Play() => true;
-        public bool Play(string animation) => true;
-        public void Stop() { }
-        public bool isPlaying => false;
-    }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
-    public class Camera : Behaviour
-    {
-        public static Camera main => Object.FindObjectOfType<Camera>();
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
-    }
+    public class Camera : Behaviour { }
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
         public static void ForceUpdateCanvases() { }
     }
 
@@ -242,43 +171,28 @@ namespace UnityEngine
 
     public class BoxCollider : Component { }
 
-    public class CanvasRenderer : Component
-    {
-        float alpha = 1f;
-        public void SetAlpha(float a) => alpha = a;
-        public float GetAlpha() => alpha;
-        public void SetColor(Color c) => alpha = c.a;
-    }
+    public class CanvasRenderer : Component { }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
     }
 
     /// <summary>Loads a URL over HTTP (another host than the game server's goes to it: StandIn.Http); yield it from a coroutine,
-    /// then read text, bytes, texture or error.</summary>
+    /// then read bytes or texture.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         byte[] data;
         public string url { get; }
         public bool isDone { get; private set; }
-        public string error { get; private set; }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public WWW(string url)
         {
@@ -290,15 +204,13 @@ namespace UnityEngine
                     var resp = t.Result;
                     data = resp.Content.ReadAsByteArrayAsync().Result;
                     foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-                    if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
-                catch (Exception e) { error = e.GetBaseException().Message; }
+                catch (Exception) { }   // a failed load ends with no bytes
                 StandIn.MainThread.Post(() => isDone = true);
             });
         }
         public override bool keepWaiting => !isDone;
         public byte[] bytes => data ?? new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
