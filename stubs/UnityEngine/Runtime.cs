@@ -19,15 +19,9 @@ namespace UnityEngine
             Logged?.Invoke(line);
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Write("Exception: ", exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
     }
 
     public static class Time
@@ -38,10 +32,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)scaled;
-        public static float unscaledTime => realtimeSinceStartup;
-        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-        public static float timeSinceLevelLoad => time;
-        public static int frameCount => StandIn.Engine.FrameCount;
         internal static void Advance()
         {
             var now = clock.Elapsed.TotalSeconds;
@@ -52,11 +42,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -64,13 +50,10 @@ namespace UnityEngine
         /// <summary>With no pointer moved, it rests at the screen's centre.</summary>
         public static Vector3 mousePosition { get; set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         public static LocationService location { get; } = new LocationService();
-        public static int touchCount => 0;
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetMouseButton(int button) => false;
         /// <summary>Presses a key for one frame (the Player's `back` presses Escape).</summary>
         public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
         internal static void EndFrame() { down.Clear(); held.Clear(); }
@@ -82,9 +65,6 @@ namespace UnityEngine
     {
         public float latitude { get; internal set; }
         public float longitude { get; internal set; }
-        public float altitude { get; internal set; }
-        public float horizontalAccuracy { get; internal set; }
-        public double timestamp { get; internal set; }
     }
 
     /// <summary>The device's location: the Player's --location; without it, the user has location turned off.</summary>
@@ -92,57 +72,36 @@ namespace UnityEngine
     {
         /// <summary>Set by the Player from --location; null when none was given.</summary>
         public static Vector2? DeviceLocation;
-        public bool isEnabledByUser => DeviceLocation.HasValue;
         public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
         public LocationInfo lastData => DeviceLocation.HasValue && status == LocationServiceStatus.Running
-            ? new LocationInfo { latitude = DeviceLocation.Value.x, longitude = DeviceLocation.Value.y, horizontalAccuracy = 10, timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }
+            ? new LocationInfo { latitude = DeviceLocation.Value.x, longitude = DeviceLocation.Value.y }
             : default;
         public void Start() => status = DeviceLocation.HasValue ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) => Start();
         public void Stop() => status = LocationServiceStatus.Stopped;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-
-    public enum SystemLanguage { English = 10, Unknown = 43 }
+    public enum RuntimePlatform { IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static int targetFrameRate { get; set; } = -1;
-        public static string version { get; set; } = "1.0";
-        public static string productName => "Game";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static string persistentDataPath => PlayerPrefs.DataFolder;
-        public static string temporaryCachePath => Path.GetTempPath();
-        public static bool isPlaying => true;
-        public static event Action<string> URLOpened;
         /// <summary>No browser here: the address is logged.</summary>
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); URLOpened?.Invoke(url); }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static bool Quitting { get; private set; }
         public static void Quit() { Debug.Log("Application.Quit"); Quitting = true; }
     }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Screen
     {
         public static int width { get; set; } = 750;
         public static int height { get; set; } = 1334;
-        public static float dpi => 326;
         public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => "stand-in-device";
-        public static string deviceModel => "stand-in";
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     /// <summary>Kept for real in prefs.json in the Player's data folder.</summary>
@@ -172,9 +131,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var v) && v != null && !(v is string) ? Convert.ToInt32(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Prefs.TryGetValue(key, out var v) && v != null && !(v is string) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(DataFolder);
@@ -184,9 +140,7 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type);
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -195,10 +149,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -210,17 +161,6 @@ namespace UnityEngine
     }
 }
 
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
-}
-
-namespace UnityEngine.Assertions
-{
-    public static class Assert
-    {
-        public static void IsTrue(bool condition) { if (!condition) throw new Exception("Assertion failed"); }
-        public static void IsNotNull(object value) { if (value == null) throw new Exception("Assertion failed: value is null"); }
-    }
-}
+// src/ only imports these namespaces; an (internal) type makes each exist for other assemblies.
+namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
+namespace UnityEngine.Assertions { internal static class NamespaceMarker { } }
