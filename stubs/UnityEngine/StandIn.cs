@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's player loop: the frame loop that the Player runs, the queue of work handed to
-// the main thread (HTTP callbacks), and the Player's settings that the other stand-ins read. Not part of Unity's API.
+// The queue of work handed to the main thread (HTTP callbacks), run at the start of the next frame as the engine runs
+// its main-thread callbacks, and the mark of the Player's current start, which drops the work of an earlier start.
+// Not part of Unity's API.
 using System;
 using System.Collections.Concurrent;
 
