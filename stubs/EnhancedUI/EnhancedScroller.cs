@@ -20,7 +20,6 @@ namespace EnhancedUI.EnhancedScroller
         public string cellIdentifier;
         [System.NonSerialized] public int dataIndex, cellIndex;
         [System.NonSerialized] public bool active;
-        public virtual void RefreshCellView() { }
     }
 
     public class EnhancedScroller : MonoBehaviour

@@ -17,7 +17,7 @@ namespace StandIn
     }
 }
 
-public enum OnlineMapsQueryStatus { downloading, success, error }
+public enum OnlineMapsQueryStatus { }
 
 /// <summary>A GET request; OnComplete runs on the main thread in a later frame.</summary>
 public class OnlineMapsWWW

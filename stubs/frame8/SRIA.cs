@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter
 {
-    public enum ItemCountChangeMode { RESET, INSERT, REMOVE }
+    public enum ItemCountChangeMode { RESET, INSERT }
 
     [System.Serializable]
     public class BaseParams
