@@ -46,6 +46,7 @@ public class ED_CardPlayedBy : MonoBehaviour
     public void OnPressed()
     {
         ED_GreedCityManager.SelectedPlayer.Id = PlayerId;
+        ED_GreedCityManager.SelectedPlayer.Alias = Alias.text;
     }
 
     void Update()

@@ -50,9 +50,10 @@ public class ED_CheckinResultsPlayerRowView : ED_CellView
 
         ViewPlayerButton.onClick.AddListener(() =>
         {            
-            // Uses the id stored in SetData, which belongs to the row this cell shows at the
-            // moment.
+            // Uses the id and alias stored in SetData, which belong to the row this cell shows at
+            // the moment.
             ED_GreedCityManager.SelectedPlayer.Id = UserId;
+            ED_GreedCityManager.SelectedPlayer.Alias = Alias.text;
             ED_GreedCityManager.GoToScreen(ScreenName.PlayerProfile, ScreenData);
         });
     }

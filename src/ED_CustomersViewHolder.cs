@@ -35,5 +35,6 @@ public class ED_CustomersViewHolder : BaseItemViewsHolder
         Description.text = string.Format("checked in {0}",ED_RelativeTimeConverter.GetLocalRelativeTime(model.SortByDate));
         RemoteImage.Load(model.ImageURL, true);
         Button.UserId = model.UserId;
+        Button.Alias = model.Name;
     }
 }

@@ -24,6 +24,7 @@ public class ED_FriendCellView : ED_CellView
         {
             // Must be set before navigating so the profile screen shows this friend.
             ED_GreedCityManager.SelectedPlayer.Id = UserId;
+            ED_GreedCityManager.SelectedPlayer.Alias = PlayerAlias.text;
             Screen.GoToScreen(ScreenName.PlayerProfile, true);            
         });
     }

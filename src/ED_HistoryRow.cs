@@ -36,6 +36,7 @@ public class ED_HistoryRow : ED_ScrollCellView {
 			switch(historyType) {
 			case ED_HistoryType.Player:
 				ED_GreedCityManager.SelectedPlayer.Id = userID;
+				ED_GreedCityManager.SelectedPlayer.Alias = Who.text;
 				Screen.GoToScreen(ScreenName.PlayerProfile, true);
 				break;
 			case ED_HistoryType.Business:

@@ -6,6 +6,7 @@ public class ED_LeaderboardClicked : MonoBehaviour
 {
 
 	public int UserId;
+	public string Alias;
 	Button button;
 	public ED_ScreenV2 Screen;
 	public RemoteImageBehaviour RemoteImage;
@@ -16,6 +17,7 @@ public class ED_LeaderboardClicked : MonoBehaviour
 		this.button.onClick.AddListener(() =>
 		{
 			ED_GreedCityManager.SelectedPlayer.Id = this.UserId;
+			ED_GreedCityManager.SelectedPlayer.Alias = this.Alias;
 			this.Screen.GoToScreen(ScreenName.PlayerProfile, true);
 		});
 	}

@@ -59,6 +59,7 @@ public class ED_NewsCellView : ED_ScrollCellView
         ViewPlayerButton.onClick.AddListener(() =>
         {
             ED_GreedCityManager.SelectedPlayer.Id = UserId;
+            ED_GreedCityManager.SelectedPlayer.Alias = PlayerAlias.text;
             Screen.GoToScreen(ScreenName.PlayerProfile);
         });
 

@@ -11,6 +11,9 @@ public class ED_NotificationClicked : MonoBehaviour
     [HideInInspector]
     public int TypeId;
 
+    [HideInInspector]
+    public string Alias;
+
     public ED_ScreenV2 Screen;
 
     private void Awake() {
@@ -21,6 +24,7 @@ public class ED_NotificationClicked : MonoBehaviour
 
             // Set first so the screen that opens shows this user.
             ED_GreedCityManager.SelectedPlayer.Id = UserId;
+            ED_GreedCityManager.SelectedPlayer.Alias = Alias;
 
             // Type 9 opens chat; any other type, including an unset 0, opens the profile.
             if(TypeId == 9) {

@@ -104,6 +104,7 @@ public abstract class ED_PlayerLeaderboardBaseViewsHolder : BaseItemViewsHolder
         TotalWorth.text = model.TotalWorth;
         Type.text = model.Type;
         LeaderboardClick.UserId = model.UserId;
+        LeaderboardClick.Alias = model.Alias;
         // Runs on every bind, including recycled holders, so the image follows the row's current
         // user.
         LeaderboardClick.RemoteImage.Load(model.ImageURL, true, null, null);     

@@ -46,6 +46,7 @@ using UnityEngine.UI;
             RemoteImage.Load(model.ImageURL, true);
 
         Button.UserId = model.UserId;
+        Button.Alias = model.Name;
           
         }
     #endregion

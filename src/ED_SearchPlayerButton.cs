@@ -5,6 +5,7 @@ public class ED_SearchPlayerButton : MonoBehaviour
 {
     public Button Button;
     [HideInInspector] public int UserId;
+    [HideInInspector] public string Alias;
     public ED_ScreenV2 Screen;
 
     void Awake ()
@@ -12,8 +13,9 @@ public class ED_SearchPlayerButton : MonoBehaviour
         // Button must be assigned in the inspector before Awake runs.
         Button.onClick.AddListener(() =>
         {
-            // The selected-player id is set before the profile screen opens.
+            // The selected player's id and alias are set before the profile screen opens.
             ED_GreedCityManager.SelectedPlayer.Id = UserId;
+            ED_GreedCityManager.SelectedPlayer.Alias = Alias;
             Screen.GoToScreen(ScreenName.PlayerProfile, true);
         });
     }

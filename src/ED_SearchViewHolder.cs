@@ -44,6 +44,7 @@ public class ED_SearchViewHolder : BaseItemViewsHolder
         Name.text = model.Name;
         Location.text = model.Location;
         Button.UserId = model.UserId;
+        Button.Alias = model.Name;
 
         // Runs for the sizing dummy as well, so measuring an item also triggers its image load.
         RemoteImage.Load(model.ImageURL);

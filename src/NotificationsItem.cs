@@ -69,6 +69,7 @@ public class ED_NotificationsViewsHolder : BaseItemViewsHolder
 
         Clicked.UserId = d.UserId;
         Clicked.TypeId = d.TypeId;
+        Clicked.Alias = d.Alias;
 
         RemoteImage.Load(d.ImageURL, true, null, null);
     }
