@@ -302,7 +302,8 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             // States are locked until LookupState has replaced the list for the new country.
             StateButton.interactable = false;
             StateArrow.SetActive(false);
-            // The earlier state id is not reset when the country changes.
+            // A new country starts at its national board.
+            Data.SelectedStateId = 0;
             Data.SelectedCountryId = Id;
             CountryDropdownText.text = Value;
             StateDropdownText.text = "Loading...";
@@ -338,8 +339,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 Data.ListStates.Add(value);                
             }
 
-            // Once states load, the label reads "National" even though SelectedStateId still holds
-            // the earlier value.
+            // Once states load, the label reads "National", the board the new country starts at.
             StateDropdownText.text = "National";
 
             IsLoadingDropdown(true);
