@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Profile of the selected player: its history, its businesses (shown by ViewBusinesses) and the
-/// social bar that opens its VIP, following, followers and friends lists.
+/// Profile of the selected player: its history (shown by ViewHistory), its businesses (shown by
+/// ViewBusinesses) and the social bar that opens its VIP, following, followers and friends lists.
 /// </summary>
 public class ED_PlayerProfileScreen : ED_Screen
 {
@@ -29,14 +29,13 @@ public class ED_PlayerProfileScreen : ED_Screen
 
         SocialBar.SetData(new ED_SocialBarRowItem { Screen = this });
 
-        // Coming back, the saved data belongs to the list that was left.
+        // Coming back, the saved data belongs to the list that was left; the history loads when it
+        // is first shown.
         if (ED_GreedCityManager.GetScreenSettings("Tab") == "Businesses")
             ViewBusinesses();
         else
-        {
             HistoryPanel.ScreenData = ED_GreedCityManager.ScreenData;
-            HistoryPanel.HistoryScroller.LoadFromServer();
-        }
+        HistoryPanel.HistoryScroller.LoadFromServer();
     }
 
     public void ViewBusinesses()
@@ -44,6 +43,13 @@ public class ED_PlayerProfileScreen : ED_Screen
         ED_GreedCityManager.AddScreenSetting("Tab", "Businesses");
         HistoryPanel.gameObject.SetActive(false);
         Businesses.gameObject.SetActive(true);
+    }
+
+    public void ViewHistory()
+    {
+        ED_GreedCityManager.AddScreenSetting("Tab", "History");
+        Businesses.gameObject.SetActive(false);
+        HistoryPanel.gameObject.SetActive(true);
     }
 
     public void GoToVIP()
