@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Loading indicator of a screen.
+/// Loading indicator of a screen: its object shows while loading.
 /// </summary>
 public class ED_Loading : MonoBehaviour
 {
@@ -11,10 +11,12 @@ public class ED_Loading : MonoBehaviour
     public void StartLoading()
     {
         isLoading = true;
+        gameObject.SetActive(true);
     }
 
     public void EndLoading()
     {
         isLoading = false;
+        gameObject.SetActive(false);
     }
 }

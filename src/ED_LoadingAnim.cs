@@ -5,6 +5,9 @@ using UnityEngine;
 /// </summary>
 public class ED_LoadingAnim : MonoBehaviour
 {
-    [HideInInspector]
-    public bool isLoadingShowing;
+    public bool isLoadingShowing
+    {
+        get { return gameObject.activeSelf; }
+        set { gameObject.SetActive(value); }
+    }
 }
