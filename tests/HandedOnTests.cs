@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -15,14 +14,6 @@ public class HandedOnTests
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
     const string Following = "[{\"UserId\":4242,\"Alias\":\"mogul\",\"OrderByDate\":\"2020-05-01T12:00:00Z\"}]";
 
-    /// <summary>Runs frames until what `show` prints meets done, or about 10 s pass; returns the last `show`.</summary>
-    static List<string> Until(PlayerRun run, Func<List<string>, bool> done)
-    {
-        var shown = run.Do();
-        for (var end = DateTime.UtcNow.AddSeconds(10); !done(shown) && DateTime.UtcNow < end;) shown = run.Do("wait 0.2");
-        return shown;
-    }
-
     static bool Asked(PlayerRun run, string start) => run.Requests.Any(r => r.StartsWith(start));
 
     [Theory]
@@ -35,17 +26,17 @@ public class HandedOnTests
         using var run = new PlayerRun().Serve("API/Following.json", Following).Serve("API/PlayerVIP.json", "[]").Serve(file, rows).Pref(LoggedIn)
             .Start("--scene", scene, "--params", "PlayersType=0");
         run.Do(find.Split(';', StringSplitOptions.RemoveEmptyEntries));
-        Until(run, s => s.Any(l => l.Contains(row + "/") && l.EndsWith("mogul")));
+        run.ShowWhen(s => s.Any(l => l.Contains(row + "/") && l.EndsWith("mogul")));
         run.Do("click " + row);
-        Until(run, s => s.Any(l => l.StartsWith("Canvas/PlayerProfile/")));
+        run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/PlayerProfile/")));
         run.Do("click SocialBar/VIPButton");
-        Assert.Contains("Canvas/VIP/Header: mogul", Until(run, s => s.Any(l => l.StartsWith("Canvas/VIP/Header: "))));
-        Assert.True(Asked(run, "GET /API/PlayerVIP/4242 "));
+        Assert.Contains("Canvas/VIP/Header: mogul", run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/VIP/Header: "))));
+        Assert.True(run.WaitFor(() => Asked(run, "GET /API/PlayerVIP/4242 ")));
         run.Do("back");
-        Until(run, s => s.Any(l => l.StartsWith("Canvas/PlayerProfile/")));
+        run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/PlayerProfile/")));
         run.Do("click SocialBar/FollowingButton");
-        Assert.Contains("Canvas/Players/Header: mogul", Until(run, s => s.Any(l => l.StartsWith("Canvas/Players/Scroller/") && l.EndsWith("mogul"))));
-        Assert.True(Asked(run, "GET /API/Following/4242 "));
+        Assert.Contains("Canvas/Players/Header: mogul", run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/Players/Scroller/") && l.EndsWith("mogul"))));
+        Assert.True(run.WaitFor(() => Asked(run, "GET /API/Following/4242 ")));
     }
 
     [Fact]
@@ -53,9 +44,9 @@ public class HandedOnTests
     {
         using var run = new PlayerRun().Serve("API/Business.json", "{\"NumCheckins\":3,\"NearbyBusinesses\":[{\"Id\":101,\"Name\":\"Corner Cafe\",\"isInRange\":true}]}")
             .Serve("API/Business/101.json", "{\"BusinessName\":\"Cafe Page\"}").Pref(LoggedIn).Start("--scene", "NearbyBusinesses", "--location", "51.5,-0.12");
-        Until(run, s => s.Any(l => l.EndsWith("BusinessName: Corner Cafe")));
+        run.ShowWhen(s => s.Any(l => l.EndsWith("BusinessName: Corner Cafe")));
         run.Do("click ED_NearbyBusinessCell(Clone)/BusinessButton");
-        Assert.Contains("Canvas/Business/BusinessName: Cafe Page", Until(run, s => s.Contains("Canvas/Business/BusinessName: Cafe Page")));
+        Assert.Contains("Canvas/Business/BusinessName: Cafe Page", run.ShowWhen(s => s.Contains("Canvas/Business/BusinessName: Cafe Page")));
         Assert.True(Asked(run, "GET /API/Business/101 ?longitude=-0.12&latitude=51.5 "));
     }
 
@@ -66,12 +57,12 @@ public class HandedOnTests
             "{\"Countries\":[{\"CountryId\":1,\"Name\":\"Canada\"},{\"CountryId\":2,\"Name\":\"France\"}],\"CountrySelectedId\":1,\"States\":[{\"StateId\":0,\"Name\":\"National\"},{\"StateId\":5,\"Name\":\"Ontario\"}],\"StateSelectedId\":0}")
             .Serve("API/LeaderboardLocal/2.json", "[{\"StateId\":0,\"Name\":\"National\"},{\"StateId\":9,\"Name\":\"Brittany\"}]").Start("--scene", "LeaderboardsMainScreen");
         run.Do("tap Canvas/Leaderboards LoadLocalLeaderboards");
-        Until(run, s => s.Contains("Canvas/Leaderboards/CountryDropdownText: Canada"));
+        run.ShowWhen(s => s.Contains("Canvas/Leaderboards/CountryDropdownText: Canada"));
         Pick(run, "DropDownStateClicked", "Ontario");
         Pick(run, "DropDownCountryClicked", "France");
-        Until(run, s => s.Contains("Canvas/Leaderboards/StateDropdownText: National"));
+        run.ShowWhen(s => s.Contains("Canvas/Leaderboards/StateDropdownText: National"));
         run.Do("tap Canvas/Leaderboards GoToLocal 8");
-        Until(run, _ => Asked(run, "GET /API/LeaderboardBusiness/8 "));
+        run.WaitFor(() => Asked(run, "GET /API/LeaderboardBusiness/8 "));
         Assert.True(Asked(run, "GET /API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0 "));
     }
 
@@ -88,11 +79,11 @@ public class HandedOnTests
             .Serve("API/PlayerHistory.json", "[{\"ActionId\":3,\"DateTime\":\"2020-05-01T12:00:00\",\"Credits\":250,\"BusinessName\":\"Corner Cafe\",\"Id\":11}]")
             .Serve("API/PlayerBusinesses.json", "[{\"Id\":31,\"Name\":\"Garage\",\"Level\":4}]").Start("--scene", "PlayerProfile");
         const string history = "RightPanel/Who: Corner Cafe", business = "MainPanel/BusinessName: Garage";
-        Until(run, s => s.Any(l => l.EndsWith(history)));
+        run.ShowWhen(s => s.Any(l => l.EndsWith(history)));
         run.Do("tap Canvas/PlayerProfile ViewBusinesses");
-        Assert.DoesNotContain(Until(run, s => s.Any(l => l.EndsWith(business))), l => l.EndsWith(history));
+        Assert.DoesNotContain(run.ShowWhen(s => s.Any(l => l.EndsWith(business))), l => l.EndsWith(history));
         run.Do("tap Canvas/PlayerProfile ViewHistory");
-        var shown = Until(run, s => s.Any(l => l.EndsWith(history)));
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith(history)));
         Assert.Contains(shown, l => l.EndsWith(history));
         Assert.DoesNotContain(shown, l => l.EndsWith(business));
     }
@@ -123,11 +114,11 @@ public class HandedOnTests
         });
         using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Rules", "--server", url);
         Assert.Contains("Canvas/Loading: Loading...", run.Do());
-        var shown = Until(run, s => s.Contains("Canvas/Rules/Rules: Play fair."));
+        var shown = run.ShowWhen(s => s.Contains("Canvas/Rules/Rules: Play fair."));
         Assert.Contains("Canvas/Rules/Rules: Play fair.", shown);
         Assert.DoesNotContain("Canvas/Loading: Loading...", shown);
         Assert.Contains("Canvas/MainMenuBar/Loading: Loading...", run.Do("tap MainMenuBar OpenMenu"));
-        shown = Until(run, s => s.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 1500"));
+        shown = run.ShowWhen(s => s.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 1500"));
         Assert.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 1500", shown);
         Assert.DoesNotContain("Canvas/MainMenuBar/Loading: Loading...", shown);
     }

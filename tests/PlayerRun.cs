@@ -55,12 +55,15 @@ public sealed class PlayerRun : IDisposable
         return done();
     }
 
-    /// <summary>Runs frames until what `show` prints holds a line ending with line (or the deadline passes), then returns it.</summary>
-    public List<string> ShowWhen(string line)
+    /// <summary>Runs frames until what `show` prints meets done (or the deadline passes), then returns it.</summary>
+    public List<string> ShowWhen(Func<List<string>, bool> done)
     {
-        WaitFor(() => Player.Show().Any(l => l.EndsWith(line)));
+        WaitFor(() => done(Player.Show()));
         return Player.Show();
     }
+
+    /// <summary>Runs frames until what `show` prints holds a line ending with line (or the deadline passes), then returns it.</summary>
+    public List<string> ShowWhen(string line) => ShowWhen(s => s.Any(l => l.EndsWith(line)));
 
     public List<string> Requests { get { lock (Player.Server.Requests) return Player.Server.Requests.ToList(); } }
 
