@@ -108,6 +108,22 @@ public class BusinessTests
     }
 
     [Fact]
+    public void UpgradeThenBackRefreshesTheOneBusinessPage()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Upgrade.json", Upgrade.Replace("#", "false"))
+            .Serve("PUT/API/Upgrade.json", "\"ok\"");
+        Open(run, "BusinessMain", 11);
+        TapRow("Level");
+        run.Until(s => s.Any(l => l.EndsWith("Upgrade/Header: UPGRADE TO LEVEL 3")));
+        run.Serve("API/Business.json", Business.Replace("\"IMG\"", "null").Replace("\"Level\":2", "\"Level\":3"));
+        run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed", "tap UpgradeCanvas/Upgrade RightButtonPressed");
+        const string level3 = "Canvas/Business/Scroller/content/ED_BusinessButtonRow(Clone)/Value: 3";
+        Assert.Contains(level3, run.Until(s => s.Contains(level3)));
+        Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Business/42")));
+        Assert.Single(Object.FindObjectsOfType<ED_BusinessScreen>());
+    }
+
+    [Fact]
     public void ViewCardShowsTheCardOrAPickedRewardCard()
     {
         const string card = "{\"CardId\":7,\"Name\":\"Happy Hour\",\"CardTypeId\":3,\"Rank\":3,\"HoursInPlay\":50,\"CardImage\":\"http://localhost:1/x.png\",\"CardItems\":[{\"Prefix\":\"customers get\",\"BoldValue\":\"+2\",\"Suffix\":\"credits\"}]}";
@@ -168,6 +184,26 @@ public class BusinessTests
         Assert.Contains(shown, l => l.EndsWith("Panel/Panel/Value: 48000"));
         run.Do("click itemPrefab(Clone)", "wait 1.5");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business/101 "));
+    }
+
+    [Fact]
+    public void MarketBoardRowOpensABusinessAndBackReturnsToTheBoardThenTheMarket()
+    {
+        using var run = new PlayerRun().Serve("API/LeaderboardBusiness.json", "[{\"Rank\":1,\"Id\":101,\"Name\":\"City Gym\",\"Value\":48000,\"ValueType\":\"credits\"}]")
+            .Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Pref(LoggedIn).Start("--scene", "HomeBusinesses");
+        run.Do("tap Canvas/HomeBusinesses GoTo 5");
+        run.Until(s => s.Any(l => l.EndsWith("Panel/Panel/BusinessName: City Gym")));
+        const string page = "Canvas/Business/BusinessName: Corner Cafe", board = "Canvas/BusinessLeaderboard/Header: BARGAIN BIN";
+        run.Do("click itemPrefab(Clone)");
+        Assert.Contains(page, run.Until(s => s.Contains(page)));
+        run.Do("back");
+        var shown = run.Until(s => s.Contains(board) && !s.Contains(page));
+        Assert.Contains(board, shown);
+        Assert.DoesNotContain(page, shown);
+        run.Do("back");
+        shown = run.Until(s => s.Contains("Canvas/HomeBusinesses/Header: BUSINESSES"));
+        Assert.Contains("Canvas/HomeBusinesses/Header: BUSINESSES", shown);
+        Assert.DoesNotContain(board, shown);
     }
 
     [Fact]

@@ -47,6 +47,15 @@ public sealed class PlayerRun : IDisposable
         return Player.Show();
     }
 
+    /// <summary>Runs frames until DONE holds of what `show` prints, or ten seconds pass; returns what it prints then.</summary>
+    public List<string> Until(Func<List<string>, bool> done)
+    {
+        var deadline = DateTime.UtcNow.AddSeconds(10);
+        var shown = Player.Show();
+        while (!done(shown) && DateTime.UtcNow < deadline) shown = Do("wait 0.2");
+        return shown;
+    }
+
     public List<string> Requests { get { lock (Player.Server.Requests) return Player.Server.Requests.ToList(); } }
 
     public void Dispose()

@@ -118,9 +118,11 @@ namespace StandIn
             return comp;
         }
 
+        /// <summary>An engine or UI component the scene would have held; a script of the game's own is never made here:
+        /// the engine answers null for one the object does not hold (the scene table places those).</summary>
         internal static Component CreateMissing(GameObject go, Type type)
         {
-            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.Assembly != typeof(Engine).Assembly) return null;
             return AddComponent(go, type, true);
         }
 
