@@ -100,8 +100,10 @@ public class BusinessTests
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsMyAvailable/1 ?businessId=42"));
         Assert.Contains(shown, l => l.EndsWith("RewardCard/Stars: <Star3>"));
         Assert.Contains(shown, l => l.EndsWith("PlayCardPanel/Description: you have <b>1 card</b> available to attack this business"));
-        Assert.Contains(shown, l => l.EndsWith("CardName: Price War"));
-        shown = run.Do("tap Canvas/Business SelectCard", "click PlayCardButtonPrefab(Clone)", "wait 1", "show");
+        Assert.DoesNotContain(shown, l => l.EndsWith("CardName: Price War"));
+        shown = run.Do("tap Canvas/Business SelectCard");
+        Assert.Contains(shown, l => l.EndsWith("SelectCardPanel/SelectCardList/Scroller/content/AvailableCardPrefab(Clone)/CardName: Price War"));
+        shown = run.Do("click PlayCardButtonPrefab(Clone)", "wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("POST /API/CardsBusiness/") && r.Contains("{\"BusinessId\":42,\"CardId\":9}"));
         Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Price War: Card played"));
         Assert.Contains(shown, l => l.EndsWith("MainHeader: PRICE WAR"));
@@ -121,6 +123,23 @@ public class BusinessTests
         Assert.Contains(level3, run.Until(s => s.Contains(level3)));
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Business/42")));
         Assert.Single(Object.FindObjectsOfType<ED_BusinessScreen>());
+    }
+
+    [Fact]
+    public void VisitorPageKeepsItsRowsShowsCardBonusesAndDrawsItsHistory()
+    {
+        using var run = new PlayerRun()
+            .Serve("API/Business.json", Business.Replace("\"IMG\"", "null").TrimEnd('}') + ",\"RewardOwnerAmount\":5,\"RewardOwnerList\":[{\"CardName\":\"Happy Hour\",\"Value\":2}]}")
+            .Serve("API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"BusinessCards\":{}}")
+            .Serve("API/CardsMyAvailable.json", "{\"CardDetails\":[{\"CardId\":9,\"Name\":\"Price War\",\"Rank\":2,\"HoursInPlay\":24}]}")
+            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"Description\":\"bought it\",\"Credits\":5000,\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]");
+        Open(run, "BusinessMain");
+        var shown = run.Until(s => Object.FindObjectOfType<ED_BusinessCardScreen>().SelectCardList.Data.Count == 1);
+        Assert.Contains(shown, l => l.EndsWith("ED_BusinessButtonRow(Clone)/ButtonName: Purchase"));
+        Assert.Contains(shown, l => l.EndsWith("ED_RewardsCardRow(Clone)/Card: HAPPY HOUR"));
+        Assert.Contains(shown, l => l.EndsWith("ED_RewardsCardRow(Clone)/ValueDescription: +2 card bonus"));
+        run.Do("tap Canvas/Business HistoryTabSelected");
+        Assert.Contains(run.Until(s => s.Any(l => l.EndsWith("ED_HistoryRow(Clone)/Who: anna"))), l => l.EndsWith("ED_HistoryRow(Clone)/Who: anna"));
     }
 
     [Fact]
