@@ -97,6 +97,15 @@ public class MapsTests
     }
 
     [Fact]
+    public void TypingANameUpdatesTheCounterAndShowsThePurchaseButton()
+    {
+        using var run = AddBusiness(new PlayerRun());
+        run.Until(s => s.Any(l => l.StartsWith("Canvas/AddABusiness/MainCategoryParent/MainCategoryPrefab(Clone)")));
+        Assert.Contains("Canvas/AddABusiness/remainingCharacters: 286/300", run.Do("type KeyboardEntryfield Harbour Bakery"));
+        Assert.NotNull(StandIn.Player.Find("PurchaseButton"));
+    }
+
+    [Fact]
     public void AddBusinessRefusedShowsTheAnswer()
     {
         using var run = AddBusiness(new PlayerRun());
