@@ -100,11 +100,46 @@ public class BusinessTests
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsMyAvailable/1 ?businessId=42"));
         Assert.Contains(shown, l => l.EndsWith("RewardCard/Stars: <Star3>"));
         Assert.Contains(shown, l => l.EndsWith("PlayCardPanel/Description: you have <b>1 card</b> available to attack this business"));
-        Assert.Contains(shown, l => l.EndsWith("CardName: Price War"));
-        shown = run.Do("tap Canvas/Business SelectCard", "click PlayCardButtonPrefab(Clone)", "wait 1", "show");
+        Assert.DoesNotContain(shown, l => l.EndsWith("CardName: Price War"));
+        shown = run.Do("tap Canvas/Business SelectCard");
+        Assert.Contains(shown, l => l.EndsWith("SelectCardPanel/SelectCardList/Scroller/content/AvailableCardPrefab(Clone)/CardName: Price War"));
+        shown = run.Do("click PlayCardButtonPrefab(Clone)", "wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("POST /API/CardsBusiness/") && r.Contains("{\"BusinessId\":42,\"CardId\":9}"));
         Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Price War: Card played"));
         Assert.Contains(shown, l => l.EndsWith("MainHeader: PRICE WAR"));
+    }
+
+    [Fact]
+    public void UpgradeThenBackRefreshesTheOneBusinessPage()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Upgrade.json", Upgrade.Replace("#", "false"))
+            .Serve("PUT/API/Upgrade.json", "\"ok\"");
+        Open(run, "BusinessMain", 11);
+        TapRow("Level");
+        run.ShowWhen("Upgrade/Header: UPGRADE TO LEVEL 3");
+        run.Serve("API/Business.json", Business.Replace("\"IMG\"", "null").Replace("\"Level\":2", "\"Level\":3"));
+        run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed", "tap UpgradeCanvas/Upgrade RightButtonPressed");
+        const string level3 = "Canvas/Business/Scroller/content/ED_BusinessButtonRow(Clone)/Value: 3";
+        Assert.Contains(level3, run.ShowWhen(s => s.Contains(level3)));
+        Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Business/42")));
+        Assert.Single(Object.FindObjectsOfType<ED_BusinessScreen>());
+    }
+
+    [Fact]
+    public void VisitorPageKeepsItsRowsShowsCardBonusesAndDrawsItsHistory()
+    {
+        using var run = new PlayerRun()
+            .Serve("API/Business.json", Business.Replace("\"IMG\"", "null").TrimEnd('}') + ",\"RewardOwnerAmount\":5,\"RewardOwnerList\":[{\"CardName\":\"Happy Hour\",\"Value\":2}]}")
+            .Serve("API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"BusinessCards\":{}}")
+            .Serve("API/CardsMyAvailable.json", "{\"CardDetails\":[{\"CardId\":9,\"Name\":\"Price War\",\"Rank\":2,\"HoursInPlay\":24}]}")
+            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"Description\":\"bought it\",\"Credits\":5000,\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]");
+        Open(run, "BusinessMain");
+        var shown = run.ShowWhen(s => Object.FindObjectOfType<ED_BusinessCardScreen>().SelectCardList.Data.Count == 1);
+        Assert.Contains(shown, l => l.EndsWith("ED_BusinessButtonRow(Clone)/ButtonName: Purchase"));
+        Assert.Contains(shown, l => l.EndsWith("ED_RewardsCardRow(Clone)/Card: HAPPY HOUR"));
+        Assert.Contains(shown, l => l.EndsWith("ED_RewardsCardRow(Clone)/ValueDescription: +2 card bonus"));
+        run.Do("tap Canvas/Business HistoryTabSelected");
+        Assert.Contains(run.ShowWhen("ED_HistoryRow(Clone)/Who: anna"), l => l.EndsWith("ED_HistoryRow(Clone)/Who: anna"));
     }
 
     [Fact]
@@ -168,6 +203,26 @@ public class BusinessTests
         Assert.Contains(shown, l => l.EndsWith("Panel/Panel/Value: 48000"));
         run.Do("click itemPrefab(Clone)", "wait 1.5");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business/101 "));
+    }
+
+    [Fact]
+    public void MarketBoardRowOpensABusinessAndBackReturnsToTheBoardThenTheMarket()
+    {
+        using var run = new PlayerRun().Serve("API/LeaderboardBusiness.json", "[{\"Rank\":1,\"Id\":101,\"Name\":\"City Gym\",\"Value\":48000,\"ValueType\":\"credits\"}]")
+            .Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Pref(LoggedIn).Start("--scene", "HomeBusinesses");
+        run.Do("tap Canvas/HomeBusinesses GoTo 5");
+        run.ShowWhen("Panel/Panel/BusinessName: City Gym");
+        const string page = "Canvas/Business/BusinessName: Corner Cafe", board = "Canvas/BusinessLeaderboard/Header: BARGAIN BIN";
+        run.Do("click itemPrefab(Clone)");
+        Assert.Contains(page, run.ShowWhen(s => s.Contains(page)));
+        run.Do("back");
+        var shown = run.ShowWhen(s => s.Contains(board) && !s.Contains(page));
+        Assert.Contains(board, shown);
+        Assert.DoesNotContain(page, shown);
+        run.Do("back");
+        shown = run.ShowWhen(s => s.Contains("Canvas/HomeBusinesses/Header: BUSINESSES"));
+        Assert.Contains("Canvas/HomeBusinesses/Header: BUSINESSES", shown);
+        Assert.DoesNotContain(board, shown);
     }
 
     [Fact]
