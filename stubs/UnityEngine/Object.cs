@@ -74,7 +74,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
-        /// <summary>Made by the stand-in of the scene deserializer: what the code looks for and misses is created.</summary>
+        /// <summary>Made by the stand-in of the scene deserializer: a child or an engine or UI component the code looks for
+        /// and misses is created (never a script of the game's own).</summary>
         internal bool m_FromScene;
         /// <summary>A prefab asset: outside every scene; nothing on it runs until it is instantiated.</summary>
         internal bool m_IsAsset;
