@@ -24,8 +24,8 @@ public class HomeTests
     public void SignedOutAsksForTheWelcomeScreen()
     {
         using var run = Home_("{\"isLoggedIn\":0}").Start();
-        run.Do("wait 0.5");
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'WelcomeScreen' couldn't be loaded"));
+        Assert.True(run.Logged(l => l.Contains("Scene 'WelcomeScreen' couldn't be loaded")));
+        run.Do("wait 0.25");   // a request would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.Contains("/API/MainHome/"));
         Assert.True(Clean(run));
     }
@@ -35,9 +35,12 @@ public class HomeTests
     {
         using var run = Home_().Start();
         Assert.Contains(run.Do(), l => l == "Canvas/Home/Credits: 100");   // the cached total, before the answer
-        var shown = run.Do("wait 3");
-        foreach (var line in new[] { "Alias: boss", "Credits: 1500", "Diamonds: 1 diamond", "Rank: 2", "RankOrdinal: nd", "TournamentName: City cup", "Notifications/Text: 4" })
-            Assert.Contains("Canvas/Home/" + line, shown);
+        var lines = new[] { "Alias: boss", "Credits: 1500", "Diamonds: 1 diamond", "Rank: 2", "RankOrdinal: nd", "TournamentName: City cup", "Notifications/Text: 4" }
+            .Select(l => "Canvas/Home/" + l).ToArray();
+        var shown = run.ShowWhen(s => lines.All(s.Contains) && s.Count(l => l.EndsWith("MissionCompletePrefab(Clone): [ ]")) == 2
+            && s.Count(l => l.StartsWith("Canvas/Home/ToggleGroup/")) == 5 && s.Any(l => l.EndsWith("HomeCardPrefab(Clone)/Header: FREE DIAMONDS")));
+        foreach (var line in lines)
+            Assert.Contains(line, shown);
         Assert.Contains(shown, l => l.StartsWith("Canvas/Home/Days: "));
         Assert.Contains(shown, l => l.EndsWith("HomeDeckCardPrefab(Clone)/Description: Pick a card"));
         Assert.Contains(shown, l => l.EndsWith("HomeTournamentCardPrefab(Clone)/Players0/Alias: leader"));
@@ -64,14 +67,14 @@ public class HomeTests
     public void GuestGetsTheSignUpTile()
     {
         using var run = new PlayerRun().Serve("API/MainHome.json", "{\"Alias\":\"guest\",\"isRegistered\":false}").Pref(LoggedIn + "}").Start();
-        Assert.Contains(run.Do("wait 1"), l => l == "Canvas/Home/ScrollerContainer/SignupTile(Clone): [x]");
+        Assert.Contains(run.ShowWhen("Canvas/Home/ScrollerContainer/SignupTile(Clone): [x]"), l => l == "Canvas/Home/ScrollerContainer/SignupTile(Clone): [x]");
     }
 
     [Fact]
     public void ServerDownKeepsTheCachedValues()
     {
         using var run = new PlayerRun().Pref(LoggedIn + ",\"Alias\":\"cached\",\"Diamonds\":3}").Start("--server", "http://127.0.0.1:1/");
-        var shown = run.Do("wait 1");
+        var shown = run.Do("wait 0.5");   // the refused request changes nothing: no answer to wait for
         Assert.Contains("Canvas/Home/Alias: cached", shown);
         Assert.Contains("Canvas/Home/Credits: 100", shown);
         Assert.Contains("Canvas/Home/Diamonds: 3 diamonds", shown);
@@ -90,28 +93,31 @@ public class HomeTests
         listener.Start();
         _ = Task.Run(async () => { try { while (true) { var c = await listener.GetContextAsync(); c.Response.StatusCode = 401; c.Response.Close(); } } catch (HttpListenerException) { } catch (System.ObjectDisposedException) { } });
         using var run = new PlayerRun().Pref(LoggedIn + "}").Start("--server", $"http://127.0.0.1:{port}/");
-        run.Do("wait 1");
-        Assert.Contains(run.Player.Log, l => l.Contains("Scene 'CreateAlias' couldn't be loaded"));
+        Assert.True(run.Logged(l => l.Contains("Scene 'CreateAlias' couldn't be loaded")));
     }
 
     [Fact]
     public void ClaimsUpdateTotalsRemoveTilesAndTellTheServer()
     {
         using var run = Home_().Start();
-        run.Do("wait 3.5");   // a claim adds to the totals shown: let them reach the answer first
-        var shown = run.Do("tap HomeCardPrefab(Clone) OnClick", "wait 2.6");
+        // A claim adds to the totals shown: let them reach the answer first.
+        run.ShowWhen(s => s.Contains("Canvas/Home/Credits: 1500") && s.Contains("Canvas/Home/Diamonds: 1 diamond"));
+        run.Do("tap HomeCardPrefab(Clone) OnClick");
+        var shown = run.ShowWhen(s => s.Contains("Canvas/Home/Credits: 1600") && s.Contains("Canvas/Home/Diamonds: 6 diamonds")
+            && !s.Any(l => l.Contains("HomeCardPrefab(Clone)")) && s.Count(l => l.StartsWith("Canvas/Home/ToggleGroup/")) == 4);
         Assert.Contains("Canvas/Home/Credits: 1600", shown);
         Assert.Contains("Canvas/Home/Diamonds: 6 diamonds", shown);
         Assert.DoesNotContain(shown, l => l.Contains("HomeCardPrefab(Clone)"));
         Assert.Equal(4, shown.Count(l => l.StartsWith("Canvas/Home/ToggleGroup/")));
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Profile/") && r.Contains("Body={\"Id\":7,\"TypeId\":3}"));
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/Profile/") && r.Contains("Body={\"Id\":7,\"TypeId\":3}")));
 
         run.Serve("API/MainHome.json", Home.Replace(Mission + ",", ""));   // the server drops the claimed mission
         Assert.DoesNotContain(run.Do("tap MissionCompletePrefab(Clone) OnClick"), l => l.Contains("Check in 3 times"));
-        Assert.DoesNotContain(run.Do("wait 1"), l => l.Contains("Check in 3 times"));
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Mission/") && r.Contains("Body={\"MissionRewardId\":21}"));
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/Mission/") && r.Contains("Body={\"MissionRewardId\":21}")));
+        run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/MainHome/")) == 2);   // the claim reloads the home data
+        Assert.DoesNotContain(run.Do("wait 0.25"), l => l.Contains("Check in 3 times"));
         Assert.DoesNotContain(run.Do("tap MissionCompletePrefab(Clone) OnClick"), l => l.Contains("Daily reward"));
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/DailyReward/") && r.Contains("Body={\"MissionRewardId\":22}"));
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/DailyReward/") && r.Contains("Body={\"MissionRewardId\":22}")));
         Assert.True(Clean(run));
     }
 
@@ -119,7 +125,10 @@ public class HomeTests
     public void ChangedLanguageIsSentOnce()
     {
         using var run = Home_(LoggedIn + ",\"CurrentLanguage\":\"FR\"}").Start();
-        run.Do("wait 0.5", "focus", "wait 0.5");
+        run.ShowWhen("Canvas/Home/Alias: boss");
+        run.Do("focus");
+        run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/MainHome/")) == 2);
+        run.Do("wait 0.25");   // a second language request would have been recorded by now
         Assert.Single(run.Requests, r => r.StartsWith("PUT /API/Language/") && r.Contains("Body={\"LanugageCode\":\"EN\"}"));
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/MainHome/")));
     }
@@ -128,22 +137,29 @@ public class HomeTests
     public void NewVersionGoesToWhatsNewOnce()
     {
         using var run = Home_(LoggedIn + ",\"RateUsCount\":2,\"LastVersion\":60}").Start();
-        run.Do("wait 0.5");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.WhatsNew);
         Assert.Equal(ScreenName.WhatsNew, ED_GreedCityManager.CurrentScreen);
         Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
+        run.Do("wait 0.25");   // a request would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.Contains("/API/MainHome/"));
-        Assert.Contains("Canvas/Home/Alias: boss", run.Do("scene HomePage", "wait 1"));
+        run.Do("scene HomePage");
+        Assert.Contains("Canvas/Home/Alias: boss", run.ShowWhen("Canvas/Home/Alias: boss"));
     }
 
     [Fact]
     public void MainMenuLoadsTheScreensInTheTable()
     {
         using var run = Home_().Serve("API/Rules.json", "\"Rule one\"").Start();
-        Assert.Contains(run.Do("wait 0.5", "tap MainMenuBar GoToRules", "wait 0.5"), l => l.EndsWith("Rules: Rule one"));
-        run.Do("tap MainMenuBar GoToAbout", "wait 0.5");
+        run.ShowWhen("Canvas/Home/Alias: boss");
+        run.Do("tap MainMenuBar GoToRules");
+        Assert.Contains(run.ShowWhen("Rules: Rule one"), l => l.EndsWith("Rules: Rule one"));
+        run.Do("tap MainMenuBar GoToAbout");
+        run.WaitFor(() => StandIn.Engine.ActiveScene == "About");
         Assert.Equal("About", StandIn.Engine.ActiveScene);
-        Assert.Contains("Canvas/Home/Alias: boss", run.Do("tap MainMenuBar GoToHome", "wait 0.5"));
-        run.Do("tap MainMenuBar GoToSettings", "wait 0.5");
+        run.Do("tap MainMenuBar GoToHome");
+        Assert.Contains("Canvas/Home/Alias: boss", run.ShowWhen("Canvas/Home/Alias: boss"));
+        run.Do("tap MainMenuBar GoToSettings");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.Settings);
         Assert.Equal(ScreenName.Settings, ED_GreedCityManager.CurrentScreen);
         Assert.Empty(ED_GreedCityManager.ScreenStack);   // the menu bar does not push
     }
@@ -152,13 +168,16 @@ public class HomeTests
     public void BackPopsTheScreenAndRestoresItsData()
     {
         using var run = Home_().Serve("API/Rules.json", "\"Rule one\"").Start();
-        run.Do("wait 1");
+        run.WaitFor(() => ED_GreedCityManager.ScreenData != null);   // the home screen keeps its answer
         ED_GreedCityManager.AddScreenSetting("Sort", "2");
-        Assert.Contains(run.Do("tap Canvas/Home GoToRulesScreen", "wait 1"), l => l.EndsWith("Rules: Rule one"));
+        run.Do("tap Canvas/Home GoToRulesScreen");
+        Assert.Contains(run.ShowWhen("Rules: Rule one"), l => l.EndsWith("Rules: Rule one"));
         Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
         Assert.Null(ED_GreedCityManager.GetScreenSettings("Sort"));
-        Assert.Contains("Canvas/Home/Alias: boss", run.Do("back", "wait 1"));
+        run.Do("back");
+        Assert.Contains("Canvas/Home/Alias: boss", run.ShowWhen("Canvas/Home/Alias: boss"));
         Assert.Equal("2", ED_GreedCityManager.GetScreenSettings("Sort"));
+        run.Do("wait 0.25");   // a second request would have been recorded by now
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/MainHome/"));   // shown again from the saved answer
     }
 
@@ -166,20 +185,22 @@ public class HomeTests
     public void BackWithAnEmptyStackGoesHome()
     {
         using var run = Home_().Start("--scene", "Rules");
-        Assert.Contains("Canvas/Home/Alias: boss", run.Do("wait 0.3", "back", "wait 1"));
+        run.Asked(r => r.StartsWith("GET /API/Rules/"));   // the screen has started
+        run.Do("back");
+        Assert.Contains("Canvas/Home/Alias: boss", run.ShowWhen("Canvas/Home/Alias: boss"));
     }
 
     [Fact]
     public void ReturnToBookmarkedScreenDropsWhatCameAfter()
     {
         using var run = Home_().Start("--scene", "Rules");
-        run.Do("wait 0.3");
+        run.Asked(r => r.StartsWith("GET /API/Rules/"));   // the screen has started
         var bookmark = new ScreenStack { Screen = ScreenName.About, Data = "saved" };
         bookmark.SelectedPlayer.Id = 9;
         ED_GreedCityManager.ScreenStack.AddRange(new[] { new ScreenStack { Screen = ScreenName.Home }, bookmark, new ScreenStack { Screen = ScreenName.GameRules } });
         ED_GreedCityManager.BookmarkScreen = bookmark;
         ED_GreedCityManager.ReturnToBookmarkedScreen();
-        run.Do("wait 0.3");
+        run.WaitFor(() => StandIn.Engine.ActiveScene == "About");
         Assert.Equal("About", StandIn.Engine.ActiveScene);
         Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
         Assert.Equal("saved", ED_GreedCityManager.ScreenData);

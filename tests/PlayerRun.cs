@@ -42,7 +42,7 @@ public sealed class PlayerRun : IDisposable
     /// <summary>Runs the typed commands, then returns what `show` prints.</summary>
     public List<string> Do(params string[] commands)
     {
-        // Waits are doubled: answers and first runs of the code come later on a busy machine.
+        // Fixed waits (kept only where a test checks that something does not happen, or where time is the subject) are doubled.
         foreach (var c in commands) Player.Execute(c.StartsWith("wait ") ? "wait " + 2 * double.Parse(c.Substring(5), System.Globalization.CultureInfo.InvariantCulture) : c);
         return Player.Show();
     }
@@ -66,6 +66,12 @@ public sealed class PlayerRun : IDisposable
     public List<string> ShowWhen(string line) => ShowWhen(s => s.Any(l => l.EndsWith(line)));
 
     public List<string> Requests { get { lock (Player.Server.Requests) return Player.Server.Requests.ToList(); } }
+
+    /// <summary>Runs frames until the server has recorded a request that meets match (or the deadline passes); returns whether it has.</summary>
+    public bool Asked(Func<string, bool> match) => WaitFor(() => Requests.Any(match));
+
+    /// <summary>Runs frames until the Player's log holds a line that meets match (or the deadline passes); returns whether it does.</summary>
+    public bool Logged(Func<string, bool> match) => WaitFor(() => Player.Log.Any(match));
 
     public void Dispose()
     {

@@ -23,13 +23,15 @@ public class SocialTests
         using var run = Start();
         run.Serve("img/p1.png", "x").Serve("API/News.json", "[{\"UserId\":1,\"Alias\":\"player1\",\"UserImage\":\"" + run.Player.Server.Url
             + "img/p1.png\",\"NewsType\":1,\"NewsTypeId\":42,\"Description\":\"bought a shop\",\"LocationRegion\":\"Lisbon\",\"Country\":\"Portugal\",\"DateTime\":\"2020-01-01T00:00:00Z\"}]");
-        var shown = run.Do("scene Social", "wait 1", "show");
+        run.Do("scene Social");
+        var shown = run.ShowWhen(s => s.Any(l => l.Contains("ED_NewsCellView(Clone)/WhereAndWhen: ")));
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/News/ ?pageNumber=0"));
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /img/p1.png"));
+        Assert.True(run.Asked(r => r.StartsWith("GET /img/p1.png")));
         Assert.Contains(shown, l => l.EndsWith("ED_NewsCellView(Clone)/PlayerAlias: player1"));
         Assert.Contains(shown, l => l.EndsWith("ED_NewsCellView(Clone)/Description: bought a shop"));
         Assert.Contains(shown, l => l.Contains("ED_NewsCellView(Clone)/WhereAndWhen: ") && l.EndsWith(" in Lisbon\nPortugal"));
-        run.Do("click ED_NewsCellView(Clone)/ViewBusinessButton", "wait 1");
+        run.Do("click ED_NewsCellView(Clone)/ViewBusinessButton");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
         Assert.Equal(42, ED_GreedCityManager.SelectedBusiness.Id);
         Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
         NoException(run);
@@ -54,15 +56,19 @@ public class SocialTests
         using var run = Start();
         run.Serve("API/Friends.json", "[{\"UserId\":21,\"Alias\":\"friend1\",\"FollowDateTime\":\"2020-01-05T12:00:00Z\"}]").Serve("API/News.json", "[]");
         ED_GreedCityManager.Player.Id = 9;
-        var shown = run.Do("scene Social", "wait 1", "show");
+        run.Do("scene Social");
+        var shown = run.ShowWhen("ED_FriendCellView(Clone)/FriendsSince: friends since 5 January, 2020");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Friends/9 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("ED_FriendCellView(Clone)/PlayerAlias: friend1"));
         Assert.Contains(shown, l => l.EndsWith("ED_FriendCellView(Clone)/FriendsSince: friends since 5 January, 2020"));
-        run.Do("click ED_FriendCellView(Clone)/ViewPlayerButton", "wait 1");
+        run.Do("click ED_FriendCellView(Clone)/ViewPlayerButton");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.PlayerProfile);
         Assert.Equal(21, ED_GreedCityManager.SelectedPlayer.Id);
         Assert.Equal(ScreenName.PlayerProfile, ED_GreedCityManager.CurrentScreen);
-        shown = run.Do("scene Social", "wait 0.3", "tap Canvas/Social/News GoToPlayerSearch", "wait 1", "show");
-        Assert.Contains("Canvas/Search/SearchDropDown/Name: PLAYERS", shown);
+        run.Do("scene Social");
+        run.Asked(r => r.StartsWith("GET /API/News/"));   // the screen has started
+        run.Do("tap Canvas/Social/News GoToPlayerSearch");
+        Assert.Contains("Canvas/Search/SearchDropDown/Name: PLAYERS", run.ShowWhen("Canvas/Search/SearchDropDown/Name: PLAYERS"));
         NoException(run);
     }
 
@@ -72,18 +78,23 @@ public class SocialTests
         using var run = Start();
         run.Serve("API/Chat.json", Chat(false, "one", "two", "three", "four", "five", "six"));
         ED_GreedCityManager.SelectedPlayer.Id = 5;
-        var shown = run.Do("scene ChatScreen", "wait 1", "type Canvas/Chat/Input", "tap Canvas/Chat AddComment", "type Canvas/Chat/Input hello", "show");
+        run.Do("scene ChatScreen");
+        run.ShowWhen("ED_ChatRow(Clone)/Message: one");
+        var shown = run.Do("type Canvas/Chat/Input", "tap Canvas/Chat AddComment", "type Canvas/Chat/Input hello", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Chat/ ?userId=5&pageNumber=0"));
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Chat/ ?userId=5&pageNumber=1"));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Chat/ ?userId=5&pageNumber=1")));   // paging asks after the first answer
         Assert.Contains(shown, l => l.EndsWith("ED_ChatRow(Clone)/Message: one"));
         Assert.Contains("Canvas/TopMenuBar/Header: tycoon", shown);
         Assert.Contains("Canvas/Chat/RemainingCharacters: 5/250", shown);
+        run.Do("wait 0.25");   // a request for the empty comment would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.StartsWith("POST"));
         run.Serve("API/Chat.json", Chat(false, "hello", "one", "two", "three", "four", "five", "six"));
-        shown = run.Do("tap Canvas/Chat AddComment", "wait 1", "show");
-        Assert.Contains(run.Requests, r => r.StartsWith("POST /API/Chat/") && r.Contains("Body={\"Message\":\"hello\",\"UserId\":5}"));
+        run.Do("tap Canvas/Chat AddComment");
+        Assert.True(run.Asked(r => r.StartsWith("POST /API/Chat/") && r.Contains("Body={\"Message\":\"hello\",\"UserId\":5}")));
+        shown = run.ShowWhen("ED_ChatRow(Clone)/Message: hello");
         Assert.Contains(shown, l => l.EndsWith("ED_ChatRow(Clone)/Message: hello"));
-        run.Do("tap Canvas/Chat GoToPlayer", "wait 1");
+        run.Do("tap Canvas/Chat GoToPlayer");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.PlayerProfile);
         Assert.Equal(ScreenName.PlayerProfile, ED_GreedCityManager.CurrentScreen);
         NoException(run);
     }
@@ -94,15 +105,19 @@ public class SocialTests
         using var run = Start();
         run.Serve("API/Chat.json", Chat(false, "a", "b", "c", "d", "e", "f", "g", "h", "i", "j")).Serve("PUT/API/ChatLock.json", "true");
         ED_GreedCityManager.SelectedPlayer.Id = 5;
-        run.Do("scene ChatScreen", "wait 1");
+        run.Do("scene ChatScreen");
+        run.ShowWhen("ED_ChatRow(Clone)/Message: b");
         run.Serve("API/Chat.json", Chat(true, "a"));
-        run.Do("tap Canvas/Chat BlockChat", "wait 1", "type Canvas/Chat/Input hi", "tap Canvas/Chat AddComment", "wait 0.5");
+        run.Do("tap Canvas/Chat BlockChat");
+        run.ShowWhen(s => !s.Any(l => l.EndsWith("ED_ChatRow(Clone)/Message: b")));   // the list reloads with the blocked answer
+        run.Do("type Canvas/Chat/Input hi", "tap Canvas/Chat AddComment");
         Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/ChatLock/") && r.Contains("Body={\"Lock\":true,\"UserId\":5}"));
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Chat/ ?userId=5&pageNumber=0")));
-        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] BLOCKED: CHAT IS BLOCKED WITH THIS PLAYER"));
+        Assert.True(run.Logged(l => l.StartsWith("[alert] BLOCKED: CHAT IS BLOCKED WITH THIS PLAYER")));
+        run.Do("wait 0.25");   // a request for the comment would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.StartsWith("POST"));
-        run.Do("tap Canvas/Chat UnblockChat", "wait 1");
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/ChatLock/") && r.Contains("\"Lock\":false"));
+        run.Do("tap Canvas/Chat UnblockChat");
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/ChatLock/") && r.Contains("\"Lock\":false")));
         NoException(run);
     }
 
@@ -110,18 +125,22 @@ public class SocialTests
     public void PlayerSearchListsOpensAndBackRestoresTheResults()
     {
         using var run = new PlayerRun().Serve("API/Search.json", Results(10)).Pref(LoggedIn).Start("--scene", "Search");
-        run.Do("wait 0.3", "tap Canvas/Search SearchButton", "wait 0.5");
+        run.Do("tap Canvas/Search SearchButton", "wait 0.25");   // an empty search sends nothing: a request would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.StartsWith("GET /API/Search/"));
-        var shown = run.Do("type Canvas/Search/Input name", "tap Canvas/Search SearchButton", "wait 1", "show");
+        run.Do("type Canvas/Search/Input name", "tap Canvas/Search SearchButton");
+        var shown = run.ShowWhen(s => s.Count(l => l.Contains("PlayerScroller/content/Item(Clone)/Alias Details/Alias: name")) == 10);
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Search/ ?search=name&typeId=2&pageNumber=0"));
         Assert.Contains("Canvas/Search/Status: 10 players found", shown);
         Assert.Equal(10, shown.Count(l => l.Contains("PlayerScroller/content/Item(Clone)/Alias Details/Alias: name")));
-        run.Do("click Item(Clone)", "wait 1");
+        run.Do("click Item(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.PlayerProfile);
         Assert.Equal(1, ED_GreedCityManager.SelectedPlayer.Id);
         Assert.Equal(ScreenName.PlayerProfile, ED_GreedCityManager.CurrentScreen);
-        shown = run.Do("back", "wait 1", "show");
+        run.Do("back");
+        shown = run.ShowWhen(s => s.Count(l => l.Contains("PlayerScroller/content/Item(Clone)/Alias Details/Alias: name")) == 10);
         Assert.Contains("Canvas/Search/Input: name", shown);
         Assert.Equal(10, shown.Count(l => l.Contains("PlayerScroller/content/Item(Clone)/Alias Details/Alias: name")));
+        run.Do("wait 0.25");   // a second request would have been recorded by now
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Search/"));
         NoException(run);
     }
@@ -130,13 +149,16 @@ public class SocialTests
     public void BusinessSearchListsOpensAndBackKeepsTheName()
     {
         using var run = new PlayerRun().Serve("API/Search.json", Results(10)).Pref(LoggedIn).Start("--scene", "Search");
-        var shown = run.Do("wait 0.3", "click BUSINESSES", "type Canvas/Search/Input shop", "tap Canvas/Search SearchButton", "wait 1", "show");
+        run.Do("click BUSINESSES", "type Canvas/Search/Input shop", "tap Canvas/Search SearchButton");
+        var shown = run.ShowWhen("Canvas/Search/Status: 10 businesses found");
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Search/ ?search=shop&typeId=1&pageNumber=0"));
         Assert.Contains("Canvas/Search/Status: 10 businesses found", shown);
-        run.Do("click BusinessScroller/content/Item(Clone)", "wait 1");
+        run.Do("click BusinessScroller/content/Item(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
         Assert.Equal(1, ED_GreedCityManager.SelectedBusiness.Id);
         Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
-        shown = run.Do("back", "wait 1", "show");
+        run.Do("back");
+        shown = run.ShowWhen(s => s.Count(l => l.Contains("BusinessScroller/content/Item(Clone)/Alias Details/Alias: name")) == 10);
         Assert.Contains("Canvas/Search/Input: shop", shown);
         Assert.Equal(10, shown.Count(l => l.Contains("BusinessScroller/content/Item(Clone)/Alias Details/Alias: name")));
         NoException(run);
