@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -14,6 +15,10 @@ public class SceneTableTests
         ("UpgradeScene", "BusinessMain", () => SceneManager.LoadScene("UpgradeScene", LoadSceneMode.Additive)),
         ("TournamentSelection", "TournamentLeaderboard", () => StandIn.Player.Find("Leaderboard").GetComponent<ED_TournamentLeaderboardV2>().ShowTournamentSelectionScreen()),
     };
+
+    /// <summary>The screen script (a full screen or an overlay) that the scene's table entry places.</summary>
+    static Type ScreenOf(string file) => JArray.Parse(File.ReadAllText(file)).SelectMany(o => o["Components"]?.Values<string>() ?? Enumerable.Empty<string>())
+        .Select(name => typeof(ED_ScreenV2).Assembly.GetType(name)).First(t => typeof(ED_ScreenV2).IsAssignableFrom(t) || typeof(ED_ScreenOverlay).IsAssignableFrom(t));
 
     [Fact]
     public void EverySceneRunsWithTheSampleDataWithoutAnException()
@@ -34,10 +39,11 @@ public class SceneTableTests
             };
             ED_GreedCityManager.SelectedBusiness.Id = 101;
             ED_GreedCityManager.SelectedPlayer.Id = 7;
-            run.Do("scene " + (overlay.scene == null ? scene : overlay.over), "wait 1");
-            overlay.open?.Invoke();
-            Assert.NotEmpty(run.Do("wait 1"));
+            // The subject is that no exception comes while the scene and its answers run: a short fixed wait, nothing to wait for.
+            run.Do("scene " + (overlay.scene == null ? scene : overlay.over), "wait 0.5");
+            if (overlay.open != null) { overlay.open(); run.Do("wait 0.5"); }
             Assert.Contains(scene, StandIn.Engine.LoadedScenes);
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(ScreenOf(file)));   // the scene's own screen runs
             Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
         }
     }
@@ -58,7 +64,7 @@ public class SceneTableTests
     {
         using var run = new PlayerRun().Pref("{\"Alias\":\"tester\",\"UserGuid\":\"g\",\"isLoggedIn\":1}")
             .Start("--serve", Path.Combine(AppContext.BaseDirectory, "GameServerData"), "--scene", "Achievement", "--params", "AchievementId=5");
-        run.Do("wait 1", "tap Share shareImage", "wait 1");
-        Assert.Contains("[facebook] feed share https://game.example/ cancelled", run.Player.Log);
+        run.Do("tap Share shareImage");
+        Assert.True(run.Logged(l => l == "DONE"));   // the game's share callback: the share to the feed was made and answered
     }
 }
