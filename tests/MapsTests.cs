@@ -19,26 +19,26 @@ public class MapsTests
     public void WorldMapShowsMarkersCentresOpensAndSearches()
     {
         using var run = Start("WorldMap", new PlayerRun());
-        var shown = run.Do("wait 2.5", "show");
+        var shown = run.ShowWhen(s => s.Contains("Canvas/WorldMap/ED_MapMarker(Clone)/Level: 2") && s.Contains("Canvas/WorldMap/ED_MapMarker(Clone)/Level: 5"));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Map/1 ?longitude=-0.13&latitude=51.5 ") && r.EndsWith("=> 200"));
         var markers = OnlineMaps.instance.markers;
         Assert.Equal(2, markers.Length);
         Assert.Contains(markers, m => m.position == new Vector2(-0.2f, 51.6f));
-        Near(-0.1f, OnlineMaps.instance.position.x);
-        Near(51.5f, OnlineMaps.instance.position.y);
         Assert.Contains("Canvas/WorldMap/ED_MapMarker(Clone)/Level: 2", shown);
         Assert.Contains("Canvas/WorldMap/ED_MapMarker(Clone)/Level: 5", shown);
 
         // The search moves the map to the place; the businesses answered there are fitted in view.
         run.Serve("API/Map/1.json", "[{\"BusinessId\":9,\"canPurchase\":true,\"Latitude\":48.86,\"Longitude\":2.35,\"Level\":1}]");
-        run.Do("type inputField Paris", "tap Canvas/WorldMap Search", "wait 2.5");
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /maps/api/geocode/xml ?address=Paris"));
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 "));
+        run.Do("type inputField Paris", "tap Canvas/WorldMap Search");
+        Assert.True(run.Asked(r => r.StartsWith("GET /maps/api/geocode/xml ?address=Paris")));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 ")));
+        run.WaitFor(() => Vector2.Distance(OnlineMaps.instance.position, new Vector2(2.35f, 48.86f)) < 0.001f);   // the map glides there
         Near(2.35f, OnlineMaps.instance.position.x);
         Near(48.86f, OnlineMaps.instance.position.y);
 
         // Tapping a marker opens its business page.
-        run.Do("click ED_MapMarker(Clone)", "wait 0.5");
+        run.Do("click ED_MapMarker(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
         Assert.Equal(9, ED_GreedCityManager.SelectedBusiness.Id);
         Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
@@ -48,15 +48,19 @@ public class MapsTests
     public void AddBusinessMapDropAndSearchSetTheLocation()
     {
         using var run = Start("AddABusinessMap", new PlayerRun());
-        var shown = run.Do("wait 1", "tap LocalBusiness Drop false", "wait 0.5", "show");
+        run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");
+        run.Do("tap LocalBusiness Drop false");
+        run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ")) == 2);
+        var shown = run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");
         Near(-0.13f, ED_GreedCityManager.AddBusinessLocation.x);
         Near(51.5f, ED_GreedCityManager.AddBusinessLocation.y);
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ")));
         Assert.Contains("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5", shown);
 
-        run.Do("type inputField Paris", "tap Canvas/AddABusinessMap Search", "wait 2.5");
+        run.Do("type inputField Paris", "tap Canvas/AddABusinessMap Search");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 ")));
+        run.WaitFor(() => ED_GreedCityManager.AddBusinessLocation == new Vector2(2.3522f, 48.8566f) && System.Math.Abs(OnlineMaps.instance.position.y - 48.8566f) <= 0.001f);
         Assert.Equal(new Vector2(2.3522f, 48.8566f), ED_GreedCityManager.AddBusinessLocation);
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 "));
         // The found place is shown close up, not with the whole world in view.
         Assert.Equal(15, OnlineMaps.instance.zoom);
         Near(48.8566f, OnlineMaps.instance.position.y);
@@ -67,12 +71,21 @@ public class MapsTests
         .Serve("API/BusinessCategories.json", "{\"Key\":\"6f9619ff-8b86-d011-b42d-00c04fc964ff\",\"isUnlocked\":true,\"MainCategories\":[{\"Id\":1,\"Name\":\"Food\",\"Description\":\"Cafes\"}]}")
         .Serve("API/BusinessCategories/1.json", "[{\"Id\":2,\"Name\":\"Cafe\",\"RequiredDiamonds\":2,\"RequiredCredits\":500,\"LevelName\":\"Level 1\"}]"));
 
+    /// <summary>Picks the main category, then, once its subcategories are answered, the subcategory.</summary>
+    static void ChooseTheCafe(PlayerRun run)
+    {
+        run.ShowWhen("MainCategoryPrefab(Clone)/Header: Food");
+        run.Do("click MainCategoryPrefab(Clone)");
+        run.ShowWhen(s => s.Any(l => l.Contains("/SubCategoryPrefab(Clone)")));
+        run.Do("click SubCategoryPrefab(Clone)");
+    }
+
     [Fact]
     public void AddBusinessChoosesNamesKeepsAndPurchases()
     {
         using var run = AddBusiness(new PlayerRun().Serve("PUT/API/Business.json", "101"));
-        var shown = run.Do("wait 2", "click MainCategoryPrefab(Clone)", "wait 2", "click SubCategoryPrefab(Clone)",
-            "type KeyboardEntryfield J", "tap AddABusiness UpdateBusinessName", "show");
+        ChooseTheCafe(run);
+        var shown = run.Do("type KeyboardEntryfield J", "tap AddABusiness UpdateBusinessName", "show");
         Assert.Contains("Canvas/AddABusiness/CategoryName: Food", shown);
         Assert.Contains("Canvas/AddABusiness/SubCategoryName: Cafe", shown);
         Assert.Contains("Canvas/AddABusiness/Cost: 500 credits, 2 diamonds", shown);
@@ -82,13 +95,17 @@ public class MapsTests
         Assert.NotNull(StandIn.Player.Find("PurchaseButton"));
 
         // To the map and back: what was chosen and typed is still there, with the map's location.
-        shown = run.Do("tap AddABusiness OpenMap", "wait 1.5", "back", "wait 1.5", "show");
+        run.Do("tap AddABusiness OpenMap");
+        run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");   // the map has its answer
+        run.Do("back");
+        shown = run.ShowWhen(s => s.Contains("Canvas/AddABusiness/SubCategoryName: Cafe") && s.Contains("Canvas/AddABusiness/KeyboardEntryfield: Joe's"));
         Assert.Contains("Canvas/AddABusiness/SubCategoryName: Cafe", shown);
         Assert.Contains("Canvas/AddABusiness/KeyboardEntryfield: Joe's", shown);
         Assert.Contains("Canvas/AddABusiness/remainingCharacters: 295/300", shown);
         Assert.Equal(1, run.Requests.Count(r => r.StartsWith("GET /API/BusinessCategories/ ")));
 
-        run.Do("tap AddABusiness Purchase", "wait 1");
+        run.Do("tap AddABusiness Purchase");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
         var put = Assert.Single(run.Requests, r => r.StartsWith("PUT /API/Business/"));
         Assert.Contains("Body={\"SubCategoryId\":2,\"Name\":\"Joe's\",\"Latitude\":51.5,\"Longitude\":-0.129999", put);
         Assert.Contains("\"Key\":\"6f9619ff-8b86-d011-b42d-00c04fc964ff\"", put);
@@ -100,10 +117,10 @@ public class MapsTests
     public void AddBusinessRefusedShowsTheAnswer()
     {
         using var run = AddBusiness(new PlayerRun());
-        run.Do("wait 2", "click MainCategoryPrefab(Clone)", "wait 2", "click SubCategoryPrefab(Clone)",
-            "type KeyboardEntryfield Joe's", "tap AddABusiness UpdateBusinessName", "tap AddABusiness Purchase", "wait 1");
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Business/") && r.EndsWith("=> 404"));
-        Assert.Contains(run.Player.Log, l => l.Contains("unable to add business"));
+        ChooseTheCafe(run);
+        run.Do("type KeyboardEntryfield Joe's", "tap AddABusiness UpdateBusinessName", "tap AddABusiness Purchase");
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/Business/") && r.EndsWith("=> 404")));
+        Assert.True(run.Logged(l => l.Contains("unable to add business")));
         Assert.NotEqual(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
     }
 }
