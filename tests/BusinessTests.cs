@@ -15,8 +15,13 @@ public class BusinessTests
     const string Upgrade = "{\"isOwner\":true,\"CurrentLevel\":2,\"CostCredits\":300,\"CostDiamonds\":2,\"isUpgrading\":#,\"MinutesPerDiamond\":30,\"UpgradeTime\":\"02:30:00\","
         + "\"CurrentLevelDetails\":{\"BusinessValue\":1000,\"MaxStock\":50},\"NextLevelDetails\":{\"BusinessValue\":1500,\"RemainingTime\":\"1.02:00:00\",\"MaxStock\":75}}";
 
-    /// <summary>Starts on About.</summary>
-    static void Begin(PlayerRun run) => run.Pref(LoggedIn).Start("--scene", "About");
+    /// <summary>Starts on About. The business page's cards are answered as the sample data answers them, unless the test gives its own.</summary>
+    static void Begin(PlayerRun run)
+    {
+        if (!File.Exists(Path.Combine(run.Data, "API/CardsBusiness.json")))
+            run.Serve("API/CardsBusiness.json", File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "GameServerData/API/CardsBusiness.json")));
+        run.Pref(LoggedIn).Start("--scene", "About");
+    }
 
     /// <summary>Starts on About, selects business 42 (and the local player), then opens SCENE.</summary>
     static PlayerRun Open(PlayerRun run, string scene, int playerId = 3)
@@ -24,7 +29,7 @@ public class BusinessTests
         Begin(run);
         ED_GreedCityManager.SelectedBusiness.Id = 42;
         ED_GreedCityManager.Player.Id = playerId;
-        run.Do("scene " + scene, "wait 1.5");
+        run.Do("scene " + scene);
         return run;
     }
 
@@ -39,12 +44,15 @@ public class BusinessTests
         File.WriteAllBytes(Path.Combine(run.Data, "anna.png"), new Texture2D(3, 2).EncodeToPNG());
         run.Serve("API/Business.json", Business.Replace("IMG", run.Player.Server.Url + "anna.png"));
         ED_GreedCityManager.SelectedBusiness.Id = 42;
-        var shown = run.Do("scene BusinessMain", "wait 1.5", "show");
+        var lines = new[] { "BusinessName: Corner Cafe", "Alias: anna", "Value: 52000", "Value: 2", "10 items of stock remaining", "230 check-ins in total" };
+        run.Do("scene BusinessMain");
+        var shown = run.ShowWhen(shown => lines.All(s => shown.Any(l => l.EndsWith(s))));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business/42 ?longitude="));
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /anna.png") && r.EndsWith("200"));
-        foreach (var s in new[] { "BusinessName: Corner Cafe", "Alias: anna", "Value: 52000", "Value: 2", "10 items of stock remaining", "230 check-ins in total" })
+        Assert.True(run.Asked(r => r.StartsWith("GET /anna.png") && r.EndsWith("200")));
+        foreach (var s in lines)
             Assert.Contains(shown, l => l.EndsWith(s));
-        shown = run.Do("click ED_StatsRow(Clone)/InfoButton", "wait 1", "show");
+        run.Do("click ED_StatsRow(Clone)/InfoButton");
+        shown = run.ShowWhen(s => s.Any(l => l.EndsWith("ED_StatsRow(Clone)/ButtonName: Unfollow")) && s.Any(l => l.EndsWith("6 followers")));
         Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/FollowBusiness/42 ") && r.Contains("Body=42"));
         Assert.Contains(shown, l => l.EndsWith("ED_StatsRow(Clone)/ButtonName: Unfollow"));
         Assert.Contains(shown, l => l.EndsWith("6 followers"));
@@ -55,15 +63,18 @@ public class BusinessTests
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Stock.json", Stock.Replace("#", "10"))
             .Serve("POST/API/Stock.json", "\"ok\"");
-        Open(run, "BusinessMain", 11);
+        Open(run, "BusinessMain", 11).ShowWhen("BusinessName: Corner Cafe");
         TapRow("Stock");
-        var shown = run.Do("wait 1", "show");
+        var shown = run.ShowWhen("Stock/RemainingStockItems: 10");
         Assert.Contains(shown, l => l.EndsWith("Stock/RemainingStockItems: 10"));
         run.Serve("API/Stock.json", Stock.Replace("#", "50"));
-        shown = run.Do("tap StockCanvas/Stock PurchaseStock", "wait 1", "show");
+        run.Do("tap StockCanvas/Stock PurchaseStock");
+        shown = run.ShowWhen("Stock/RemainingStockItems: 50");
         Assert.Contains(run.Requests, r => r.StartsWith("POST /API/Stock/") && r.Contains("\"PurchaseCreditsQuote\":20,\"PurchaseStockQuote\":50,\"AmountStockPurchasing\":40"));
         Assert.Contains(shown, l => l.EndsWith("Stock/RemainingStockItems: 50"));
-        shown = run.Do("tap StockCanvas/Stock OnBackPressed", "wait 1", "show");
+        run.Do("tap StockCanvas/Stock OnBackPressed");
+        run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Business/42")) == 2);   // the page asks again
+        shown = run.ShowWhen(s => !s.Any(l => l.StartsWith("StockCanvas")) && s.Any(l => l.EndsWith("BusinessName: Corner Cafe")));
         Assert.DoesNotContain(shown, l => l.StartsWith("StockCanvas"));
         Assert.Contains(shown, l => l.EndsWith("BusinessName: Corner Cafe"));
         Assert.Equal(2, run.Requests.Count(r => r.StartsWith("GET /API/Business/42")));
@@ -74,18 +85,19 @@ public class BusinessTests
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Upgrade.json", Upgrade.Replace("#", "false"))
             .Serve("PUT/API/Upgrade.json", "\"ok\"");
-        Open(run, "BusinessMain", 11);
+        Open(run, "BusinessMain", 11).ShowWhen("BusinessName: Corner Cafe");
         TapRow("Level");
-        var shown = run.Do("wait 1", "show");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("Upgrade/Header: UPGRADE TO LEVEL 3")) && s.Any(l => l.EndsWith("Upgrade/NextMaxStock: 75 items")));
         Assert.Contains(shown, l => l.EndsWith("Upgrade/Header: UPGRADE TO LEVEL 3"));
         Assert.Contains(shown, l => l.EndsWith("Upgrade/NextMaxStock: 75 items"));
         run.Serve("API/Upgrade.json", Upgrade.Replace("#", "true"));
-        shown = run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed", "wait 1", "show");
+        run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed");
+        shown = run.ShowWhen("Upgrade/Header: UPGRADING");
         Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Upgrade/") && r.Contains("\"QuotedCostCredits\":300"));
         Assert.Contains(shown, l => l.EndsWith("Upgrade/Header: UPGRADING"));
-        run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed", "wait 1");
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/Quick/") && r.Contains("\"QuotedCostDiamonds\":5") && r.EndsWith("404"));
-        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Not Found"));
+        run.Do("tap UpgradeCanvas/Upgrade LeftButtonPressed");
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/Quick/") && r.Contains("\"QuotedCostDiamonds\":5") && r.EndsWith("404")));
+        Assert.True(run.Logged(l => l.StartsWith("[alert] Not Found")));
     }
 
     [Fact]
@@ -95,15 +107,17 @@ public class BusinessTests
             .Serve("API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"BusinessCards\":{\"RewardCard\":{\"CardId\":7,\"PlayerCardId\":31,\"Name\":\"Happy Hour\",\"Rank\":3,\"CardImage\":\"http://localhost:1/x.png\"}}}")
             .Serve("API/CardsMyAvailable.json", "{\"CardDetails\":[{\"CardId\":9,\"Name\":\"Price War\",\"Rank\":2,\"HoursInPlay\":24}]}")
             .Serve("POST/API/CardsBusiness.json", "{\"isBusinessOwner\":false,\"PopMessage\":\"Card played\",\"BusinessCards\":{\"AttackCard\":{\"CardId\":9,\"PlayerCardId\":32,\"Name\":\"Price War\",\"CardImage\":\"http://localhost:1/x.png\"}}}");
-        var shown = Open(run, "BusinessMain").Do("show");
+        var shown = Open(run, "BusinessMain").ShowWhen(s => s.Any(l => l.EndsWith("RewardCard/Stars: <Star3>")) && s.Any(l => l.EndsWith("CardName: Price War"))
+            && s.Any(l => l.EndsWith("PlayCardPanel/Description: you have <b>1 card</b> available to attack this business")));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsBusiness/42 "));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsMyAvailable/1 ?businessId=42"));
         Assert.Contains(shown, l => l.EndsWith("RewardCard/Stars: <Star3>"));
         Assert.Contains(shown, l => l.EndsWith("PlayCardPanel/Description: you have <b>1 card</b> available to attack this business"));
         Assert.Contains(shown, l => l.EndsWith("CardName: Price War"));
-        shown = run.Do("tap Canvas/Business SelectCard", "click PlayCardButtonPrefab(Clone)", "wait 1", "show");
+        run.Do("tap Canvas/Business SelectCard", "click PlayCardButtonPrefab(Clone)");
+        shown = run.ShowWhen("MainHeader: PRICE WAR");
         Assert.Contains(run.Requests, r => r.StartsWith("POST /API/CardsBusiness/") && r.Contains("{\"BusinessId\":42,\"CardId\":9}"));
-        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] Price War: Card played"));
+        Assert.True(run.Logged(l => l.StartsWith("[alert] Price War: Card played")));
         Assert.Contains(shown, l => l.EndsWith("MainHeader: PRICE WAR"));
     }
 
@@ -114,13 +128,15 @@ public class BusinessTests
         using var run = new PlayerRun().Serve("API/Cards.json", card).Serve("API/CardPickRandom.json", card.Replace("Happy Hour", "Lucky Draw"));
         Begin(run);
         ED_GreedCityManager.SelectedCardId = 7;
-        var shown = run.Do("scene ViewCard", "wait 1", "show");
+        run.Do("scene ViewCard");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("ViewCard/Header: HAPPY HOUR")) && s.Any(l => l.EndsWith("ViewCard/TimeInPlayFor: <size=60><b>2</b></size> days")));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Cards/7 ?isCard=1"));
         Assert.Contains(shown, l => l.EndsWith("ViewCard/Header: HAPPY HOUR"));
         Assert.Contains(shown, l => l.EndsWith("ViewCard/TimeInPlayFor: <size=60><b>2</b></size> days"));
         ED_GreedCityManager.Params["CardClaimId"] = "5";
         ED_GreedCityManager.Params["CardTypeId"] = "3";
-        shown = run.Do("scene ViewCard", "wait 1", "show");
+        run.Do("scene ViewCard");
+        shown = run.ShowWhen("ViewCard/Header: LUCKY DRAW");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardPickRandom/5 ?typeId=3"));
         Assert.Contains(shown, l => l.EndsWith("ViewCard/Header: LUCKY DRAW"));
     }
@@ -130,13 +146,17 @@ public class BusinessTests
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
             .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"Description\":\"bought it\",\"Credits\":5000,\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]");
-        Open(run, "BusinessMain").Do("tap Canvas/Business HistoryTabSelected", "wait 0.5");
+        Open(run, "BusinessMain").ShowWhen("BusinessName: Corner Cafe");
+        run.Do("tap Canvas/Business HistoryTabSelected");
+        var history = Object.FindObjectOfType<ED_BusinessHistoryScreen>().HistoryScroller;
+        run.WaitFor(() => history.List.Count > 0);   // the first page is answered before the next is made empty
         run.Serve("API/BusinessHistory.json", "[]");
-        var shown = run.Do("wait 1", "show");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=0"));
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1"));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1")));
         var row = (ED_HistoryRowItem)Object.FindObjectOfType<ED_BusinessHistoryScreen>().HistoryScroller.List[0];
         Assert.Equal(("anna", "Purchased", "bought it"), (row.Alias, row.Status, row.Message));
+        // The empty page ends the paging (the next page may have been asked before the data was emptied): no request comes after it.
+        run.Do("wait 0.5");
         var count = run.Requests.Count(r => r.Contains("BusinessHistory"));
         run.Do("wait 0.5");
         Assert.Equal(count, run.Requests.Count(r => r.Contains("BusinessHistory")));
@@ -146,10 +166,11 @@ public class BusinessTests
     public void CustomersListsPlayersAndATapOpensOne()
     {
         using var run = new PlayerRun().Serve("API/BusinessCustomers.json", "[{\"UserId\":12,\"Alias\":\"ben\",\"OrderByDate\":\"2024-05-01T09:00:00Z\"}]");
-        var shown = Open(run, "Customers").Do("show");
+        var shown = Open(run, "Customers").ShowWhen("Player Details/Alias: ben");
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessCustomers/42 ?pageNumber=0&typeId=1"));
         Assert.Contains(shown, l => l.EndsWith("Player Details/Alias: ben"));
-        run.Do("click itemPrefab(Clone)", "wait 1");
+        run.Do("click itemPrefab(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.PlayerProfile);
         Assert.Equal(12, ED_GreedCityManager.SelectedPlayer.Id);
         Assert.Equal(ScreenName.PlayerProfile, ED_GreedCityManager.CurrentScreen);
     }
@@ -160,22 +181,23 @@ public class BusinessTests
         using var run = new PlayerRun().Serve("API/LeaderboardBusiness.json", "[{\"Rank\":1,\"Id\":101,\"Name\":\"City Gym\",\"Value\":48000,\"ValueType\":\"credits\"}]");
         Begin(run);
         ED_GreedCityManager.Params["LeaderboardType"] = "6";
-        var shown = run.Do("scene BusinessLeaderboard", "wait 1", "show");
+        run.Do("scene BusinessLeaderboard");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("Panel/Panel/BusinessName: City Gym")) && s.Any(l => l.EndsWith("Panel/Panel/Value: 48000")));
         Assert.Contains(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/6 ?pageNumber=0"));
         Assert.Contains(shown, l => l.EndsWith("Header: TOP BUSINESSES"));
         Assert.Contains(shown, l => l.EndsWith("Panel/Panel/BusinessName: City Gym"));
         Assert.Contains(shown, l => l.EndsWith("Panel/PlayerProfile/Rank: 1"));
         Assert.Contains(shown, l => l.EndsWith("Panel/Panel/Value: 48000"));
-        run.Do("click itemPrefab(Clone)", "wait 1.5");
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Business/101 "));
+        run.Do("click itemPrefab(Clone)");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Business/101 ")));
     }
 
     [Fact]
     public void ReportSendsTheReasonAndShowsTheAnswer()
     {
         using var run = new PlayerRun().Serve("PUT/API/ReportBusiness.json", "\"ok\"");
-        Open(run, "ReportBusiness").Do("tap Canvas/ReportBusiness ReportAsClosed", "wait 1");
-        Assert.Contains(run.Requests, r => r.StartsWith("PUT /API/ReportBusiness ") && r.Contains("Body={\"BusinessId\":42,\"ReportTypeId\":3}"));
-        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] SUCCESS: Details have been submitted"));
+        Open(run, "ReportBusiness").Do("tap Canvas/ReportBusiness ReportAsClosed");
+        Assert.True(run.Asked(r => r.StartsWith("PUT /API/ReportBusiness ") && r.Contains("Body={\"BusinessId\":42,\"ReportTypeId\":3}")));
+        Assert.True(run.Logged(l => l.StartsWith("[alert] SUCCESS: Details have been submitted")));
     }
 }
