@@ -21,14 +21,15 @@ public class LeaderboardTests
     public void TournamentShowsNamePlacementAndRowsAndPagesOn()
     {
         using var run = Tournament().Start("--scene", "TournamentLeaderboard");
-        var shown = run.Do("wait 1", "show");
+        var shown = run.ShowWhen(s => s.Contains("Canvas/Leaderboard/DropDownList/Name: June") && s.Any(l => l.EndsWith("PlayerTrophyPrefb(Clone)/TrophyBar/AwardDescription: winner")));
         Assert.Contains("Canvas/Leaderboard/DropDownList/Name: June", shown);
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
         Assert.Contains(shown, l => l.EndsWith("PlayerPrefab(Clone)/Alias Details/Alias: anna"));
         Assert.Contains(shown, l => l.EndsWith("PlayerTrophyPrefb(Clone)/TrophyBar/AwardDescription: winner"));
+        run.Do("wait 0.25");   // the next page is not asked before the scroll: it would have been recorded by now
         Assert.True(Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=0") && !Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=1"));
         ScrollToEnd("Canvas/Leaderboard/Scroller");
-        run.Do("wait 1");
+        run.WaitFor(() => Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=1"));
         Assert.True(Asked(run, "/API/MonthlyTournaments/-1 ?pageNumber=1"));
     }
 
@@ -37,7 +38,7 @@ public class LeaderboardTests
     {
         using var run = new PlayerRun().Pref(LoggedIn).Serve("API/GlobalRichList.json", "{\"Rank\":12,\"NetWorth\":250000}")
             .Serve("API/GlobalRichList/index.json", "[{\"Rank\":1,\"UserId\":31,\"Alias\":\"dora\",\"TotalWorth\":990000}]").Start("--scene", "LeaderboardsMainScreen");
-        run.Do("wait 0.5", "tap Canvas/Leaderboards GoTo 10");
+        run.Do("tap Canvas/Leaderboards GoTo 10");
         var shown = run.ShowWhen("PlayerPrefab(Clone)/Alias Details/Alias: dora");
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 12th with a Net Worth of 250000 credits", run.ShowWhen("credits"));
         Assert.Contains(shown, l => l.EndsWith("PlayerPrefab(Clone)/Alias Details/Value: 990000"));
@@ -53,8 +54,7 @@ public class LeaderboardTests
     public void TournamentFailingShowsTheErrorAlert()
     {
         using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "TournamentLeaderboard");
-        run.Do("wait 1");
-        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] ERROR: unable to get data"));
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
     }
 
@@ -62,10 +62,12 @@ public class LeaderboardTests
     public void ChoosingATournamentReloadsTheBoardUnderTheOverlay()
     {
         using var run = Tournament().Start("--scene", "TournamentLeaderboard");
-        var shown = run.Do("wait 1", "tap Leaderboard ShowTournamentSelectionScreen", "wait 0.5", "show");
+        run.ShowWhen("Canvas/Leaderboard/DropDownList/Name: June");
+        run.Do("tap Leaderboard ShowTournamentSelectionScreen");
+        var shown = run.ShowWhen("ED_TournamentNameRow(Clone)/TournamentName: MAY");
         Assert.Contains(shown, l => l.EndsWith("ED_TournamentNameRow(Clone)/TournamentName: MAY"));
         Object.FindObjectsOfType<ED_TournamentNameRow>().First(r => r.TournamentName.text == "MAY").Button.onClick.Invoke();
-        shown = run.Do("wait 1.5", "show");
+        shown = run.ShowWhen(s => s.Any(l => l.EndsWith("Alias: dora")) && !s.Any(l => l.Contains("TournamentSelection")));
         Assert.Contains("Canvas/Leaderboard/DropDownList/Name: MAY", shown);
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you did not compete in this tournament", shown);
         Assert.Contains(shown, l => l.EndsWith("Alias: dora"));
@@ -79,13 +81,14 @@ public class LeaderboardTests
         using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardTopCountries.json",
             "[{\"Rank\":1,\"Country\":\"Canada\",\"Count\":120,\"Type\":\"businesses\"},{\"Rank\":2,\"Country\":\"France\",\"Count\":80},{\"Rank\":3,\"Country\":\"Japan\",\"Count\":40}]")
             .Start("--scene", "TopCountriesLeaderboard");
-        var shown = run.Do("wait 1", "show");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("itemPrefab(Clone)/Value: 120")));
         Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Flag/Rank: 1"));
         Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Country: Canada"));
         Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Value: 120"));
+        run.Do("wait 0.25");   // the next page is not asked before the scroll: it would have been recorded by now
         Assert.True(Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=0") && !Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=1"));
         ScrollToEnd("Canvas/TopCountries/Scroller");
-        run.Do("wait 1");
+        run.WaitFor(() => Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=1"));
         Assert.True(Asked(run, "/API/LeaderboardTopCountries/ ?pageNumber=1"));
     }
 
@@ -93,11 +96,15 @@ public class LeaderboardTests
     public void BackFromAPlayerRestoresTheBoardFromSavedData()
     {
         using var run = Tournament().Start("--scene", "TournamentLeaderboard");
-        run.Do("wait 1", "click PlayerPrefab(Clone)", "wait 1");
+        run.ShowWhen("PlayerPrefab(Clone)/Alias Details/Alias: anna");
+        run.Do("click PlayerPrefab(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.PlayerProfile);
         Assert.Equal(21, ED_GreedCityManager.SelectedPlayer.Id);
-        var shown = run.Do("back", "wait 1.5", "show");
+        run.Do("back");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("Alias: anna")) && s.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits"));
         Assert.Contains(shown, l => l.EndsWith("Alias: anna"));
         Assert.Contains("Canvas/Leaderboard/TournamentPlacement: you are currently 3rd with a profit of 1500 credits", shown);
+        run.Do("wait 0.25");   // a second request would have been recorded by now
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/MonthlyTournaments/-1 "));
     }
 
@@ -106,14 +113,17 @@ public class LeaderboardTests
     {
         using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardBusiness/8.json",
             "[{\"Rank\":1,\"Id\":31,\"Name\":\"Corner Cafe\"},{\"Rank\":2,\"Id\":32,\"Name\":\"Noodle Bar\"}]").Start("--scene", "LeaderboardsRecentlyAdded");
-        var shown = run.Do("wait 2", "show");
+        var shown = run.ShowWhen("itemPrefab(Clone)/Panel/Panel/BusinessName: Corner Cafe");
         Assert.Contains(shown, l => l.EndsWith("itemPrefab(Clone)/Panel/Panel/BusinessName: Corner Cafe"));
         Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?pageNumber=0"));
-        run.Do("click itemPrefab(Clone)", "wait 1");
+        run.Do("click itemPrefab(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
         Assert.Equal(31, ED_GreedCityManager.SelectedBusiness.Id);
         Assert.Equal(ScreenName.BusinessMain, ED_GreedCityManager.CurrentScreen);
-        shown = run.Do("back", "wait 1.5", "show");
+        run.Do("back");
+        shown = run.ShowWhen("BusinessName: Noodle Bar");
         Assert.Contains(shown, l => l.EndsWith("BusinessName: Noodle Bar"));
+        run.Do("wait 0.25");   // a second request would have been recorded by now
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/LeaderboardBusiness/8 ?pageNumber=0 "));
     }
 
@@ -123,13 +133,15 @@ public class LeaderboardTests
         using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardLocal.json",
             "{\"Countries\":[{\"CountryId\":1,\"Name\":\"Canada\"},{\"CountryId\":2,\"Name\":\"France\"}],\"CountrySelectedId\":1,\"States\":[{\"StateId\":0,\"Name\":\"National\"}],\"StateSelectedId\":0}")
             .Serve("API/LeaderboardLocal/2.json", "[{\"StateId\":0,\"Name\":\"National\"},{\"StateId\":9,\"Name\":\"Brittany\"}]").Start("--scene", "LeaderboardsMainScreen");
-        var shown = run.Do("wait 1", "tap Canvas/Leaderboards LoadLocalLeaderboards", "wait 1", "show");
+        run.Do("tap Canvas/Leaderboards LoadLocalLeaderboards");
+        var shown = run.ShowWhen("Canvas/Leaderboards/CountryDropdownText: Canada");
         Assert.Contains("Canvas/Leaderboards/CountryDropdownText: Canada", shown);
         run.Do("tap Canvas/Leaderboards DropDownCountryClicked");
         Object.FindObjectsOfType<ED_DropDownListButton>().Single(b => b.Model.Name == "France").GetComponent<Button>().onClick.Invoke();
-        run.Do("wait 1");
+        run.WaitFor(() => Asked(run, "/API/LeaderboardLocal/2"));
         Assert.True(Asked(run, "/API/LeaderboardLocal/2"));
-        run.Do("tap Canvas/Leaderboards GoToLocal 8", "wait 1");
+        run.Do("tap Canvas/Leaderboards GoToLocal 8");
+        run.WaitFor(() => Asked(run, "/API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0"));
         Assert.Equal("2", ED_GreedCityManager.Params["CountryId"]);
         Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0"));
     }
