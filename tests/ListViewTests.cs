@@ -16,13 +16,15 @@ public class ListViewTests
         return run.Pref(LoggedIn).Start("--scene", scene);
     }
 
+    static bool TenRows(System.Collections.Generic.List<string> shown) => shown.Count(l => l.Contains("/Info/Alias: player")) == 10;
+
     static void NoException(PlayerRun run) => Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
 
     [Fact]
     public void WhatsNewShowsEachEntryUnderItsGroup()
     {
         using var run = Start("WhatsNew", "API/WhatsNew.json", "[{\"Group\":\"v68\",\"Item\":\"Faster lists\"},{\"Group\":\"v68\",\"Item\":\"New alerts\"}]");
-        var shown = run.Do("wait 1", "show");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("/Description: Faster lists")) && s.Any(l => l.EndsWith("/Description: New alerts")));
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/WhatsNew/68 "));
         Assert.Single(shown, l => l.EndsWith("/Header: v68"));
         Assert.Contains(shown, l => l.EndsWith("/Description: Faster lists"));
@@ -34,7 +36,8 @@ public class ListViewTests
     public void WhatsNewWithAnEmptyLogShowsNoRows()
     {
         using var run = Start("WhatsNew", "API/WhatsNew.json", "[]");
-        var shown = run.Do("wait 1", "show");
+        run.Asked(r => r.StartsWith("GET /API/WhatsNew/"));
+        var shown = run.Do("wait 0.25", "show");   // the empty answer shows nothing: nothing to wait for
         Assert.DoesNotContain(shown, l => l.StartsWith("Canvas/WhatsNew/"));
         NoException(run);
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Error"));
@@ -44,7 +47,7 @@ public class ListViewTests
     public void NotificationsShowAliasMessageAndTime()
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
-        var shown = run.Do("wait 1", "show");
+        var shown = run.ShowWhen(TenRows);
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/ ?pageNumber=0"));
         Assert.Equal(10, shown.Count(l => l.Contains("/Info/Alias: player")));
         Assert.Contains(shown, l => l.EndsWith("Item(Clone)/Info/Message: message 3"));
@@ -56,9 +59,12 @@ public class ListViewTests
     public void NotificationsAskForTheNextPageNearTheEnd()
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
-        run.Do("wait 1");
+        run.ShowWhen(TenRows);
+        run.Do("wait 0.25");   // the next page is not asked before the scroll: it would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=1"));
-        var shown = run.Do("scroll Canvas/Notifications/Scroller 0", "wait 1", "show");
+        run.Do("scroll Canvas/Notifications/Scroller 0");
+        var shown = run.ShowWhen(s => s.Count(l => l.Contains("/Info/Alias: player")) == 20);
+        run.Do("wait 0.25");   // nor the one after: it would have been recorded by now
         Assert.Single(run.Requests, r => r.Contains("pageNumber=1"));
         Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=2"));
         Assert.Equal(20, shown.Count(l => l.Contains("/Info/Alias: player")));
@@ -68,7 +74,8 @@ public class ListViewTests
     public void NotificationsEmptyShowNoResultsAndStopPaging()
     {
         using var run = Start("Notifications", "API/Notifications.json", "[]");
-        var shown = run.Do("wait 1", "scroll Canvas/Notifications/Scroller 0", "wait 1", "show");
+        run.ShowWhen("Canvas/Notifications/NoResults: No notifications yet");
+        var shown = run.Do("scroll Canvas/Notifications/Scroller 0", "wait 0.25", "show");   // the scroll asks nothing: a request would have been recorded by now
         Assert.Contains("Canvas/Notifications/NoResults: No notifications yet", shown);
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/"));
         NoException(run);
@@ -78,8 +85,7 @@ public class ListViewTests
     public void NotificationsFailedRequestShowsTheErrorAlert()
     {
         using var run = Start("Notifications", null, null);
-        run.Do("wait 1");
-        Assert.Contains(run.Player.Log, l => l.StartsWith("[alert] ERROR: unable to get data"));
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
         NoException(run);
     }
 
@@ -87,19 +93,23 @@ public class ListViewTests
     public void MessageNotificationOpensTheChatWithThatPlayer()
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10, typeId: 9));
-        run.Do("wait 1", "click Item(Clone)", "wait 1");
+        run.ShowWhen(s => s.Count(l => l.Contains("Item(Clone)/Info/Alias: ")) == 10);
+        run.Do("click Item(Clone)");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Chat/ ?userId=1&pageNumber=0")));
         Assert.Equal(1, ED_GreedCityManager.SelectedPlayer.Id);
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/Chat/ ?userId=1&pageNumber=0"));
     }
 
     [Fact]
     public void OtherNotificationOpensTheProfileAndBackShowsTheSavedList()
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
-        run.Do("wait 1", "click Item(Clone)", "wait 1");
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/PlayerHistory/"));
-        var shown = run.Do("back", "wait 1.5", "show");
+        run.ShowWhen(TenRows);
+        run.Do("click Item(Clone)");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/PlayerHistory/")));
+        run.Do("back");
+        var shown = run.ShowWhen(TenRows);
         Assert.Equal(10, shown.Count(l => l.Contains("/Info/Alias: player")));
+        run.Do("wait 0.25");   // a second request would have been recorded by now
         Assert.Single(run.Requests, r => r.StartsWith("GET /API/Notifications/"));
         NoException(run);
     }
