@@ -128,7 +128,7 @@ public class BusinessTests
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null")).Serve("API/Upgrade.json", Upgrade.Replace("#", "false"))
             .Serve("PUT/API/Upgrade.json", "\"ok\"");
-        Open(run, "BusinessMain", 11);
+        Open(run, "BusinessMain", 11).ShowWhen("BusinessName: Corner Cafe");
         TapRow("Level");
         run.ShowWhen("Upgrade/Header: UPGRADE TO LEVEL 3");
         run.Serve("API/Business.json", Business.Replace("\"IMG\"", "null").Replace("\"Level\":2", "\"Level\":3"));

@@ -32,7 +32,7 @@ public class MapsTests
         run.Do("type inputField Paris", "tap Canvas/WorldMap Search");
         Assert.True(run.Asked(r => r.StartsWith("GET /maps/api/geocode/xml ?address=Paris")));
         Assert.True(run.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=2.3522&latitude=48.8566 ")));
-        run.WaitFor(() => Vector2.Distance(OnlineMaps.instance.position, new Vector2(2.35f, 48.86f)) < 0.001f);   // the map glides there
+        run.WaitFor(() => Mathf.Abs(OnlineMaps.instance.position.x - 2.35f) + Mathf.Abs(OnlineMaps.instance.position.y - 48.86f) < 0.001f);   // the map glides there
         Near(2.35f, OnlineMaps.instance.position.x);
         Near(48.86f, OnlineMaps.instance.position.y);
 
