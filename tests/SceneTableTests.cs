@@ -23,10 +23,11 @@ public class SceneTableTests
     [Fact]
     public void EverySceneRunsWithTheSampleDataWithoutAnException()
     {
-        using var run = new PlayerRun().Pref("{\"Alias\":\"tester\",\"UserGuid\":\"6f1c2a3e-0000-4000-8000-000000000001\",\"UserId\":7,\"isLoggedIn\":1}")
-            .Start("--serve", Path.Combine(AppContext.BaseDirectory, "GameServerData"), "--scene", "About", "--location", "51.5,-0.12");
         foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Scenes"), "*.json").OrderBy(f => f))
         {
+            // A start of its own: an answer the last scene still waits for cannot reach this one.
+            using var run = new PlayerRun().Pref("{\"Alias\":\"tester\",\"UserGuid\":\"6f1c2a3e-0000-4000-8000-000000000001\",\"UserId\":7,\"isLoggedIn\":1}")
+                .Start("--serve", Path.Combine(AppContext.BaseDirectory, "GameServerData"), "--scene", "About", "--location", "51.5,-0.12");
             var scene = Path.GetFileNameWithoutExtension(file);
             var overlay = Overlays.FirstOrDefault(o => o.scene == scene);
             // The parameters the screens that open these hand on.
