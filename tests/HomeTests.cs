@@ -60,7 +60,7 @@ public class HomeTests
         Assert.True(run.WaitFor(() => Cards().Length == 3));
         run.Do("tap Carousel NextToggle", "tap Carousel NextToggle");
         Assert.Equal(new[] { "[ ]", "[ ]", "[x]" }, Cards());
-        Assert.Equal("", string.Join("\n", run.Player.Log.Where(l => l.StartsWith("Exception"))));
+        Assert.True(Clean(run));
     }
 
     [Fact]
