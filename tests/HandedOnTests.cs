@@ -14,8 +14,6 @@ public class HandedOnTests
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
     const string Following = "[{\"UserId\":4242,\"Alias\":\"mogul\",\"OrderByDate\":\"2020-05-01T12:00:00Z\"}]";
 
-    static bool Asked(PlayerRun run, string start) => run.Requests.Any(r => r.StartsWith(start));
-
     [Theory]
     [InlineData("Notifications", "API/Notifications.json", "[{\"UserId\":4242,\"Alias\":\"mogul\",\"Message\":\"hi\",\"DateTime\":\"2020-01-01T00:00:00Z\",\"hasRead\":true,\"TypeId\":1}]", "", "Item(Clone)")]
     [InlineData("FollowingFollowersFriends", "API/Following.json", Following, "", "itemPrefab(Clone)")]
@@ -31,12 +29,12 @@ public class HandedOnTests
         run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/PlayerProfile/")));
         run.Do("click SocialBar/VIPButton");
         Assert.Contains("Canvas/VIP/Header: mogul", run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/VIP/Header: "))));
-        Assert.True(run.WaitFor(() => Asked(run, "GET /API/PlayerVIP/4242 ")));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/PlayerVIP/4242 ")));
         run.Do("back");
         run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/PlayerProfile/")));
         run.Do("click SocialBar/FollowingButton");
         Assert.Contains("Canvas/Players/Header: mogul", run.ShowWhen(s => s.Any(l => l.StartsWith("Canvas/Players/Scroller/") && l.EndsWith("mogul"))));
-        Assert.True(run.WaitFor(() => Asked(run, "GET /API/Following/4242 ")));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Following/4242 ")));
     }
 
     [Fact]
@@ -47,7 +45,7 @@ public class HandedOnTests
         run.ShowWhen(s => s.Any(l => l.EndsWith("BusinessName: Corner Cafe")));
         run.Do("click ED_NearbyBusinessCell(Clone)/BusinessButton");
         Assert.Contains("Canvas/Business/BusinessName: Cafe Page", run.ShowWhen(s => s.Contains("Canvas/Business/BusinessName: Cafe Page")));
-        Assert.True(Asked(run, "GET /API/Business/101 ?longitude=-0.12&latitude=51.5 "));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Business/101 ?longitude=-0.12&latitude=51.5 ")));
     }
 
     [Fact]
@@ -62,8 +60,7 @@ public class HandedOnTests
         Pick(run, "DropDownCountryClicked", "France");
         run.ShowWhen(s => s.Contains("Canvas/Leaderboards/StateDropdownText: National"));
         run.Do("tap Canvas/Leaderboards GoToLocal 8");
-        run.WaitFor(() => Asked(run, "GET /API/LeaderboardBusiness/8 "));
-        Assert.True(Asked(run, "GET /API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0 "));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0 ")));
     }
 
     static void Pick(PlayerRun run, string dropDown, string name)
