@@ -1,21 +1,13 @@
 // Stand-in for the OnlineMaps map library's web services: the HTTP request (OnlineMapsWWW), the text web-service
 // base, Google geocoding and the Google places, place details, autocomplete and elevation query and result bases that
-// src/ derives from. Geocoding is sent to StandIn.MapServices.BaseUrl with the Google API's path shape.
+// src/ derives from. Geocoding asks the Google API's address, which the HTTP replacement's setting (StandIn.Http) sends
+// to the game server.
 // src/ holds OnlineMapsWebServiceAPI and OnlineMapsGoogleAPIQuery; this library cannot derive from src/, so the text
 // web-service base stands alone here and the Google queries derive from it directly.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using UnityEngine;
-
-namespace StandIn
-{
-    public static class MapServices
-    {
-        /// <summary>Where map queries go ("http://host:port/"); the Player points it at the game server stand-in.</summary>
-        public static string BaseUrl = "";
-    }
-}
 
 public enum OnlineMapsQueryStatus { }
 
@@ -34,7 +26,7 @@ public class OnlineMapsWWW
             string t = null, e = null;
             try
             {
-                using var answer = await client.GetAsync(url);
+                using var answer = await client.GetAsync(StandIn.Http.Local(new Uri(url)));
                 t = await answer.Content.ReadAsStringAsync();
                 if (!answer.IsSuccessStatusCode) e = ((int)answer.StatusCode).ToString();
             }
@@ -55,11 +47,11 @@ public abstract class OnlineMapsTextWebService
 
 public class OnlineMapsGoogleGeocoding : OnlineMapsTextWebService
 {
-    /// <summary>GET BaseUrl + "maps/api/geocode/xml?address=..."; the answer is the Geocoding API's XML.</summary>
+    /// <summary>GET maps/api/geocode/xml?address=...; the answer is the Geocoding API's XML.</summary>
     public static OnlineMapsGoogleGeocoding Find(string address)
     {
         var query = new OnlineMapsGoogleGeocoding();
-        query.Send(StandIn.MapServices.BaseUrl + "maps/api/geocode/xml?address=" + Uri.EscapeDataString(address ?? ""));
+        query.Send("https://maps.googleapis.com/maps/api/geocode/xml?address=" + Uri.EscapeDataString(address ?? ""));
         return query;
     }
 

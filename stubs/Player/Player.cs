@@ -77,7 +77,6 @@ namespace StandIn
             FacebookAccount.StandInEmail = facebook.Length > 1 ? facebook[1] : null;
             Device.ImageFile = options.TryGetValue("image", out var image) ? image : null;
             Device.NextAnswer = null;
-            MapServices.BaseUrl = url;
             Http.ServerUrl = url;
         }
 
