@@ -180,21 +180,16 @@ public class BusinessTests
     public void HistoryListsEventsAndPagesOn()
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
-            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"Description\":\"bought it\",\"Credits\":5000,\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]");
+            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"Description\":\"bought it\",\"Credits\":5000,\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]")
+            .Serve("API/BusinessHistory.page1.json", "[]");
         Open(run, "BusinessMain").ShowWhen("BusinessName: Corner Cafe");
         run.Do("tap Canvas/Business HistoryTabSelected");
-        var history = Object.FindObjectOfType<ED_BusinessHistoryScreen>().HistoryScroller;
-        run.WaitFor(() => history.List.Count > 0);   // the first page is answered before the next is made empty
-        run.Serve("API/BusinessHistory.json", "[]");
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=0"));
         Assert.True(run.Asked(r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1")));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=0"));
         var row = (ED_HistoryRowItem)Object.FindObjectOfType<ED_BusinessHistoryScreen>().HistoryScroller.List[0];
         Assert.Equal(("anna", "Purchased", "bought it"), (row.Alias, row.Status, row.Message));
-        // The empty page ends the paging (the next page may have been asked before the data was emptied): no request comes after it.
-        run.Do("wait 0.5");
-        var count = run.Requests.Count(r => r.Contains("BusinessHistory"));
-        run.Do("wait 0.5");
-        Assert.Equal(count, run.Requests.Count(r => r.Contains("BusinessHistory")));
+        run.Do("wait 0.5");   // the empty page ends the paging: a request for the page after it would have been recorded by now
+        Assert.DoesNotContain(run.Requests, r => r.Contains("BusinessHistory/42 ?pageNumber=2"));
     }
 
     [Fact]

@@ -58,7 +58,7 @@ public class IncomeStoreTests
     public void EmpireListsPagesSortsAndOpens()
     {
         // The sort picker (not in this code) returns to the list with the chosen sort in Params.
-        using var run = Start("HomeBusinesses", "API/myEmpire/1.json", Businesses(1, 10));
+        using var run = Start("HomeBusinesses", "API/myEmpire/1.json", Businesses(1, 10)).Serve("API/myEmpire/1.page1.json", Businesses(11, 10));
         ED_GreedCityManager.Params["EmpireId"] = "1";
         run.Do("scene myEmpire");
         var shown = run.ShowWhen(s => s.Count(l => l.Contains("Item(Clone)/MainPanel/BusinessName: Shop ")) == 10);

@@ -6,7 +6,7 @@ public class ListViewTests
 {
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
 
-    static string Notifications(int count, int typeId = 1) => "[" + string.Join(",", Enumerable.Range(1, count).Select(i =>
+    static string Notifications(int count, int typeId = 1, int from = 1) => "[" + string.Join(",", Enumerable.Range(from, count).Select(i =>
         $"{{\"UserId\":{i},\"Alias\":\"player{i}\",\"Message\":\"message {i}\",\"DateTime\":\"2020-01-01T00:00:00Z\",\"hasRead\":true,\"TypeId\":{typeId}}}")) + "]";
 
     static PlayerRun Start(string scene, string file, string body)
@@ -56,18 +56,21 @@ public class ListViewTests
     }
 
     [Fact]
-    public void NotificationsAskForTheNextPageNearTheEnd()
+    public void NotificationsAskForTheNextPageNearTheEndUntilAnEmptyPage()
     {
-        using var run = Start("Notifications", "API/Notifications.json", Notifications(10));
+        using var run = new PlayerRun().Serve("API/Notifications.json", Notifications(10)).Serve("API/Notifications.page1.json", Notifications(10, from: 11))
+            .Serve("API/Notifications.page2.json", "[]").Pref(LoggedIn).Start("--scene", "Notifications");
         run.ShowWhen(TenRows);
         run.Do("wait 0.25");   // the next page is not asked before the scroll: it would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=1"));
         run.Do("scroll Canvas/Notifications/Scroller 0");
-        var shown = run.ShowWhen(s => s.Count(l => l.Contains("/Info/Alias: player")) == 20);
-        run.Do("wait 0.25");   // nor the one after: it would have been recorded by now
-        Assert.Single(run.Requests, r => r.Contains("pageNumber=1"));
-        Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=2"));
-        Assert.Equal(20, shown.Count(l => l.Contains("/Info/Alias: player")));
+        run.ShowWhen(s => s.Count(l => l.Contains("/Info/Alias: player")) == 20);
+        run.Do("scroll Canvas/Notifications/Scroller 0");
+        Assert.True(run.Asked(r => r.Contains("pageNumber=2")));
+        // The empty page ends the list: a request for the page after it would have been recorded by now.
+        var shown = run.Do("wait 0.25", "scroll Canvas/Notifications/Scroller 0", "wait 0.25", "show");
+        Assert.DoesNotContain(run.Requests, r => r.Contains("pageNumber=3"));
+        Assert.Equal(Enumerable.Range(1, 20).Select(i => "player" + i), shown.Where(l => l.Contains("/Info/Alias: ")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)));
     }
 
     [Fact]

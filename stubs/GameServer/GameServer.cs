@@ -64,7 +64,7 @@ namespace StandIn
             var request = context.Request;
             var response = context.Response;
             string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
-            string file = Find(request.HttpMethod, path);
+            string file = Page(Find(request.HttpMethod, path), request.QueryString["pageNumber"]);
             // A file named NAME.NNN.json is answered with the status NNN (e.g. TransactionConfirm.403.json).
             int status = file == null ? 404 : file.EndsWith(".json") && int.TryParse(Path.GetExtension(file[..^5]).TrimStart('.'), out var code) && code >= 100 ? code : 200;
 
@@ -94,6 +94,16 @@ namespace StandIn
                 response.OutputStream.Write(bytes, 0, bytes.Length);
             }
             response.Close();
+        }
+
+        // Page N of a list (query pageNumber=N) is the file of the highest page K <= N that the data holds: NAME.pageK.json beside
+        // NAME.json, the file found for the path, which is page 0.
+        static string Page(string file, string pageNumber)
+        {
+            if (file == null || !int.TryParse(pageNumber, out int page)) return file;
+            for (; page > 0; page--)
+                if (File.Exists(file[..^5] + ".page" + page + ".json")) return file[..^5] + ".page" + page + ".json";
+            return file;
         }
 
         // A file as named (images and other files with their extension), for a path ending in / its METHOD/a/b/index.json or
