@@ -102,7 +102,10 @@ namespace StandIn
         {
             if (file == null || !int.TryParse(pageNumber, out int page)) return file;
             for (; page > 0; page--)
-                if (File.Exists(file[..^5] + ".page" + page + ".json")) return file[..^5] + ".page" + page + ".json";
+            {
+                string paged = file[..^5] + ".page" + page + ".json";
+                if (File.Exists(paged)) return paged;
+            }
             return file;
         }
 
