@@ -300,12 +300,15 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
                 #region Next Level
 
-                if (!results.isMaxLevel)
+                if (!results.isMaxLevel && results.NextLevelDetails != null)
                 {
                     if (results.NextLevelDetails != null)
                     {
                         nextLevelTime = results.NextLevelDetails.RemainingTime;
-                        UpdateLevelPurchaseShieldEndTime(nextLevelTime, NextPurchaseShield);
+                        if (nextLevelTime != null)
+                            UpdateLevelPurchaseShieldEndTime(nextLevelTime, NextPurchaseShield);
+                        else
+                            NextPurchaseShield.text = "none";
                     }
 
                     NextLevelPanel.alpha = 1f;
@@ -322,7 +325,7 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
                 }
                 else
                 {
-                    // Hide the next level panel for a max level business
+                    // Hide the next level panel for a max level business, or one sent without its next level
                     NextLevelPanel.alpha = 0;
                 }
                 #endregion
@@ -408,7 +411,7 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
         }
         else
         {
-
+            ED_Helper.ShowMessageBox(response.Message, response.DataAsText, "Ok");
         }
 
     }

@@ -113,6 +113,21 @@ public class BusinessTests
     }
 
     [Fact]
+    public void UpgradeOverlayShowsANextLevelWithNoShieldAndReportsAFailedFetch()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
+            .Serve("API/Upgrade.json", Upgrade.Replace("#", "false").Replace("\"RemainingTime\":\"1.02:00:00\",", ""));
+        Open(run, "BusinessMain", 11).ShowWhen("BusinessName: Corner Cafe");
+        TapRow("Level");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("Upgrade/NextMaxStock: 75 items")));
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/NextMaxStock: 75 items"));
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/NextPurchaseShield: none"));
+        File.Delete(Path.Combine(run.Data, "API/Upgrade.json"));
+        run.Serve("API/Upgrade.503.json", "\"busy\"").Do("tap UpgradeCanvas/Upgrade GetData");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] Service Unavailable: \"busy\"")));
+    }
+
+    [Fact]
     public void CardsShowSlotsListAvailableCardsAndPlayOne()
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
