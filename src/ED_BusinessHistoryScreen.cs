@@ -54,7 +54,6 @@ public class ED_BusinessHistoryScreen : ED_ScreenOverlay
             // page has added rows.
             if (HistoryScroller.BottomVisibleIndex >= _numRows - 3 && !isSearching && !isEnd)
             {
-                _pageNumber++;
                 GetBusinessHistory();
             }
         }
@@ -77,7 +76,8 @@ public class ED_BusinessHistoryScreen : ED_ScreenOverlay
     private void OnRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
     {
         // Cleared before any checks, so a null or failed response still lets later scrolling
-        // request again. _pageNumber stays advanced.
+        // request again. _pageNumber advances only with a page that came back, so a failed page is
+        // asked for again.
         isSearching = false;
         MainMenuBar.EndLoading();
         if (response == null)
@@ -85,6 +85,7 @@ public class ED_BusinessHistoryScreen : ED_ScreenOverlay
 
         if (response.IsSuccess)
         {
+            _pageNumber++;
             try
             {
                 LoadData(response.DataAsText);

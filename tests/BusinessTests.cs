@@ -220,6 +220,19 @@ public class BusinessTests
     }
 
     [Fact]
+    public void HistoryAsksAgainForAPageThatFailed()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
+            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]")
+            .Serve("API/BusinessHistory.page1.500.json", "\"busy\"");
+        Open(run, "BusinessMain").ShowWhen("BusinessName: Corner Cafe");
+        run.Do("tap Canvas/Business HistoryTabSelected");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1") && r.EndsWith("500")));
+        run.Serve("API/BusinessHistory.page1.json", "[{\"UserId\":12,\"Alias\":\"ben\",\"ActionId\":2,\"DateTime\":\"2024-03-06T10:00:00Z\"}]").Serve("API/BusinessHistory.page2.json", "[]");
+        Assert.Contains(run.ShowWhen("ED_HistoryRow(Clone)/Who: ben"), l => l.EndsWith("ED_HistoryRow(Clone)/Who: ben"));
+    }
+
+    [Fact]
     public void CustomersListsPlayersAndATapOpensOne()
     {
         using var run = new PlayerRun().Serve("API/BusinessCustomers.json", "[{\"UserId\":12,\"Alias\":\"ben\",\"OrderByDate\":\"2024-05-01T09:00:00Z\"}]");

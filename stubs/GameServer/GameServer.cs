@@ -96,15 +96,16 @@ namespace StandIn
             response.Close();
         }
 
-        // Page N of a list (query pageNumber=N) is the file of the highest page K <= N that the data holds: NAME.pageK.json beside
-        // NAME.json, the file found for the path, which is page 0.
+        // Page N of a list (query pageNumber=N) is the file of the highest page K <= N that the data holds: NAME.pageK.json (or
+        // NAME.pageK.NNN.json, answered with the status NNN) beside NAME.json, the file found for the path, which is page 0.
         static string Page(string file, string pageNumber)
         {
             if (file == null || !int.TryParse(pageNumber, out int page)) return file;
             for (; page > 0; page--)
             {
-                string paged = file[..^5] + ".page" + page + ".json";
-                if (File.Exists(paged)) return paged;
+                string paged = file[..^5] + ".page" + page;
+                if (File.Exists(paged + ".json")) return paged + ".json";
+                foreach (string coded in Directory.GetFiles(Path.GetDirectoryName(paged), Path.GetFileName(paged) + ".???.json")) return coded;
             }
             return file;
         }
