@@ -91,12 +91,14 @@ public class ED_CardPlayedBy : MonoBehaviour
             else
                 isValid = false;
         }
-        if (isValid)
+        // A download for a URL the row has since been rebound from is dropped.
+        if (isValid && url == profileURL)
         {
-
-            ProfilePic.sprite = Sprite.Create(www.texture,
-                                         new Rect(0, 0, www.texture.width, www.texture.height),
+            Texture2D texture = www.texture;
+            ProfilePic.sprite = Sprite.Create(texture,
+                                         new Rect(0, 0, texture.width, texture.height),
                                          new Vector2(0.5f, 0.5f));
         }
+        www.Dispose();
     }
 }

@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -125,6 +127,49 @@ public class BusinessTests
         File.Delete(Path.Combine(run.Data, "API/Upgrade.json"));
         run.Serve("API/Upgrade.503.json", "\"busy\"").Do("tap UpgradeCanvas/Upgrade GetData");
         Assert.True(run.Logged(l => l.StartsWith("[alert] Service Unavailable: \"busy\"")));
+    }
+
+    [Fact]
+    public void PlayedByKeepsThePictureOfTheCardShownWhenAnEarlierOneArrivesLate()
+    {
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        string card(int id, string name, string pic) => $"{{\"CardId\":{id},\"PlayerCardId\":{id},\"Name\":\"{name}\",\"PlayerThumbnail\":\"{url}{pic}\",\"CardImage\":\"{url}x.png\"}}";
+        var cards = System.Text.Encoding.UTF8.GetBytes($"{{\"BusinessCards\":{{\"AttackCard\":{card(5, "Price War", "a.png")},\"DefenceCard\":{card(6, "Shield", "b.png")}}}}}");
+        bool lateSent = false;
+        using var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        Task.Run(async () =>
+        {
+            while (server.IsListening)
+            {
+                var c = await server.GetContextAsync();
+                _ = Task.Run(async () =>
+                {
+                    var path = c.Request.Url.AbsolutePath;
+                    if (path == "/a.png") await Task.Delay(1500);   // the first player's picture comes late
+                    var body = path == "/API/CardsBusiness/42" ? cards : path == "/a.png" ? new Texture2D(3, 2).EncodeToPNG() : path == "/b.png" ? new Texture2D(5, 4).EncodeToPNG() : null;
+                    c.Response.StatusCode = body == null ? 404 : 200;
+                    if (path.EndsWith(".png")) c.Response.ContentType = "image/png";
+                    if (body != null) c.Response.OutputStream.Write(body);
+                    c.Response.Close();
+                    lateSent |= path == "/a.png";
+                });
+            }
+        });
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "About", "--server", url);
+        ED_GreedCityManager.SelectedBusiness.Id = 42;
+        run.Do("scene BusinessMain");
+        run.ShowWhen("MainHeader: PRICE WAR");
+        run.Do("tap Canvas/Business SelectDefenseCard");
+        var pic = Object.FindObjectOfType<ED_CardPlayedBy>().ProfilePic;
+        run.WaitFor(() => pic.sprite?.texture?.width == 5);
+        run.WaitFor(() => lateSent);
+        run.Do("wait 0.25");   // the late picture would have been set by now
+        Assert.Equal(5, pic.sprite.texture.width);
     }
 
     [Fact]
