@@ -52,11 +52,11 @@ public class ED_CheckInToBusinessScreen : ED_LongListScreen
 		{
 			CheckIn();
 			audio.PlayOneShot(tapSFX);
+			TopMenuBar.StartLoading();
 		}
 		
 		BusinessName.text = ED_GreedCityManager.SelectedBusiness.Name;
 		ED_GreedCityManager.RefreshHomeScreen = true;
-		TopMenuBar.StartLoading();
 		
 		Firebase.Analytics.FirebaseAnalytics.SetCurrentScreen("CheckIns", "Checkin Results");
 	}

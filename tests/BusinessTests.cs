@@ -278,6 +278,18 @@ public class BusinessTests
     }
 
     [Fact]
+    public void CheckInResultsFromTheBackStackEndTheirLoading()
+    {
+        using var run = new PlayerRun();
+        Begin(run);
+        ED_GreedCityManager.ScreenData = "{\"CreditsReceived\":25,\"ResultItems\":[],\"Recent\":[]}";
+        SceneManager.LoadScene("CheckInResults");
+        run.ShowWhen("CheckInResults/PointsReceived: +25");
+        Assert.False(Object.FindObjectOfType<ED_CheckInToBusinessScreen>().TopMenuBar.isLoading);
+        Assert.DoesNotContain(run.Requests, r => r.StartsWith("POST /API/Checkin/"));
+    }
+
+    [Fact]
     public void CustomersListsPlayersAndATapOpensOne()
     {
         using var run = new PlayerRun().Serve("API/BusinessCustomers.json", "[{\"UserId\":12,\"Alias\":\"ben\",\"OrderByDate\":\"2024-05-01T09:00:00Z\"}]");
