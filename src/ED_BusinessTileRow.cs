@@ -81,9 +81,11 @@ public class TextTruncExt : Text
         float lengthRatio = textBoxSize.x / this.preferredWidth;
         if (lengthRatio < 1)
         {
-            this.updatedText = this.text.Substring(0, this.cachedTextGenerator.characterCount - 4);
+            this.updatedText = this.text.Substring(0, Math.Max(0, this.cachedTextGenerator.characterCount - 4));
             this.updatedText += "...";
         }
+        else
+            this.updatedText = string.Empty;
 
         base.OnPopulateMesh(toFill);
     }
