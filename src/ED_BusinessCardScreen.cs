@@ -748,22 +748,28 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			case SelectedCardType.Attack : 
 						if (attackOwnerDetails.CardDetails.Count > 0)
 							SelectCardPopupPanel.GetComponent<Image> ().color = AttackColor;
-						else
+						else {
+							isSelectCardShowing = false;
 							BusinessScreen.GoToScreen (ScreenName.Store, true);
+						}
 						break; 
 
 			case SelectedCardType.Defense : 
 						if (defenseOwnerDetails.CardDetails.Count > 0)
 							SelectCardPopupPanel.GetComponent<Image> ().color = DefenseColor;
-						else
+						else {
+							isSelectCardShowing = false;
 							BusinessScreen.GoToScreen (ScreenName.Store, true);
+						}
 						break; 
 
 			case SelectedCardType.Reward : 
 						if (rewardOwnerDetails.CardDetails.Count > 0)
 							SelectCardPopupPanel.GetComponent<Image> ().color = RewardColor;
-						else
+						else {
+							isSelectCardShowing = false;
 							BusinessScreen.GoToScreen (ScreenName.Store, true);
+						}
 						break; 
 		} 
 

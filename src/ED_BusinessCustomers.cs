@@ -106,8 +106,7 @@ public class ED_BusinessCustomers : ED_LongListScreen
             }
             catch (Exception ex)
             {
-                // Only InnerException is logged, so errors that have none print nothing useful.
-                Debug.Log("ERROR: " + ex.InnerException);
+                Debug.Log("ERROR: " + ex.Message);
             }
         }
     }

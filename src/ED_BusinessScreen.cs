@@ -160,8 +160,8 @@ public class ED_BusinessScreen : ED_LongListScreen
 		}
 
 		// The JSON is cached in ED_GreedCityManager.ScreenData before parsing, so the next Start
-		// reuses it instead of fetching. A parse or build error is only logged, and by then the
-		// cache already holds the new text.
+		// reuses it instead of fetching. A parse or build error is logged and the cache emptied, so
+		// the next Start fetches again.
 		if (response.IsSuccess)
 		{
 			try
@@ -172,6 +172,7 @@ public class ED_BusinessScreen : ED_LongListScreen
 			catch (Exception ex)
 			{
 				Debug.Log("ERROR: " + ex.Message);
+				ED_GreedCityManager.ScreenData = null;
 			}
 		}
 	}

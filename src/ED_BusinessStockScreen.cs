@@ -158,6 +158,7 @@ public class ED_BusinessStockScreen : ED_ScreenOverlay {
         }
         else {
             Debug.Log("RESPONSE: " + response.DataAsText);
+            ED_Helper.ShowMessageBox(response.Message.ToUpper(), response.DataAsText, "Ok");
         }
     }
     #endregion

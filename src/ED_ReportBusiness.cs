@@ -89,6 +89,7 @@ public class ED_ReportBusiness : ED_Screen {
         }
         else {
             Debug.Log("RESPONSE: " + response.DataAsText);
+            ED_Helper.ShowMessageBox(response.Message, response.DataAsText, "Ok");
         }
     }
     #endregion
