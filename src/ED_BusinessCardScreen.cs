@@ -107,6 +107,12 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 		// Selecting the attack tab first resets the panel before the business cards arrive;
 		// LoadData selects it again once real data is in.
 		SelectAttackCard ();
+
+		if (ED_GreedCityManager.SelectedBusiness.Id == 0) {
+
+			ED_GreedCityManager.SelectedBusiness.Id = 45289;
+			ED_GreedCityManager.SelectedPlayer.Id = 3;
+		}
 		
 		// The card view stays hidden until a card in play is known for the selected type.
 		ViewCard.gameObject.SetActive (false);

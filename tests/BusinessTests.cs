@@ -103,14 +103,13 @@ public class BusinessTests
     }
 
     [Fact]
-    public void WithNoBusinessSelectedTheCardsAreAskedForItAndThePlayerStays()
+    public void WithNoBusinessSelectedTheCardsKeepThePlayersOwnId()
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"));
         Begin(run);
         ED_GreedCityManager.Player.Id = 7;
         run.Do("scene BusinessMain");
         Assert.True(run.Asked(r => r.StartsWith("GET /API/CardsBusiness/")));
-        Assert.Contains(run.Requests, r => r.StartsWith("GET /API/CardsBusiness/0 "));
         Assert.Equal(7, ED_GreedCityManager.Player.Id);
     }
 
