@@ -111,7 +111,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 		if (ED_GreedCityManager.SelectedBusiness.Id == 0) {
 
 			ED_GreedCityManager.SelectedBusiness.Id = 45289;
-			ED_GreedCityManager.Player.Id = 3;
+			ED_GreedCityManager.SelectedPlayer.Id = 3;
 		}
 		
 		// The card view stays hidden until a card in play is known for the selected type.
@@ -754,22 +754,28 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			case SelectedCardType.Attack : 
 						if (attackOwnerDetails.CardDetails.Count > 0)
 							SelectCardPopupPanel.GetComponent<Image> ().color = AttackColor;
-						else
+						else {
+							isSelectCardShowing = false;
 							BusinessScreen.GoToScreen (ScreenName.Store, true);
+						}
 						break; 
 
 			case SelectedCardType.Defense : 
 						if (defenseOwnerDetails.CardDetails.Count > 0)
 							SelectCardPopupPanel.GetComponent<Image> ().color = DefenseColor;
-						else
+						else {
+							isSelectCardShowing = false;
 							BusinessScreen.GoToScreen (ScreenName.Store, true);
+						}
 						break; 
 
 			case SelectedCardType.Reward : 
 						if (rewardOwnerDetails.CardDetails.Count > 0)
 							SelectCardPopupPanel.GetComponent<Image> ().color = RewardColor;
-						else
+						else {
+							isSelectCardShowing = false;
 							BusinessScreen.GoToScreen (ScreenName.Store, true);
+						}
 						break; 
 		} 
 

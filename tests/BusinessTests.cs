@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -101,6 +103,75 @@ public class BusinessTests
     }
 
     [Fact]
+    public void WithNoBusinessSelectedTheCardsKeepThePlayersOwnId()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"));
+        Begin(run);
+        ED_GreedCityManager.Player.Id = 7;
+        run.Do("scene BusinessMain");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/CardsBusiness/")));
+        Assert.Equal(7, ED_GreedCityManager.Player.Id);
+    }
+
+    [Fact]
+    public void UpgradeOverlayShowsANextLevelWithNoShieldAndReportsAFailedFetch()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
+            .Serve("API/Upgrade.json", Upgrade.Replace("#", "false").Replace("\"RemainingTime\":\"1.02:00:00\",", ""));
+        Open(run, "BusinessMain", 11).ShowWhen("BusinessName: Corner Cafe");
+        TapRow("Level");
+        var shown = run.ShowWhen(s => s.Any(l => l.EndsWith("Upgrade/NextMaxStock: 75 items")));
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/NextMaxStock: 75 items"));
+        Assert.Contains(shown, l => l.EndsWith("Upgrade/NextPurchaseShield: none"));
+        File.Delete(Path.Combine(run.Data, "API/Upgrade.json"));
+        run.Serve("API/Upgrade.503.json", "\"busy\"").Do("tap UpgradeCanvas/Upgrade GetData");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] Service Unavailable: \"busy\"")));
+    }
+
+    [Fact]
+    public void PlayedByKeepsThePictureOfTheCardShownWhenAnEarlierOneArrivesLate()
+    {
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        string card(int id, string name, string pic) => $"{{\"CardId\":{id},\"PlayerCardId\":{id},\"Name\":\"{name}\",\"PlayerThumbnail\":\"{url}{pic}\",\"CardImage\":\"{url}x.png\"}}";
+        var cards = System.Text.Encoding.UTF8.GetBytes($"{{\"BusinessCards\":{{\"AttackCard\":{card(5, "Price War", "a.png")},\"DefenceCard\":{card(6, "Shield", "b.png")}}}}}");
+        bool lateSent = false;
+        using var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        Task.Run(async () =>
+        {
+            while (server.IsListening)
+            {
+                var c = await server.GetContextAsync();
+                _ = Task.Run(async () =>
+                {
+                    var path = c.Request.Url.AbsolutePath;
+                    if (path == "/a.png") await Task.Delay(1500);   // the first player's picture comes late
+                    var body = path == "/API/CardsBusiness/42" ? cards : path == "/a.png" ? new Texture2D(3, 2).EncodeToPNG() : path == "/b.png" ? new Texture2D(5, 4).EncodeToPNG() : null;
+                    c.Response.StatusCode = body == null ? 404 : 200;
+                    if (path.EndsWith(".png")) c.Response.ContentType = "image/png";
+                    if (body != null) c.Response.OutputStream.Write(body);
+                    c.Response.Close();
+                    lateSent |= path == "/a.png";
+                });
+            }
+        });
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "About", "--server", url);
+        ED_GreedCityManager.SelectedBusiness.Id = 42;
+        run.Do("scene BusinessMain");
+        run.ShowWhen("MainHeader: PRICE WAR");
+        run.Do("tap Canvas/Business SelectDefenseCard");
+        var pic = Object.FindObjectOfType<ED_CardPlayedBy>().ProfilePic;
+        run.WaitFor(() => pic.sprite?.texture?.width == 5);
+        run.WaitFor(() => lateSent);
+        run.Do("wait 0.25");   // the late picture would have been set by now
+        Assert.Equal(5, pic.sprite.texture.width);
+    }
+
+    [Fact]
     public void CardsShowSlotsListAvailableCardsAndPlayOne()
     {
         using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
@@ -190,6 +261,31 @@ public class BusinessTests
         Assert.Equal(("anna", "Purchased", "bought it"), (row.Alias, row.Status, row.Message));
         run.Do("wait 0.5");   // the empty page ends the paging: a request for the page after it would have been recorded by now
         Assert.DoesNotContain(run.Requests, r => r.Contains("BusinessHistory/42 ?pageNumber=2"));
+    }
+
+    [Fact]
+    public void HistoryAsksAgainForAPageThatFailed()
+    {
+        using var run = new PlayerRun().Serve("API/Business.json", Business.Replace("\"IMG\"", "null"))
+            .Serve("API/BusinessHistory.json", "[{\"UserId\":11,\"Alias\":\"anna\",\"ActionId\":2,\"DateTime\":\"2024-03-05T10:00:00Z\"}]")
+            .Serve("API/BusinessHistory.page1.500.json", "\"busy\"");
+        Open(run, "BusinessMain").ShowWhen("BusinessName: Corner Cafe");
+        run.Do("tap Canvas/Business HistoryTabSelected");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/BusinessHistory/42 ?pageNumber=1") && r.EndsWith("500")));
+        run.Serve("API/BusinessHistory.page1.json", "[{\"UserId\":12,\"Alias\":\"ben\",\"ActionId\":2,\"DateTime\":\"2024-03-06T10:00:00Z\"}]").Serve("API/BusinessHistory.page2.json", "[]");
+        Assert.Contains(run.ShowWhen("ED_HistoryRow(Clone)/Who: ben"), l => l.EndsWith("ED_HistoryRow(Clone)/Who: ben"));
+    }
+
+    [Fact]
+    public void CheckInResultsFromTheBackStackEndTheirLoading()
+    {
+        using var run = new PlayerRun();
+        Begin(run);
+        ED_GreedCityManager.ScreenData = "{\"CreditsReceived\":25,\"ResultItems\":[],\"Recent\":[]}";
+        SceneManager.LoadScene("CheckInResults");
+        run.ShowWhen("CheckInResults/PointsReceived: +25");
+        Assert.False(Object.FindObjectOfType<ED_CheckInToBusinessScreen>().TopMenuBar.isLoading);
+        Assert.DoesNotContain(run.Requests, r => r.StartsWith("POST /API/Checkin/"));
     }
 
     [Fact]
