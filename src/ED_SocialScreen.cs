@@ -44,7 +44,13 @@ public class ED_SocialScreen : ED_ScreenV2, IEnhancedScrollerDelegate
         _data = new List<ED_SocialData>();
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/News/?pageNumber=" + 0), HTTPMethods.Get, (req, response) => {
-            if (!response.IsSuccess) { ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok"); }
+            if (response == null || !response.IsSuccess)
+            {
+                ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                loading.EndLoading();
+                MainMenuBar.EndLoading();
+                return;
+            }
             
             List<NewsItemV4>   _newsData = JsonConvert.DeserializeObject<List<NewsItemV4>>(response.DataAsText);
             for (int i = 0; i < _newsData.Count; i++)
