@@ -81,7 +81,14 @@ public class ED_FacebookManager : MonoBehaviour
 
 	void AuthCallback (ILoginResult result) 
 	{
-		GetProfile ();
+		IsLoggedIn = FB.IsLoggedIn;
+		if (result.Cancelled) {
+			Debug.Log ("Login cancelled");
+		} else if (!string.IsNullOrEmpty (result.Error)) {
+			ED_Helper.ShowMessageBox("Error", "Error: " + result.Error, "Ok");
+		} else {
+			GetProfile ();
+		}
 	}
 
 	void OnHideUnity (bool isGameShown)
@@ -138,7 +145,7 @@ public class ED_FacebookManager : MonoBehaviour
 
 	public void Invite()
 	{
-		var appLinkUrl = new Uri ("https://fb.me/YOUR_APP_LINK_ID");
+		var appLinkUrl = new Uri (AppLinkURL);
 		var previewImageUrl = new Uri("https://cdn.example/website/FacebookPost.png");
 		FB.Mobile.AppInvite(appLinkUrl, previewImageUrl, InviteCallback); 
 	}

@@ -10,7 +10,8 @@ public class ED_Share : MonoBehaviour
 
     public void shareImage()
     {
-        // The isProcessing guard keeps a second tap from starting another share coroutine.
+        // The isProcessing guard keeps a second tap from starting another share coroutine while
+        // one is under way; the share's callback clears it.
         if (!isProcessing)
             StartCoroutine(ShareScreenshot());
     }
@@ -39,6 +40,7 @@ public class ED_Share : MonoBehaviour
 
     void FeedCallback(IShareResult result)
     {
+        isProcessing = false;
         Debug.Log("DONE");
     }
 

@@ -1,7 +1,10 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using StandIn;
 using Xunit;
 
-/// <summary>Issue "Social, news, chat and search": the Social, ChatScreen and Search scenes.</summary>
+/// <summary>Issue "Social, news, chat and search": the Social, ChatScreen and Search scenes; sign-in and sharing.</summary>
 public class SocialTests
 {
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
@@ -162,5 +165,26 @@ public class SocialTests
         Assert.Contains("Canvas/Search/Input: shop", shown);
         Assert.Equal(10, shown.Count(l => l.Contains("BusinessScroller/content/Item(Clone)/Alias Details/Alias: name")));
         NoException(run);
+    }
+
+    [Fact]
+    public void SignInThroughTheManagerLogsIn()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Rules", "--facebook", "1234,me@example.com");
+        var manager = ED_FacebookManager.Instance;
+        run.Do("tap FacebookManager LoginToFacebook");
+        Assert.True(run.WaitFor(() => manager.IsLoggedIn));
+    }
+
+    [Fact]
+    public void AchievementSharesAgainAfterTheFirstShareAndTheMenuInvitesWithTheAppLink()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Achievement", "--params", "AchievementId=5");
+        run.Do("tap Share shareImage");
+        Assert.True(run.Logged(l => l == "DONE"));   // the game's share callback
+        run.Do("tap Share shareImage");
+        Assert.True(run.WaitFor(() => run.Player.Log.Count(l => l == "DONE") == 2));
+        run.Do("tap MainMenuBar GoToShareWithFriends");
+        Assert.True(run.Logged(l => l.StartsWith("[facebook] app invite " + ED_FacebookManager.AppLinkURL)));
     }
 }
