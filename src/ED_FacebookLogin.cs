@@ -124,6 +124,7 @@ public class ED_FacebookLogin : ED_Screen
     {
         if (response == null)
         {
+            TopMenuBar.EndLoading();
             ED_Helper.ShowMessageBox(Language.Get("ConnectionIssue", "LOGIN"), Language.Get("NoResponse", "LOGIN"), "Ok");
             return;
         }

@@ -168,6 +168,18 @@ public class SocialTests
     }
 
     [Fact]
+    public void FacebookLoginWithNoAnswerFromTheServerEndsLoading()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        using var run = new PlayerRun().Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com", "--server", url);
+        Assert.True(run.Logged(l => l.StartsWith("[alert] Connection problem: No response from the server")));
+        Assert.False(Player.Find("Canvas/TopMenuBar").GetComponent<ED_TopMenuBar>().isLoading);
+    }
+
+    [Fact]
     public void SignInThroughTheManagerLogsIn()
     {
         using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Rules", "--facebook", "1234,me@example.com");
