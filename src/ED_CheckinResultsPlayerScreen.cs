@@ -60,8 +60,8 @@ public class ED_CheckinResultsPlayerRowView : ED_CellView
 
     public void Update()
     {
-        // Creates a new sprite on every frame once the texture has loaded, not only a single time.
-        if (RowData.ProfileTextureLoaded) {
+        // Creates the sprite once the texture has loaded: only while the image does not show it yet.
+        if (RowData.ProfileTextureLoaded && (ProfileImage.sprite == null || ProfileImage.sprite.texture != RowData.ProfileTexture)) {
             ProfileImage.sprite = Sprite.Create(RowData.ProfileTexture, new Rect(0, 0, RowData.ProfileTexture.width, RowData.ProfileTexture.height), new Vector2(0.5f, 0.5f));
         }
     }

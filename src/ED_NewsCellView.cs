@@ -93,8 +93,8 @@ public class ED_NewsCellView : ED_ScrollCellView
     }
 
     /// <summary>
-    /// While the loaded flag is set, the sprite is rebuilt every frame, so a texture that arrives
-    /// after SetData still appears.
+    /// While the loaded flag is set, a texture that arrives after SetData becomes the sprite, once:
+    /// only while the image does not show it yet.
     /// </summary>
     public override void Update()
     {
@@ -102,7 +102,7 @@ public class ED_NewsCellView : ED_ScrollCellView
 
         if (RowData.ProfileTextureLoaded)
         {
-            if (RowData.ProfileTexture != null)
+            if (RowData.ProfileTexture != null && (ProfileImage.sprite == null || ProfileImage.sprite.texture != RowData.ProfileTexture))
             {
                 ProfileImage.sprite = Sprite.Create(RowData.ProfileTexture, new Rect(0.0f, 0.0f, RowData.ProfileTexture.width, RowData.ProfileTexture.height), new Vector2(0.5f, 0.5f));
               

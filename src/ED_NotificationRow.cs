@@ -44,11 +44,11 @@ public class ED_NotificationRow : ED_ScrollCellView {
     {
         base.Update();
 
-        // The sprite is rebuilt every frame while ProfileTextureLoaded is true, because this class
-        // never clears the flag.
+        // While ProfileTextureLoaded is true, a texture that arrives after SetData becomes the
+        // sprite, once: only while the image does not show it yet.
         if(RowData.ProfileTextureLoaded)
         {
-            if(RowData.ProfileTexture != null)
+            if(RowData.ProfileTexture != null && (ProfileImage.sprite == null || ProfileImage.sprite.texture != RowData.ProfileTexture))
             {
                 ProfileImage.sprite = Sprite.Create(RowData.ProfileTexture, new Rect(0, 0, RowData.ProfileTexture.width, RowData.ProfileTexture.height), new Vector2(0.5f, 0.5f));
             }

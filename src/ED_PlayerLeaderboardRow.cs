@@ -31,10 +31,11 @@ public class ED_PlayerLeaderboardRow : ED_ScrollCellView
     public override void Update()
     {
         base.Update();
-        // Covers a profile texture that arrives after SetData has already run.
+        // Covers a profile texture that arrives after SetData has already run, once: only while the
+        // image does not show it yet.
         if (RowData.ProfileTextureLoaded)
         {
-            if(RowData.ProfileTexture != null)
+            if(RowData.ProfileTexture != null && (ProfileImage.sprite == null || ProfileImage.sprite.texture != RowData.ProfileTexture))
             {
                 ProfileImage.sprite = Sprite.Create(RowData.ProfileTexture, new Rect(0, 0, RowData.ProfileTexture.width, RowData.ProfileTexture.height), new Vector2(0.5f, 0.5f));
             }
