@@ -27,6 +27,8 @@ public class ED_FacebookPlayerRow : ED_CellPlayerRow
 	{
 		if (result.Error == null)
 		{
+			// The blank texture it replaces is destroyed.
+			Object.Destroy(ProfileTexture);
 			ProfileTexture = result.Texture;
 			ProfileTextureLoaded = true;
 		}

@@ -60,6 +60,8 @@ public class ED_LoadProfileImage : MonoBehaviour
     {
         if (null == result.Error)
         {
+            // The blank texture it replaces was never shown, and is destroyed.
+            Destroy(ProfileTexture);
             ProfileTexture = result.Texture;
 
             OnImageLoaded(Sprite.Create(ProfileTexture,

@@ -32,8 +32,10 @@ public class ED_ScrollProfileImageDataItem : ED_ScrollCellDataItem {
         else
         {
             // The HTTP path hands ProfileTexture to ED_Helper.ImageDownloaded through Tag, and
-            // this method never sets ProfileTextureLoaded itself.
-            ProfileTexture = new Texture2D(128, 128);
+            // this method never sets ProfileTextureLoaded itself. A refresh loads into the texture
+            // the row already has, so no texture is left behind.
+            if (ProfileTexture == null)
+                ProfileTexture = new Texture2D(128, 128);
             HTTPRequest downloadLink = new HTTPRequest(new Uri(ProfileURL), ED_Helper.ImageDownloaded);
             downloadLink.Tag = ProfileTexture;
             downloadLink.Send();
@@ -43,7 +45,8 @@ public class ED_ScrollProfileImageDataItem : ED_ScrollCellDataItem {
     public void GetFacebookImage()
     {
         ProfileTextureLoaded = false;
-        ProfileTexture = new Texture2D(128, 128);
+        if (ProfileTexture == null)
+            ProfileTexture = new Texture2D(128, 128);
         // FB.API can be called only after FB.Init completes, so the call waits for the init
         // callback when needed.
         if (!FB.IsInitialized)
@@ -63,9 +66,11 @@ public class ED_ScrollProfileImageDataItem : ED_ScrollCellDataItem {
 
     void DealWithProfilePicture(IGraphResult result)
     {
-        // On error the placeholder texture stays and ProfileTextureLoaded remains false.
+        // On error the texture the row had stays and ProfileTextureLoaded remains false. The
+        // result replaces it, and the replaced texture is destroyed.
         if (result.Error == null)
         {
+            UnityEngine.Object.Destroy(ProfileTexture);
             ProfileTexture = result.Texture;
             ProfileTextureLoaded = true;
         }

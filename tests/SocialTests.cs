@@ -168,6 +168,26 @@ public class SocialTests
     }
 
     [Fact]
+    public void NewsRowScrolledAwayAndBackLeavesNoPictureBehind()
+    {
+        using var run = Start();
+        run.Serve("API/Friends.json", "[]").Serve("API/News.json", "[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $"{{\"UserId\":{i},\"Alias\":\"player{i}\",\"UserImage\":\""
+            + run.Player.Server.Url + $"img/p{i}.png\",\"NewsType\":1,\"Description\":\"news {i}\",\"DateTime\":\"2020-01-01T00:00:00Z\"}}")) + "]");
+        UnityEngine.Texture2D Picture() => UnityEngine.Object.FindObjectsOfType<ED_NewsCellView>().FirstOrDefault(c => c.PlayerAlias.text == "player1")?.ProfileImage.sprite.texture;
+        run.Do("scene Social");
+        run.ShowWhen("Content/ED_NewsCellView(Clone)/Description: news 1");
+        var first = Picture();
+        Assert.NotNull((object)first);
+        run.Do("scroll News/Scroller 0");
+        run.ShowWhen(s => !s.Any(l => l.EndsWith("Content/ED_NewsCellView(Clone)/Description: news 1")));
+        run.Do("scroll News/Scroller 1");
+        Assert.True(run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /img/p1.png")) == 2 && Picture() != null));   // the row is made again
+        var again = Picture();
+        Assert.True(first == null || first == again);   // the picture it had is destroyed, or is the one it shows again
+        NoException(run);
+    }
+
+    [Fact]
     public void FacebookLoginWithNoAnswerFromTheServerEndsLoading()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
