@@ -242,7 +242,7 @@ public class ED_ChatScreen : ED_ScrollerScreen
 
                     if (theDate >= DateTime.Now.Subtract(new TimeSpan(24, 0, 0)))
                     {
-                        row.DateTime = results.ChatItems[i].DateTime.ToLocalTime().ToString(System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortDatePattern);
+                        row.DateTime = results.ChatItems[i].DateTime.ToLocalTime().ToString(System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortTimePattern);
                     }
                     else
                     {

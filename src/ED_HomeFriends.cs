@@ -113,7 +113,7 @@ public class ED_HomeFriends : ED_LongListScreen
             catch (Exception ex)
             {
                 // Rows added before a failure stay in the list, but ReloadScroller is skipped.
-                Debug.Log("ERROR: " + ex.InnerException);
+                Debug.Log("ERROR: " + ex);
             }
         }
     }

@@ -133,9 +133,8 @@ public class ED_HomeSocial : ED_ScreenScroller
             }
             catch (Exception ex)
             {
-                // Only InnerException is logged. Rows added before the failure remain in the
-                // scroller.
-                Debug.Log("ERROR: " + ex.InnerException);
+                // Rows added before the failure remain in the scroller.
+                Debug.Log("ERROR: " + ex);
             }
         }
     }

@@ -90,12 +90,11 @@ public class ED_LoadProfileImage : MonoBehaviour
                              resp.HasHeaderWithValue("content-type", "image/jpeg"))
                         isValid = true;
 
-                    if (isValid)
+                    // LoadImage resizes the 128x128 texture to the decoded image, so the sprite
+                    // rect must read width and height afterwards. A body it cannot decode raises
+                    // nothing.
+                    if (isValid && Profile.LoadImage(resp.Data))
                     {
-                        // LoadImage resizes the 128x128 texture to the decoded image, so the
-                        // sprite rect must read width and height afterwards.
-                        Profile.LoadImage(resp.Data);
-
                         OnImageLoaded(Sprite.Create(Profile,
                             new Rect(0, 0, Profile.width, Profile.height), new Vector2(0.5f, 0.5f)));
                     }
