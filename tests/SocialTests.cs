@@ -1,7 +1,10 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using StandIn;
 using Xunit;
 
-/// <summary>Issue "Social, news, chat and search": the Social, ChatScreen and Search scenes.</summary>
+/// <summary>Issue "Social, news, chat and search": the Social, ChatScreen and Search scenes; sign-in and sharing.</summary>
 public class SocialTests
 {
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
@@ -162,5 +165,58 @@ public class SocialTests
         Assert.Contains("Canvas/Search/Input: shop", shown);
         Assert.Equal(10, shown.Count(l => l.Contains("BusinessScroller/content/Item(Clone)/Alias Details/Alias: name")));
         NoException(run);
+    }
+
+    [Fact]
+    public void NewsRowScrolledAwayAndBackLeavesNoPictureBehind()
+    {
+        using var run = Start();
+        run.Serve("API/Friends.json", "[]").Serve("API/News.json", "[" + string.Join(",", Enumerable.Range(1, 8).Select(i => $"{{\"UserId\":{i},\"Alias\":\"player{i}\",\"UserImage\":\""
+            + run.Player.Server.Url + $"img/p{i}.png\",\"NewsType\":1,\"Description\":\"news {i}\",\"DateTime\":\"2020-01-01T00:00:00Z\"}}")) + "]");
+        UnityEngine.Texture2D Picture() => UnityEngine.Object.FindObjectsOfType<ED_NewsCellView>().FirstOrDefault(c => c.PlayerAlias.text == "player1")?.ProfileImage.sprite.texture;
+        run.Do("scene Social");
+        run.ShowWhen("Content/ED_NewsCellView(Clone)/Description: news 1");
+        var first = Picture();
+        Assert.NotNull((object)first);
+        run.Do("scroll News/Scroller 0");
+        run.ShowWhen(s => !s.Any(l => l.EndsWith("Content/ED_NewsCellView(Clone)/Description: news 1")));
+        run.Do("scroll News/Scroller 1");
+        Assert.True(run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /img/p1.png")) == 2 && Picture() != null));   // the row is made again
+        var again = Picture();
+        Assert.True(first == null || first == again);   // the picture it had is destroyed, or is the one it shows again
+        NoException(run);
+    }
+
+    [Fact]
+    public void FacebookLoginWithNoAnswerFromTheServerEndsLoading()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        using var run = new PlayerRun().Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com", "--server", url);
+        Assert.True(run.Logged(l => l.StartsWith("[alert] Connection problem: No response from the server")));
+        Assert.False(Player.Find("Canvas/TopMenuBar").GetComponent<ED_TopMenuBar>().isLoading);
+    }
+
+    [Fact]
+    public void SignInThroughTheManagerLogsIn()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Rules", "--facebook", "1234,me@example.com");
+        var manager = ED_FacebookManager.Instance;
+        run.Do("tap FacebookManager LoginToFacebook");
+        Assert.True(run.WaitFor(() => manager.IsLoggedIn));
+    }
+
+    [Fact]
+    public void AchievementSharesAgainAfterTheFirstShareAndTheMenuInvitesWithTheAppLink()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Achievement", "--params", "AchievementId=5");
+        run.Do("tap Share shareImage");
+        Assert.True(run.Logged(l => l == "DONE"));   // the game's share callback
+        run.Do("tap Share shareImage");
+        Assert.True(run.WaitFor(() => run.Player.Log.Count(l => l == "DONE") == 2));
+        run.Do("tap MainMenuBar GoToShareWithFriends");
+        Assert.True(run.Logged(l => l.StartsWith("[facebook] app invite " + ED_FacebookManager.AppLinkURL)));
     }
 }
