@@ -100,8 +100,8 @@ public class ED_AddBusinessWorldMap : ED_Screen
         Maps.SetPositionAndZoom(Longitude, Latitude, zoom);
         GetData();
 
-        // The current coordinates are stored so the next visit to this screen starts from them.
-        ED_GreedCityManager.AddBusinessLocation = new Vector2(Longitude, Latitude);
+        // The local marker's spot is stored so the next visit to this screen starts from it.
+        ED_GreedCityManager.AddBusinessLocation = LocalBusinessPrefab.Position;
 
         LocalBusinessPrefab.OnDrop += LocalBusinessPrefab_OnDrop;
 

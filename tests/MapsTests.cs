@@ -67,6 +67,27 @@ public class MapsTests
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
     }
 
+    [Fact]
+    public void AddBusinessMapKeepsTheDroppedSpotWhenRevisitedAfterAPan()
+    {
+        using var run = Start("AddABusinessMap", new PlayerRun());
+        run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");
+        run.Do("tap LocalBusiness Drop false");   // dropped at the map's centre
+        run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ")) == 2);
+        OnlineMaps.instance.position = new Vector2(2.35f, 48.86f);   // the player pans away and lets go
+        OnlineMapsControlBase.instance.OnMapRelease();
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=2.35&latitude=48.86 ")));
+        run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");
+
+        // A business page from the map, then back: the map comes back as it was left.
+        run.Do("click ED_MapMarker(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
+        run.Do("back");
+        Assert.True(run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ?longitude=2.35&latitude=48.86 ")) == 2));
+        Near(-0.13f, ED_GreedCityManager.AddBusinessLocation.x);
+        Near(51.5f, ED_GreedCityManager.AddBusinessLocation.y);
+    }
+
     static PlayerRun AddBusiness(PlayerRun run) => Start("AddABusiness", run
         .Serve("API/BusinessCategories.json", "{\"Key\":\"6f9619ff-8b86-d011-b42d-00c04fc964ff\",\"isUnlocked\":true,\"MainCategories\":[{\"Id\":1,\"Name\":\"Food\",\"Description\":\"Cafes\"}]}")
         .Serve("API/BusinessCategories/1.json", "[{\"Id\":2,\"Name\":\"Cafe\",\"RequiredDiamonds\":2,\"RequiredCredits\":500,\"LevelName\":\"Level 1\"}]"));
