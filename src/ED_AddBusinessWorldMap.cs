@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using BestHTTP;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using DoozyUI;
@@ -173,7 +174,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
     {
         MainMenuBar.StartLoading();
 
-        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/" + 1 + "?" + "longitude=" + Longitude + "&latitude=" + Latitude),
+        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/" + 1 + "?" + "longitude=" + Longitude.ToString(CultureInfo.InvariantCulture) + "&latitude=" + Latitude.ToString(CultureInfo.InvariantCulture)),
                                          HTTPMethods.Get,
                                          (originalRequest, response) =>
                                          {

@@ -132,7 +132,7 @@ public class ED_BusinessScreen : ED_LongListScreen
 	{
 		// The query carries the player's current coordinates along with the business id.
 		// OnRequestFinished handles the reply.
-		var request = new BestHTTP.HTTPRequest(new Uri (ED_Globals.GreedURL + "API/Business/" + businessId + "?longitude=" + ED_GreedCityManager.Longitude + "&latitude=" + ED_GreedCityManager.Latitude), 
+		var request = new BestHTTP.HTTPRequest(new Uri (ED_Globals.GreedURL + "API/Business/" + businessId + "?longitude=" + ED_GreedCityManager.Longitude.ToString(CultureInfo.InvariantCulture) + "&latitude=" + ED_GreedCityManager.Latitude.ToString(CultureInfo.InvariantCulture)), 
 			BestHTTP.HTTPMethods.Get, OnRequestFinished);
 
 		ED_Helper.HttpInfoAuthorized (request);

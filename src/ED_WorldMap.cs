@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Xml.Serialization;
@@ -119,9 +120,9 @@ public class ED_WorldMap : ED_Screen
     {
         MainMenuBar.StartLoading();
 
-        // Coordinates go into the query through the float's default ToString, so the decimal
-        // separator follows the current culture.
-        HTTPRequest uploadRequest = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/1?longitude=" + Longitude + "&latitude=" + Latitude), HTTPMethods.Get, OnWorldMapFinished);
+        // Coordinates go into the query with the invariant culture, so the decimal separator is
+        // always a point.
+        HTTPRequest uploadRequest = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/1?longitude=" + Longitude.ToString(CultureInfo.InvariantCulture) + "&latitude=" + Latitude.ToString(CultureInfo.InvariantCulture)), HTTPMethods.Get, OnWorldMapFinished);
 
         ED_Helper.HttpInfoAuthorized(uploadRequest);
     }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using BestHTTP;
@@ -268,7 +269,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 	/// </summary>
 	private void GetLocationName()
 	{
-		BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(String.Format("http://nominatim.openstreetmap.org/reverse?format=json&lat={0}&lon={1}&zoom=18&addressdetails=1", ED_GreedCityManager.Latitude, ED_GreedCityManager.Longitude)), BestHTTP.HTTPMethods.Get, (req, response) =>
+		BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(String.Format(CultureInfo.InvariantCulture, "http://nominatim.openstreetmap.org/reverse?format=json&lat={0}&lon={1}&zoom=18&addressdetails=1", ED_GreedCityManager.Latitude, ED_GreedCityManager.Longitude)), BestHTTP.HTTPMethods.Get, (req, response) =>
 		{
 			if (response == null)
 			{
@@ -398,7 +399,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
     /// </summary>
     public void GetNearbyBusinesses(bool refreshLocation = false)
 	{
-		BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Business" + "?Longitude=" + ED_GreedCityManager.Longitude + "&Latitude=" + ED_GreedCityManager.Latitude), BestHTTP.HTTPMethods.Get, OnRequestNearbyBusinessesFinished);
+		BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Business" + "?Longitude=" + ED_GreedCityManager.Longitude.ToString(CultureInfo.InvariantCulture) + "&Latitude=" + ED_GreedCityManager.Latitude.ToString(CultureInfo.InvariantCulture)), BestHTTP.HTTPMethods.Get, OnRequestNearbyBusinessesFinished);
 		ED_Helper.HttpInfoAuthorized(request, 3);
 
 		if (!refreshLocation)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -86,6 +87,29 @@ public class MapsTests
         Assert.True(run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ?longitude=2.35&latitude=48.86 ")) == 2));
         Near(-0.13f, ED_GreedCityManager.AddBusinessLocation.x);
         Near(51.5f, ED_GreedCityManager.AddBusinessLocation.y);
+    }
+
+    [Fact]
+    public void CoordinatesAreAskedWithADecimalPointInACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            foreach (var scene in new[] { "WorldMap", "AddABusinessMap" })
+            {
+                using var map = Start(scene, new PlayerRun());
+                Assert.True(map.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=-0.13&latitude=51.5 ")));
+            }
+            using var run = new PlayerRun().Serve("API/Business.json", "{\"NearbyBusinesses\":[{\"Id\":101,\"Name\":\"Corner Cafe\",\"isInRange\":true,\"Stock\":5}]}")
+                .Pref(LoggedIn).Start("--scene", "NearbyBusinesses", "--location", "51.5,-0.12");
+            Assert.True(run.Asked(r => r.StartsWith("GET /API/Business ?Longitude=-0.12&Latitude=51.5 ")));
+            Assert.True(run.Asked(r => r.StartsWith("GET /reverse ?") && r.Contains("&lat=51.5&lon=-0.12&")));
+            run.ShowWhen("ED_NearbyBusinessCell(Clone)/BusinessName: Corner Cafe");
+            run.Do("click ED_NearbyBusinessCell(Clone)/BusinessButton");
+            Assert.True(run.Asked(r => r.StartsWith("GET /API/Business/101 ?longitude=-0.12&latitude=51.5 ")));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     static PlayerRun AddBusiness(PlayerRun run) => Start("AddABusiness", run
