@@ -76,7 +76,7 @@ public class ED_NearbyBusinessCell : ED_CellView
         }
         else
         {
-            Status.enabled = false;
+            Status.enabled = true;
 
             if (RowData.numCheckinsRemaining <= 0)
             {

@@ -50,6 +50,16 @@ public class CheckinTests
     }
 
     [Fact]
+    public void RowsOutOfRangeOrOutOfStockSayWhy()
+    {
+        using var run = Nearby("\"NearbyBusinesses\":[{\"Id\":101,\"Name\":\"Corner Cafe\",\"Group\":\"Food\",\"isInRange\":false,\"Stock\":5},"
+            + "{\"Id\":102,\"Name\":\"City Books\",\"Group\":\"Food\",\"isInRange\":true,\"Stock\":0}]");
+        var shown = run.ShowWhen("ED_NearbyBusinessCell(Clone)/BusinessName: City Books");
+        Assert.Contains(shown, l => l.EndsWith("ED_NearbyBusinessCell(Clone)/Status: Out of range"));
+        Assert.Contains(shown, l => l.EndsWith("ED_NearbyBusinessCell(Clone)/Status: out of stock"));
+    }
+
+    [Fact]
     public void DistanceInFeetAndTheNextCheckinCountsDown()
     {
         var next = DateTime.UtcNow.AddMinutes(2).AddSeconds(30).ToString("o");
