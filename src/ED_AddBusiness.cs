@@ -437,7 +437,10 @@ public class ED_AddBusiness : ED_Screen
         TopMenuBar.EndLoading();
 
         if (response == null)
+        {
+            ED_Helper.ShowMessageBox("unable to add business", "please try again", "Ok");
             return;
+        }
 
         if (response.IsSuccess)
         {
