@@ -248,6 +248,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
                                                  }
                                                  catch (Exception ex)
                                                  {
+                                                     OnlineMaps.instance.RemoveAllMarkers();
                                                      Debug.Log("ERROR: " + ex.Message);
                                                  }
                                              }

@@ -211,6 +211,7 @@ public class ED_WorldMap : ED_Screen
             }
             catch (Exception ex)
             {
+                OnlineMaps.instance.RemoveAllMarkers();
                 Debug.Log("ERROR: " + ex.Message);
                 
             }
