@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using BestHTTP;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using DoozyUI;
@@ -100,8 +101,8 @@ public class ED_AddBusinessWorldMap : ED_Screen
         Maps.SetPositionAndZoom(Longitude, Latitude, zoom);
         GetData();
 
-        // The current coordinates are stored so the next visit to this screen starts from them.
-        ED_GreedCityManager.AddBusinessLocation = new Vector2(Longitude, Latitude);
+        // The local marker's spot is stored so the next visit to this screen starts from it.
+        ED_GreedCityManager.AddBusinessLocation = LocalBusinessPrefab.Position;
 
         LocalBusinessPrefab.OnDrop += LocalBusinessPrefab_OnDrop;
 
@@ -173,7 +174,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
     {
         MainMenuBar.StartLoading();
 
-        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/" + 1 + "?" + "longitude=" + Longitude + "&latitude=" + Latitude),
+        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/" + 1 + "?" + "longitude=" + Longitude.ToString(CultureInfo.InvariantCulture) + "&latitude=" + Latitude.ToString(CultureInfo.InvariantCulture)),
                                          HTTPMethods.Get,
                                          (originalRequest, response) =>
                                          {
@@ -247,6 +248,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
                                                  }
                                                  catch (Exception ex)
                                                  {
+                                                     OnlineMaps.instance.RemoveAllMarkers();
                                                      Debug.Log("ERROR: " + ex.Message);
                                                  }
                                              }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -65,6 +66,50 @@ public class MapsTests
         Assert.Equal(15, OnlineMaps.instance.zoom);
         Near(48.8566f, OnlineMaps.instance.position.y);
         Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void AddBusinessMapKeepsTheDroppedSpotWhenRevisitedAfterAPan()
+    {
+        using var run = Start("AddABusinessMap", new PlayerRun());
+        run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");
+        run.Do("tap LocalBusiness Drop false");   // dropped at the map's centre
+        run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ")) == 2);
+        OnlineMaps.instance.position = new Vector2(2.35f, 48.86f);   // the player pans away and lets go
+        OnlineMapsControlBase.instance.OnMapRelease();
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=2.35&latitude=48.86 ")));
+        run.ShowWhen("Canvas/AddABusinessMap/ED_MapMarker(Clone)/Level: 5");
+
+        // A business page from the map, then back: the map comes back as it was left.
+        run.Do("click ED_MapMarker(Clone)");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
+        run.Do("back");
+        Assert.True(run.WaitFor(() => run.Requests.Count(r => r.StartsWith("GET /API/Map/1 ?longitude=2.35&latitude=48.86 ")) == 2));
+        Near(-0.13f, ED_GreedCityManager.AddBusinessLocation.x);
+        Near(51.5f, ED_GreedCityManager.AddBusinessLocation.y);
+    }
+
+    [Fact]
+    public void CoordinatesAreAskedWithADecimalPointInACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            foreach (var scene in new[] { "WorldMap", "AddABusinessMap" })
+            {
+                using var map = Start(scene, new PlayerRun());
+                Assert.True(map.Asked(r => r.StartsWith("GET /API/Map/1 ?longitude=-0.13&latitude=51.5 ")));
+            }
+            using var run = new PlayerRun().Serve("API/Business.json", "{\"NearbyBusinesses\":[{\"Id\":101,\"Name\":\"Corner Cafe\",\"isInRange\":true,\"Stock\":5}]}")
+                .Pref(LoggedIn).Start("--scene", "NearbyBusinesses", "--location", "51.5,-0.12");
+            Assert.True(run.Asked(r => r.StartsWith("GET /API/Business ?Longitude=-0.12&Latitude=51.5 ")));
+            Assert.True(run.Asked(r => r.StartsWith("GET /reverse ?") && r.Contains("&lat=51.5&lon=-0.12&")));
+            run.ShowWhen("ED_NearbyBusinessCell(Clone)/BusinessName: Corner Cafe");
+            run.Do("click ED_NearbyBusinessCell(Clone)/BusinessButton");
+            Assert.True(run.Asked(r => r.StartsWith("GET /API/Business/101 ?longitude=-0.12&latitude=51.5 ")));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     static PlayerRun AddBusiness(PlayerRun run) => Start("AddABusiness", run
