@@ -235,10 +235,11 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
 
         var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/LeaderboardLocal/"), HTTPMethods.Get, (req, response) =>
         {
-            // The error box does not stop the code that follows, which still parses the response.
-            if (!response.IsSuccess)
+            // A failed request leaves the lists empty, so the next switch to local asks again.
+            if (response == null || !response.IsSuccess)
             {                
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                return;
             }
 
             var countries = JsonConvert.DeserializeObject<LocalLeaderboardMenu>(response.DataAsText);
@@ -267,11 +268,12 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             Data.SelectedStateId = countries.StateSelectedId;            
 
             var SelectedCountry = countries.Countries.Find(x => x.CountryId == countries.CountrySelectedId);
-            // This needs the server's selected ids to exist in the lists it returned, because Find
-            // gives null otherwise.
-            CountryDropdownText.text = SelectedCountry.Name;
+            // A selected id missing from its list, such as no state (0), keeps the label's text.
+            if (SelectedCountry != null)
+                CountryDropdownText.text = SelectedCountry.Name;
             var SelectedState = countries.States.Find(x => x.StateId == countries.StateSelectedId);
-            StateDropdownText.text = SelectedState.Name;
+            if (SelectedState != null)
+                StateDropdownText.text = SelectedState.Name;
             
             IsLoadingDropdown(true);
 
@@ -321,9 +323,10 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
     {
         var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/LeaderboardLocal/" + countryId), HTTPMethods.Get, (req, response) =>
         {
-            if (!response.IsSuccess)
+            if (response == null || !response.IsSuccess)
             {                
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                return;
             }
             var states = JsonConvert.DeserializeObject<List<StateProvinceItem>>(response.DataAsText);
 

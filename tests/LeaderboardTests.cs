@@ -145,4 +145,33 @@ public class LeaderboardTests
         Assert.Equal("2", ED_GreedCityManager.Params["CountryId"]);
         Assert.True(Asked(run, "/API/LeaderboardBusiness/8 ?countryId=2&stateId=0&pageNumber=0"));
     }
+
+    static bool Unlocked() => Object.FindObjectOfType<ED_LeaderboardsHomeScreen>().CountryButton.interactable;
+
+    [Fact]
+    public void LeaderboardsHomeFailingCountriesShowsTheErrorAndAsksAgainAndNoStateLoads()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "LeaderboardsMainScreen");
+        run.Do("tap Canvas/Leaderboards LoadLocalLeaderboards");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        run.Serve("API/LeaderboardLocal.json", "{\"Countries\":[{\"CountryId\":1,\"Name\":\"Canada\"}],\"CountrySelectedId\":1,\"States\":[],\"StateSelectedId\":0}");
+        run.Do("tap Canvas/Leaderboards WorldLeaderboards", "tap Canvas/Leaderboards LoadLocalLeaderboards");
+        Assert.Contains("Canvas/Leaderboards/CountryDropdownText: Canada", run.ShowWhen("Canvas/Leaderboards/CountryDropdownText: Canada"));
+        Assert.True(Unlocked());
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void LeaderboardsHomeFailingStatesShowsTheError()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Serve("API/LeaderboardLocal.json",
+            "{\"Countries\":[{\"CountryId\":1,\"Name\":\"Canada\"},{\"CountryId\":2,\"Name\":\"France\"}],\"CountrySelectedId\":1,\"States\":[{\"StateId\":0,\"Name\":\"National\"}],\"StateSelectedId\":0}")
+            .Serve("API/LeaderboardLocal/2.500.json", "{\"Message\":\"error\"}").Start("--scene", "LeaderboardsMainScreen");
+        run.Do("tap Canvas/Leaderboards LoadLocalLeaderboards");
+        run.WaitFor(Unlocked);
+        run.Do("tap Canvas/Leaderboards DropDownCountryClicked");
+        Object.FindObjectsOfType<ED_DropDownListButton>().Single(b => b.Model.Name == "France").GetComponent<Button>().onClick.Invoke();
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        Assert.DoesNotContain(run.Player.Log, l => l.StartsWith("Exception"));
+    }
 }
