@@ -72,8 +72,12 @@ public class ED_MainMenuBar : MonoBehaviour
         StartLoading();
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/RefreshBalance/"), HTTPMethods.Get, (req, response) =>
         {
-            // The body is parsed without checking response.IsSuccess, so a failed request reaches
-            // the deserializer.
+            // A failed request keeps the balance shown.
+            if (response == null || !response.IsSuccess)
+            {
+                EndLoading();
+                return;
+            }
             ED_PlayerBalance balance = JsonConvert.DeserializeObject<ED_PlayerBalance>(response.DataAsText);
             ED_GreedCityManager.Player.Credits = balance.Credits;
             ED_GreedCityManager.Player.Diamonds = balance.Diamonds;

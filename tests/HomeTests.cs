@@ -206,4 +206,15 @@ public class HomeTests
         Assert.Equal("saved", ED_GreedCityManager.ScreenData);
         Assert.Equal(9, ED_GreedCityManager.SelectedPlayer.Id);
     }
+
+    [Fact]
+    public void MenuKeepsTheBalanceWhenItsRefreshFails()
+    {
+        using var run = Home_().Serve("API/RefreshBalance.500.json", "{\"Message\":\"down\"}").Start();
+        run.ShowWhen("Canvas/Home/Credits: 1500");
+        run.Do("tap MainMenuBar OpenMenu");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/RefreshBalance/") && r.EndsWith("=> 500")));
+        Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<ED_LoadingAnim>() == null));   // the spinner ends
+        Assert.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 1500", run.Do());
+    }
 }
