@@ -93,7 +93,7 @@ public class ED_ScreenV2 : MonoBehaviour
     public virtual void Update()
     {
         // In Unity, Escape also reports the Android back button.
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
             OnBackPressed();
     }
 

@@ -150,6 +150,19 @@ public class AccountTests
     }
 
     [Fact]
+    public void SettingsBackHeldDownInAPanelOnlyClosesThePanel()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "Settings");
+        run.Do("click SoundButton");
+        run.WaitFor(() => Open("SoundPanel") && !Open("Menu"));
+        run.Do("back");
+        run.WaitFor(() => { Input.HoldKey(KeyCode.Escape); return Open("Menu") && !Open("SoundPanel"); });   // the key stays down until the menu is back
+        run.Do("wait 0.5");   // leaving the screen would have loaded the home screen by now
+        Assert.Equal("Settings", Engine.ActiveScene);
+        Assert.True(Open("Menu"));
+    }
+
+    [Fact]
     public void SettingsUnitsReadTheServerAndSaveTheChoice()
     {
         using var run = new PlayerRun().Serve("API/Settings.json", "{\"isMetricSystem\":true}").Serve("PUT/API/Settings.json", "{}").Pref(LoggedIn).Start("--scene", "Settings");

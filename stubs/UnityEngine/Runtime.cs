@@ -56,6 +56,8 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => false;
         /// <summary>Presses a key for one frame (the Player's `back` presses Escape).</summary>
         public static void PressKey(KeyCode key) { down.Add(key); held.Add(key); }
+        /// <summary>Keeps a pressed key down for one more frame: held, with no new press.</summary>
+        public static void HoldKey(KeyCode key) => held.Add(key);
         internal static void EndFrame() { down.Clear(); held.Clear(); }
     }
 
