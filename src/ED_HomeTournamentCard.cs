@@ -70,7 +70,7 @@ public class ED_HomeTournamentCard : ED_HomeCardBase {
             //Local
             case 2:
                 this.HomeScreen.GoToTournamentRank();
-                break;
+                return;
             //International
             case 3:
                 break;

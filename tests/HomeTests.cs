@@ -217,4 +217,15 @@ public class HomeTests
         Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<ED_LoadingAnim>() == null));   // the spinner ends
         Assert.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 1500", run.Do());
     }
+
+    [Fact]
+    public void ViewAllOnTheLocalTournamentCardOpensTheBoardOnce()
+    {
+        using var run = Home_().Start();
+        run.ShowWhen("HomeTournamentCardPrefab(Clone)/Players0/Alias: leader");
+        run.Do("click HomeTournamentCardPrefab(Clone)/ViewAllButton");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.Leaderboard);
+        run.Do("wait 0.25");   // a second navigation would have pushed the home screen again by now
+        Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
+    }
 }
