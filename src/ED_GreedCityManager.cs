@@ -340,15 +340,17 @@ public class ED_GreedCityManager : MonoBehaviour
         if (screenData != null) Params = screenData.Params;
         PreviouScreen = CurrentScreen;
 
-        // screenData is dereferenced here, so a null screenData throws despite the null check
-        // above.
-        if (string.IsNullOrEmpty(screenData.Data)) screenData.Data = ScreenData; 
-        screenData.Settings = Settings;
+        // A null screenData saves and pushes nothing.
+        if (screenData != null)
+        {
+            if (string.IsNullOrEmpty(screenData.Data)) screenData.Data = ScreenData; 
+            screenData.Settings = Settings;
+        }
 
         ScreenData = null;
         Settings = new Dictionary<string, string>();
 
-        if (keepStack)
+        if (keepStack && screenData != null)
         {
             ScreenStack.Add(screenData);
             Debug.Log("ADD SCREEN: " + screenData.Screen.ToString());

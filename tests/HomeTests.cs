@@ -228,4 +228,15 @@ public class HomeTests
         run.Do("wait 0.25");   // a second navigation would have pushed the home screen again by now
         Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
     }
+
+    [Fact]
+    public void GoingOnWithoutAStackEntryLoadsTheScreenAndPushesNothing()
+    {
+        using var run = Home_().Start("--scene", "Rules");
+        run.Asked(r => r.StartsWith("GET /API/Rules/"));   // the screen has started
+        ED_GreedCityManager.GoToScreen(ScreenName.About, null);
+        run.WaitFor(() => StandIn.Engine.ActiveScene == "About");
+        Assert.Equal("About", StandIn.Engine.ActiveScene);
+        Assert.Empty(ED_GreedCityManager.ScreenStack);
+    }
 }
