@@ -131,11 +131,11 @@ public class ED_GreedCityManager : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             // Delta is start minus end, so a finger moving right gives negative x and is flagged
-            // Left, and moving up gives Up only when y increases.
+            // Right, and moving up gives Up only when y increases.
             Vector2 deltaSwipe = touchPosition - Input.mousePosition;
 
             if (Mathf.Abs(deltaSwipe.x) > swipeResistanceX)
-                Direction |= (deltaSwipe.x < 0) ? SwipeDirection.Left : SwipeDirection.Right;
+                Direction |= (deltaSwipe.x < 0) ? SwipeDirection.Right : SwipeDirection.Left;
             if (Mathf.Abs(deltaSwipe.y) > swipeResistanceY)
                 Direction |= (deltaSwipe.y < 0) ? SwipeDirection.Up : SwipeDirection.Down;
         }
