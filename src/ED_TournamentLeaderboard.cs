@@ -86,9 +86,14 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
 
             //Load Scroller Data
             loadScreen = savedInfo.LoadScreen;
-            // Row count and page number are restored so paging continues where it stopped.
+            // Row count, page number and board are restored so paging continues where it stopped.
             _numRows = loadScreen.Rows;
             _pageNumber = loadScreen.PageNumber;
+            tournamentId = savedInfo.TournamentId;
+            searchType = (SearchType)savedInfo.SearchType;
+            countryId = savedInfo.CountryId;
+            stateId = savedInfo.StateId;
+            isPagingEnabled = savedInfo.isPagingEnabled;
 
             SmallList<ED_PlayerLeaderboardRowItem> deserializedData = JsonConvert.DeserializeObject<SmallList<ED_PlayerLeaderboardRowItem>>(loadScreen.SerializedData);
             // Prefabs and the screen link are set again on each row, using the award prefab when a
@@ -188,11 +193,16 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
 
     public override void SaveScreenInfo()
     {
-        // Rows, row count, page number and the scroller's own state go into savedInfo and are
-        // stored as one JSON string that Start reads back.
+        // Rows, row count, page number, the board and the scroller's own state go into savedInfo
+        // and are stored as one JSON string that Start reads back.
         savedInfo.LoadScreen.SerializedData = JsonConvert.SerializeObject(Scroller.List);
         savedInfo.LoadScreen.Rows = _numRows;
         savedInfo.LoadScreen.PageNumber = _pageNumber;
+        savedInfo.TournamentId = tournamentId;
+        savedInfo.SearchType = (int)searchType;
+        savedInfo.CountryId = countryId;
+        savedInfo.StateId = stateId;
+        savedInfo.isPagingEnabled = isPagingEnabled;
         Scroller.SaveScreenData(savedInfo.LoadScreen);
 
         ED_GreedCityManager.ScreenData = JsonConvert.SerializeObject(savedInfo);

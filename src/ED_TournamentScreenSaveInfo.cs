@@ -14,4 +14,10 @@ public class ED_TournamentScreenSaveInfo
 
     public ED_ScrollerScreenSaveInfo LoadScreen { get; set; }
     public List<TournamentList> Tournaments { get; set; }
+    // The board the rows came from, so later pages are asked from it again.
+    public int TournamentId { get; set; }
+    public int SearchType { get; set; }
+    public int CountryId { get; set; }
+    public int StateId { get; set; }
+    public bool isPagingEnabled { get; set; }
 }
