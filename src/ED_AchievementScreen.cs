@@ -147,8 +147,8 @@ public class ED_AchievementScreen : ED_Screen
         this.TopMenuBar.EndLoading();
         this.MainMenuBar.EndLoading();
 
-        // The view is reported before the success check, so it is sent even when the GET failed.
-        if (isMainAchievement)
+        // The view is reported only when the GET succeeded.
+        if (isMainAchievement && response.IsSuccess)
         {
             SaveAchievementViewed();
         }

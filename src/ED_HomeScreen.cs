@@ -659,7 +659,7 @@ public class ED_HomeScreen : ED_Screen {
         if (jsonData.Tips.Count > 0)
         {
             ED_HelpTile helpTile = Instantiate(HelpTilePrefab);
-            helpTile.SelectedTipId = UnityEngine.Random.Range(0, helpTile.Tips.Count);
+            helpTile.SelectedTipId = UnityEngine.Random.Range(0, jsonData.Tips.Count);
             helpTile.Tips = jsonData.Tips;
             helpTile.ViewNextTip();
             helpTile.RandomNum = jsonData.TipsPriority;

@@ -23,7 +23,7 @@ public class ED_TutorialText : MonoBehaviour
         elapsedTime += Time.deltaTime;
         if (elapsedTime >= TimeBetweenCharacters)
         {
-            elapsedTime = TimeBetweenCharacters - elapsedTime;
+            elapsedTime -= TimeBetweenCharacters;
             // The first character moves from the pending text into the label, one character each
             // TimeBetweenCharacters.
             string newText = text.Remove(1, text.Length - 1);
