@@ -131,11 +131,11 @@ public class ED_GreedCityManager : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             // Delta is start minus end, so a finger moving right gives negative x and is flagged
-            // Left, and moving up gives Up only when y increases.
+            // Right, and moving up gives Up only when y increases.
             Vector2 deltaSwipe = touchPosition - Input.mousePosition;
 
             if (Mathf.Abs(deltaSwipe.x) > swipeResistanceX)
-                Direction |= (deltaSwipe.x < 0) ? SwipeDirection.Left : SwipeDirection.Right;
+                Direction |= (deltaSwipe.x < 0) ? SwipeDirection.Right : SwipeDirection.Left;
             if (Mathf.Abs(deltaSwipe.y) > swipeResistanceY)
                 Direction |= (deltaSwipe.y < 0) ? SwipeDirection.Up : SwipeDirection.Down;
         }
@@ -340,15 +340,17 @@ public class ED_GreedCityManager : MonoBehaviour
         if (screenData != null) Params = screenData.Params;
         PreviouScreen = CurrentScreen;
 
-        // screenData is dereferenced here, so a null screenData throws despite the null check
-        // above.
-        if (string.IsNullOrEmpty(screenData.Data)) screenData.Data = ScreenData; 
-        screenData.Settings = Settings;
+        // A null screenData saves and pushes nothing.
+        if (screenData != null)
+        {
+            if (string.IsNullOrEmpty(screenData.Data)) screenData.Data = ScreenData; 
+            screenData.Settings = Settings;
+        }
 
         ScreenData = null;
         Settings = new Dictionary<string, string>();
 
-        if (keepStack)
+        if (keepStack && screenData != null)
         {
             ScreenStack.Add(screenData);
             Debug.Log("ADD SCREEN: " + screenData.Screen.ToString());

@@ -206,4 +206,37 @@ public class HomeTests
         Assert.Equal("saved", ED_GreedCityManager.ScreenData);
         Assert.Equal(9, ED_GreedCityManager.SelectedPlayer.Id);
     }
+
+    [Fact]
+    public void MenuKeepsTheBalanceWhenItsRefreshFails()
+    {
+        using var run = Home_().Serve("API/RefreshBalance.500.json", "{\"Message\":\"down\"}").Start();
+        run.ShowWhen("Canvas/Home/Credits: 1500");
+        run.Do("tap MainMenuBar OpenMenu");
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/RefreshBalance/") && r.EndsWith("=> 500")));
+        Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<ED_LoadingAnim>() == null));   // the spinner ends
+        Assert.Contains("Canvas/MainMenuBar/Menu/PlayerProfile/Credits/Number: 1500", run.Do());
+    }
+
+    [Fact]
+    public void ViewAllOnTheLocalTournamentCardOpensTheBoardOnce()
+    {
+        using var run = Home_().Start();
+        run.ShowWhen("HomeTournamentCardPrefab(Clone)/Players0/Alias: leader");
+        run.Do("click HomeTournamentCardPrefab(Clone)/ViewAllButton");
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.Leaderboard);
+        run.Do("wait 0.25");   // a second navigation would have pushed the home screen again by now
+        Assert.Equal(ScreenName.Home, Assert.Single(ED_GreedCityManager.ScreenStack).Screen);
+    }
+
+    [Fact]
+    public void GoingOnWithoutAStackEntryLoadsTheScreenAndPushesNothing()
+    {
+        using var run = Home_().Start("--scene", "Rules");
+        run.Asked(r => r.StartsWith("GET /API/Rules/"));   // the screen has started
+        ED_GreedCityManager.GoToScreen(ScreenName.About, null);
+        run.WaitFor(() => StandIn.Engine.ActiveScene == "About");
+        Assert.Equal("About", StandIn.Engine.ActiveScene);
+        Assert.Empty(ED_GreedCityManager.ScreenStack);
+    }
 }
