@@ -68,6 +68,8 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
     public int BusinessLeaderboardId;
     bool _Fetching = false;
     int _pageNumber;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
 
     int delay = 0;
     bool setScroller = false;
@@ -94,9 +96,12 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
         // it in GetFromFile.
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/LeaderboardBusiness/" + BusinessLeaderboardId + "?pageNumber=" + _pageNumber), HTTPMethods.Get, (req, response) =>
         {
-            if (!response.IsSuccess)
+            if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+                Screen.EndLoading();
+                return;
             }
             LoadData(response.DataAsText);
             Screen.EndLoading();
@@ -194,6 +199,13 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
             }
         }
 
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching) return;
 
         int lastVisibleItemIndex = -1;
@@ -251,6 +263,7 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
     public void RefreshLeaderboard(int Id)
     {
         _Fetching = false;
+        failedAt = -1;
         allBusinesses = new List<ED_BusinessLeaderboardData>();
         _pageNumber = 0;
         _Params.Data = new List<ED_BusinessLeaderboardItemModel>();

@@ -50,6 +50,8 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
     public ED_ScreenV2 Screen;
     bool _Fetching = false;
     int _pageNumber;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
 
     int delay = 0;
     bool setScroller = false;
@@ -72,10 +74,12 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
         Screen.MainMenuBar.StartLoading();
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/BusinessCustomers/" + ED_GreedCityManager.SelectedBusiness.Id + "?pageNumber=" + _pageNumber + "&typeId=" + 1), HTTPMethods.Get, (req, response) =>
         {
-            // A failed response still reaches LoadData after the message box.
-            if (!response.IsSuccess)
+            if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+                Screen.EndLoading();
+                return;
             }
             LoadData(response.DataAsText);
             // Loading started on MainMenuBar but is ended through Screen.EndLoading.
@@ -152,8 +156,8 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
         // Appends after the old count so the visible items keep their positions.
         InsertItems(oldCount, models.Count, false, true);
 
-        // Only cleared when a page has rows; after an empty page _Fetching stays true, which also
-        // stops further requests.
+        // Cleared here when a page has rows (and in Update once the list is scrolled after a failed
+        // request); after an empty page _Fetching stays true, which also stops further requests.
         _Fetching = false;
     }
 
@@ -175,6 +179,13 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
             }
         }
 
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         // Stops a second request while one is in flight.
         if (_Fetching) return;
 
@@ -238,6 +249,7 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
     public void RefreshLeaderboard(int Id)
     {
         _Fetching = false;
+        failedAt = -1;
         allPlayers = new List<ED_CustomersData>();
         _pageNumber = 0;
         _Params.Data = new List<ED_CustomersItemModel>();

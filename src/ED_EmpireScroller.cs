@@ -17,6 +17,8 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 {
 	private bool _Fetching;
 	private int _pageNumber;
+	// The scroll position at which a page request failed, or -1 (see Update).
+	private double failedAt = -1;
 	private List<myBusinesses> allBusinesses = new List<myBusinesses>();
 	private bool isDelay = false;
 	private int delayId = 0;
@@ -109,6 +111,13 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 
 		base.Update();
 
+		// After a failed page request the flag is kept until the list is scrolled, so the page is
+		// asked again then and a failing server is not asked in every frame.
+		if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+		{
+			failedAt = -1;
+			_Fetching = false;
+		}
 		if (_Fetching)
 			return;
 
@@ -171,6 +180,7 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 				if (response == null || !response.IsSuccess)
 				{
 					ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+					failedAt = GetVirtualAbstractNormalizedScrollPosition();
 					Screen.EndLoading();
 					return;
 				}

@@ -17,6 +17,8 @@ public class ED_LeaderboardRecentlyAddedScroller : SRIA<ED_BusinessLeaderboardPa
     [HideInInspector] public int StateId;
 
     bool _Fetching = false;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
     int _pageNumber;
     int delay = 0;
     bool setScroller = false;
@@ -39,7 +41,10 @@ public class ED_LeaderboardRecentlyAddedScroller : SRIA<ED_BusinessLeaderboardPa
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + url), HTTPMethods.Get, (req, response) =>
         {
             if (response == null || !response.IsSuccess)
+            {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+            }
             else
                 LoadData(response.DataAsText);
             Screen.EndLoading();
@@ -99,6 +104,13 @@ public class ED_LeaderboardRecentlyAddedScroller : SRIA<ED_BusinessLeaderboardPa
             delay = 0;
             setScroller = false;
             SetVirtualAbstractNormalizedScrollPosition(scrollPos, true);
+        }
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
         }
         if (_Fetching) return;
 

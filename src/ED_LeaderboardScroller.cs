@@ -20,6 +20,8 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
 
     bool _Fetching;
     int _pageNumber = 0;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
     int tournamentId = -1;
     public string URL;
 
@@ -59,6 +61,7 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
     public void RefreshLeaderboard(int Id)
     {
         _Fetching = false;
+        failedAt = -1;
         tournamentId = Id;
         allPlayers = new List<PlayerLeaderboard>();
         _pageNumber = 0;
@@ -90,8 +93,15 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
             }
         }
 
-        // One request at a time. _Fetching is cleared only after a non-empty page is inserted, or
-        // by Start and RefreshLeaderboard.
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
+        // One request at a time. _Fetching is cleared only after a non-empty page is inserted, by
+        // the block above, or by Start and RefreshLeaderboard.
         if (_Fetching)
             return;
 
@@ -207,10 +217,12 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + URL), HTTPMethods.Get, (req, response) =>
         {
-            // On failure nothing is loaded, and _Fetching and _pageNumber stay as they were.
+            // On failure nothing is loaded, and _Fetching and _pageNumber stay as they were until
+            // the list is scrolled.
             if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
                 Screen.EndLoading();
                 return;
             }

@@ -31,6 +31,10 @@ public class ED_LeaderboardTopCountriesScroller :
     /// Zero-based page sent to the server; advanced only after a non-empty page arrives.
     /// </summary>
     int _pageNumber = 0;
+    /// <summary>
+    /// The scroll position at which a page request failed, or -1 (see Update).
+    /// </summary>
+    double failedAt = -1;
 
 
 
@@ -52,7 +56,10 @@ public class ED_LeaderboardTopCountriesScroller :
         HTTPRequest requestFromServer = new HTTPRequest(new System.Uri(ED_Globals.GreedURL + "API/LeaderboardTopCountries/?pageNumber=" + _pageNumber), HTTPMethods.Get, (req, response) =>
         {
             if (response == null || !response.IsSuccess)
+            {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+            }
             else
                 LoadData(response.DataAsText);
 
@@ -117,6 +124,13 @@ public class ED_LeaderboardTopCountriesScroller :
     {
         base.Update();
 
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching)
             return;
 

@@ -11,6 +11,8 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
 {
 	bool _Fetching;
 	int _pageNumber;
+	// The scroll position at which a page request failed, or -1 (see Update).
+	double failedAt = -1;
     ED_NotificationsViewsHolder _PreloadDummyEntry;
 
 	[HideInInspector]
@@ -84,6 +86,13 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
             }
         }
         base.Update();
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching) // this simple check-flag is sufficient to ensure we won't request new data twice
             return;
 
@@ -138,6 +147,7 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
             if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
                 Screen.EndLoading();
                 return;
             }

@@ -19,10 +19,15 @@ using UnityEngine.UI;
 public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_PlayerBusinessesParams, ED_PlayerBusinessesViewHolder>
 {
     /// <summary>
-    /// Blocks the prefetch check in Update. It is cleared only in OnPreFetchingFinished, so after a
-    /// failed request or an empty page no further page is requested.
+    /// Blocks the prefetch check in Update. It is cleared in OnPreFetchingFinished, and in Update
+    /// once the list is scrolled after a failed request; after an empty page no further page is
+    /// requested.
     /// </summary>
     bool _Fetching;
+    /// <summary>
+    /// The scroll position at which a page request failed, or -1.
+    /// </summary>
+    double failedAt = -1;
     /// <summary>
     /// Index of the next page to request. It advances only when a page returns rows.
     /// </summary>
@@ -151,6 +156,13 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
             }
         }
 
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching)
             return;
 
@@ -217,10 +229,11 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
             + "?pageNumber="
             + _pageNumber), HTTPMethods.Get, (req, response) =>
             {
-                // Loading ends here, but _Fetching stays true.
+                // Loading ends here, but _Fetching stays true until the list is scrolled.
                 if (response == null || !response.IsSuccess)
                 {
                     ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                    failedAt = GetVirtualAbstractNormalizedScrollPosition();
                     Screen.EndLoading();
                     return;
                 }

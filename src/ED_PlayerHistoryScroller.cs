@@ -34,10 +34,12 @@ public class ED_PlayerHistoryScroller : SRIA<ED_PlayerHistoryParams, ED_PlayerHi
 {
     List<PlayerHistoryItems> allHistoryItems = new List<PlayerHistoryItems>();
     /// <summary>
-    /// While true, Update requests no page. It is cleared only when a non-empty page is inserted,
-    /// so an empty page or a failed request ends fetching.
+    /// While true, Update requests no page. It is cleared when a non-empty page is inserted, and
+    /// in Update once the list is scrolled after a failed request, so an empty page ends fetching.
     /// </summary>
     bool _Fetching;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
     int _pageNumber;
     /// <summary>
     /// When false, Update calls Load on a later frame.
@@ -146,6 +148,13 @@ public class ED_PlayerHistoryScroller : SRIA<ED_PlayerHistoryParams, ED_PlayerHi
         }
         
 
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching) { return; }
         int maxVisibleIndex = -1;
         // When nothing is visible, maxVisibleIndex stays -1, so every loaded item counts as
@@ -206,11 +215,12 @@ public class ED_PlayerHistoryScroller : SRIA<ED_PlayerHistoryParams, ED_PlayerHi
                                          HTTPMethods.Get,
                                          (req, response) => 
                                          {
-                                             // On failure _Fetching stays true, so scrolling won't
-                                             // request the page again.
+                                             // On failure _Fetching stays true until the list is
+                                             // scrolled; then Update asks for the page again.
                                              if (response == null || !response.IsSuccess)
                                              {
                                                  ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                                                 failedAt = GetVirtualAbstractNormalizedScrollPosition();
                                                  Screen.EndLoading();
                                                  return;
                                              }

@@ -19,6 +19,8 @@ public class ED_PlayersScroller : SRIA<ED_PlayersParams, ED_PlayersViewHolder>
        
     private int _pageNumber = 0;
     private bool _Fetching = false;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    private double failedAt = -1;
     private int delay = 0;
     private bool setScroller = false;
     private double scrollPos = 0;
@@ -53,6 +55,7 @@ public class ED_PlayersScroller : SRIA<ED_PlayersParams, ED_PlayersViewHolder>
     public void RefreshLeaderboard(int Id)
     {
         _Fetching = false;
+        failedAt = -1;
         allPlayers = new List<ED_PlayersData>();
         _pageNumber = 0;
         _Params.Data = new List<ED_PlayersItemModel>();
@@ -92,9 +95,12 @@ public class ED_PlayersScroller : SRIA<ED_PlayersParams, ED_PlayersViewHolder>
         // "API/Friends/42?pageNumber=2".
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + serverMessage + ED_GreedCityManager.SelectedPlayer.Id + "?pageNumber=" + _pageNumber), HTTPMethods.Get, (req, response) =>
         {
-            if (!response.IsSuccess)
+            if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+                Screen.EndLoading();
+                return;
             }
 
             LoadData(response.DataAsText);
@@ -199,6 +205,13 @@ public class ED_PlayersScroller : SRIA<ED_PlayersParams, ED_PlayersViewHolder>
                 setScroller = false;
                 SetVirtualAbstractNormalizedScrollPosition(scrollPos);
             }
+        }
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
         }
         if (_Fetching)
             return;

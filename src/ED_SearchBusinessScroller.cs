@@ -20,6 +20,8 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     public string SearchField;
 
     bool _Fetching = true;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
     int _pageNumber;
     PlayerSearchResult allBusinesses = new PlayerSearchResult();
 
@@ -34,6 +36,7 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     public void RefreshLeaderboard()
     {
         _Fetching = false;
+        failedAt = -1;
         allBusinesses = new PlayerSearchResult();
         _pageNumber = 0;
         _Params.Data = new List<ED_SearchItemModel>();
@@ -65,6 +68,7 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
             if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
                 return;
             }
             LoadData(response.DataAsText);
@@ -102,6 +106,13 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     protected override void Update()
     {
         base.Update();
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching)
             return;
 

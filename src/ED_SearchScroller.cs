@@ -21,6 +21,8 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
     public ED_SearchScreen Screen;
 
     private bool _Fetching = false;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    private double failedAt = -1;
 
     private int delay = 0;
     private bool setScroller = false;
@@ -76,6 +78,7 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
         // Cleared first so the prefetch check in Update is no longer blocked while the list is
         // rebuilt.
         _Fetching = false;
+        failedAt = -1;
         allPlayers = new PlayerSearchResult();
         _pageNumber = 0;
         _Params.Data = new List<ED_SearchItemModel>();
@@ -120,12 +123,14 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
         // after three non-empty pages.
         var request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Search/?search=" + SearchField + "&typeId=" + 2 + "&pageNumber=" + _pageNumber), BestHTTP.HTTPMethods.Get, (req, response) =>
         {
-            if (!response.IsSuccess)
+            if (response == null || !response.IsSuccess)
             {                    
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+                Screen.EndLoading();
+                return;
             }
 
-            // Still runs when the request fails, so the response body is parsed anyway.
             LoadData(response.DataAsText);
             Screen.EndLoading();
         });
@@ -231,6 +236,13 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
         }
         
 
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching)
             return;
 

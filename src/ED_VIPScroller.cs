@@ -13,6 +13,8 @@ using UnityEngine.UI;
 public class ED_VIPScroller : SRIA<ED_VIPBusinessesParams, ED_VIPBusinessesViewHolder>
 {
     private bool _Fetching = false;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    private double failedAt = -1;
     private int delay = 0;
 	private bool setScroller = false;
 	private double scrollPos = 0f;
@@ -39,6 +41,7 @@ public class ED_VIPScroller : SRIA<ED_VIPBusinessesParams, ED_VIPBusinessesViewH
     public void RefreshLeaderboard(int Id)
     {
         _Fetching = false;
+        failedAt = -1;
         allBusinesses = new List<ED_VIPBusinessesData>();
         _pageNumber = 0;
         _Params.Data = new List<ED_VIPBusinessesItemModel>();
@@ -66,12 +69,16 @@ public class ED_VIPScroller : SRIA<ED_VIPBusinessesParams, ED_VIPBusinessesViewH
             if (response == null)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
                 Screen.EndLoading();
                 return;
             }
             if (!response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
+                Screen.EndLoading();
+                return;
             }
             LoadData(response.DataAsText);
             Screen.EndLoading();
@@ -161,8 +168,15 @@ public class ED_VIPScroller : SRIA<ED_VIPBusinessesParams, ED_VIPBusinessesViewH
 	    		SetVirtualAbstractNormalizedScrollPosition(scrollPos);
 	    	}
 	    }
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         // While a request or restore is in progress no further page is requested; only
-        // OnPreFetchingFinished clears this flag.
+        // OnPreFetchingFinished and the block above clear this flag.
         if (_Fetching)
             return;
 

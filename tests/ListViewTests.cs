@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue "List views": the What's New and Notifications screens on the list replacements.</summary>
+/// <summary>Issue "List views": the What's New and Notifications screens on the list replacements; issue "Lists and scrollers": the paged lists.</summary>
 public class ListViewTests
 {
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
@@ -89,6 +89,33 @@ public class ListViewTests
     {
         using var run = Start("Notifications", null, null);
         Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        NoException(run);
+    }
+
+    [Fact]
+    public void NotificationsAskAgainForAFailedPageOnceTheListIsScrolled()
+    {
+        using var run = new PlayerRun().Serve("API/Notifications.json", Notifications(10)).Serve("API/Notifications.page1.json", Notifications(10, from: 11))
+            .Serve("API/Notifications.page2.json", "[]").Pref(LoggedIn).Start("--scene", "Notifications");
+        run.ShowWhen(TenRows);
+        System.IO.File.Move(System.IO.Path.Combine(run.Data, "API/Notifications.json"), System.IO.Path.Combine(run.Data, "API/Notifications.saved"));
+        run.Do("scroll Canvas/Notifications/Scroller 0");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        System.IO.File.Move(System.IO.Path.Combine(run.Data, "API/Notifications.saved"), System.IO.Path.Combine(run.Data, "API/Notifications.json"));
+        run.Do("wait 0.25");   // without a scroll the failed page is not asked again: a request would have been recorded by now
+        Assert.Single(run.Requests, r => r.Contains("pageNumber=1"));
+        run.Do("scroll Canvas/Notifications/Scroller 0.5", "scroll Canvas/Notifications/Scroller 0");
+        run.ShowWhen(s => s.Count(l => l.Contains("/Info/Alias: player")) == 20);
+        Assert.Equal(2, run.Requests.Count(r => r.Contains("pageNumber=1")));
+        NoException(run);
+    }
+
+    [Fact]
+    public void PlayersFailedRequestShowsTheErrorAlertAndEndsLoading()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "FollowingFollowersFriends", "--params", "PlayersType=0");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<ED_LoadingAnim>() == null));   // the menu bar's spinner is hidden
         NoException(run);
     }
 
