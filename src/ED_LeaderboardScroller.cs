@@ -24,6 +24,8 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
     double failedAt = -1;
     int tournamentId = -1;
     public string URL;
+    // The page request last made; the answer to one made before a refresh is dropped.
+    HTTPRequest pageRequest;
 
     List<PlayerLeaderboard> allPlayers = new List<PlayerLeaderboard>();
     public SearchType SearchType = SearchType.Tournament;
@@ -62,6 +64,7 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
     {
         _Fetching = false;
         failedAt = -1;
+        pageRequest = null;
         tournamentId = Id;
         allPlayers = new List<PlayerLeaderboard>();
         _pageNumber = 0;
@@ -217,6 +220,10 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + URL), HTTPMethods.Get, (req, response) =>
         {
+            // Rows of the list shown before a refresh must not reach the new one.
+            if (req != pageRequest)
+                return;
+
             // On failure nothing is loaded, and _Fetching and _pageNumber stay as they were until
             // the list is scrolled.
             if (response == null || !response.IsSuccess)
@@ -231,6 +238,7 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
 
             Screen.EndLoading();
         });
+        pageRequest = request;
         ED_Helper.HttpInfoAuthorized(request);
     }
 

@@ -22,6 +22,8 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     bool _Fetching = true;
     // The scroll position at which a page request failed, or -1 (see Update).
     double failedAt = -1;
+    // The page request last made; the answer to one made before a new search is dropped.
+    BestHTTP.HTTPRequest pageRequest;
     int _pageNumber;
     PlayerSearchResult allBusinesses = new PlayerSearchResult();
 
@@ -37,6 +39,7 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     {
         _Fetching = false;
         failedAt = -1;
+        pageRequest = null;
         allBusinesses = new PlayerSearchResult();
         _pageNumber = 0;
         _Params.Data = new List<ED_SearchItemModel>();
@@ -64,6 +67,9 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
         Screen.MainMenuBar.StartLoading();
         var request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Search/?search=" + SearchField + "&typeId=" + 1 + "&pageNumber=" + _pageNumber), BestHTTP.HTTPMethods.Get, (req, response) =>
         {
+            // Results of an earlier search must not reach the new one.
+            if (req != pageRequest)
+                return;
             Screen.EndLoading();
             if (response == null || !response.IsSuccess)
             {
@@ -73,6 +79,7 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
             }
             LoadData(response.DataAsText);
         });
+        pageRequest = request;
         ED_Helper.HttpInfoAuthorized(request);
     }
 

@@ -23,6 +23,8 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
     private bool _Fetching = false;
     // The scroll position at which a page request failed, or -1 (see Update).
     private double failedAt = -1;
+    // The page request last made; the answer to one made before a new search is dropped.
+    private BestHTTP.HTTPRequest pageRequest;
 
     private int delay = 0;
     private bool setScroller = false;
@@ -79,6 +81,7 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
         // rebuilt.
         _Fetching = false;
         failedAt = -1;
+        pageRequest = null;
         allPlayers = new PlayerSearchResult();
         _pageNumber = 0;
         _Params.Data = new List<ED_SearchItemModel>();
@@ -123,6 +126,10 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
         // after three non-empty pages.
         var request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Search/?search=" + SearchField + "&typeId=" + 2 + "&pageNumber=" + _pageNumber), BestHTTP.HTTPMethods.Get, (req, response) =>
         {
+            // Results of an earlier search must not reach the new one.
+            if (req != pageRequest)
+                return;
+
             if (response == null || !response.IsSuccess)
             {                    
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
@@ -135,6 +142,7 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
             Screen.EndLoading();
         });
 
+        pageRequest = request;
         ED_Helper.HttpInfoAuthorized(request);
     }
 

@@ -120,6 +120,21 @@ public class ListViewTests
     }
 
     [Fact]
+    public void TournamentChosenWhileAPageIsAskedShowsOnlyItsOwnRows()
+    {
+        using var run = new PlayerRun().Serve("API/MonthlyTournaments.json", "[{\"Id\":7,\"TournamentName\":\"June\"},{\"Id\":6,\"TournamentName\":\"May\"}]")
+            .Serve("API/MonthlyTournaments/-1.json", "[{\"Rank\":1,\"UserId\":21,\"Alias\":\"anna\"}]")
+            .Serve("API/MonthlyTournaments/6.json", "[{\"Rank\":1,\"UserId\":30,\"Alias\":\"dora\"}]").Pref(LoggedIn).Start("--scene", "TournamentLeaderboard");
+        // The first board's page is asked; its answer is handled in a later frame.
+        UnityEngine.Object.FindObjectOfType<ED_TournamentLeaderboardV2>().RefreshTournament(6, "May", "");
+        run.ShowWhen(s => s.Any(l => l.EndsWith("Alias: dora")));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/MonthlyTournaments/-1 ?pageNumber=0")));
+        var shown = run.Do("wait 0.25", "show");   // the first board's answer would have been shown by now
+        Assert.DoesNotContain(shown, l => l.EndsWith("Alias: anna"));
+        NoException(run);
+    }
+
+    [Fact]
     public void MessageNotificationOpensTheChatWithThatPlayer()
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10, typeId: 9));
