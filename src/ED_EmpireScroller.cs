@@ -150,7 +150,7 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
         
 		// Items must exist before the scroll position is restored. _pageNumber is set afterwards
 		// because LoadData increments it.
-		LoadData(ScreenInfo.SerializedData);
+		LoadData(ScreenInfo.SerializedData, ScreenInfo.SavedAt);
 		_pageNumber = ScreenInfo.PageNumber;
 		SetVirtualAbstractNormalizedScrollPosition(ScreenInfo.NormalizedScrollPosition, true);
 
@@ -163,7 +163,13 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 		screenInfo.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
 		screenInfo.PageNumber = _pageNumber;
 		// The raw server list is saved, not the models, so a restore rebuilds models through
-		// LoadData.
+		// LoadData; each row holds the time left on its countdowns when saved, counted from SavedAt.
+		screenInfo.SavedAt = DateTime.Now;
+		for (int i = 0; i < allBusinesses.Count; i++)
+		{
+			allBusinesses[i].UpgradeTime = _Params.Data[i].UpgradeTime - screenInfo.SavedAt;
+			allBusinesses[i].PurchaseShield = _Params.Data[i].PurchaseFreezeTime - screenInfo.SavedAt;
+		}
 		screenInfo.SerializedData = JsonConvert.SerializeObject(allBusinesses);
 		Screen.ScreenData.Data = JsonConvert.SerializeObject(screenInfo);
 	}
@@ -192,7 +198,7 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 		ED_Helper.HttpInfoAuthorized(request, 3);
 	}
 
-	private List<myBusinesses> LoadData(string response)
+	private List<myBusinesses> LoadData(string response, DateTime? from = null)
 	{
 		var businesses = JsonConvert.DeserializeObject<List<myBusinesses>>(response);
         
@@ -212,10 +218,10 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 				isRewardCardEnabled = businesses[i].isRewardCardInPlay
 			};
 			
-			// A remaining duration from the server becomes a local deadline at load time. On a
-			// restore this happens again, so countdowns restart from the saved remaining values.
-			model.UpgradeTime = businesses[i].UpgradeTime == null ? (DateTime?) null : DateTime.Now + businesses[i].UpgradeTime;
-			model.PurchaseFreezeTime = businesses[i].PurchaseShield == null ? (DateTime?) null : DateTime.Now + businesses[i].PurchaseShield;
+			// A remaining duration from the server becomes a local deadline at load time; on a
+			// restore it counts from the time the rows were saved.
+			model.UpgradeTime = businesses[i].UpgradeTime == null ? (DateTime?) null : (from ?? DateTime.Now) + businesses[i].UpgradeTime;
+			model.PurchaseFreezeTime = businesses[i].PurchaseShield == null ? (DateTime?) null : (from ?? DateTime.Now) + businesses[i].PurchaseShield;
 			model.Level = businesses[i].Level.ToString();
 
 			models.Add(model);

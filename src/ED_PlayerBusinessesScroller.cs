@@ -198,7 +198,7 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
 
         // LoadData increments _pageNumber, so the saved page number must be assigned after it or
         // it would be overwritten.
-        LoadData(savedObject.SerializedData);
+        LoadData(savedObject.SerializedData, savedObject.SavedAt);
         _pageNumber = savedObject.PageNumber;
         // Set after the rows are inserted, so the position applies to the full restored content.
         SetVirtualAbstractNormalizedScrollPosition(savedObject.NormalizedScrollPosition, true);
@@ -210,8 +210,14 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
         var data = new ED_SaveScreenInfo();
         data.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
         data.PageNumber = _pageNumber;
-        // Raw server rows are saved, not view models. On restore, countdowns are rebuilt from
-        // DateTime.Now, so they restart from the durations the server sent.
+        // Raw server rows are saved, not view models, each holding the time left on its countdowns
+        // when saved; the restore counts them from SavedAt, so the deadlines stay as they were.
+        data.SavedAt = DateTime.Now;
+        for (int i = 0; i < allBusinesses.Count; i++)
+        {
+            allBusinesses[i].UpgradeTime = _Params.Data[i].UpgradeTime - data.SavedAt;
+            allBusinesses[i].PurchaseShield = _Params.Data[i].PurchaseFreezeTime - data.SavedAt;
+        }
         data.SerializedData = JsonConvert.SerializeObject(allBusinesses);
 
         Screen.ScreenData.Data = JsonConvert.SerializeObject(data);
@@ -244,7 +250,7 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
         ED_Helper.HttpInfoAuthorized(request, 2);
     }
 
-    void LoadData(string response)
+    void LoadData(string response, DateTime? from = null)
     {
         var models = JsonConvert.DeserializeObject<List<myBusinesses>>(response);
         // Added before the view models are built, so SaveData covers every fetched row even if
@@ -254,8 +260,9 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
         List<ED_PlayerBusinessesItemModel> newItems = new List<ED_PlayerBusinessesItemModel>();
         for (int i = 0; i < models.Count; i++)
         {
-            // The server sends remaining durations. Adding them to the local time at load gives
-            // absolute deadlines: a 90-minute shield loaded at 12:00 ends at 13:30.
+            // The server sends remaining durations. Adding them to the local time at load (or to the
+            // time the rows were saved) gives absolute deadlines: a 90-minute shield loaded at 12:00
+            // ends at 13:30.
             var ebModel = new ED_PlayerBusinessesItemModel()
             {
                 BusinessId = models[i].Id,
@@ -265,8 +272,8 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
                 isAttackCardEnabled = models[i].isAttackCardInPlay,
                 isDefenseCardEnabled = models[i].isDefenceCardInPlay,
                 isRewardCardEnabled = models[i].isRewardCardInPlay,
-                UpgradeTime = models[i].UpgradeTime != null ? (DateTime.Now + models[i].UpgradeTime) : null,
-                PurchaseFreezeTime = models[i].PurchaseShield != null ? (DateTime.Now + models[i].PurchaseShield) : null,
+                UpgradeTime = models[i].UpgradeTime != null ? ((from ?? DateTime.Now) + models[i].UpgradeTime) : null,
+                PurchaseFreezeTime = models[i].PurchaseShield != null ? ((from ?? DateTime.Now) + models[i].PurchaseShield) : null,
                 Level = models[i].Level.ToString(),
             };
 

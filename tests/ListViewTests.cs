@@ -135,6 +135,22 @@ public class ListViewTests
     }
 
     [Fact]
+    public void PlayerBusinessesShownAgainKeepTheirCountdownDeadlines()
+    {
+        using var run = new PlayerRun().Serve("API/PlayerHistory.json", "[]").Serve("API/PlayerBusinesses.json", "[{\"Id\":31,\"Name\":\"Garage\",\"UpgradeTime\":\"01:00:00\"}]")
+            .Serve("API/PlayerBusinesses.page1.json", "[]").Pref(LoggedIn).Start("--scene", "PlayerProfile");
+        run.Do("tap Canvas/PlayerProfile ViewBusinesses");
+        run.ShowWhen("MainPanel/BusinessName: Garage");
+        System.DateTime Deadline() => UnityEngine.Object.FindObjectsOfType<ED_PlayerBusinessesButton>().Single(b => b.RemainingUpgradeTime.HasValue).RemainingUpgradeTime.Value;
+        var deadline = Deadline();
+        run.Do("wait 1", "click Businesses/content/itemPrefab(Clone)/Button");   // time passes before the list is saved
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
+        run.Do("back");
+        run.ShowWhen("MainPanel/BusinessName: Garage");
+        Assert.InRange((Deadline() - deadline).TotalSeconds, -1, 1);
+    }
+
+    [Fact]
     public void MessageNotificationOpensTheChatWithThatPlayer()
     {
         using var run = Start("Notifications", "API/Notifications.json", Notifications(10, typeId: 9));
