@@ -49,7 +49,8 @@ public class ED_ReverseScroller : MonoBehaviour {
     public float ScrollPosition {
         get { return scrollPosition; }
         set {
-            scrollerRect.localPosition = new Vector3(scrollerRect.localPosition.x, value, scrollerRect.localPosition.z);
+            // scrollPosition is the content's y negated, so the value is negated back.
+            scrollerRect.localPosition = new Vector3(scrollerRect.localPosition.x, -value, scrollerRect.localPosition.z);
             scrollRect.movementType = ScrollRect.MovementType.Clamped;
             delay = 0;
         }
@@ -368,7 +369,7 @@ public class ED_ReverseScroller : MonoBehaviour {
                 topLE.minHeight = scrollerContentWindowHeight - List[topIndex].ScrollStartPosition - Padding.top + verticalLG.spacing;
                 topLE.preferredHeight = scrollerContentWindowHeight - List[topIndex].ScrollStartPosition - Padding.top + verticalLG.spacing;
 
-                if (topHeight > 0) {
+                if (topLE.minHeight > 0) {
                     topPanel.SetAsFirstSibling();
                     topPanel.gameObject.SetActive(true);
                 }

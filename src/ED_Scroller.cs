@@ -374,8 +374,8 @@ public class ED_Scroller : MonoBehaviour
                         List[bottomIndex].Prefab.Remove();
                     }
 
-                    bottomLE.minHeight = (scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.bottom);
-                    bottomLE.preferredHeight = (scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.bottom);
+                    bottomLE.minHeight = (scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.top - Padding.bottom);
+                    bottomLE.preferredHeight = (scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.top - Padding.bottom);
 
                     if (bottomLE.minHeight <= 0) bottomPanel.gameObject.SetActive(false);
                     else
@@ -406,7 +406,8 @@ public class ED_Scroller : MonoBehaviour
                         }
                     }
 
-                    if (List[bottomIndex].Prefab == null)
+                    // A row not yet measured gets its view when its measurement places it.
+                    if (List[bottomIndex].Prefab == null && List[bottomIndex].CellHeight > 0)
                     {
                         var obj = Instantiate(List[bottomIndex].InstancePrefab);
                         obj.SetData(List[bottomIndex]);

@@ -391,9 +391,9 @@ private ED_ScrollCellView temp = null;
                     }
                 }
                 // The panel covers everything from this row's start to the end of the content,
-                // minus the bottom padding.
-                bottomLE.minHeight = scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.bottom;
-                bottomLE.preferredHeight = scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.bottom;
+                // minus the top and bottom padding.
+                bottomLE.minHeight = scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.top - Padding.bottom;
+                bottomLE.preferredHeight = scrollerContentWindowHeight - List[bottomIndex].ScrollStartPosition - Padding.top - Padding.bottom;
                 if (bottomLE.minHeight <= 0)
                     bottomPanel.gameObject.SetActive(false);
                 else
@@ -422,7 +422,8 @@ private ED_ScrollCellView temp = null;
                     }
                 }
 
-                if (List[bottomIndex].Prefab == null)
+                // A row not yet measured gets its view when its measurement places it.
+                if (List[bottomIndex].Prefab == null && List[bottomIndex].CellHeight > 0)
                 {
                     List[bottomIndex].RefreshProfilePic();
                     ED_ScrollCellView newCell = Instantiate(List[bottomIndex].InstancePrefab);
