@@ -288,7 +288,7 @@ public class ED_PlayerHistoryScroller : SRIA<ED_PlayerHistoryParams, ED_PlayerHi
             CultureInfo ci = new CultureInfo(language.ToLower() + "-" + country.ToUpper());
             model.DayOfWeek = storageItems[i].DateTime.ToString("dddd", ci);
             model.DateString = storageItems[i].DateTime.ToString("d MMM yyyy", ci);
-            model.TimeString = storageItems[i].DateTime.ToString("H:mm tt", ci);
+            model.TimeString = storageItems[i].DateTime.ToString("h:mm tt", ci);
 
             // An unknown ActionId leaves Status and the icon unset. Action 1 also replaces the
             // business name and clears the value.

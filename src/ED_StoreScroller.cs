@@ -146,10 +146,12 @@ public class ED_StoreScroller : SRIA<ED_StoreParams, ED_StoreViewHolder>
             }
         }
 
-        // With no listable packs, the no-results view is shown and nothing is inserted.
+        // With no listable packs, the no-results view is shown, nothing is inserted and loading
+        // ends.
         if (models.Count == 0)
         {
             Screen.ShowNoResults(true);
+            Screen.EndLoading();
         }
         if (models.Count != 0)
         {
