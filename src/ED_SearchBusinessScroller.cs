@@ -20,6 +20,10 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     public string SearchField;
 
     bool _Fetching = true;
+    // The scroll position at which a page request failed, or -1 (see Update).
+    double failedAt = -1;
+    // The page request last made; the answer to one made before a new search is dropped.
+    BestHTTP.HTTPRequest pageRequest;
     int _pageNumber;
     PlayerSearchResult allBusinesses = new PlayerSearchResult();
 
@@ -34,6 +38,8 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     public void RefreshLeaderboard()
     {
         _Fetching = false;
+        failedAt = -1;
+        pageRequest = null;
         allBusinesses = new PlayerSearchResult();
         _pageNumber = 0;
         _Params.Data = new List<ED_SearchItemModel>();
@@ -61,14 +67,19 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
         Screen.MainMenuBar.StartLoading();
         var request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Search/?search=" + SearchField + "&typeId=" + 1 + "&pageNumber=" + _pageNumber), BestHTTP.HTTPMethods.Get, (req, response) =>
         {
+            // Results of an earlier search must not reach the new one.
+            if (req != pageRequest)
+                return;
             Screen.EndLoading();
             if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
+                failedAt = GetVirtualAbstractNormalizedScrollPosition();
                 return;
             }
             LoadData(response.DataAsText);
         });
+        pageRequest = request;
         ED_Helper.HttpInfoAuthorized(request);
     }
 
@@ -102,6 +113,13 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
     protected override void Update()
     {
         base.Update();
+        // After a failed page request the flag is kept until the list is scrolled, so the page is
+        // asked again then and a failing server is not asked in every frame.
+        if (failedAt >= 0 && failedAt != GetVirtualAbstractNormalizedScrollPosition())
+        {
+            failedAt = -1;
+            _Fetching = false;
+        }
         if (_Fetching)
             return;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Issue "List views": the What's New and Notifications screens on the list replacements.</summary>
+/// <summary>Issue "List views": the What's New and Notifications screens on the list replacements; issue "Lists and scrollers": the paged lists.</summary>
 public class ListViewTests
 {
     const string LoggedIn = "{\"Alias\":\"tester\",\"UserGuid\":\"guid-1\",\"isLoggedIn\":1}";
@@ -90,6 +90,64 @@ public class ListViewTests
         using var run = Start("Notifications", null, null);
         Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
         NoException(run);
+    }
+
+    [Fact]
+    public void NotificationsAskAgainForAFailedPageOnceTheListIsScrolled()
+    {
+        using var run = new PlayerRun().Serve("API/Notifications.json", Notifications(10)).Serve("API/Notifications.page1.json", Notifications(10, from: 11))
+            .Serve("API/Notifications.page2.json", "[]").Pref(LoggedIn).Start("--scene", "Notifications");
+        run.ShowWhen(TenRows);
+        System.IO.File.Move(System.IO.Path.Combine(run.Data, "API/Notifications.json"), System.IO.Path.Combine(run.Data, "API/Notifications.saved"));
+        run.Do("scroll Canvas/Notifications/Scroller 0");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        System.IO.File.Move(System.IO.Path.Combine(run.Data, "API/Notifications.saved"), System.IO.Path.Combine(run.Data, "API/Notifications.json"));
+        run.Do("wait 0.25");   // without a scroll the failed page is not asked again: a request would have been recorded by now
+        Assert.Single(run.Requests, r => r.Contains("pageNumber=1"));
+        run.Do("scroll Canvas/Notifications/Scroller 0.5", "scroll Canvas/Notifications/Scroller 0");
+        run.ShowWhen(s => s.Count(l => l.Contains("/Info/Alias: player")) == 20);
+        Assert.Equal(2, run.Requests.Count(r => r.Contains("pageNumber=1")));
+        NoException(run);
+    }
+
+    [Fact]
+    public void PlayersFailedRequestShowsTheErrorAlertAndEndsLoading()
+    {
+        using var run = new PlayerRun().Pref(LoggedIn).Start("--scene", "FollowingFollowersFriends", "--params", "PlayersType=0");
+        Assert.True(run.Logged(l => l.StartsWith("[alert] ERROR: unable to get data")));
+        Assert.True(run.WaitFor(() => UnityEngine.Object.FindObjectOfType<ED_LoadingAnim>() == null));   // the menu bar's spinner is hidden
+        NoException(run);
+    }
+
+    [Fact]
+    public void TournamentChosenWhileAPageIsAskedShowsOnlyItsOwnRows()
+    {
+        using var run = new PlayerRun().Serve("API/MonthlyTournaments.json", "[{\"Id\":7,\"TournamentName\":\"June\"},{\"Id\":6,\"TournamentName\":\"May\"}]")
+            .Serve("API/MonthlyTournaments/-1.json", "[{\"Rank\":1,\"UserId\":21,\"Alias\":\"anna\"}]")
+            .Serve("API/MonthlyTournaments/6.json", "[{\"Rank\":1,\"UserId\":30,\"Alias\":\"dora\"}]").Pref(LoggedIn).Start("--scene", "TournamentLeaderboard");
+        // The first board's page is asked; its answer is handled in a later frame.
+        UnityEngine.Object.FindObjectOfType<ED_TournamentLeaderboardV2>().RefreshTournament(6, "May", "");
+        run.ShowWhen(s => s.Any(l => l.EndsWith("Alias: dora")));
+        Assert.True(run.Asked(r => r.StartsWith("GET /API/MonthlyTournaments/-1 ?pageNumber=0")));
+        var shown = run.Do("wait 0.25", "show");   // the first board's answer would have been shown by now
+        Assert.DoesNotContain(shown, l => l.EndsWith("Alias: anna"));
+        NoException(run);
+    }
+
+    [Fact]
+    public void PlayerBusinessesShownAgainKeepTheirCountdownDeadlines()
+    {
+        using var run = new PlayerRun().Serve("API/PlayerHistory.json", "[]").Serve("API/PlayerBusinesses.json", "[{\"Id\":31,\"Name\":\"Garage\",\"UpgradeTime\":\"01:00:00\"}]")
+            .Serve("API/PlayerBusinesses.page1.json", "[]").Pref(LoggedIn).Start("--scene", "PlayerProfile");
+        run.Do("tap Canvas/PlayerProfile ViewBusinesses");
+        run.ShowWhen("MainPanel/BusinessName: Garage");
+        System.DateTime Deadline() => UnityEngine.Object.FindObjectsOfType<ED_PlayerBusinessesButton>().Single(b => b.RemainingUpgradeTime.HasValue).RemainingUpgradeTime.Value;
+        var deadline = Deadline();
+        run.Do("wait 1", "click Businesses/content/itemPrefab(Clone)/Button");   // time passes before the list is saved
+        run.WaitFor(() => ED_GreedCityManager.CurrentScreen == ScreenName.BusinessMain);
+        run.Do("back");
+        run.ShowWhen("MainPanel/BusinessName: Garage");
+        Assert.InRange((Deadline() - deadline).TotalSeconds, -1, 1);
     }
 
     [Fact]
