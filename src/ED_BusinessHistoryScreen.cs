@@ -170,7 +170,7 @@ public class ED_BusinessHistoryScreen : ED_ScreenOverlay
             CultureInfo culture = new CultureInfo(languageCodeA.ToLower() + "-" + languageCodeB.ToUpper());
             item.DayOfWeek = items[i].DateTime.ToString("dddd", culture);
             item.DateString = items[i].DateTime.ToString("d MMM yyyy", culture);
-            item.TimeString = items[i].DateTime.ToString("H:mm tt", culture);
+            item.TimeString = items[i].DateTime.ToString("h:mm tt", culture);
 
 
             item.Prefab = RowPrefab;
