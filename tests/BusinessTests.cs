@@ -131,10 +131,7 @@ public class BusinessTests
     [Fact]
     public void PlayedByKeepsThePictureOfTheCardShownWhenAnEarlierOneArrivesLate()
     {
-        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
+        var url = PlayerRun.FreeUrl();
         string card(int id, string name, string pic) => $"{{\"CardId\":{id},\"PlayerCardId\":{id},\"Name\":\"{name}\",\"PlayerThumbnail\":\"{url}{pic}\",\"CardImage\":\"{url}x.png\"}}";
         var cards = System.Text.Encoding.UTF8.GetBytes($"{{\"BusinessCards\":{{\"AttackCard\":{card(5, "Price War", "a.png")},\"DefenceCard\":{card(6, "Shield", "b.png")}}}}}");
         bool lateSent = false;

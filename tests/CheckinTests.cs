@@ -154,10 +154,7 @@ public class CheckinTests
     public void RefusedCheckInShowsTheServersMessage()
     {
         using var server = new HttpListener();
-        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
+        var url = PlayerRun.FreeUrl();
         server.Prefixes.Add(url);
         server.Start();
         Task.Run(async () => { var c = await server.GetContextAsync(); c.Response.StatusCode = 406; await c.Response.OutputStream.WriteAsync("Too far away"u8.ToArray()); c.Response.Close(); });

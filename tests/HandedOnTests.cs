@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine.UI;
@@ -89,10 +88,7 @@ public class HandedOnTests
     public void SpinnersShowWhileTheServerIsSlowAndGoWithItsAnswer()
     {
         // A server that answers every request after 2 s: the balance, or the rules.
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
+        var url = PlayerRun.FreeUrl();
         using var server = new HttpListener();
         server.Prefixes.Add(url);
         server.Start();

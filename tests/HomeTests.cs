@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -84,15 +83,12 @@ public class HomeTests
     [Fact]
     public void UnauthorizedAsksForCreateAlias()
     {
-        var tcp = new TcpListener(IPAddress.Loopback, 0);
-        tcp.Start();
-        var port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-        tcp.Stop();
+        var url = PlayerRun.FreeUrl();
         using var listener = new HttpListener();
-        listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+        listener.Prefixes.Add(url);
         listener.Start();
         _ = Task.Run(async () => { try { while (true) { var c = await listener.GetContextAsync(); c.Response.StatusCode = 401; c.Response.Close(); } } catch (HttpListenerException) { } catch (System.ObjectDisposedException) { } });
-        using var run = new PlayerRun().Pref(LoggedIn + "}").Start("--server", $"http://127.0.0.1:{port}/");
+        using var run = new PlayerRun().Pref(LoggedIn + "}").Start("--server", url);
         Assert.True(run.Logged(l => l.Contains("Scene 'CreateAlias' couldn't be loaded")));
     }
 

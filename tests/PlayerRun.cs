@@ -33,6 +33,16 @@ public sealed class PlayerRun : IDisposable
         return this;
     }
 
+    /// <summary>The address of a free 127.0.0.1 port, "http://127.0.0.1:PORT/", for a server of the test's own or one that answers nothing.</summary>
+    public static string FreeUrl()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        var url = $"http://127.0.0.1:{((System.Net.IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
+        return url;
+    }
+
     public PlayerRun Start(params string[] args)
     {
         Player = new Player(new[] { "--serve", Data, "--data", Prefs }.Concat(args).ToArray());

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using StandIn;
 using Xunit;
 
@@ -190,10 +188,7 @@ public class SocialTests
     [Fact]
     public void FacebookLoginWithNoAnswerFromTheServerEndsLoading()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
+        var url = PlayerRun.FreeUrl();
         using var run = new PlayerRun().Start("--scene", "FacebookLogin", "--facebook", "1234,me@example.com", "--server", url);
         Assert.True(run.Logged(l => l.StartsWith("[alert] Connection problem: No response from the server")));
         Assert.False(Player.Find("Canvas/TopMenuBar").GetComponent<ED_TopMenuBar>().isLoading);
