@@ -103,11 +103,19 @@ namespace StandIn
             if (file == null || !int.TryParse(pageNumber, out int page)) return file;
             for (; page > 0; page--)
             {
-                string paged = file[..^5] + ".page" + page;
-                if (File.Exists(paged + ".json")) return paged + ".json";
-                foreach (string coded in Directory.GetFiles(Path.GetDirectoryName(paged), Path.GetFileName(paged) + ".???.json")) return coded;
+                string paged = Json(file[..^5] + ".page" + page);
+                if (paged != null) return paged;
             }
             return file;
+        }
+
+        // CANDIDATE.json, else CANDIDATE.NNN.json (answered with the status NNN), else null.
+        static string Json(string candidate)
+        {
+            if (File.Exists(candidate + ".json")) return candidate + ".json";
+            string parent = Path.GetDirectoryName(candidate), coded = null;
+            if (Directory.Exists(parent)) foreach (string f in Directory.GetFiles(parent, Path.GetFileName(candidate) + ".???.json")) coded = f;
+            return coded;
         }
 
         // A file as named (images and other files with their extension), for a path ending in / its METHOD/a/b/index.json or
@@ -124,10 +132,8 @@ namespace StandIn
             for (; relative.Length > 0; relative = relative.Contains('/') ? relative.Substring(0, relative.LastIndexOf('/')) : "")
                 foreach (string candidate in new[] { Path.Combine(dir, method, relative), Path.Combine(dir, relative) })
                 {
-                    if (File.Exists(candidate + ".json")) return candidate + ".json";
-                    string parent = Path.GetDirectoryName(candidate), coded = null;
-                    if (Directory.Exists(parent)) foreach (string f in Directory.GetFiles(parent, Path.GetFileName(candidate) + ".???.json")) coded = f;
-                    if (coded != null) return coded;
+                    string found = Json(candidate);
+                    if (found != null) return found;
                 }
             return null;
         }
