@@ -66,14 +66,7 @@ public class ED_VIPScroller : SRIA<ED_VIPBusinessesParams, ED_VIPBusinessesViewH
         var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/PlayerVIP/"+ED_GreedCityManager.SelectedPlayer.Id+"?pageNumber=" + _pageNumber),  HTTPMethods.Get);
         request.Callback += (req, response) =>
         {
-            if (response == null)
-            {
-                ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
-                failedAt = GetVirtualAbstractNormalizedScrollPosition();
-                Screen.EndLoading();
-                return;
-            }
-            if (!response.IsSuccess)
+            if (response == null || !response.IsSuccess)
             {
                 ED_Helper.ShowMessageBox("ERROR", "unable to get data, please try again", "Ok");
                 failedAt = GetVirtualAbstractNormalizedScrollPosition();
