@@ -24,10 +24,10 @@ public class ED_MarkerMove : MonoBehaviour
         rect = GetComponent<RectTransform>();
         Icon = transform.Find("LocationIcon").GetComponent<RectTransform>();
         // Subscribed for the whole lifetime; a long press on the map drops the marker there.
-        OnlineMapsControlBase.instance.OnMapLongPress += LongPess;
+        OnlineMapsControlBase.instance.OnMapLongPress += LongPress;
     }
 
-    void LongPess()
+    void LongPress()
     {
         // Only when not dragging, so a long press during a drag does not cut it short.
         if(!isDragging) Drop(false);
