@@ -230,7 +230,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 			list.Scroller.ScrollPosition = scrollerPos;
 			isCleanRefresh = false;
 
-			UpdateSceen(ED_GreedCityManager.ScreenData);
+			UpdateScreen(ED_GreedCityManager.ScreenData);
 			FindingAnimation.gameObject.SetActive(false);
 			for (int i = 0; i < list.Data.Count; i++)
 			{
@@ -433,7 +433,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 				ED_GreedCityManager.ScreenData = response.DataAsText;
 				TopMenuBar.EndLoading();
 				GetLocationName();
-				UpdateSceen(response.DataAsText);
+				UpdateScreen(response.DataAsText);
 			}
 			catch (Exception e)
 			{
@@ -445,7 +445,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 	/// Rebuilds the list from a server response. Headers are inserted whenever the Group changes,
 	/// so the businesses are expected to arrive grouped by Group.
 	/// </summary>
-	private void UpdateSceen(string response, bool cleanRefresh = true)
+	private void UpdateScreen(string response, bool cleanRefresh = true)
 	{
 		if (String.IsNullOrEmpty(response))
 			return;
