@@ -18,7 +18,7 @@ using VoxelBusters.NativePlugins;
 public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 {
 	public Text CurrentLocation;
-	private string timeV2;
+	private string countdownText;
 
     #region Variables
 
@@ -352,18 +352,18 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 
 			// The minutes part appends to the hours text, so the hours line has to run before it.
 			if (timeLeft.Hours > 0)
-				timeV2 = timeLeft.Hours + "<size=40>h</size>";
+				countdownText = timeLeft.Hours + "<size=40>h</size>";
 			
 			if (timeLeft.Hours == 0)
-				timeV2 = timeLeft.Minutes + "<size=40>m</size> " + timeLeft.Seconds + "<size=40>sec</size>";
+				countdownText = timeLeft.Minutes + "<size=40>m</size> " + timeLeft.Seconds + "<size=40>sec</size>";
 			else
-				timeV2 = timeV2 + " " + timeLeft.Minutes + "<size=40>" + Language.Get("min", "HOME") + "</size>";
+				countdownText = countdownText + " " + timeLeft.Minutes + "<size=40>" + Language.Get("min", "HOME") + "</size>";
 			
 			// Under one minute only seconds are shown, which overrides the line above.
 			if (timeLeft.Hours == 0 && timeLeft.Minutes == 0)
-				timeV2 = timeLeft.Seconds + "<size=40>sec</size>";
+				countdownText = timeLeft.Seconds + "<size=40>sec</size>";
 			
-			TimeRemaining.text = timeV2;
+			TimeRemaining.text = countdownText;
 		}
 
         // The tile and background animate in while any reward tile or popup is open, and out while
