@@ -34,7 +34,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
     List<OnlineMapsMarker> markers = new List<OnlineMapsMarker>();
     List<ED_MapMarker> markerImages = new List<ED_MapMarker>();
 
-    float angle;
+    float glideProgress;
     Vector2 fromPosition;
     Vector2 toPosition;
     public float time = 1f;
@@ -272,17 +272,17 @@ public class ED_AddBusinessWorldMap : ED_Screen
         if (!LocalBusinessPrefab.isDragging)
             LocalBusinessRect.position = OnlineMapsControlBase.instance.GetScreenPosition(LocalBusinessPrefab.Position);
 
-        // Glide animation. angle goes from 0 to 1 over `time` seconds. With time 1 and deltaTime
+        // Glide animation. glideProgress goes from 0 to 1 over `time` seconds. With time 1 and deltaTime
         // 0.02, it takes 50 steps, then it clamps to 1 and stops.
         if (isMovement)
         {
-            angle += Time.deltaTime / time;
-            if (angle > 1)
+            glideProgress += Time.deltaTime / time;
+            if (glideProgress > 1)
             {
                 isMovement = false;
-                angle = 1;
+                glideProgress = 1;
             }
-            OnlineMaps.instance.position = Vector2.Lerp(fromPosition, toPosition, angle);
+            OnlineMaps.instance.position = Vector2.Lerp(fromPosition, toPosition, glideProgress);
         }
     }
     /// <summary>
@@ -294,7 +294,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
         fromPosition = OnlineMaps.instance.position;
         toPosition = targetPosition;
         OnlineMaps.instance.zoom = zoomTarget;
-        angle = 0;
+        glideProgress = 0;
         isMovement = true;
     }
 

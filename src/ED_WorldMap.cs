@@ -245,21 +245,21 @@ public class ED_WorldMap : ED_Screen
         // stops.
         if (!isMovement) return;
 
-        angle += Time.deltaTime / time;
+        glideProgress += Time.deltaTime / time;
 
-        if (angle > 1)
+        if (glideProgress > 1)
         {
             isMovement = false;
-            angle = 1;
+            glideProgress = 1;
         }
 
-        OnlineMaps.instance.position = Vector2.Lerp(fromPosition, toPosition, angle);
+        OnlineMaps.instance.position = Vector2.Lerp(fromPosition, toPosition, glideProgress);
         // While the map glides, the add-business location follows the map centre.
         ED_GreedCityManager.AddBusinessLocation = OnlineMaps.instance.position;
     }
 
     public float time = 1;
-    private float angle;
+    private float glideProgress;
     private bool isMovement = false;
 
     private Vector2 fromPosition;
@@ -273,7 +273,7 @@ public class ED_WorldMap : ED_Screen
         fromPosition = OnlineMaps.instance.position;
         toPosition = targetPosition;
         OnlineMaps.instance.zoom = zoomTarget;
-        angle = 0;
+        glideProgress = 0;
         isMovement = true;
     }
 
