@@ -223,7 +223,7 @@ public class ED_AddBusinessWorldMap : ED_Screen
                                                      for (int i = 0; i < markers.Count; i++)
                                                      {
                                                          MapBusiness businessInfo = markers[i].customData as MapBusiness;
-                                                         ED_MapMarker businessMarkerImage = Instantiate(Marker) as ED_MapMarker;
+                                                         ED_MapMarker businessMarkerImage = Instantiate(Marker);
                                                          markerImages.Add(businessMarkerImage);
 
                                                          if (SelectedBusinessId == businessInfo.BusinessId)

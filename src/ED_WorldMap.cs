@@ -175,7 +175,7 @@ public class ED_WorldMap : ED_Screen
                 {
                     MapBusiness bus = markers[i].customData as MapBusiness;
 
-                    ED_MapMarker newMarker = Instantiate(Marker) as ED_MapMarker;
+                    ED_MapMarker newMarker = Instantiate(Marker);
                     markerImages.Add(newMarker);
                     if (SelectedBusinessId == bus.BusinessId)
                         newMarker.SetMarker(bus.Level, bus.canPurchase, true);
