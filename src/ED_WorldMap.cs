@@ -122,9 +122,9 @@ public class ED_WorldMap : ED_Screen
 
         // Coordinates go into the query with the invariant culture, so the decimal separator is
         // always a point.
-        HTTPRequest uploadRequest = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/1?longitude=" + Longitude.ToString(CultureInfo.InvariantCulture) + "&latitude=" + Latitude.ToString(CultureInfo.InvariantCulture)), HTTPMethods.Get, OnWorldMapFinished);
+        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Map/1?longitude=" + Longitude.ToString(CultureInfo.InvariantCulture) + "&latitude=" + Latitude.ToString(CultureInfo.InvariantCulture)), HTTPMethods.Get, OnWorldMapFinished);
 
-        ED_Helper.HttpInfoAuthorized(uploadRequest);
+        ED_Helper.HttpInfoAuthorized(request);
     }
 
     private void OnWorldMapFinished(HTTPRequest originalRequest, HTTPResponse response)
@@ -173,18 +173,18 @@ public class ED_WorldMap : ED_Screen
 
                 for (int i = 0; i < markers.Count; i++)
                 {
-                    MapBusiness bus = markers[i].customData as MapBusiness;
+                    MapBusiness business = markers[i].customData as MapBusiness;
 
                     ED_MapMarker newMarker = Instantiate(Marker);
                     markerImages.Add(newMarker);
-                    if (SelectedBusinessId == bus.BusinessId)
-                        newMarker.SetMarker(bus.Level, bus.canPurchase, true);
+                    if (SelectedBusinessId == business.BusinessId)
+                        newMarker.SetMarker(business.Level, business.canPurchase, true);
                     else
-                        newMarker.SetMarker(bus.Level, bus.canPurchase);
+                        newMarker.SetMarker(business.Level, business.canPurchase);
                     newMarker.transform.SetParent(transform, false);
-                    newMarker.Rect.position = OnlineMapsControlBase.instance.GetScreenPosition(new Vector2((float)bus.Longitude, (float)bus.Latitude));
+                    newMarker.Rect.position = OnlineMapsControlBase.instance.GetScreenPosition(new Vector2((float)business.Longitude, (float)business.Latitude));
 
-                    newMarker.BusinessId = bus.BusinessId;
+                    newMarker.BusinessId = business.BusinessId;
                     newMarker.ScreenData = ScreenData;
                     // customData is swapped from the business to its UI marker, and OnGUI relies
                     // on this to move the overlay. Any marker without an ED_MapMarker here would
@@ -288,8 +288,8 @@ public class ED_WorldMap : ED_Screen
     public void Search()
     {
 
-        OnlineMapsGoogleGeocoding gg = OnlineMapsGoogleGeocoding.Find(inputField.text);
-        gg.OnComplete += OnFindLocationComplete;
+        OnlineMapsGoogleGeocoding geocoding = OnlineMapsGoogleGeocoding.Find(inputField.text);
+        geocoding.OnComplete += OnFindLocationComplete;
         MainMenuBar.StartLoading();
 
     }
