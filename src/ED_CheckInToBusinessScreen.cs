@@ -63,12 +63,12 @@ public class ED_CheckInToBusinessScreen : ED_LongListScreen
 
 	public void CheckIn()
 	{
-		CheckinPostV2 checkinPostPost = new CheckinPostV2();
-		checkinPostPost.PlaceId = ED_GreedCityManager.SelectedBusiness.Id;
-		checkinPostPost.NonceKey = GetKey();
+		CheckinPostV2 checkinPost = new CheckinPostV2();
+		checkinPost.PlaceId = ED_GreedCityManager.SelectedBusiness.Id;
+		checkinPost.NonceKey = GetKey();
 		HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Checkin/"), HTTPMethods.Post,
 			OnRequestFinished);
-		ED_Helper.HttpInfoAuthorized(request, 3, JsonConvert.SerializeObject(checkinPostPost));
+		ED_Helper.HttpInfoAuthorized(request, 3, JsonConvert.SerializeObject(checkinPost));
 	}
 
 	private string GetKey()
