@@ -12,25 +12,25 @@ public class ED_FindingLocation : MonoBehaviour {
     public Image Satelite2;
     public Image Satelite3;
 
-    FadeTimer rotationSpeed = new FadeTimer();
-    FadeTimer rotationSpeedSlow = new FadeTimer();
+    FadeTimer rotationCycle = new FadeTimer();
+    FadeTimer slowRotationCycle = new FadeTimer();
     // Update is called once per frame
     void Update () {
-        rotationSpeed.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(7), true);
+        rotationCycle.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(7), true);
 
-        if (rotationSpeed.TransitionPosition == 1)
-            rotationSpeed.TransitionPosition = 0;
+        if (rotationCycle.TransitionPosition == 1)
+            rotationCycle.TransitionPosition = 0;
 
-        rotationSpeedSlow.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(12), true);
+        slowRotationCycle.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(12), true);
 
-        if (rotationSpeedSlow.TransitionPosition == 1)
-            rotationSpeedSlow.TransitionPosition = 0;
+        if (slowRotationCycle.TransitionPosition == 1)
+            slowRotationCycle.TransitionPosition = 0;
 
 
         // Each image turns 360° per cycle. The second starts 90° offset and turns the other way.
         // The third uses the slower 12-second cycle.
-        Satelite1.rectTransform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(0, -360, rotationSpeed.TransitionPosition));
-        Satelite2.rectTransform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(90, 450, rotationSpeed.TransitionPosition));
-        Satelite3.rectTransform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(226, -134, rotationSpeedSlow.TransitionPosition));
+        Satelite1.rectTransform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(0, -360, rotationCycle.TransitionPosition));
+        Satelite2.rectTransform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(90, 450, rotationCycle.TransitionPosition));
+        Satelite3.rectTransform.localEulerAngles = new Vector3(0, 0, Mathf.Lerp(226, -134, slowRotationCycle.TransitionPosition));
     }
 }
