@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// Cycles AnimFrame sprites on the Image, one frame every 0.3 seconds.
 /// </summary>
 public class ED_SateliteAnim : MonoBehaviour {
-    private FadeTimer animSpeed = new FadeTimer();
+    private FadeTimer frameTimer = new FadeTimer();
 
     Image image;
     public Sprite[] AnimFrame;
@@ -25,12 +25,12 @@ public class ED_SateliteAnim : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        animSpeed.UpdateTransition(Time.deltaTime, System.TimeSpan.FromSeconds(0.3f), true);
+        frameTimer.UpdateTransition(Time.deltaTime, System.TimeSpan.FromSeconds(0.3f), true);
         // When the timer reaches its end it is reset, and the next sprite is shown, wrapping to
         // the first.
-        if (animSpeed.TransitionPosition == 1)
+        if (frameTimer.TransitionPosition == 1)
 		{
-            animSpeed.TransitionPosition = 0;
+            frameTimer.TransitionPosition = 0;
             iAnimFrame++;
             if (iAnimFrame >= AnimFrame.Length)
                 iAnimFrame = 0;
