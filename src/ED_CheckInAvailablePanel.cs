@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Card panel that holds check-in counts; the two string fields are kept as given.
+/// Card panel that holds check-in counts.
 /// </summary>
 public class ED_CheckInAvailablePanel : ED_CardPanel
 {
