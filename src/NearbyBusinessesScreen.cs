@@ -505,12 +505,12 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 				ScheduleLocalNotification(nextCheckinDateTime.Value.ToLocalTime());
 		}
 
-		string tmpGroup = String.Empty;
+		string currentGroup = String.Empty;
 		for (int i = 0; i < data.NearbyBusinesses.Count; i++)
 		{
-			if (tmpGroup != data.NearbyBusinesses[i].Group)
+			if (currentGroup != data.NearbyBusinesses[i].Group)
 			{
-				tmpGroup = data.NearbyBusinesses[i].Group;
+				currentGroup = data.NearbyBusinesses[i].Group;
 				ED_CheckinResultsHeaderItem item = new ED_CheckinResultsHeaderItem();
 				item.Description = data.NearbyBusinesses[i].Group;
 				item.HeaderTypeDescription = Language.Get("tap to check-in", "CHECKIN");;
