@@ -18,7 +18,7 @@ using VoxelBusters.NativePlugins;
 public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 {
 	public Text CurrentLocation;
-	private string timeV2;
+	private string countdownText;
 
     #region Variables
 
@@ -230,7 +230,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 			list.Scroller.ScrollPosition = scrollerPos;
 			isCleanRefresh = false;
 
-			UpdateSceen(ED_GreedCityManager.ScreenData);
+			UpdateScreen(ED_GreedCityManager.ScreenData);
 			FindingAnimation.gameObject.SetActive(false);
 			for (int i = 0; i < list.Data.Count; i++)
 			{
@@ -352,18 +352,18 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 
 			// The minutes part appends to the hours text, so the hours line has to run before it.
 			if (timeLeft.Hours > 0)
-				timeV2 = timeLeft.Hours + "<size=40>h</size>";
+				countdownText = timeLeft.Hours + "<size=40>h</size>";
 			
 			if (timeLeft.Hours == 0)
-				timeV2 = timeLeft.Minutes + "<size=40>m</size> " + timeLeft.Seconds + "<size=40>sec</size>";
+				countdownText = timeLeft.Minutes + "<size=40>m</size> " + timeLeft.Seconds + "<size=40>sec</size>";
 			else
-				timeV2 = timeV2 + " " + timeLeft.Minutes + "<size=40>" + Language.Get("min", "HOME") + "</size>";
+				countdownText = countdownText + " " + timeLeft.Minutes + "<size=40>" + Language.Get("min", "HOME") + "</size>";
 			
 			// Under one minute only seconds are shown, which overrides the line above.
 			if (timeLeft.Hours == 0 && timeLeft.Minutes == 0)
-				timeV2 = timeLeft.Seconds + "<size=40>sec</size>";
+				countdownText = timeLeft.Seconds + "<size=40>sec</size>";
 			
-			TimeRemaining.text = timeV2;
+			TimeRemaining.text = countdownText;
 		}
 
         // The tile and background animate in while any reward tile or popup is open, and out while
@@ -433,7 +433,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 				ED_GreedCityManager.ScreenData = response.DataAsText;
 				TopMenuBar.EndLoading();
 				GetLocationName();
-				UpdateSceen(response.DataAsText);
+				UpdateScreen(response.DataAsText);
 			}
 			catch (Exception e)
 			{
@@ -445,7 +445,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 	/// Rebuilds the list from a server response. Headers are inserted whenever the Group changes,
 	/// so the businesses are expected to arrive grouped by Group.
 	/// </summary>
-	private void UpdateSceen(string response, bool cleanRefresh = true)
+	private void UpdateScreen(string response, bool cleanRefresh = true)
 	{
 		if (String.IsNullOrEmpty(response))
 			return;
@@ -505,12 +505,12 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 				ScheduleLocalNotification(nextCheckinDateTime.Value.ToLocalTime());
 		}
 
-		string tmpGroup = String.Empty;
+		string currentGroup = String.Empty;
 		for (int i = 0; i < data.NearbyBusinesses.Count; i++)
 		{
-			if (tmpGroup != data.NearbyBusinesses[i].Group)
+			if (currentGroup != data.NearbyBusinesses[i].Group)
 			{
-				tmpGroup = data.NearbyBusinesses[i].Group;
+				currentGroup = data.NearbyBusinesses[i].Group;
 				ED_CheckinResultsHeaderItem item = new ED_CheckinResultsHeaderItem();
 				item.Description = data.NearbyBusinesses[i].Group;
 				item.HeaderTypeDescription = Language.Get("tap to check-in", "CHECKIN");;
