@@ -54,7 +54,7 @@ public class ED_HomeSocial : ED_ScreenScroller
 				
 				Scroller.AddRow(items[i]);
 			}
-			Scroller.LoadScreenDate(loadScreen);
+			Scroller.LoadScreenData(loadScreen);
 
 			// No request is pending on this path, so paging must not stay blocked.
 			isSearching = false;

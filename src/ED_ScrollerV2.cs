@@ -138,7 +138,7 @@ private ED_ScrollCellView temp = null;
         scrollerRect.sizeDelta = new Vector2(scrollerRect.sizeDelta.x, scrollerWindowHeight);
     }
     /// <summary>
-    /// Captures all scroll state so a screen can be rebuilt later with LoadScreenDate; List itself
+    /// Captures all scroll state so a screen can be rebuilt later with LoadScreenData; List itself
     /// is not saved here.
     /// </summary>
     public void SaveScreenData(ED_ScrollerScreenSaveInfo info)
@@ -160,7 +160,7 @@ private ED_ScrollCellView temp = null;
     /// Expects List to still hold the same items with their measured positions; only rows marked
     /// isVisible get new views.
     /// </summary>
-    public void LoadScreenDate(ED_ScrollerScreenSaveInfo info)
+    public void LoadScreenData(ED_ScrollerScreenSaveInfo info)
     {
         ScrollPosition = info.ScrollPos;
         scrollerRect.sizeDelta = info.ScrollerSize;

@@ -114,7 +114,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                 Scroller.AddRow(deserializedData[i]);
             }
 
-            Scroller.LoadScreenDate(loadScreen);
+            Scroller.LoadScreenData(loadScreen);
             isSearching = false;
         }
         else
