@@ -15,7 +15,7 @@ public class ED_ScrollerScreenSaveInfo
 
     public bool isTopPanelEnabled { get; set; }
     public float TopPanelHeight { get; set; }
-    public bool isBottomPanelEnabeld { get; set; }
+    public bool isBottomPanelEnabled { get; set; }
     public float BottomPanelHeight { get; set; }
 
     public Vector2 ScrollerSize { get; set; }
