@@ -69,7 +69,7 @@ public class ED_ReverseScroller : MonoBehaviour {
 
         // Offscreen clone where new rows are laid out and measured before they join the visible
         // content.
-        var g = Instantiate(content.gameObject) as GameObject;
+        var g = Instantiate(content.gameObject);
         g.name = "ED_SizeCalculator";
         g.transform.SetParent(transform.Find("Viewport"), false);
         sizeCalculator = g.transform;
