@@ -82,7 +82,7 @@ public class ED_Scroller : MonoBehaviour
 
     private ScrollRect scrollRect;
 
-    private ED_ScrollCellView temp;
+    private ED_ScrollCellView cachedCell;
 
     #endregion
 
@@ -165,7 +165,7 @@ public class ED_Scroller : MonoBehaviour
         bottomIndex = 0;
         bottomHiddenCounter = 0;
         bottomHeight = 0;
-        temp = null;
+        cachedCell = null;
         rows = 0;
 
         var cells = content.GetComponentsInChildren<ED_ScrollCellView>();
@@ -274,10 +274,10 @@ public class ED_Scroller : MonoBehaviour
                 {
                     // The first row dropped off the top is parked under the measuring copy and
                     // reused when scrolling back; any later ones are destroyed.
-                    if (temp == null) //cache our gameobject for faster loading - otherwise create a new one
+                    if (cachedCell == null) //cache our gameobject for faster loading - otherwise create a new one
                     {
                         List[topIndex].Prefab.transform.SetParent(sizeCalculator);
-                        temp = List[topIndex].Prefab;
+                        cachedCell = List[topIndex].Prefab;
 
                         List[topIndex].Prefab.Remove();
                     }
@@ -324,14 +324,14 @@ public class ED_Scroller : MonoBehaviour
                     break;
                 }
 
-                if (temp != null)
+                if (cachedCell != null)
                 {
-                    temp.SetData(List[topIndex]);
-                    temp.transform.SetParent(content, false);
-                    temp.transform.SetAsFirstSibling();
-                    temp.SetHeight();
-                    List[topIndex].Prefab = temp;
-                    temp = null;
+                    cachedCell.SetData(List[topIndex]);
+                    cachedCell.transform.SetParent(content, false);
+                    cachedCell.transform.SetAsFirstSibling();
+                    cachedCell.SetHeight();
+                    List[topIndex].Prefab = cachedCell;
+                    cachedCell = null;
                 }
                 else
                 {

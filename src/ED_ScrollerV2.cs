@@ -79,7 +79,7 @@ public class ED_ScrollerV2 : MonoBehaviour
 /// At most one view scrolled off the top is kept here for reuse when scrolling back up; any others
 /// are destroyed.
 /// </summary>
-private ED_ScrollCellView temp = null;
+private ED_ScrollCellView cachedCell = null;
     void Awake()
     {
         content = transform.Find("Viewport/Content");
@@ -212,7 +212,7 @@ private ED_ScrollCellView temp = null;
         bottomIndex = 0;
         bottomHiddenCounter = 0;
         bottomHeight = 0;
-	temp = null;
+	cachedCell = null;
         rows = 0;
         // Remove all children from the Content
         var allPicks = content.GetComponentsInChildren<ED_ScrollCellView>();
@@ -291,12 +291,12 @@ private ED_ScrollCellView temp = null;
                 // Keep one row view for reuse, destroy the others
                 if (List[topIndex].Prefab != null && List[topIndex].CellHeight > 0)
                 {
-                    if (temp == null)
+                    if (cachedCell == null)
                     {
                         // Moved to the hidden calculator so the kept view takes up no space in
                         // Content.
                         List[topIndex].Prefab.transform.SetParent(sizeCalculator);
-                        temp = List[topIndex].Prefab;
+                        cachedCell = List[topIndex].Prefab;
                         List[topIndex].Prefab.Remove();
                     }
                     else
@@ -337,14 +337,14 @@ private ED_ScrollCellView temp = null;
                     topIndex = 0;
                     break;
                 }
-                if (temp != null)
+                if (cachedCell != null)
                 {
-                    temp.SetData(List[topIndex]);
-                    temp.transform.SetParent(content, false);
-                    temp.transform.SetAsFirstSibling();
-                    temp.SetHeight();
-                    List[topIndex].Prefab = temp;
-                    temp = null;
+                    cachedCell.SetData(List[topIndex]);
+                    cachedCell.transform.SetParent(content, false);
+                    cachedCell.transform.SetAsFirstSibling();
+                    cachedCell.SetHeight();
+                    List[topIndex].Prefab = cachedCell;
+                    cachedCell = null;
                 }
                 else
                 {
