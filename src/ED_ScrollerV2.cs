@@ -215,20 +215,20 @@ private ED_ScrollCellView cachedCell = null;
 	cachedCell = null;
         rows = 0;
         // Remove all children from the Content
-        var allPicks = content.GetComponentsInChildren<ED_ScrollCellView>();
+        var cells = content.GetComponentsInChildren<ED_ScrollCellView>();
 
-        for (int i = 0; i < allPicks.Length; i++)
+        for (int i = 0; i < cells.Length; i++)
         {
             // DestroyImmediate so the row components are gone before new rows are measured in this
             // same frame.
-            DestroyImmediate(allPicks[i].gameObject);
+            DestroyImmediate(cells[i].gameObject);
         }
         //-------------------------------------------------------------------------
         //Remove all children from calculator
-        var size_allPicks = sizeCalculator.GetComponentsInChildren<ED_ScrollCellView>();
-        for (int i = 0; i < size_allPicks.Length; i++)
+        var calculatorCells = sizeCalculator.GetComponentsInChildren<ED_ScrollCellView>();
+        for (int i = 0; i < calculatorCells.Length; i++)
         {
-            DestroyImmediate(size_allPicks[i].gameObject);
+            DestroyImmediate(calculatorCells[i].gameObject);
         }
         //-------------------------------------------------------------------------
         topLE.minHeight = 0; // Start height
