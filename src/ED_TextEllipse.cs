@@ -6,7 +6,7 @@ public class ED_TextEllipse : MonoBehaviour
 {
 	public int Width = 45;
 	private Text text = null;
-	private string textStr = null;
+	private string shortenedText = null;
 	// Use this for initialization
 	void Start ()
 	{
@@ -16,14 +16,14 @@ public class ED_TextEllipse : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Shortened text is still longer than Width, so matching textStr stops it being cut again
+		// Shortened text is still longer than Width, so matching shortenedText stops it being cut again
 		// every frame.
-		if (text.text.Length > Width && textStr != text.text)
+		if (text.text.Length > Width && shortenedText != text.text)
 		{
 			text.text = text.text.Remove(Width);
 			text.text = text.text.TrimEnd();
 			text.text += "...";
-			textStr = text.text;
+			shortenedText = text.text;
 		}
 	}
 }
