@@ -36,9 +36,9 @@ public class ED_ScrollProfileImageDataItem : ED_ScrollCellDataItem {
             // the row already has, so no texture is left behind.
             if (ProfileTexture == null)
                 ProfileTexture = new Texture2D(128, 128);
-            HTTPRequest downloadLink = new HTTPRequest(new Uri(ProfileURL), ED_Helper.ImageDownloaded);
-            downloadLink.Tag = ProfileTexture;
-            downloadLink.Send();
+            HTTPRequest request = new HTTPRequest(new Uri(ProfileURL), ED_Helper.ImageDownloaded);
+            request.Tag = ProfileTexture;
+            request.Send();
         }
     }
 
