@@ -176,10 +176,10 @@ public class ED_Scroller : MonoBehaviour
             DestroyImmediate(cells[i].gameObject);
         }
 
-        var cells2 = sizeCalculator.GetComponentsInChildren<ED_ScrollCellView>();
-        for (int i = 0; i < cells2.Length; i++)
+        var calculatorCells = sizeCalculator.GetComponentsInChildren<ED_ScrollCellView>();
+        for (int i = 0; i < calculatorCells.Length; i++)
         {
-            DestroyImmediate(cells2[i].gameObject);
+            DestroyImmediate(calculatorCells[i].gameObject);
         }
 
         topLE.minHeight = (0);
