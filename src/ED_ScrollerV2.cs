@@ -79,7 +79,7 @@ public class ED_ScrollerV2 : MonoBehaviour
 /// At most one view scrolled off the top is kept here for reuse when scrolling back up; any others
 /// are destroyed.
 /// </summary>
-private ED_ScrollCellView temp = null;
+private ED_ScrollCellView cachedCell = null;
     void Awake()
     {
         content = transform.Find("Viewport/Content");
@@ -138,7 +138,7 @@ private ED_ScrollCellView temp = null;
         scrollerRect.sizeDelta = new Vector2(scrollerRect.sizeDelta.x, scrollerWindowHeight);
     }
     /// <summary>
-    /// Captures all scroll state so a screen can be rebuilt later with LoadScreenDate; List itself
+    /// Captures all scroll state so a screen can be rebuilt later with LoadScreenData; List itself
     /// is not saved here.
     /// </summary>
     public void SaveScreenData(ED_ScrollerScreenSaveInfo info)
@@ -147,7 +147,7 @@ private ED_ScrollCellView temp = null;
         info.ScrollerSize = scrollerRect.sizeDelta;
         info.isTopPanelEnabled = topPanel.gameObject.activeSelf;
         info.TopPanelHeight = topLE.preferredHeight;
-        info.isBottomPanelEnabeld = bottomPanel.gameObject.activeSelf;
+        info.isBottomPanelEnabled = bottomPanel.gameObject.activeSelf;
         info.BottomPanelHeight = bottomLE.preferredHeight;
         info.TopIndex = topIndex;
         info.BottomIndex = bottomIndex;
@@ -160,7 +160,7 @@ private ED_ScrollCellView temp = null;
     /// Expects List to still hold the same items with their measured positions; only rows marked
     /// isVisible get new views.
     /// </summary>
-    public void LoadScreenDate(ED_ScrollerScreenSaveInfo info)
+    public void LoadScreenData(ED_ScrollerScreenSaveInfo info)
     {
         ScrollPosition = info.ScrollPos;
         scrollerRect.sizeDelta = info.ScrollerSize;
@@ -168,7 +168,7 @@ private ED_ScrollCellView temp = null;
         topLE.minHeight = info.TopPanelHeight;
         topLE.preferredHeight = info.TopPanelHeight;
         topPanel.SetAsFirstSibling();
-        bottomPanel.gameObject.SetActive(info.isBottomPanelEnabeld);
+        bottomPanel.gameObject.SetActive(info.isBottomPanelEnabled);
         bottomLE.minHeight = info.BottomPanelHeight;
         bottomLE.preferredHeight = info.BottomPanelHeight;
         topIndex = info.TopIndex;
@@ -212,23 +212,23 @@ private ED_ScrollCellView temp = null;
         bottomIndex = 0;
         bottomHiddenCounter = 0;
         bottomHeight = 0;
-	temp = null;
+	cachedCell = null;
         rows = 0;
         // Remove all children from the Content
-        var allPicks = content.GetComponentsInChildren<ED_ScrollCellView>();
+        var cells = content.GetComponentsInChildren<ED_ScrollCellView>();
 
-        for (int i = 0; i < allPicks.Length; i++)
+        for (int i = 0; i < cells.Length; i++)
         {
             // DestroyImmediate so the row components are gone before new rows are measured in this
             // same frame.
-            DestroyImmediate(allPicks[i].gameObject);
+            DestroyImmediate(cells[i].gameObject);
         }
         //-------------------------------------------------------------------------
         //Remove all children from calculator
-        var size_allPicks = sizeCalculator.GetComponentsInChildren<ED_ScrollCellView>();
-        for (int i = 0; i < size_allPicks.Length; i++)
+        var calculatorCells = sizeCalculator.GetComponentsInChildren<ED_ScrollCellView>();
+        for (int i = 0; i < calculatorCells.Length; i++)
         {
-            DestroyImmediate(size_allPicks[i].gameObject);
+            DestroyImmediate(calculatorCells[i].gameObject);
         }
         //-------------------------------------------------------------------------
         topLE.minHeight = 0; // Start height
@@ -291,12 +291,12 @@ private ED_ScrollCellView temp = null;
                 // Keep one row view for reuse, destroy the others
                 if (List[topIndex].Prefab != null && List[topIndex].CellHeight > 0)
                 {
-                    if (temp == null)
+                    if (cachedCell == null)
                     {
                         // Moved to the hidden calculator so the kept view takes up no space in
                         // Content.
                         List[topIndex].Prefab.transform.SetParent(sizeCalculator);
-                        temp = List[topIndex].Prefab;
+                        cachedCell = List[topIndex].Prefab;
                         List[topIndex].Prefab.Remove();
                     }
                     else
@@ -337,14 +337,14 @@ private ED_ScrollCellView temp = null;
                     topIndex = 0;
                     break;
                 }
-                if (temp != null)
+                if (cachedCell != null)
                 {
-                    temp.SetData(List[topIndex]);
-                    temp.transform.SetParent(content, false);
-                    temp.transform.SetAsFirstSibling();
-                    temp.SetHeight();
-                    List[topIndex].Prefab = temp;
-                    temp = null;
+                    cachedCell.SetData(List[topIndex]);
+                    cachedCell.transform.SetParent(content, false);
+                    cachedCell.transform.SetAsFirstSibling();
+                    cachedCell.SetHeight();
+                    List[topIndex].Prefab = cachedCell;
+                    cachedCell = null;
                 }
                 else
                 {
