@@ -186,11 +186,11 @@ public class ED_ChatScreen : ED_ScrollerScreen
     {
         base.GetData();
         // pageNumber 0 is the newest page. Higher numbers reach further back.
-        HTTPRequest rqst = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Chat/" + "?userId=" + playerId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnNotificationsRequestFinished);
+        HTTPRequest rqst = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Chat/" + "?userId=" + playerId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnChatRequestFinished);
         ED_Helper.HttpInfoAuthorized(rqst);
     }
 
-    void OnNotificationsRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
+    void OnChatRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
     {
         // Called before the null check so the loading state always ends, even when no response
         // arrives.
