@@ -77,7 +77,7 @@ public class ED_ChatScreen : ED_ScrollerScreen
             {
                 return;
             }
-            if (response.IsSuccess && response.IsSuccess)
+            if (response.IsSuccess)
             {
                 // A block change can alter every row, so the list reloads from page 0. The clear
                 // happens only when the reply arrives, keeping the old rows visible until then.
@@ -129,7 +129,7 @@ public class ED_ChatScreen : ED_ScrollerScreen
             return;
         }
 
-        if (response.IsSuccess && response.IsSuccess)
+        if (response.IsSuccess)
         {
             forceReset = true;
             _pageNumber = 0;
@@ -200,7 +200,7 @@ public class ED_ChatScreen : ED_ScrollerScreen
             return;
         }
 
-        if (response.IsSuccess && response.IsSuccess)
+        if (response.IsSuccess)
         {
             try
             {
