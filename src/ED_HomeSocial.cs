@@ -83,7 +83,7 @@ public class ED_HomeSocial : ED_ScreenScroller
 	{
 		base.GetData();
 
-		var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/News/?pageNumber=" + _pageNumber), HTTPMethods.Get, OnFriendRequestFinished);
+		var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/News/?pageNumber=" + _pageNumber), HTTPMethods.Get, OnNewsRequestFinished);
         ED_Helper.HttpInfoAuthorized(request, 6);
     }
 
@@ -92,7 +92,7 @@ public class ED_HomeSocial : ED_ScreenScroller
         GoToScreen(ScreenName.Search);
     }
 
-    private void OnFriendRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
+    private void OnNewsRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
     {
         isSearching = false;
         FinishedLoading();
