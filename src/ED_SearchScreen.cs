@@ -39,14 +39,14 @@ public class ED_SearchScreen : ED_ScreenV2
 		SearchDropDown.AddItem("PLAYERS", 1);
 		SearchDropDown.AddItem("BUSINESSES", 2);
 		SearchDropDown.UpdateName("PLAYERS");
-		SearchDropDown.ItemClicked += new ED_DropDownList.ItemClickedHandler(SearchDropDown_ItemClicked1);
+		SearchDropDown.ItemClicked += new ED_DropDownList.ItemClickedHandler(SearchDropDown_ItemClicked);
 
 		EndLoading();
 
 		// Search for business they were interested in market -> quick drop
 		if(string.IsNullOrEmpty(ED_GreedCityManager.ScreenData) && ED_GreedCityManager.PreviouScreen == ScreenName.QuickBusinesses)
 		{
-			SearchDropDown_ItemClicked1(2, "Business");
+			SearchDropDown_ItemClicked(2, "Business");
 		}
 
 		if(!string.IsNullOrEmpty(ED_GreedCityManager.ScreenData))
@@ -56,7 +56,7 @@ public class ED_SearchScreen : ED_ScreenV2
 			// Restores the last search: switches the dropdown, then reloads the matching list.
 			if(actionType == "Player")
 			{
-				SearchDropDown_ItemClicked1(1, "Player");
+				SearchDropDown_ItemClicked(1, "Player");
 				PlayerScroller.gameObject.SetActive(true);
 				// Reads Search.text, not Input.text set above, so the label must already show the
 				// restored name.
@@ -66,7 +66,7 @@ public class ED_SearchScreen : ED_ScreenV2
 			
 			if(actionType == "Business")
 			{
-				SearchDropDown_ItemClicked1(2, "Business");
+				SearchDropDown_ItemClicked(2, "Business");
 				Input.text = ED_GreedCityManager.GetScreenSettings("SearchName");
 				BusinessScroller.gameObject.SetActive(true);
 				BusinessScroller.SearchField = Search.text;
@@ -82,7 +82,7 @@ public class ED_SearchScreen : ED_ScreenV2
 	/// </summary>
 	private int lastId = 1;
 
-	private void SearchDropDown_ItemClicked1(int id, string name)
+	private void SearchDropDown_ItemClicked(int id, string name)
 	{
 		if(lastId == id)
 			return;
