@@ -118,7 +118,7 @@ public class ED_EditPlayerProfile : ED_Screen
 
                 // Runs after the fields are filled, since it reads the Email and Alias text
                 // lengths.
-                isSaveButtonVisible();
+                UpdateSaveButton();
 
                 // An email of three characters or fewer counts as not saved. The overlay is raised
                 // again behind the dialog.
@@ -171,10 +171,10 @@ public class ED_EditPlayerProfile : ED_Screen
     {
         // Shows the current length against a limit of 15, for example "7/15".
         remainingAliasCharacters.text = string.Format("{0}/15", Alias.text.Length);
-        isSaveButtonVisible();
+        UpdateSaveButton();
     }
 
-    void isSaveButtonVisible()
+    void UpdateSaveButton()
     {
         // Save needs at least 3 characters in both alias and email. Otherwise the button is dimmed
         // to 0.20 alpha.
@@ -208,11 +208,11 @@ public class ED_EditPlayerProfile : ED_Screen
         playerprofile.Description = Description.text;
         playerprofile.Email = Email.text; 
 
-        string productJSON = JsonConvert.SerializeObject(playerprofile);
+        string profileJson = JsonConvert.SerializeObject(playerprofile);
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/PlayerProfile/"), HTTPMethods.Post, OnPlayerSaveChangesFinished);
 
-        ED_Helper.HttpInfoAuthorized(request, productJSON);
+        ED_Helper.HttpInfoAuthorized(request, profileJson);
     }
 
     void OnPlayerSaveChangesFinished(HTTPRequest originalRequest, HTTPResponse response)
@@ -244,7 +244,7 @@ public class ED_EditPlayerProfile : ED_Screen
 
                 TopMenuBar.Header.text = ED_GreedCityManager.Player.Alias;
 
-                isSaveButtonVisible();
+                UpdateSaveButton();
 
                 ED_Helper.ShowMessageBox("success", "your details have been updated", "Ok");
                 Debug.Log("SUCCESS");
