@@ -82,36 +82,36 @@ public class ED_VIPScroller : SRIA<ED_VIPBusinessesParams, ED_VIPBusinessesViewH
 
     private void LoadData(string dataAsText)
     {
-        var ChallengeWins = JsonConvert.DeserializeObject<List<ED_VIPBusinessesData>>(dataAsText);
+        var businesses = JsonConvert.DeserializeObject<List<ED_VIPBusinessesData>>(dataAsText);
         // The raw server records are kept alongside the view models because SaveData serializes
         // these, not the models.
-        allBusinesses.AddRange(ChallengeWins);
+        allBusinesses.AddRange(businesses);
 
-        List<ED_VIPBusinessesItemModel> res = new List<ED_VIPBusinessesItemModel>();
-        for (int i = 0; i < ChallengeWins.Count; i++)
+        List<ED_VIPBusinessesItemModel> models = new List<ED_VIPBusinessesItemModel>();
+        for (int i = 0; i < businesses.Count; i++)
         {
-            var BusinessesModel = new ED_VIPBusinessesItemModel
+            var model = new ED_VIPBusinessesItemModel
             {
-                BusinessId = ChallengeWins[i].Id,
-                Rank        = ChallengeWins[i].Rank.ToString(),
-                Name        = ChallengeWins[i].Name,
-                ImageURL    = ChallengeWins[i].ImageUrl,
-                Location    = ChallengeWins[i].Location,
-                Description = ChallengeWins[i].Description,
-                Value       = ChallengeWins[i].Value.ToString(),
-                ValueType   = ChallengeWins[i].ValueType,
-                OwnerId     = ChallengeWins[i].OwnerId,
-                isPurchaseFreeze = ChallengeWins[i].isPurchaseFreeze
+                BusinessId = businesses[i].Id,
+                Rank        = businesses[i].Rank.ToString(),
+                Name        = businesses[i].Name,
+                ImageURL    = businesses[i].ImageUrl,
+                Location    = businesses[i].Location,
+                Description = businesses[i].Description,
+                Value       = businesses[i].Value.ToString(),
+                ValueType   = businesses[i].ValueType,
+                OwnerId     = businesses[i].OwnerId,
+                isPurchaseFreeze = businesses[i].isPurchaseFreeze
             };
-            res.Add(BusinessesModel);
+            models.Add(model);
         }
         if (allBusinesses.Count == 0)
         {
             Screen.ShowNoResults(true);
         }
-        if (ChallengeWins.Count != 0)
+        if (businesses.Count != 0)
         {
-            OnPreFetchingFinished(res);
+            OnPreFetchingFinished(models);
             // The page number advances only when a page had items, so an empty reply is requested
             // again only after a refresh.
             _pageNumber++;
