@@ -66,28 +66,28 @@ public class ED_PlayerVIP : ED_LongListScreen
 		{
 			try
 			{
-				List<myBusinesses> NearbyBusiness = JsonConvert.DeserializeObject<List<myBusinesses>>(response.DataAsText);
+				List<myBusinesses> businesses = JsonConvert.DeserializeObject<List<myBusinesses>>(response.DataAsText);
 				// An empty page marks the end, so paging stops requesting more.
-				if (NearbyBusiness.Count == 0)
+				if (businesses.Count == 0)
 				{
 					isEnd = true;
 					return;
 				}
-				for (int i = 0; i < NearbyBusiness.Count; i++)
+				for (int i = 0; i < businesses.Count; i++)
 				{
-					if (lastCategory != NearbyBusiness[i].Country)
+					if (lastCategory != businesses[i].Country)
 					{
-						lastCategory = NearbyBusiness[i].Country;
+						lastCategory = businesses[i].Country;
 						ED_BusinessHeaderDataItem headerItem = new ED_BusinessHeaderDataItem ();
-						headerItem.Name = NearbyBusiness[i].Country;
+						headerItem.Name = businesses[i].Country;
 						headerItem.Prefab = HeaderPrefab;
 						list.AddRow (headerItem);	
 					}
 					ED_BusinessInfoItem item = new ED_BusinessInfoItem ();
-					item.BusinessId = NearbyBusiness[i].Id;
-					item.BusinessName = NearbyBusiness[i].Name;
-					item.Description = NearbyBusiness[i].OrderBy;
-					item.Location = NearbyBusiness[i].Location;
+					item.BusinessId = businesses[i].Id;
+					item.BusinessName = businesses[i].Name;
+					item.Description = businesses[i].OrderBy;
+					item.Location = businesses[i].Location;
 					item.Prefab = RowPrefab;
 					item.Screen = this;
 					list.AddRow (item);
