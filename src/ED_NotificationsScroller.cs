@@ -69,7 +69,7 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
         _PreloadDummyEntry.root.gameObject.SetActive(false);
         itemsDesc.EndChangingItemsSizes();
     }
-    List<NotificationsV2> allBusinesses = new List<NotificationsV2>();
+    List<NotificationsV2> allNotifications = new List<NotificationsV2>();
     bool isDelay = false;
     int delayId = 0;
     int lastIndex = 0;
@@ -133,7 +133,7 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
         ED_SaveScreenInfo SaveScreenData = new ED_SaveScreenInfo();
         SaveScreenData.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
         SaveScreenData.PageNumber = _pageNumber;
-        SaveScreenData.SerializedData = JsonConvert.SerializeObject(allBusinesses);
+        SaveScreenData.SerializedData = JsonConvert.SerializeObject(allNotifications);
         Screen.ScreenData.Data = JsonConvert.SerializeObject(SaveScreenData);
     }
 
@@ -142,7 +142,7 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
     {
         _Fetching = true;
         Screen.MainMenuBar.StartLoading();
-        var fcomRequest = new HTTPRequest(new Uri(ED_Globals.GreedURL + $"API/Notifications/?pageNumber={_pageNumber}"), HTTPMethods.Get, (req, response) =>
+        var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + $"API/Notifications/?pageNumber={_pageNumber}"), HTTPMethods.Get, (req, response) =>
         {
             if (response == null || !response.IsSuccess)
             {
@@ -155,31 +155,31 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
 
         Screen.EndLoading();
         });
-        ED_Helper.HttpInfoAuthorized(fcomRequest, 2);
+        ED_Helper.HttpInfoAuthorized(request, 2);
     }
 
     private List<NotificationsV2> LoadData(string response)
     {
-        var businesses = JsonConvert.DeserializeObject<List<NotificationsV2>>(response);
-        allBusinesses.AddRange(businesses);
+        var notifications = JsonConvert.DeserializeObject<List<NotificationsV2>>(response);
+        allNotifications.AddRange(notifications);
         List<ED_NotificationsItemModel> models = new List<ED_NotificationsItemModel>();
-        for (int i = 0; i < businesses.Count; i++)
+        for (int i = 0; i < notifications.Count; i++)
         {
             ED_NotificationsItemModel data = new ED_NotificationsItemModel()
             {
-                UserId = businesses[i].UserId,
-                Alias = businesses[i].Alias,
-                ImageURL = businesses[i].Thumbnail,
-                DateNotified = businesses[i].DateTime,
-                Message = businesses[i].Message,
-                TypeId = businesses[i].TypeId,
-                TransactionTypeId = businesses[i].TransactionId,
-                hasRead = businesses[i].hasRead,
+                UserId = notifications[i].UserId,
+                Alias = notifications[i].Alias,
+                ImageURL = notifications[i].Thumbnail,
+                DateNotified = notifications[i].DateTime,
+                Message = notifications[i].Message,
+                TypeId = notifications[i].TypeId,
+                TransactionTypeId = notifications[i].TransactionId,
+                hasRead = notifications[i].hasRead,
             };
             models.Add(data);
         }
 
-        if (businesses.Count != 0)
+        if (notifications.Count != 0)
         {
             OnPreFetchingFinished(models);
             _pageNumber++;
@@ -188,11 +188,11 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
         {
             _Params.totalCapacity = _Params.Data.Count;
         }
-        if (allBusinesses.Count == 0)
+        if (allNotifications.Count == 0)
             Screen.NoResults.SetActive(true);
         else
             Screen.NoResults.SetActive(false);
-        return businesses;
+        return notifications;
     }
 
     void OnPreFetchingFinished(List<ED_NotificationsItemModel> models)
