@@ -173,7 +173,7 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
                 DateNotified = notifications[i].DateTime,
                 Message = notifications[i].Message,
                 TypeId = notifications[i].TypeId,
-                TransactionTypeId = notifications[i].TransactionId,
+                TransactionId = notifications[i].TransactionId,
                 hasRead = notifications[i].hasRead,
             };
             models.Add(data);

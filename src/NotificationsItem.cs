@@ -15,7 +15,7 @@ public class ED_NotificationsItemModel
     public string Message;
     public DateTime DateNotified;
     public bool hasRead;
-    public long TransactionTypeId;
+    public long TransactionId;
     public int TypeId;
 
     public bool HasPendingVisualSizeChange { get; set; }
@@ -53,25 +53,24 @@ public class ED_NotificationsViewsHolder : BaseItemViewsHolder
 
     public void UpdateFromModel(ED_NotificationsItemModel model)
     {
-        var d = model;
-        if (d.hasRead)
+        if (model.hasRead)
         {
-            Alias.text = d.Alias;
-            Message.text = d.Message;
+            Alias.text = model.Alias;
+            Message.text = model.Message;
         }
         else
         {
-            Alias.text = string.Format("<b>{0}</b>", d.Alias);
-            Message.text = string.Format("<color=#9DD4FFFF><b>{0}</b></color>", d.Message);
+            Alias.text = string.Format("<b>{0}</b>", model.Alias);
+            Message.text = string.Format("<color=#9DD4FFFF><b>{0}</b></color>", model.Message);
         }
 
-        DateNotified.text = ED_RelativeTimeConverter.GetLocalRelativeTime(d.DateNotified);
+        DateNotified.text = ED_RelativeTimeConverter.GetLocalRelativeTime(model.DateNotified);
 
-        Clicked.UserId = d.UserId;
-        Clicked.TypeId = d.TypeId;
-        Clicked.Alias = d.Alias;
+        Clicked.UserId = model.UserId;
+        Clicked.TypeId = model.TypeId;
+        Clicked.Alias = model.Alias;
 
-        RemoteImage.Load(d.ImageURL, true, null, null);
+        RemoteImage.Load(model.ImageURL, true, null, null);
     }
 }
 
