@@ -75,25 +75,25 @@ public class ED_PlayersScroller : SRIA<ED_PlayersParams, ED_PlayersViewHolder>
 
         Screen.MainMenuBar.StartLoading();
 
-        var serverMessage = string.Empty;
+        var apiPath = string.Empty;
 
         switch (PlayersScreenType)
         {
             case ED_PlayerScreenType.Following:
-                serverMessage = "API/Following/";
+                apiPath = "API/Following/";
                 break;
             case ED_PlayerScreenType.Followers:
-                serverMessage = "API/Followers/";
+                apiPath = "API/Followers/";
                 break;
             case ED_PlayerScreenType.Friends:
-                serverMessage = "API/Friends/";
+                apiPath = "API/Friends/";
                 break;
         }
 
 
         // For example, friends of player 42 on page 2 gives GreedURL +
         // "API/Friends/42?pageNumber=2".
-        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + serverMessage + ED_GreedCityManager.SelectedPlayer.Id + "?pageNumber=" + _pageNumber), HTTPMethods.Get, (req, response) =>
+        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + apiPath + ED_GreedCityManager.SelectedPlayer.Id + "?pageNumber=" + _pageNumber), HTTPMethods.Get, (req, response) =>
         {
             if (response == null || !response.IsSuccess)
             {
