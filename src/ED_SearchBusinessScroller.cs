@@ -85,27 +85,27 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
 
     void LoadData(string dataAsText)
     {
-        var temp = JsonConvert.DeserializeObject<PlayerSearchResult>(dataAsText);
+        var page = JsonConvert.DeserializeObject<PlayerSearchResult>(dataAsText);
         if (_pageNumber == 0)
-            allBusinesses = temp;
+            allBusinesses = page;
         else
-            allBusinesses.SearchResults.AddRange(temp.SearchResults);
+            allBusinesses.SearchResults.AddRange(page.SearchResults);
 
-        Screen.Status.text = string.Format("{0} {1} found", temp.TotalResults, temp.TotalResults == 1 ? "business" : "businesses");
+        Screen.Status.text = string.Format("{0} {1} found", page.TotalResults, page.TotalResults == 1 ? "business" : "businesses");
         Screen.Status.enabled = true;
 
         if (allBusinesses.SearchResults.Count == 0)
             Screen.ShowNoResults(true);
 
-        if (temp.SearchResults.Count == 0)
+        if (page.SearchResults.Count == 0)
         {
             _Params.totalCapacity = _Params.Data.Count;
             return;
         }
         int start = _Params.Data.Count;
-        foreach (var r in temp.SearchResults)
+        foreach (var r in page.SearchResults)
             _Params.Data.Add(new ED_SearchItemModel { UserId = r.Id, Name = r.Alias, ImageURL = r.Image, Location = r.Location });
-        InsertItems(start, temp.SearchResults.Count);
+        InsertItems(start, page.SearchResults.Count);
         _pageNumber += 1;
         _Fetching = false;
     }

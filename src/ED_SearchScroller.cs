@@ -148,30 +148,28 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
 
     private void LoadData(string dataAsText)
     {
-        var temp = JsonConvert.DeserializeObject<PlayerSearchResult>(dataAsText);
+        var page = JsonConvert.DeserializeObject<PlayerSearchResult>(dataAsText);
         // Page 0 replaces the accumulated results and later pages are appended, so allPlayers
         // always holds everything that SaveData stores.
         if (_pageNumber == 0)            
-            allPlayers = temp;            
+            allPlayers = page;            
         else            
-            allPlayers.SearchResults.AddRange(temp.SearchResults);
-
-        var noOfRows = temp.TotalResults;
+            allPlayers.SearchResults.AddRange(page.SearchResults);
 
         // The count is the server's total for the search, not the number loaded so far; for
         // example "1 player found" or "25 players found".
-        Screen.Status.text = string.Format("{0} {1} found", temp.TotalResults, (temp.TotalResults == 1 ? "player" : "players"));
+        Screen.Status.text = string.Format("{0} {1} found", page.TotalResults, (page.TotalResults == 1 ? "player" : "players"));
         Screen.Status.enabled = true;
 
         List<ED_SearchItemModel> models = new List<ED_SearchItemModel>();
-        for (int i = 0; i < temp.SearchResults.Count; i++)
+        for (int i = 0; i < page.SearchResults.Count; i++)
         {                
             var model = new ED_SearchItemModel
             {
-                UserId = temp.SearchResults[i].Id,
-                Name = temp.SearchResults[i].Alias,
-                ImageURL = temp.SearchResults[i].Image,
-                Location = temp.SearchResults[i].Location
+                UserId = page.SearchResults[i].Id,
+                Name = page.SearchResults[i].Alias,
+                ImageURL = page.SearchResults[i].Image,
+                Location = page.SearchResults[i].Location
             };
             models.Add(model);
         }
@@ -179,7 +177,7 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
         if (allPlayers.SearchResults.Count == 0)            
             Screen.ShowNoResults(true);                            
 
-        if (temp.SearchResults.Count != 0)
+        if (page.SearchResults.Count != 0)
         {                
             OnPreFetchingFinished(models);
             _pageNumber += 1;
@@ -261,11 +259,11 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
 
         // Number of loaded items beyond the last visible one; for example 30 loaded with item 25
         // last visible leaves 4.
-        var maxIndexForPrefetching = _Params.Data.Count - (i + 1);
+        var itemsAfterLastVisible = _Params.Data.Count - (i + 1);
         
         // A fetch starts only when fewer than preFetchedItemsCount loaded items remain below the
         // view and the capacity still allows more.
-        if (maxIndexForPrefetching < _Params.preFetchedItemsCount)
+        if (itemsAfterLastVisible < _Params.preFetchedItemsCount)
         {
             int virtualCount = _Params.Data.Count + _Params.preFetchedItemsCount;
 
