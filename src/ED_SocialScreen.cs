@@ -52,21 +52,21 @@ public class ED_SocialScreen : ED_ScreenV2, IEnhancedScrollerDelegate
                 return;
             }
             
-            List<NewsItemV4>   _newsData = JsonConvert.DeserializeObject<List<NewsItemV4>>(response.DataAsText);
-            for (int i = 0; i < _newsData.Count; i++)
+            List<NewsItemV4>   newsItems = JsonConvert.DeserializeObject<List<NewsItemV4>>(response.DataAsText);
+            for (int i = 0; i < newsItems.Count; i++)
             {
                 // cellSize starts at 0. WhenAndWhere reads "<relative time> in <region>", then a
                 // line break, then the country.
                 ED_SocialData data = new ED_SocialData {
-                    UserId = _newsData[i].UserId, 
-                    Alias = _newsData[i].Alias,
-                    ProfileURL = _newsData[i].UserImage,
+                    UserId = newsItems[i].UserId, 
+                    Alias = newsItems[i].Alias,
+                    ProfileURL = newsItems[i].UserImage,
                     cellSize = 0,
-                    Type = _newsData[i].NewsType,
-                    TypeId = _newsData[i].NewsTypeId, 
+                    Type = newsItems[i].NewsType,
+                    TypeId = newsItems[i].NewsTypeId, 
                     ScreenV2 = this,
-                    Description = _newsData[i].Description,
-                    WhenAndWhere = ED_RelativeTimeConverter.GetLocalRelativeTime(_newsData[i].DateTime) + " in " + _newsData[i].LocationRegion + System.Environment.NewLine + _newsData[i].Country
+                    Description = newsItems[i].Description,
+                    WhenAndWhere = ED_RelativeTimeConverter.GetLocalRelativeTime(newsItems[i].DateTime) + " in " + newsItems[i].LocationRegion + System.Environment.NewLine + newsItems[i].Country
                 };
                 _data.Add(data);
             }
