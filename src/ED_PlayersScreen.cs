@@ -34,10 +34,10 @@ public class ED_PlayersScreen: ED_ScreenV2
             ED_GreedCityManager.SelectedPlayer.Id = 3;
         }
 
-        var name = ED_GreedCityManager.Params["PlayersType"];
+        var playersType = ED_GreedCityManager.Params["PlayersType"];
         // PlayersType is read as a number and cast to the enum. A value that doesn't convert to a
         // 16-bit integer throws, and Start stops before the list loads.
-        var type = (ED_PlayerScreenType)Convert.ToInt16(name);
+        var type = (ED_PlayerScreenType)Convert.ToInt16(playersType);
         // The type is set before Load so the scroller loads the matching list.
         Scroller.PlayersScreenType = type;
         switch (type)
