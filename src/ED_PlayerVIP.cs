@@ -13,7 +13,7 @@ public class ED_PlayerVIP : ED_LongListScreen
 	/// This is kept across pages, so a country that carries over from one page to the next does not
 	/// get a second header.
 	/// </summary>
-	private string lastCategory = string.Empty;
+	private string lastCountry = string.Empty;
 
 	#region PREFABS
 	[Header("PREFABS")]
@@ -75,9 +75,9 @@ public class ED_PlayerVIP : ED_LongListScreen
 				}
 				for (int i = 0; i < businesses.Count; i++)
 				{
-					if (lastCategory != businesses[i].Country)
+					if (lastCountry != businesses[i].Country)
 					{
-						lastCategory = businesses[i].Country;
+						lastCountry = businesses[i].Country;
 						ED_BusinessHeaderDataItem headerItem = new ED_BusinessHeaderDataItem ();
 						headerItem.Name = businesses[i].Country;
 						headerItem.Prefab = HeaderPrefab;
