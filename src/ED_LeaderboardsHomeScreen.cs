@@ -137,7 +137,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
         }
     }
 
-    private void IsLoadingDropdown(bool finishedLoading)
+    private void EnableDropdowns(bool finishedLoading)
     {
         CountryButton.interactable = finishedLoading;
         StateButton.interactable = finishedLoading;
@@ -231,7 +231,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             
         StartLoading();
 
-        IsLoadingDropdown(false);
+        EnableDropdowns(false);
 
         var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/LeaderboardLocal/"), HTTPMethods.Get, (req, response) =>
         {
@@ -275,7 +275,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             if (SelectedState != null)
                 StateDropdownText.text = SelectedState.Name;
             
-            IsLoadingDropdown(true);
+            EnableDropdowns(true);
 
             EndLoading();
         });
@@ -345,7 +345,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             // Once states load, the label reads "National", the board the new country starts at.
             StateDropdownText.text = "National";
 
-            IsLoadingDropdown(true);
+            EnableDropdowns(true);
         });
 
         ED_Helper.HttpInfoAuthorized(request);
