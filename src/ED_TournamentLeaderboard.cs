@@ -148,7 +148,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                         // Friends and Following come as a single list with paging off, so the
                         // request is sent here instead of through GetData.
                         isPagingEnabled = false;
-                        HTTPRequest reqFriends = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/3"), HTTPMethods.Get, OnBusinessesFinished);
+                        HTTPRequest reqFriends = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/3"), HTTPMethods.Get, OnPlayersFinished);
                         ED_Helper.HttpInfoAuthorized(reqFriends);
                         break;
 
@@ -156,7 +156,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                         searchType = SearchType.Following;
                         isSearching = true;
                         isPagingEnabled = false;
-                        HTTPRequest reqFollowing = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/4"), HTTPMethods.Get, OnBusinessesFinished);
+                        HTTPRequest reqFollowing = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/4"), HTTPMethods.Get, OnPlayersFinished);
                         ED_Helper.HttpInfoAuthorized(reqFollowing);
                         break;
 
@@ -213,7 +213,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
     {
         isSearching = true;
 
-        HTTPRequest req = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?countryId=" + countryId + "&stateId=" + stateId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnBusinessesFinished);
+        HTTPRequest req = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?countryId=" + countryId + "&stateId=" + stateId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnPlayersFinished);
         ED_Helper.HttpInfoAuthorized(req);
     }
 
@@ -332,20 +332,20 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
         switch (searchType)
         {
             case SearchType.Tournament:
-                requestTournamentPlayers = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?pageNumber=" + _pageNumber), HTTPMethods.Get, OnBusinessesFinished);
+                requestTournamentPlayers = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?pageNumber=" + _pageNumber), HTTPMethods.Get, OnPlayersFinished);
                 break;
             case SearchType.Country:
-                requestTournamentPlayers = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?countryId=" + countryId + "&stateId=" + stateId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnBusinessesFinished);
+                requestTournamentPlayers = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?countryId=" + countryId + "&stateId=" + stateId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnPlayersFinished);
                 break;
             case SearchType.State:
-                requestTournamentPlayers = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?countryId=" + countryId + "&stateId=" + stateId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnBusinessesFinished);
+                requestTournamentPlayers = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/MonthlyTournaments/" + tournamentId + "?countryId=" + countryId + "&stateId=" + stateId + "&pageNumber=" + _pageNumber), HTTPMethods.Get, OnPlayersFinished);
                 break;
         }
 
         ED_Helper.HttpInfoAuthorized(requestTournamentPlayers);
     }
 
-    void OnBusinessesFinished(HTTPRequest originalRequest, HTTPResponse response)
+    void OnPlayersFinished(HTTPRequest originalRequest, HTTPResponse response)
     {
         isSearching = false;
 
