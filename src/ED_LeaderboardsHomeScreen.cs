@@ -242,9 +242,9 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 return;
             }
 
-            var countries = JsonConvert.DeserializeObject<LocalLeaderboardMenu>(response.DataAsText);
+            var menu = JsonConvert.DeserializeObject<LocalLeaderboardMenu>(response.DataAsText);
             
-            foreach (var item in countries.Countries)
+            foreach (var item in menu.Countries)
             {
                 ED_DropDownListItemModel value = new ED_DropDownListItemModel();
                 // TypeId 1 marks countries and 2 marks states, and DropDownListClicked branches on
@@ -255,7 +255,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 Data.ListCountries.Add(value);                                    
             }
 
-            foreach (var item in countries.States)
+            foreach (var item in menu.States)
             {
                 ED_DropDownListItemModel value = new ED_DropDownListItemModel();
                 value.TypeId = 2;
@@ -264,14 +264,14 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 Data.ListStates.Add(value);
             }
 
-            Data.SelectedCountryId = countries.CountrySelectedId;
-            Data.SelectedStateId = countries.StateSelectedId;            
+            Data.SelectedCountryId = menu.CountrySelectedId;
+            Data.SelectedStateId = menu.StateSelectedId;            
 
-            var SelectedCountry = countries.Countries.Find(x => x.CountryId == countries.CountrySelectedId);
+            var SelectedCountry = menu.Countries.Find(x => x.CountryId == menu.CountrySelectedId);
             // A selected id missing from its list, such as no state (0), keeps the label's text.
             if (SelectedCountry != null)
                 CountryDropdownText.text = SelectedCountry.Name;
-            var SelectedState = countries.States.Find(x => x.StateId == countries.StateSelectedId);
+            var SelectedState = menu.States.Find(x => x.StateId == menu.StateSelectedId);
             if (SelectedState != null)
                 StateDropdownText.text = SelectedState.Name;
             
