@@ -57,31 +57,31 @@ public class ED_LeaderboardTopCountries : ED_LongListScreen
 
                 if (leaderboards.Countries.Count > 0)
                 {
-                    foreach (var player in leaderboards.Countries)
+                    foreach (var country in leaderboards.Countries)
                     {
-                        var l = new ED_CountryLeaderboardRowItem();
-                        l.Description = player.Country.ToUpper();
-                        l.Prefab = RowPrefab;
-                        l.Rank = (int)player.Rank;
-                        l.Value = player.Count.ToString();
-                        l.ValueType = "businesses";
-                        l.Screen = this;
+                        var row = new ED_CountryLeaderboardRowItem();
+                        row.Description = country.Country.ToUpper();
+                        row.Prefab = RowPrefab;
+                        row.Rank = (int)country.Rank;
+                        row.Value = country.Count.ToString();
+                        row.ValueType = "businesses";
+                        row.Screen = this;
 
 
                         // A flag image is requested per row, named by the country value. A blank
                         // 128×64 texture is handed to ED_Helper.ImageDownloaded through the
                         // request Tag, and the row is added before the image arrives.
-                        var url = string.Format("https://cdn.example/flags/{0}.jpg", player.Country);
+                        var url = string.Format("https://cdn.example/flags/{0}.jpg", country.Country);
 
                         if (url != null)
                         {
-                            l.ProfileTexture = new Texture2D(128, 64);
-                            HTTPRequest request1 = new HTTPRequest(new Uri(url), ED_Helper.ImageDownloaded);
-                            request1.Tag = l.ProfileTexture;
-                            request1.Send();
+                            row.ProfileTexture = new Texture2D(128, 64);
+                            HTTPRequest flagRequest = new HTTPRequest(new Uri(url), ED_Helper.ImageDownloaded);
+                            flagRequest.Tag = row.ProfileTexture;
+                            flagRequest.Send();
                         }
 
-                        list.AddRow(l);
+                        list.AddRow(row);
                     }
                 }
 
