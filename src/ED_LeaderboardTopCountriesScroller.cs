@@ -135,12 +135,12 @@ public class ED_LeaderboardTopCountriesScroller :
             return;
 
         // Stays -1 when nothing is visible, so every loaded item counts as still ahead.
-        int max = -1;
+        int lastVisibleItemIndex = -1;
         if (_VisibleItemsCount > 0)
-            max = _VisibleItems[_VisibleItemsCount - 1].ItemIndex;
+            lastVisibleItemIndex = _VisibleItems[_VisibleItemsCount - 1].ItemIndex;
         // E.g. 20 items loaded, last visible index 14: 5 remain; with preFetchedItemsCount 10
         // another page is requested.
-        int furtherItemsCount = _Params.Data.Count - (max + 1);
+        int furtherItemsCount = _Params.Data.Count - (lastVisibleItemIndex + 1);
         if (furtherItemsCount < _Params.preFetchedItemsCount)
         {
             int newCount = _Params.Data.Count + _Params.preFetchedItemsCount;
