@@ -114,14 +114,14 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
     {
         _Fetching = true;
 
-        ED_BusinessLeaderboardSaveScreenInfo deserializedClass = JsonConvert.DeserializeObject<ED_BusinessLeaderboardSaveScreenInfo>(ED_GreedCityManager.ScreenData);
-        LoadData(deserializedClass.SerializedData);
-        _pageNumber = deserializedClass.PageNumber;
+        ED_BusinessLeaderboardSaveScreenInfo saveInfo = JsonConvert.DeserializeObject<ED_BusinessLeaderboardSaveScreenInfo>(ED_GreedCityManager.ScreenData);
+        LoadData(saveInfo.SerializedData);
+        _pageNumber = saveInfo.PageNumber;
         // Restored before any further paging, so later pages come from the saved leaderboard.
-        BusinessLeaderboardId = deserializedClass.BusinessLeaderboardId;
-        SetVirtualAbstractNormalizedScrollPosition(deserializedClass.NormalizedScrollPosition, true);
+        BusinessLeaderboardId = saveInfo.BusinessLeaderboardId;
+        SetVirtualAbstractNormalizedScrollPosition(saveInfo.NormalizedScrollPosition, true);
         setScroller = true;
-        scrollPos = deserializedClass.NormalizedScrollPosition;
+        scrollPos = saveInfo.NormalizedScrollPosition;
         Screen.EndLoading();
     }
 
@@ -250,14 +250,14 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
 
     internal void SaveData()
     {
-        ED_BusinessLeaderboardSaveScreenInfo o = new ED_BusinessLeaderboardSaveScreenInfo();
-        o.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
-        o.PageNumber = _pageNumber;
-        o.SerializedData = JsonConvert.SerializeObject(allBusinesses);
+        ED_BusinessLeaderboardSaveScreenInfo saveInfo = new ED_BusinessLeaderboardSaveScreenInfo();
+        saveInfo.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
+        saveInfo.PageNumber = _pageNumber;
+        saveInfo.SerializedData = JsonConvert.SerializeObject(allBusinesses);
         // Saved with the rows so a restore does not mix entries from another leaderboard.
-        o.BusinessLeaderboardId = BusinessLeaderboardId;
+        saveInfo.BusinessLeaderboardId = BusinessLeaderboardId;
 
-        Screen.ScreenData.Data = JsonConvert.SerializeObject(o);
+        Screen.ScreenData.Data = JsonConvert.SerializeObject(saveInfo);
     }
 
     public void RefreshLeaderboard(int Id)
