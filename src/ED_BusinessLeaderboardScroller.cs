@@ -127,25 +127,25 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
 
     void LoadData(string dataAsText)
     {
-        List<ED_BusinessLeaderboardData> deserializedClasses = JsonConvert.DeserializeObject<List<ED_BusinessLeaderboardData>>(dataAsText);
-            allBusinesses.AddRange(deserializedClasses);
+        List<ED_BusinessLeaderboardData> page = JsonConvert.DeserializeObject<List<ED_BusinessLeaderboardData>>(dataAsText);
+            allBusinesses.AddRange(page);
             // Parse the classes to item models
             var models = new List<ED_BusinessLeaderboardItemModel>();
 
-            for (int i = 0; i < deserializedClasses.Count; i++)
+            for (int i = 0; i < page.Count; i++)
             {
                 var item = new ED_BusinessLeaderboardItemModel
                 {
-                    BusinessId = deserializedClasses[i].Id,
-                    Rank = deserializedClasses[i].Rank.ToString(),
-                    Name = deserializedClasses[i].Name,
-                    ImageURL = deserializedClasses[i].ImageUrl,
-                    Location = deserializedClasses[i].Location,
-                    Description = deserializedClasses[i].Description,
-                    Value = deserializedClasses[i].Value.ToString(),
-                    ValueType = deserializedClasses[i].ValueType,
-                    OwnerId = deserializedClasses[i].OwnerId,
-                    isPurchaseFreeze = deserializedClasses[i].isPurchaseFreeze
+                    BusinessId = page[i].Id,
+                    Rank = page[i].Rank.ToString(),
+                    Name = page[i].Name,
+                    ImageURL = page[i].ImageUrl,
+                    Location = page[i].Location,
+                    Description = page[i].Description,
+                    Value = page[i].Value.ToString(),
+                    ValueType = page[i].ValueType,
+                    OwnerId = page[i].OwnerId,
+                    isPurchaseFreeze = page[i].isPurchaseFreeze
                 };
                 
                 models.Add(item);
@@ -157,7 +157,7 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
                 Screen.ShowNoResults(true);
             }
             
-            if (deserializedClasses.Count != 0)
+            if (page.Count != 0)
         {
             OnPreFetchingFinished(models);
             _pageNumber++;
