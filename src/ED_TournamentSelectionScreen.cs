@@ -117,13 +117,13 @@ public class ED_TournamentSelectionScreen : ED_ScreenOverlay
 
     public void RefreshLeaderboardScreen(int id, string tournamentName, string placement)
     {
-        var gos = SceneManager.GetSceneByName("TournamentLeaderboard").GetRootGameObjects();
-        for (int i = 0; i < gos.Length; i++)
+        var rootObjects = SceneManager.GetSceneByName("TournamentLeaderboard").GetRootGameObjects();
+        for (int i = 0; i < rootObjects.Length; i++)
         {
-            ED_TournamentLeaderboardV2 go = FindObjectOfType<ED_TournamentLeaderboardV2>();
-            if (go != null)
+            ED_TournamentLeaderboardV2 leaderboard = FindObjectOfType<ED_TournamentLeaderboardV2>();
+            if (leaderboard != null)
             {
-                go.RefreshTournament(id, tournamentName, placement);
+                leaderboard.RefreshTournament(id, tournamentName, placement);
                 break;
             }
         }
