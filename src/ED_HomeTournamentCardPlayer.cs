@@ -11,18 +11,18 @@ public class ED_HomeTournamentCardPlayer : MonoBehaviour
     public Button Button;
     public int UserId = -1;
 
-    CanvasGroup canvas;
+    CanvasGroup canvasGroup;
     public HomeCardTournamentPlayer Card;
 
     void Awake()
     {
         Button = GetComponent<Button>();
-        canvas = GetComponent<CanvasGroup>();
+        canvasGroup = GetComponent<CanvasGroup>();
     }
 
     public void Hide()
     {
-        canvas.alpha = 0;
+        canvasGroup.alpha = 0;
     }
 
     void Update()
