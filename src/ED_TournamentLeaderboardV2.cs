@@ -219,12 +219,12 @@ public class ED_TournamentLeaderboardV2 : ED_ScreenV2
 
     public void LoadTournamentNames(string data, string name, string placed)
     {
-        var model = JsonConvert.DeserializeObject<List<TournamentList>>(data);
+        var tournaments = JsonConvert.DeserializeObject<List<TournamentList>>(data);
         // An empty list leaves the drop-down hidden and its button disabled.
-        if (model.Count == 0)
+        if (tournaments.Count == 0)
             return;
         // The first entry is treated as the selected tournament.
-        var SelectedText = model[0].TournamentName;
+        var SelectedText = tournaments[0].TournamentName;
         if (ED_GreedCityManager.Params.ContainsKey("Data"))
             ScreenData.Params["Data"] = data;
         else
@@ -237,10 +237,10 @@ public class ED_TournamentLeaderboardV2 : ED_ScreenV2
         DropDownList.UpdateName(SelectedText);
         // Without MyRank the placement stays hidden, as Start set it. A MyProfit of 0 is worded as
         // a profit.
-        if (model[0].MyRank.HasValue)
+        if (tournaments[0].MyRank.HasValue)
         {
             TournamentPlacement.enabled = true;
-            TournamentPlacement.text = $"you are currently {ED_Helper.Ordinal((int)model[0].MyRank)} with a {(model[0].MyProfit >= 0 ? "profit" : "loss")} of {model[0].MyProfit} credits";
+            TournamentPlacement.text = $"you are currently {ED_Helper.Ordinal((int)tournaments[0].MyRank)} with a {(tournaments[0].MyProfit >= 0 ? "profit" : "loss")} of {tournaments[0].MyProfit} credits";
         }
         DropDownButton.interactable = true;
     }
@@ -251,8 +251,8 @@ public class ED_TournamentLeaderboardV2 : ED_ScreenV2
     /// </summary>
     public void LoadTournamentNamesFromFile(string data, string name, string placement)
     {
-        var model = JsonConvert.DeserializeObject<List<TournamentList>>(data);
-        if (model.Count == 0)
+        var tournaments = JsonConvert.DeserializeObject<List<TournamentList>>(data);
+        if (tournaments.Count == 0)
             return;
         if (ED_GreedCityManager.Params.ContainsKey("Data"))
             ScreenData.Params["Data"] = data;
