@@ -114,38 +114,38 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
     {
         _Fetching = true;
 
-        ED_BusinessLeaderboardSaveScreenInfo deserializedClass = JsonConvert.DeserializeObject<ED_BusinessLeaderboardSaveScreenInfo>(ED_GreedCityManager.ScreenData);
-        LoadData(deserializedClass.SerializedData);
-        _pageNumber = deserializedClass.PageNumber;
+        ED_BusinessLeaderboardSaveScreenInfo saveInfo = JsonConvert.DeserializeObject<ED_BusinessLeaderboardSaveScreenInfo>(ED_GreedCityManager.ScreenData);
+        LoadData(saveInfo.SerializedData);
+        _pageNumber = saveInfo.PageNumber;
         // Restored before any further paging, so later pages come from the saved leaderboard.
-        BusinessLeaderboardId = deserializedClass.BusinessLeaderboardId;
-        SetVirtualAbstractNormalizedScrollPosition(deserializedClass.NormalizedScrollPosition, true);
+        BusinessLeaderboardId = saveInfo.BusinessLeaderboardId;
+        SetVirtualAbstractNormalizedScrollPosition(saveInfo.NormalizedScrollPosition, true);
         setScroller = true;
-        scrollPos = deserializedClass.NormalizedScrollPosition;
+        scrollPos = saveInfo.NormalizedScrollPosition;
         Screen.EndLoading();
     }
 
     void LoadData(string dataAsText)
     {
-        List<ED_BusinessLeaderboardData> deserializedClasses = JsonConvert.DeserializeObject<List<ED_BusinessLeaderboardData>>(dataAsText);
-            allBusinesses.AddRange(deserializedClasses);
+        List<ED_BusinessLeaderboardData> page = JsonConvert.DeserializeObject<List<ED_BusinessLeaderboardData>>(dataAsText);
+            allBusinesses.AddRange(page);
             // Parse the classes to item models
             var models = new List<ED_BusinessLeaderboardItemModel>();
 
-            for (int i = 0; i < deserializedClasses.Count; i++)
+            for (int i = 0; i < page.Count; i++)
             {
                 var item = new ED_BusinessLeaderboardItemModel
                 {
-                    BusinessId = deserializedClasses[i].Id,
-                    Rank = deserializedClasses[i].Rank.ToString(),
-                    Name = deserializedClasses[i].Name,
-                    ImageURL = deserializedClasses[i].ImageUrl,
-                    Location = deserializedClasses[i].Location,
-                    Description = deserializedClasses[i].Description,
-                    Value = deserializedClasses[i].Value.ToString(),
-                    ValueType = deserializedClasses[i].ValueType,
-                    OwnerId = deserializedClasses[i].OwnerId,
-                    isPurchaseFreeze = deserializedClasses[i].isPurchaseFreeze
+                    BusinessId = page[i].Id,
+                    Rank = page[i].Rank.ToString(),
+                    Name = page[i].Name,
+                    ImageURL = page[i].ImageUrl,
+                    Location = page[i].Location,
+                    Description = page[i].Description,
+                    Value = page[i].Value.ToString(),
+                    ValueType = page[i].ValueType,
+                    OwnerId = page[i].OwnerId,
+                    isPurchaseFreeze = page[i].isPurchaseFreeze
                 };
                 
                 models.Add(item);
@@ -157,7 +157,7 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
                 Screen.ShowNoResults(true);
             }
             
-            if (deserializedClasses.Count != 0)
+            if (page.Count != 0)
         {
             OnPreFetchingFinished(models);
             _pageNumber++;
@@ -250,14 +250,14 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
 
     internal void SaveData()
     {
-        ED_BusinessLeaderboardSaveScreenInfo o = new ED_BusinessLeaderboardSaveScreenInfo();
-        o.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
-        o.PageNumber = _pageNumber;
-        o.SerializedData = JsonConvert.SerializeObject(allBusinesses);
+        ED_BusinessLeaderboardSaveScreenInfo saveInfo = new ED_BusinessLeaderboardSaveScreenInfo();
+        saveInfo.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
+        saveInfo.PageNumber = _pageNumber;
+        saveInfo.SerializedData = JsonConvert.SerializeObject(allBusinesses);
         // Saved with the rows so a restore does not mix entries from another leaderboard.
-        o.BusinessLeaderboardId = BusinessLeaderboardId;
+        saveInfo.BusinessLeaderboardId = BusinessLeaderboardId;
 
-        Screen.ScreenData.Data = JsonConvert.SerializeObject(o);
+        Screen.ScreenData.Data = JsonConvert.SerializeObject(saveInfo);
     }
 
     public void RefreshLeaderboard(int Id)

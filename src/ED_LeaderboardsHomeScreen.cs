@@ -137,7 +137,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
         }
     }
 
-    private void IsLoadingDropdown(bool finishedLoading)
+    private void EnableDropdowns(bool finishedLoading)
     {
         CountryButton.interactable = finishedLoading;
         StateButton.interactable = finishedLoading;
@@ -231,7 +231,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             
         StartLoading();
 
-        IsLoadingDropdown(false);
+        EnableDropdowns(false);
 
         var request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/LeaderboardLocal/"), HTTPMethods.Get, (req, response) =>
         {
@@ -242,9 +242,9 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 return;
             }
 
-            var countries = JsonConvert.DeserializeObject<LocalLeaderboardMenu>(response.DataAsText);
+            var menu = JsonConvert.DeserializeObject<LocalLeaderboardMenu>(response.DataAsText);
             
-            foreach (var item in countries.Countries)
+            foreach (var item in menu.Countries)
             {
                 ED_DropDownListItemModel value = new ED_DropDownListItemModel();
                 // TypeId 1 marks countries and 2 marks states, and DropDownListClicked branches on
@@ -255,7 +255,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 Data.ListCountries.Add(value);                                    
             }
 
-            foreach (var item in countries.States)
+            foreach (var item in menu.States)
             {
                 ED_DropDownListItemModel value = new ED_DropDownListItemModel();
                 value.TypeId = 2;
@@ -264,18 +264,18 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
                 Data.ListStates.Add(value);
             }
 
-            Data.SelectedCountryId = countries.CountrySelectedId;
-            Data.SelectedStateId = countries.StateSelectedId;            
+            Data.SelectedCountryId = menu.CountrySelectedId;
+            Data.SelectedStateId = menu.StateSelectedId;            
 
-            var SelectedCountry = countries.Countries.Find(x => x.CountryId == countries.CountrySelectedId);
+            var SelectedCountry = menu.Countries.Find(x => x.CountryId == menu.CountrySelectedId);
             // A selected id missing from its list, such as no state (0), keeps the label's text.
             if (SelectedCountry != null)
                 CountryDropdownText.text = SelectedCountry.Name;
-            var SelectedState = countries.States.Find(x => x.StateId == countries.StateSelectedId);
+            var SelectedState = menu.States.Find(x => x.StateId == menu.StateSelectedId);
             if (SelectedState != null)
                 StateDropdownText.text = SelectedState.Name;
             
-            IsLoadingDropdown(true);
+            EnableDropdowns(true);
 
             EndLoading();
         });
@@ -345,7 +345,7 @@ public class ED_LeaderboardsHomeScreen : ED_ScreenV2
             // Once states load, the label reads "National", the board the new country starts at.
             StateDropdownText.text = "National";
 
-            IsLoadingDropdown(true);
+            EnableDropdowns(true);
         });
 
         ED_Helper.HttpInfoAuthorized(request);
