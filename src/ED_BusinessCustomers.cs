@@ -38,12 +38,12 @@ public class ED_BusinessCustomers : ED_LongListScreen
         base.GetData();
 
         // _pageNumber picks the page. typeId=2 is passed through as it is.
-        HTTPRequest uploadRequest = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/BusinessCustomers/" + ED_GreedCityManager.SelectedBusiness.Id + "?pageNumber=" + _pageNumber + "&typeId=2"), HTTPMethods.Get, OnFriendRequestFinished);
+        HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/BusinessCustomers/" + ED_GreedCityManager.SelectedBusiness.Id + "?pageNumber=" + _pageNumber + "&typeId=2"), HTTPMethods.Get, OnCustomersRequestFinished);
 
-        ED_Helper.HttpInfoAuthorized(uploadRequest);       
+        ED_Helper.HttpInfoAuthorized(request);       
     }
 
-    void OnFriendRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
+    void OnCustomersRequestFinished(HTTPRequest originalRequest, HTTPResponse response)
     {
         // The searching flag is cleared first, so a failed or null response still lets the next
         // page be requested.
