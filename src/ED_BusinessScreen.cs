@@ -541,17 +541,17 @@ public class ED_BusinessScreen : ED_LongListScreen
 			list.AddRow (profitItem);
 		}
 
-		ED_StatsRowItem daysberItem = new ED_StatsRowItem ();
-		daysberItem.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
-		daysberItem.Screen = this;
+		ED_StatsRowItem daysOldItem = new ED_StatsRowItem ();
+		daysOldItem.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
+		daysOldItem.Screen = this;
 		if (businessInfo.NumDaysOld == 1)
-			daysberItem.Description = string.Format(Language.Get("DayOld", "BUSINESS"), businessInfo.NumDaysOld);
+			daysOldItem.Description = string.Format(Language.Get("DayOld", "BUSINESS"), businessInfo.NumDaysOld);
 		else
-			daysberItem.Description = string.Format(Language.Get("DaysOld", "BUSINESS"), businessInfo.NumDaysOld);
-		daysberItem.ButtonVisible = false;
-		daysberItem.Prefab = Info;
-		daysberItem.Icon = DaysOldIcon;
-		list.AddRow (daysberItem);
+			daysOldItem.Description = string.Format(Language.Get("DaysOld", "BUSINESS"), businessInfo.NumDaysOld);
+		daysOldItem.ButtonVisible = false;
+		daysOldItem.Prefab = Info;
+		daysOldItem.Icon = DaysOldIcon;
+		list.AddRow (daysOldItem);
 
 		ED_StatsRowItem checkInsItem = new ED_StatsRowItem ();
 		checkInsItem.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
@@ -569,20 +569,20 @@ public class ED_BusinessScreen : ED_LongListScreen
 
 		if (businessInfo.Owner.UserId != ED_GreedCityManager.Player.Id)
 		{
-			ED_StatsRowItem stockInsItem = new ED_StatsRowItem ();
-			stockInsItem.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
-			stockInsItem.Screen = this;
+			ED_StatsRowItem stockItem = new ED_StatsRowItem ();
+			stockItem.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
+			stockItem.Screen = this;
 			if (businessInfo.RemainingStock == 1)
-				stockInsItem.Description = string.Format(Language.Get("ItemStockRemaining", "BUSINESS"), businessInfo.RemainingStock);
+				stockItem.Description = string.Format(Language.Get("ItemStockRemaining", "BUSINESS"), businessInfo.RemainingStock);
 			else
-				stockInsItem.Description = string.Format(Language.Get("ItemsStockRemaining", "BUSINESS"), businessInfo.RemainingStock);
+				stockItem.Description = string.Format(Language.Get("ItemsStockRemaining", "BUSINESS"), businessInfo.RemainingStock);
 			// Zero stock overrides the count text set just above.
 			if (businessInfo.RemainingStock == 0)
-				stockInsItem.Description = Language.Get("OutOfStock", "BUSINESS");
-			stockInsItem.ButtonVisible = false;
-			stockInsItem.Prefab = Info;
-			stockInsItem.Icon = StockIcon;
-			list.AddRow (stockInsItem);
+				stockItem.Description = Language.Get("OutOfStock", "BUSINESS");
+			stockItem.ButtonVisible = false;
+			stockItem.Prefab = Info;
+			stockItem.Icon = StockIcon;
+			list.AddRow (stockItem);
 		}
 
 		ED_StatsRowItem worldRankItem = new ED_StatsRowItem ();
