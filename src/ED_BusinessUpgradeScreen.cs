@@ -121,7 +121,7 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
     public AudioClip UpgradeSFX;
 
-    QuickUpgrade qu = new QuickUpgrade();
+    QuickUpgrade quickUpgrade = new QuickUpgrade();
 
     bool forceRefresh = false;
     bool isSetSchedule = false;
@@ -370,7 +370,7 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
                     // positive.
                     int d = (int)Math.Ceiling(upgradeRemainingTime.TotalMinutes / MinutesPerDiamond);
                     // Priced once per fetch; the countdown does not lower this quote.
-                    qu.QuotedCostDiamonds = d;
+                    quickUpgrade.QuotedCostDiamonds = d;
                     UpgradeCost.text = String.Format("costs {0} {1}", d, (d == 1) ? "diamond" : "diamonds");
 
                     // Called now so the text appears at once. This also takes one second off the
@@ -448,18 +448,18 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
     }
 
     /// <summary>
-    /// _fireAfterSec is used as the absolute FireDate, not as a delay.
+    /// fireDate is the absolute time the notification fires at, not a delay.
     /// </summary>
-    private CrossPlatformNotification CreateNotification(DateTime _fireAfterSec, eNotificationRepeatInterval _repeatInterval,
+    private CrossPlatformNotification CreateNotification(DateTime fireDate, eNotificationRepeatInterval repeatInterval,
                                                        UpgradeBusinessDetails results)
     {
         string tempAlertBody = String.Format("Upgrading {0} to Level {1} is complete",
                                            ED_GreedCityManager.SelectedBusiness.Name, results.CurrentLevel + 1);
 
-        IDictionary temp = new Dictionary<string, string>();
+        IDictionary userInfo = new Dictionary<string, string>();
 
         // The business id travels as a string, so both keys and values in UserInfo are strings.
-        temp["UpgradeBusinessId"] = ED_GreedCityManager.SelectedBusiness.Id.ToString();
+        userInfo["UpgradeBusinessId"] = ED_GreedCityManager.SelectedBusiness.Id.ToString();
 
         CrossPlatformNotification.iOSSpecificProperties tempIOSSpecificProp = new CrossPlatformNotification.iOSSpecificProperties();
         tempIOSSpecificProp.HasAction = true;
@@ -475,9 +475,9 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
         CrossPlatformNotification notif = new CrossPlatformNotification();
         notif.AlertBody = tempAlertBody;
-        notif.FireDate = _fireAfterSec;
-        notif.RepeatInterval = _repeatInterval;
-        notif.UserInfo = temp;
+        notif.FireDate = fireDate;
+        notif.RepeatInterval = repeatInterval;
+        notif.UserInfo = userInfo;
 
         // With no SoundName set the notification is silent, matching the types registered in
         // Start.
@@ -604,9 +604,9 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
         MainMenuBar.StartLoading();
 
         // The cost comes from the last fetch while upgrading; only the id is filled in here.
-        qu.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
+        quickUpgrade.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
 
-        string json = JsonConvert.SerializeObject(qu);
+        string json = JsonConvert.SerializeObject(quickUpgrade);
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Quick/"), HTTPMethods.Put,
                                               OnRequestQuickUpgradeFinished);
