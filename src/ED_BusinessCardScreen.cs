@@ -207,7 +207,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							attackCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to attack this business", attackOwnerDetails.CardDetails.Count, attackOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							attackCardPanelDetails.ButtonName = "SELECT CARD";
 
-							CardDetails (results, 1);
+							ListAvailableCards (results, 1);
 
 							SelectCardList.ReloadScroller ();
 
@@ -232,7 +232,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							defenseCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to help protect your business", defenseOwnerDetails.CardDetails.Count, defenseOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							defenseCardPanelDetails.ButtonName = "SELECT CARD";
 
-							CardDetails (results, 2);
+							ListAvailableCards (results, 2);
 
 							SelectCardList.ReloadScroller ();
 
@@ -258,7 +258,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							rewardCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to help increase your rewards", rewardOwnerDetails.CardDetails.Count, rewardOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							rewardCardPanelDetails.ButtonName = "SELECT CARD";
 
-							CardDetails (results, 3);
+							ListAvailableCards (results, 3);
 
 							SelectCardList.ReloadScroller ();
 
@@ -299,7 +299,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 		}
 	}
 
-	private void CardDetails (CardOwnerCardDetails myCards, byte typeId) {
+	private void ListAvailableCards (CardOwnerCardDetails myCards, byte typeId) {
 
 		// Clears the list so rows from an earlier reply or another card type are not kept
 		// alongside the new ones.
@@ -527,7 +527,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			if (attackCardDetails.CardItems.Count > 0)
 				MainDescription.text = string.Format ("{0} <b>{1}</b> {2}", attackCardDetails.CardItems [0].Prefix.RemoveLineEndings(), attackCardDetails.CardItems [0].BoldValue, attackCardDetails.CardItems [0].Suffix.RemoveLineEndings());
 			
-			CardItems (attackCardDetails);
+			ShowCardInPlay (attackCardDetails);
 			
 		} else {
 
@@ -595,7 +595,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			if (defenseCardDetails.CardItems.Count > 0)
 				MainDescription.text = string.Format ("{0} <b>{1}</b> {2}", defenseCardDetails.CardItems[0].Prefix.RemoveLineEndings(), defenseCardDetails.CardItems[0].BoldValue, defenseCardDetails.CardItems[0].Suffix.RemoveLineEndings());
 
-			CardItems (defenseCardDetails);
+			ShowCardInPlay (defenseCardDetails);
 
 		} else {
 			PlayedBy.gameObject.SetActive (false);
@@ -649,7 +649,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			if (rewardCardDetails.CardItems.Count > 0)
 				MainDescription.text = string.Format ("{0} <b>{1}</b> {2}", rewardCardDetails.CardItems[0].Prefix.RemoveLineEndings(), rewardCardDetails.CardItems[0].BoldValue, rewardCardDetails.CardItems[0].Suffix.RemoveLineEndings());
 
-			CardItems (rewardCardDetails);
+			ShowCardInPlay (rewardCardDetails);
 
 		} else {
 
@@ -698,7 +698,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 	/// Fills the "played by" panel and adds one row for each effect after the first; the first item
 	/// is already shown as the main description.
 	/// </summary>
-	private void CardItems (CardDetails cardDetails) {
+	private void ShowCardInPlay (CardDetails cardDetails) {
 
 		if (!PlayedBy.isActiveAndEnabled)
 			PlayedBy.gameObject.SetActive (true);
