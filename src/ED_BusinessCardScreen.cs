@@ -716,7 +716,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 		//NOTE: Skip the first one as the first item is already the description.
 		for (int i = 1; i < cardDetails.CardItems.Count; i++) {
 
-			ED_CardItem item = GameObject.Instantiate (BusinessCardItem) as ED_CardItem;
+			ED_CardItem item = GameObject.Instantiate (BusinessCardItem);
 
 			item.transform.SetParent (CardPanel, false);
 
