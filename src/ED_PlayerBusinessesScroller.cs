@@ -252,32 +252,32 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
 
     void LoadData(string response, DateTime? from = null)
     {
-        var models = JsonConvert.DeserializeObject<List<myBusinesses>>(response);
+        var businesses = JsonConvert.DeserializeObject<List<myBusinesses>>(response);
         // Added before the view models are built, so SaveData covers every fetched row even if
         // this page is empty.
-        allBusinesses.AddRange(models);
+        allBusinesses.AddRange(businesses);
 
         List<ED_PlayerBusinessesItemModel> newItems = new List<ED_PlayerBusinessesItemModel>();
-        for (int i = 0; i < models.Count; i++)
+        for (int i = 0; i < businesses.Count; i++)
         {
             // The server sends remaining durations. Adding them to the local time at load (or to the
             // time the rows were saved) gives absolute deadlines: a 90-minute shield loaded at 12:00
             // ends at 13:30.
-            var ebModel = new ED_PlayerBusinessesItemModel()
+            var model = new ED_PlayerBusinessesItemModel()
             {
-                BusinessId = models[i].Id,
-                BusinessName = models[i].Name,
-                Location = models[i].Location,
-                Description = models[i].OrderBy,
-                isAttackCardEnabled = models[i].isAttackCardInPlay,
-                isDefenseCardEnabled = models[i].isDefenceCardInPlay,
-                isRewardCardEnabled = models[i].isRewardCardInPlay,
-                UpgradeTime = models[i].UpgradeTime != null ? ((from ?? DateTime.Now) + models[i].UpgradeTime) : null,
-                PurchaseFreezeTime = models[i].PurchaseShield != null ? ((from ?? DateTime.Now) + models[i].PurchaseShield) : null,
-                Level = models[i].Level.ToString(),
+                BusinessId = businesses[i].Id,
+                BusinessName = businesses[i].Name,
+                Location = businesses[i].Location,
+                Description = businesses[i].OrderBy,
+                isAttackCardEnabled = businesses[i].isAttackCardInPlay,
+                isDefenseCardEnabled = businesses[i].isDefenceCardInPlay,
+                isRewardCardEnabled = businesses[i].isRewardCardInPlay,
+                UpgradeTime = businesses[i].UpgradeTime != null ? ((from ?? DateTime.Now) + businesses[i].UpgradeTime) : null,
+                PurchaseFreezeTime = businesses[i].PurchaseShield != null ? ((from ?? DateTime.Now) + businesses[i].PurchaseShield) : null,
+                Level = businesses[i].Level.ToString(),
             };
 
-            newItems.Add(ebModel);
+            newItems.Add(model);
         }
 
         // If this is the first page set then no results were found
@@ -288,7 +288,7 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
 
         // An empty page marks the end of the list: capacity is pinned to the current count and the
         // page number is not advanced.
-        if (models.Count != 0)
+        if (businesses.Count != 0)
         {
             OnPreFetchingFinished(newItems);
             _pageNumber++;
