@@ -93,48 +93,48 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
     {
         _Fetching = true;
 
-        ED_SaveScreenInfo deserializedClass = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
-        LoadData(deserializedClass.SerializedData);
+        ED_SaveScreenInfo savedInfo = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
+        LoadData(savedInfo.SerializedData);
         // Set after LoadData, which has already incremented it, so the saved page number wins.
-        _pageNumber = deserializedClass.PageNumber;
-        SetVirtualAbstractNormalizedScrollPosition(deserializedClass.NormalizedScrollPosition, true);
+        _pageNumber = savedInfo.PageNumber;
+        SetVirtualAbstractNormalizedScrollPosition(savedInfo.NormalizedScrollPosition, true);
         // The position is set again in Update two frames later, because items inserted this frame
         // may not yet have their final size.
         setScroller = true;
-        scrollPos = deserializedClass.NormalizedScrollPosition;
+        scrollPos = savedInfo.NormalizedScrollPosition;
         Screen.EndLoading();
     }
 
     void LoadData(string dataAsText)
     {
 
-        List<ED_CustomersData> deserializedClasses = JsonConvert.DeserializeObject<List<ED_CustomersData>>(dataAsText);
+        List<ED_CustomersData> customers = JsonConvert.DeserializeObject<List<ED_CustomersData>>(dataAsText);
         // Keeps raw rows apart from the view models so SaveData can serialise exactly what was
         // fetched.
-        allPlayers.AddRange(deserializedClasses);
+        allCustomers.AddRange(customers);
         // Parse the classes to item models
         var models = new List<ED_CustomersItemModel>();
 
-        for (int i = 0; i < deserializedClasses.Count; i++)
+        for (int i = 0; i < customers.Count; i++)
         {
             var item = new ED_CustomersItemModel
             {
-                UserId = deserializedClasses[i].UserId,
-                Name = deserializedClasses[i].Alias,
-                ImageURL = deserializedClasses[i].ImageUrl,
-                SortByDate = deserializedClasses[i].OrderByDate
+                UserId = customers[i].UserId,
+                Name = customers[i].Alias,
+                ImageURL = customers[i].ImageUrl,
+                SortByDate = customers[i].OrderByDate
             };
 
             models.Add(item);
 
         }
         // Uses the running total, so an empty later page does not show "no results".
-        if (allPlayers.Count == 0)
+        if (allCustomers.Count == 0)
         {
             Screen.ShowNoResults(true);
         }
 
-        if (deserializedClasses.Count != 0)
+        if (customers.Count != 0)
         {
             OnPreFetchingFinished(models);
             _pageNumber++;
@@ -147,7 +147,7 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
         }
     }
 
-    List<ED_CustomersData> allPlayers = new List<ED_CustomersData>();
+    List<ED_CustomersData> allCustomers = new List<ED_CustomersData>();
 
     void OnPreFetchingFinished(List<ED_CustomersItemModel> models)
     {
@@ -234,13 +234,13 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
 
     internal void SaveData()
     {
-        ED_SaveScreenInfo o = new ED_SaveScreenInfo();
+        ED_SaveScreenInfo screenInfo = new ED_SaveScreenInfo();
         // Saves page number and raw rows together so GetFromFile can resume from the next page.
-        o.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
-        o.PageNumber = _pageNumber;
-        o.SerializedData = JsonConvert.SerializeObject(allPlayers);
+        screenInfo.NormalizedScrollPosition = GetVirtualAbstractNormalizedScrollPosition();
+        screenInfo.PageNumber = _pageNumber;
+        screenInfo.SerializedData = JsonConvert.SerializeObject(allCustomers);
 
-        Screen.ScreenData.Data = JsonConvert.SerializeObject(o);
+        Screen.ScreenData.Data = JsonConvert.SerializeObject(screenInfo);
     }
 
     /// <summary>
@@ -250,7 +250,7 @@ public class ED_CustomersScroller : SRIA<ED_CustomersParams, ED_CustomersViewHol
     {
         _Fetching = false;
         failedAt = -1;
-        allPlayers = new List<ED_CustomersData>();
+        allCustomers = new List<ED_CustomersData>();
         _pageNumber = 0;
         _Params.Data = new List<ED_CustomersItemModel>();
         // Capacity goes back to a large cap so paging can start again after an earlier empty page
