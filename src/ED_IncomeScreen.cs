@@ -250,7 +250,7 @@ public class ED_IncomeScreen : ED_LongListScreen
                 reCheck = false;
                 // Recheck for still more data if they are there
                 TopMenuBar.StartLoading();
-                StartCoroutine(Wait());
+                StartCoroutine(RecheckAfterDelay());
             }
             else
                 NoIncome.enabled = true;
@@ -259,7 +259,7 @@ public class ED_IncomeScreen : ED_LongListScreen
             NoIncome.enabled = false;
     }
 
-    IEnumerator Wait()
+    IEnumerator RecheckAfterDelay()
     {
         // Recheck the server again
         yield return new WaitForSeconds(1.5f);
@@ -368,24 +368,24 @@ public class ED_IncomeScreen : ED_LongListScreen
             if (maxValue < income.IncomePerDay[i]) maxValue = income.IncomePerDay[i];
         }
 
-        int k = 0;
+        int bar = 0;
         // Walks IncomePerDay from last to first, so BarGraph[0] gets the last entry. Heights scale
         // to 140: a value of 50 with a maximum of 200 gives 35.
         for (int i = income.IncomePerDay.Count; i-- > 0;)
         {
             float newHeight = maxValue > 0 ? Mathf.Lerp(0, 140f, income.IncomePerDay[i] / maxValue) : 0f;
-            BarGraph[k].TargetHeight = newHeight;
-            BarGraph[k].isEnabled = true;
+            BarGraph[bar].TargetHeight = newHeight;
+            BarGraph[bar].isEnabled = true;
             // Every day tied for the maximum is highlighted; bars at index 7 and above use
             // TopDayColor, earlier ones TopDayDarkColor.
             if (income.IncomePerDay[i] == maxValue)
             {
-                if(k > 6)
-                    BarGraph[k].Day.color = TopDayColor;
+                if(bar > 6)
+                    BarGraph[bar].Day.color = TopDayColor;
                 else
-                    BarGraph[k].Day.color = TopDayDarkColor;
+                    BarGraph[bar].Day.color = TopDayDarkColor;
             }
-            k++;
+            bar++;
         }
 
         // If either list has entries, recheck is allowed again for when claims empty the list.
@@ -397,16 +397,16 @@ public class ED_IncomeScreen : ED_LongListScreen
         UpdateProfileBalance(income.Credits, income.Diamonds);
         // The business header is added only if some CollectList entry has TypeId 2; entries of any
         // other type are skipped entirely.
-        bool businesslist = false;
+        bool hasSoldBusinesses = false;
         for (int i = 0; i < income.CollectList.Count; i++)
         {
             if (income.CollectList[i].TypeId == 2)
             {
-                businesslist = true;
+                hasSoldBusinesses = true;
                 break;
             }
         }
-        if (businesslist)
+        if (hasSoldBusinesses)
         {
             ED_IncomeHeaderItem business = new ED_IncomeHeaderItem();
             business.Description = Language.Get("BusinessesSold", "HOME");
