@@ -218,38 +218,38 @@ public class ED_Card : ED_Screen
                 {
                     if(count > 0)
                     {
-                        ED_CardItem i = Instantiate(CardItemPrefab);
-                        i.transform.SetParent(CardItemsTransform, false);
+                        ED_CardItem row = Instantiate(CardItemPrefab);
+                        row.transform.SetParent(CardItemsTransform, false);
 
-                        i.Description.text = String.Format("{0} <color={1}><b>{2}</b></color> {3}", item.Prefix, rankColorHex, item.BoldValue, item.Suffix);
+                        row.Description.text = String.Format("{0} <color={1}><b>{2}</b></color> {3}", item.Prefix, rankColorHex, item.BoldValue, item.Suffix);
 
                         // Matched against the exact path string. An unknown path keeps the
                         // prefab's own icon.
                         switch (item.CardItemIcon)
                         {
                             case "/Assets/Cards/business.png":
-                                i.Icon.sprite = BusinessIcon;
+                                row.Icon.sprite = BusinessIcon;
                                 break;
                             case "/Assets/Cards/CreditsDiamonds.png":
-                                i.Icon.sprite = CreditsDiamondsIcon;
+                                row.Icon.sprite = CreditsDiamondsIcon;
                                 break;
                             case "/Assets/Cards/customer2.png":
-                                i.Icon.sprite = CustomerIcon;
+                                row.Icon.sprite = CustomerIcon;
                                 break;
                             case "/Assets/Cards/discount.png":
-                                i.Icon.sprite = DiscountIcon;
+                                row.Icon.sprite = DiscountIcon;
                                 break;
                             case "/Assets/Cards/owner.png":
-                                i.Icon.sprite = OwnerIcon;
+                                row.Icon.sprite = OwnerIcon;
                                 break;
                             case "/Assets/Cards/Product.png":
-                                i.Icon.sprite = ProductIcon;
+                                row.Icon.sprite = ProductIcon;
                                 break;
                             case "/Assets/Cards/timer.png":
-                                i.Icon.sprite = TimerIcon;
+                                row.Icon.sprite = TimerIcon;
                                 break;                           
                         }
-                        i.Icon.color = new Color(0, 0, 0, 1);
+                        row.Icon.color = new Color(0, 0, 0, 1);
                     }
                     count++;
                 }
