@@ -136,8 +136,8 @@ public class ED_BusinessStockScreen : ED_ScreenOverlay {
                     Header.text = Language.Get("PurchaseStock", "BUSINESS").ToUpper();
                     if (dataStock.RemainingStock == 0) StockCostHeader.text = Language.Get("PurchaseStock", "BUSINESS");
                     else StockCostHeader.text = Language.Get("ReStock", "BUSINESS");
-                    // The panel is offered only below maximum stock. At full stock, line 503
-                    // overrides the header to AvailableStock.
+                    // The panel is offered only below maximum stock. At full stock, the check
+                    // below overrides the header to AvailableStock.
                     if (dataStock.RemainingStock < dataStock.StockQuantity) {
                         PurchasePanel.alpha = 1;
                         PurchasePanel.interactable = true;
