@@ -172,11 +172,11 @@ public class ED_BusinessStockScreen : ED_ScreenOverlay {
         data.PurchaseCreditsQuote = stockCost;
         data.PurchaseStockQuote = maxStock;
         data.AmountStockPurchasing = stockToPurchase;
-        String SendingData = JsonConvert.SerializeObject(data);
+        String json = JsonConvert.SerializeObject(data);
         Header.text = Language.Get("PurchasingStock", "BUSINESS");
         MainMenuBar.StartLoading();
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Stock/"), HTTPMethods.Post, OnRequestPurchaseStockFinished);
-        ED_Helper.HttpInfoAuthorized(request, 2, SendingData);
+        ED_Helper.HttpInfoAuthorized(request, 2, json);
     }
 
     void OnRequestPurchaseStockFinished(HTTPRequest originalRequest, HTTPResponse response) {
