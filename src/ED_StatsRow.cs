@@ -64,8 +64,8 @@ public class ED_StatsRow : ED_CellView
         {
             try
             {                
-                var temp = JsonConvert.DeserializeObject<Followers>(response.DataAsText);
-                if (temp.isFollowing)
+                var followers = JsonConvert.DeserializeObject<Followers>(response.DataAsText);
+                if (followers.isFollowing)
                     ButtonName.text = Language.Get("Unfollow", "BUSINESS");
                 else
                     ButtonName.text = Language.Get("Follow", "BUSINESS");
@@ -76,10 +76,10 @@ public class ED_StatsRow : ED_CellView
 
                 // Exactly one follower uses the singular text, and every other count, including
                 // zero, uses the plural.
-                if (temp.FollowingCount == 1)
-                    RowData.Description = string.Format(Language.Get("NumFollower", "BUSINESS"), temp.FollowingCount);
+                if (followers.FollowingCount == 1)
+                    RowData.Description = string.Format(Language.Get("NumFollower", "BUSINESS"), followers.FollowingCount);
                 else
-                    RowData.Description = string.Format(Language.Get("NumFollowers", "BUSINESS"), temp.FollowingCount);
+                    RowData.Description = string.Format(Language.Get("NumFollowers", "BUSINESS"), followers.FollowingCount);
 
                 Description.text = RowData.Description;
             }
