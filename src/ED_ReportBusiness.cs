@@ -62,13 +62,13 @@ public class ED_ReportBusiness : ED_Screen {
         DisableScreen();
 
 
-        ReportBusiness rep = new ReportBusiness();
-        rep.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
-        rep.ReportTypeId = typeId;
+        ReportBusiness report = new ReportBusiness();
+        report.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
+        report.ReportTypeId = typeId;
         
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/ReportBusiness"), HTTPMethods.Put, OnRequestFinished);
-        ED_Helper.HttpInfoAuthorized(request, JsonConvert.SerializeObject(rep));
+        ED_Helper.HttpInfoAuthorized(request, JsonConvert.SerializeObject(report));
     }
 
     void OnRequestFinished(HTTPRequest originalRequest, HTTPResponse response) {
