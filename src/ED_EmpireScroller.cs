@@ -146,13 +146,13 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 	{
 		_Fetching = true;
 
-		var ScreenInfo = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
+		var savedInfo = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
         
 		// Items must exist before the scroll position is restored. _pageNumber is set afterwards
 		// because LoadData increments it.
-		LoadData(ScreenInfo.SerializedData, ScreenInfo.SavedAt);
-		_pageNumber = ScreenInfo.PageNumber;
-		SetVirtualAbstractNormalizedScrollPosition(ScreenInfo.NormalizedScrollPosition, true);
+		LoadData(savedInfo.SerializedData, savedInfo.SavedAt);
+		_pageNumber = savedInfo.PageNumber;
+		SetVirtualAbstractNormalizedScrollPosition(savedInfo.NormalizedScrollPosition, true);
 
 		Screen.EndLoading();
 	}
