@@ -368,10 +368,10 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
                     // Rounded up, so any part of a period costs a whole diamond. For example, 95
                     // min at 30 per diamond gives ceil(3.17) = 4. MinutesPerDiamond must be
                     // positive.
-                    int d = (int)Math.Ceiling(upgradeRemainingTime.TotalMinutes / MinutesPerDiamond);
+                    int costDiamonds = (int)Math.Ceiling(upgradeRemainingTime.TotalMinutes / MinutesPerDiamond);
                     // Priced once per fetch; the countdown does not lower this quote.
-                    quickUpgrade.QuotedCostDiamonds = d;
-                    UpgradeCost.text = String.Format("costs {0} {1}", d, (d == 1) ? "diamond" : "diamonds");
+                    quickUpgrade.QuotedCostDiamonds = costDiamonds;
+                    UpgradeCost.text = String.Format("costs {0} {1}", costDiamonds, (costDiamonds == 1) ? "diamond" : "diamonds");
 
                     // Called now so the text appears at once. This also takes one second off the
                     // fetched time.
