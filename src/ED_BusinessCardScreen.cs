@@ -894,14 +894,14 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 				// Tag holds the card type that was current when the play request went out; the tab
 				// is only reselected if the player is still on that same tab, so a late reply
 				// never yanks the view to another type.
-				var cardTypeId = (SelectedCardType)originalRequest.Tag;
+				var requestedCardType = (SelectedCardType)originalRequest.Tag;
 
 				// GetCardInPlayData above has already stored the fresh details for all three
 				// types, so switching tabs later will still show the new state even when this
 				// block is skipped.
-				if (cardTypeId == selectedCardType) {
+				if (requestedCardType == selectedCardType) {
 
-					switch (cardTypeId) 
+					switch (requestedCardType) 
 					{
 						case SelectedCardType.Attack : SelectAttackCard(); 
 							if (results.PopMessage != null) 
