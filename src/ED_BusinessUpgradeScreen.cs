@@ -107,8 +107,8 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
     public Text btnUpgrade;
     public Text btnCancel;
 
-    TimeSpan? currentTime;
-    TimeSpan? nextLevelTime;
+    TimeSpan? currentLevelShieldTime;
+    TimeSpan? nextLevelShieldTime;
 
     private float elapsedTime = 0;
 
@@ -274,10 +274,10 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
                 #region Current Level
 
-                currentTime = results.CurrentLevelDetails.RemainingTime;
+                currentLevelShieldTime = results.CurrentLevelDetails.RemainingTime;
 
-                if (currentTime != null)
-                    UpdateLevelPurchaseShieldEndTime(currentTime, CurrentPurchaseShield);
+                if (currentLevelShieldTime != null)
+                    UpdateLevelPurchaseShieldEndTime(currentLevelShieldTime, CurrentPurchaseShield);
                 else
                     CurrentPurchaseShield.text = "none";
 
@@ -304,9 +304,9 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
                 {
                     if (results.NextLevelDetails != null)
                     {
-                        nextLevelTime = results.NextLevelDetails.RemainingTime;
-                        if (nextLevelTime != null)
-                            UpdateLevelPurchaseShieldEndTime(nextLevelTime, NextPurchaseShield);
+                        nextLevelShieldTime = results.NextLevelDetails.RemainingTime;
+                        if (nextLevelShieldTime != null)
+                            UpdateLevelPurchaseShieldEndTime(nextLevelShieldTime, NextPurchaseShield);
                         else
                             NextPurchaseShield.text = "none";
                     }
