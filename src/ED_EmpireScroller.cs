@@ -21,7 +21,7 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 	private double failedAt = -1;
 	private List<myBusinesses> allBusinesses = new List<myBusinesses>();
 	private bool isDelay = false;
-	private int delayId = 0;
+	private int delayFrames = 0;
 	private ED_MyBusinessViewsHolder _PreloadDummyEntry;
 	private int lastIndex = 0;
 	[HideInInspector] public ED_ScreenV2 Screen;
@@ -101,10 +101,10 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 	{
 		// The restore runs on the third Update call after Start, not in Start itself.
 		if (isDelay) {
-			delayId++;
-			if (delayId > 2) {
+			delayFrames++;
+			if (delayFrames > 2) {
 				isDelay = false;
-				delayId = 0;
+				delayFrames = 0;
 				GetFromFile();
 			}
 		}

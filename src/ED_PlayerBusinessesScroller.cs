@@ -46,9 +46,9 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
     private bool isDelay = false;
     /// <summary>
     /// Counts Update calls before a pending restore runs. The restore fires on the third call, once
-    /// delayId exceeds 2.
+    /// delayFrames exceeds 2.
     /// </summary>
-    int delayId = 0;
+    int delayFrames = 0;
     /// <summary>
     /// First item index whose size is not yet measured. Rows are only ever appended, so earlier
     /// sizes stay valid.
@@ -147,11 +147,11 @@ public class ED_PlayerBusinessesScroller : ScrollRectItemsAdapter.SRIA<ED_Player
 
         if (isDelay)
         {
-            delayId++;
-            if (delayId > 2)
+            delayFrames++;
+            if (delayFrames > 2)
             {
                 isDelay = false;
-                delayId = 0;
+                delayFrames = 0;
                 GetFromFile();
             }
         }
