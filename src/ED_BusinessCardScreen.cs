@@ -207,7 +207,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							attackCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to attack this business", attackOwnerDetails.CardDetails.Count, attackOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							attackCardPanelDetails.ButtonName = "SELECT CARD";
 
-							CardDetails (results, 1);
+							ListAvailableCards (results, 1);
 
 							SelectCardList.ReloadScroller ();
 
@@ -232,7 +232,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							defenseCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to help protect your business", defenseOwnerDetails.CardDetails.Count, defenseOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							defenseCardPanelDetails.ButtonName = "SELECT CARD";
 
-							CardDetails (results, 2);
+							ListAvailableCards (results, 2);
 
 							SelectCardList.ReloadScroller ();
 
@@ -258,7 +258,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 							rewardCardPanelDetails.Description = string.Format ("you have <b>{0} {1}</b> available to help increase your rewards", rewardOwnerDetails.CardDetails.Count, rewardOwnerDetails.CardDetails.Count == 1 ? "card" : "cards");
 							rewardCardPanelDetails.ButtonName = "SELECT CARD";
 
-							CardDetails (results, 3);
+							ListAvailableCards (results, 3);
 
 							SelectCardList.ReloadScroller ();
 
@@ -299,7 +299,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 		}
 	}
 
-	private void CardDetails (CardOwnerCardDetails myCards, byte typeId) {
+	private void ListAvailableCards (CardOwnerCardDetails myCards, byte typeId) {
 
 		// Clears the list so rows from an earlier reply or another card type are not kept
 		// alongside the new ones.
@@ -527,7 +527,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			if (attackCardDetails.CardItems.Count > 0)
 				MainDescription.text = string.Format ("{0} <b>{1}</b> {2}", attackCardDetails.CardItems [0].Prefix.RemoveLineEndings(), attackCardDetails.CardItems [0].BoldValue, attackCardDetails.CardItems [0].Suffix.RemoveLineEndings());
 			
-			CardItems (attackCardDetails);
+			ShowCardInPlay (attackCardDetails);
 			
 		} else {
 
@@ -595,7 +595,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			if (defenseCardDetails.CardItems.Count > 0)
 				MainDescription.text = string.Format ("{0} <b>{1}</b> {2}", defenseCardDetails.CardItems[0].Prefix.RemoveLineEndings(), defenseCardDetails.CardItems[0].BoldValue, defenseCardDetails.CardItems[0].Suffix.RemoveLineEndings());
 
-			CardItems (defenseCardDetails);
+			ShowCardInPlay (defenseCardDetails);
 
 		} else {
 			PlayedBy.gameObject.SetActive (false);
@@ -649,7 +649,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 			if (rewardCardDetails.CardItems.Count > 0)
 				MainDescription.text = string.Format ("{0} <b>{1}</b> {2}", rewardCardDetails.CardItems[0].Prefix.RemoveLineEndings(), rewardCardDetails.CardItems[0].BoldValue, rewardCardDetails.CardItems[0].Suffix.RemoveLineEndings());
 
-			CardItems (rewardCardDetails);
+			ShowCardInPlay (rewardCardDetails);
 
 		} else {
 
@@ -698,7 +698,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 	/// Fills the "played by" panel and adds one row for each effect after the first; the first item
 	/// is already shown as the main description.
 	/// </summary>
-	private void CardItems (CardDetails cardDetails) {
+	private void ShowCardInPlay (CardDetails cardDetails) {
 
 		if (!PlayedBy.isActiveAndEnabled)
 			PlayedBy.gameObject.SetActive (true);
@@ -716,7 +716,7 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 		//NOTE: Skip the first one as the first item is already the description.
 		for (int i = 1; i < cardDetails.CardItems.Count; i++) {
 
-			ED_CardItem item = GameObject.Instantiate (BusinessCardItem) as ED_CardItem;
+			ED_CardItem item = GameObject.Instantiate (BusinessCardItem);
 
 			item.transform.SetParent (CardPanel, false);
 
@@ -894,14 +894,14 @@ public class ED_BusinessCardScreen : ED_ScreenOverlay {
 				// Tag holds the card type that was current when the play request went out; the tab
 				// is only reselected if the player is still on that same tab, so a late reply
 				// never yanks the view to another type.
-				var cardTypeId = (SelectedCardType)originalRequest.Tag;
+				var requestedCardType = (SelectedCardType)originalRequest.Tag;
 
 				// GetCardInPlayData above has already stored the fresh details for all three
 				// types, so switching tabs later will still show the new state even when this
 				// block is skipped.
-				if (cardTypeId == selectedCardType) {
+				if (requestedCardType == selectedCardType) {
 
-					switch (cardTypeId) 
+					switch (requestedCardType) 
 					{
 						case SelectedCardType.Attack : SelectAttackCard(); 
 							if (results.PopMessage != null) 

@@ -136,8 +136,8 @@ public class ED_BusinessStockScreen : ED_ScreenOverlay {
                     Header.text = Language.Get("PurchaseStock", "BUSINESS").ToUpper();
                     if (dataStock.RemainingStock == 0) StockCostHeader.text = Language.Get("PurchaseStock", "BUSINESS");
                     else StockCostHeader.text = Language.Get("ReStock", "BUSINESS");
-                    // The panel is offered only below maximum stock. At full stock, line 503
-                    // overrides the header to AvailableStock.
+                    // The panel is offered only below maximum stock. At full stock, the check
+                    // below overrides the header to AvailableStock.
                     if (dataStock.RemainingStock < dataStock.StockQuantity) {
                         PurchasePanel.alpha = 1;
                         PurchasePanel.interactable = true;
@@ -172,11 +172,11 @@ public class ED_BusinessStockScreen : ED_ScreenOverlay {
         data.PurchaseCreditsQuote = stockCost;
         data.PurchaseStockQuote = maxStock;
         data.AmountStockPurchasing = stockToPurchase;
-        String SendingData = JsonConvert.SerializeObject(data);
+        String json = JsonConvert.SerializeObject(data);
         Header.text = Language.Get("PurchasingStock", "BUSINESS");
         MainMenuBar.StartLoading();
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Stock/"), HTTPMethods.Post, OnRequestPurchaseStockFinished);
-        ED_Helper.HttpInfoAuthorized(request, 2, SendingData);
+        ED_Helper.HttpInfoAuthorized(request, 2, json);
     }
 
     void OnRequestPurchaseStockFinished(HTTPRequest originalRequest, HTTPResponse response) {

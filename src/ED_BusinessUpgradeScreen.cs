@@ -107,8 +107,8 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
     public Text btnUpgrade;
     public Text btnCancel;
 
-    TimeSpan? currentTime;
-    TimeSpan? nextLevelTime;
+    TimeSpan? currentLevelShieldTime;
+    TimeSpan? nextLevelShieldTime;
 
     private float elapsedTime = 0;
 
@@ -121,7 +121,7 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
     public AudioClip UpgradeSFX;
 
-    QuickUpgrade qu = new QuickUpgrade();
+    QuickUpgrade quickUpgrade = new QuickUpgrade();
 
     bool forceRefresh = false;
     bool isSetSchedule = false;
@@ -274,10 +274,10 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
                 #region Current Level
 
-                currentTime = results.CurrentLevelDetails.RemainingTime;
+                currentLevelShieldTime = results.CurrentLevelDetails.RemainingTime;
 
-                if (currentTime != null)
-                    UpdateLevelPurchaseShieldEndTime(currentTime, CurrentPurchaseShield);
+                if (currentLevelShieldTime != null)
+                    UpdateLevelPurchaseShieldEndTime(currentLevelShieldTime, CurrentPurchaseShield);
                 else
                     CurrentPurchaseShield.text = "none";
 
@@ -304,9 +304,9 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
                 {
                     if (results.NextLevelDetails != null)
                     {
-                        nextLevelTime = results.NextLevelDetails.RemainingTime;
-                        if (nextLevelTime != null)
-                            UpdateLevelPurchaseShieldEndTime(nextLevelTime, NextPurchaseShield);
+                        nextLevelShieldTime = results.NextLevelDetails.RemainingTime;
+                        if (nextLevelShieldTime != null)
+                            UpdateLevelPurchaseShieldEndTime(nextLevelShieldTime, NextPurchaseShield);
                         else
                             NextPurchaseShield.text = "none";
                     }
@@ -368,10 +368,10 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
                     // Rounded up, so any part of a period costs a whole diamond. For example, 95
                     // min at 30 per diamond gives ceil(3.17) = 4. MinutesPerDiamond must be
                     // positive.
-                    int d = (int)Math.Ceiling(upgradeRemainingTime.TotalMinutes / MinutesPerDiamond);
+                    int costDiamonds = (int)Math.Ceiling(upgradeRemainingTime.TotalMinutes / MinutesPerDiamond);
                     // Priced once per fetch; the countdown does not lower this quote.
-                    qu.QuotedCostDiamonds = d;
-                    UpgradeCost.text = String.Format("costs {0} {1}", d, (d == 1) ? "diamond" : "diamonds");
+                    quickUpgrade.QuotedCostDiamonds = costDiamonds;
+                    UpgradeCost.text = String.Format("costs {0} {1}", costDiamonds, (costDiamonds == 1) ? "diamond" : "diamonds");
 
                     // Called now so the text appears at once. This also takes one second off the
                     // fetched time.
@@ -448,18 +448,18 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
     }
 
     /// <summary>
-    /// _fireAfterSec is used as the absolute FireDate, not as a delay.
+    /// fireDate is the absolute time the notification fires at, not a delay.
     /// </summary>
-    private CrossPlatformNotification CreateNotification(DateTime _fireAfterSec, eNotificationRepeatInterval _repeatInterval,
+    private CrossPlatformNotification CreateNotification(DateTime fireDate, eNotificationRepeatInterval repeatInterval,
                                                        UpgradeBusinessDetails results)
     {
         string tempAlertBody = String.Format("Upgrading {0} to Level {1} is complete",
                                            ED_GreedCityManager.SelectedBusiness.Name, results.CurrentLevel + 1);
 
-        IDictionary temp = new Dictionary<string, string>();
+        IDictionary userInfo = new Dictionary<string, string>();
 
         // The business id travels as a string, so both keys and values in UserInfo are strings.
-        temp["UpgradeBusinessId"] = ED_GreedCityManager.SelectedBusiness.Id.ToString();
+        userInfo["UpgradeBusinessId"] = ED_GreedCityManager.SelectedBusiness.Id.ToString();
 
         CrossPlatformNotification.iOSSpecificProperties tempIOSSpecificProp = new CrossPlatformNotification.iOSSpecificProperties();
         tempIOSSpecificProp.HasAction = true;
@@ -475,9 +475,9 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
 
         CrossPlatformNotification notif = new CrossPlatformNotification();
         notif.AlertBody = tempAlertBody;
-        notif.FireDate = _fireAfterSec;
-        notif.RepeatInterval = _repeatInterval;
-        notif.UserInfo = temp;
+        notif.FireDate = fireDate;
+        notif.RepeatInterval = repeatInterval;
+        notif.UserInfo = userInfo;
 
         // With no SoundName set the notification is silent, matching the types registered in
         // Start.
@@ -604,9 +604,9 @@ public class ED_BusinessUpgradeScreen : ED_ScreenOverlay
         MainMenuBar.StartLoading();
 
         // The cost comes from the last fetch while upgrading; only the id is filled in here.
-        qu.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
+        quickUpgrade.BusinessId = ED_GreedCityManager.SelectedBusiness.Id;
 
-        string json = JsonConvert.SerializeObject(qu);
+        string json = JsonConvert.SerializeObject(quickUpgrade);
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/Quick/"), HTTPMethods.Put,
                                               OnRequestQuickUpgradeFinished);

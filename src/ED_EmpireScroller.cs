@@ -21,7 +21,7 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 	private double failedAt = -1;
 	private List<myBusinesses> allBusinesses = new List<myBusinesses>();
 	private bool isDelay = false;
-	private int delayId = 0;
+	private int delayFrames = 0;
 	private ED_MyBusinessViewsHolder _PreloadDummyEntry;
 	private int lastIndex = 0;
 	[HideInInspector] public ED_ScreenV2 Screen;
@@ -101,10 +101,10 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 	{
 		// The restore runs on the third Update call after Start, not in Start itself.
 		if (isDelay) {
-			delayId++;
-			if (delayId > 2) {
+			delayFrames++;
+			if (delayFrames > 2) {
 				isDelay = false;
-				delayId = 0;
+				delayFrames = 0;
 				GetFromFile();
 			}
 		}
@@ -146,13 +146,13 @@ public class ED_EmpireScroller : frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdap
 	{
 		_Fetching = true;
 
-		var ScreenInfo = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
+		var savedInfo = JsonConvert.DeserializeObject<ED_SaveScreenInfo>(ED_GreedCityManager.ScreenData);
         
 		// Items must exist before the scroll position is restored. _pageNumber is set afterwards
 		// because LoadData increments it.
-		LoadData(ScreenInfo.SerializedData, ScreenInfo.SavedAt);
-		_pageNumber = ScreenInfo.PageNumber;
-		SetVirtualAbstractNormalizedScrollPosition(ScreenInfo.NormalizedScrollPosition, true);
+		LoadData(savedInfo.SerializedData, savedInfo.SavedAt);
+		_pageNumber = savedInfo.PageNumber;
+		SetVirtualAbstractNormalizedScrollPosition(savedInfo.NormalizedScrollPosition, true);
 
 		Screen.EndLoading();
 	}
