@@ -71,17 +71,17 @@ public class ED_NotificationsScroller : SRIA<ED_NotificationsParams, ED_Notifica
     }
     List<NotificationsV2> allNotifications = new List<NotificationsV2>();
     bool isDelay = false;
-    int delayId = 0;
+    int delayFrames = 0;
     int lastIndex = 0;
     protected override void Update()
     {
         if (isDelay)
         {
-            delayId++;
-            if (delayId > 2)
+            delayFrames++;
+            if (delayFrames > 2)
             {
                 isDelay = false;
-                delayId = 0;
+                delayFrames = 0;
                 GetFromFile();
             }
         }
