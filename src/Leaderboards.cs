@@ -73,10 +73,6 @@ public class CountryLeaderboard
     public string Type { get; set; }
 }
 
-/// <summary>
-/// The property named DateTime hides the type name inside this class, so the type must be written
-/// as System.DateTime here.
-/// </summary>
 public class Customer
 {
     public int Id { get; set; }
