@@ -85,7 +85,7 @@ public class ED_AchievementScreen : ED_Screen
         ScreenData.SelectedPlayer.Alias = ED_GreedCityManager.SelectedPlayer.Alias;
         ScreenData.Params = ED_GreedCityManager.Params;
 
-        if (ED_GreedCityManager.PreviouScreen == ScreenName.Home)
+        if (ED_GreedCityManager.PreviousScreen == ScreenName.Home)
         {
             isMainAchievement = true;
             FirebaseAnalytics.SetCurrentScreen("Achievements", "Unlock Achievement");

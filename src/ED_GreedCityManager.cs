@@ -116,7 +116,7 @@ public class ED_GreedCityManager : MonoBehaviour
     public static ScreenStack BookmarkScreen;
     public static UnityEvent LevelUnload = new UnityEvent();
     public static Vector2 AddBusinessLocation = new Vector2();
-    public static ScreenName CurrentScreen = ScreenName.Home, PreviouScreen = ScreenName.Home;
+    public static ScreenName CurrentScreen = ScreenName.Home, PreviousScreen = ScreenName.Home;
 
     /// <summary>
     /// Direction is reset each frame, so a swipe is visible only during the frame the button is
@@ -303,7 +303,7 @@ public class ED_GreedCityManager : MonoBehaviour
         }
 
         // Set before LoadScreen, which overwrites CurrentScreen with the target.
-        PreviouScreen = CurrentScreen;
+        PreviousScreen = CurrentScreen;
 
         ScreenStack.RemoveAt(ScreenStack.Count - 1);
         LoadScreen(screenStack.Screen);
@@ -338,7 +338,7 @@ public class ED_GreedCityManager : MonoBehaviour
     {
         LevelUnload.Invoke();
         if (screenData != null) Params = screenData.Params;
-        PreviouScreen = CurrentScreen;
+        PreviousScreen = CurrentScreen;
 
         // A null screenData saves and pushes nothing.
         if (screenData != null)

@@ -44,7 +44,7 @@ public class ED_SearchScreen : ED_ScreenV2
 		EndLoading();
 
 		// Search for business they were interested in market -> quick drop
-		if(string.IsNullOrEmpty(ED_GreedCityManager.ScreenData) && ED_GreedCityManager.PreviouScreen == ScreenName.QuickBusinesses)
+		if(string.IsNullOrEmpty(ED_GreedCityManager.ScreenData) && ED_GreedCityManager.PreviousScreen == ScreenName.QuickBusinesses)
 		{
 			SearchDropDown_ItemClicked1(2, "Business");
 		}
