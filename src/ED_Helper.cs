@@ -125,20 +125,20 @@ public class ED_Helper
         UnicodeEncoding ByteConverter = new UnicodeEncoding();
         byte[] passwordAsBytes = ByteConverter.GetBytes(password);
         SHA1Managed sha1 = new SHA1Managed();
-        byte[] stringArray = sha1.ComputeHash(passwordAsBytes);
+        byte[] hashBytes = sha1.ComputeHash(passwordAsBytes);
 
         StringBuilder sb = new StringBuilder();
-        for (int i = 0; i < stringArray.Length; i++)
+        for (int i = 0; i < hashBytes.Length; i++)
         {
-            sb.Append(stringArray[i]);
+            sb.Append(hashBytes[i]);
         }
         return sb.ToString();
     }
     
     public static string Ordinal(int number)
     {
-        double derp = Math.Floor(number / 10f) % 10;
-        if (derp == 1)
+        double tensDigit = Math.Floor(number / 10f) % 10;
+        if (tensDigit == 1)
         {
             return number + "th";
         }
@@ -158,8 +158,8 @@ public class ED_Helper
 
     public static string Ordinal(long number)
     {
-        double derp = Math.Floor(number / 10f) % 10;
-        if (derp == 1)
+        double tensDigit = Math.Floor(number / 10f) % 10;
+        if (tensDigit == 1)
         {
             return number + "th";
         }
@@ -179,8 +179,8 @@ public class ED_Helper
 
     public static string OrdinalOnly(long number)
     {
-        double derp = Math.Floor(number / 10f) % 10;
-        if (derp == 1)
+        double tensDigit = Math.Floor(number / 10f) % 10;
+        if (tensDigit == 1)
         {
             return Language.Get("ORDINAL_th", "HOME");
         }
