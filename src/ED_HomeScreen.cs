@@ -572,15 +572,15 @@ public class ED_HomeScreen : ED_Screen {
 
         // The old toggles and cards are destroyed before new ones are added. DestroyImmediate
         // removes them right away, so later child lookups this frame do not find them.
-        Toggle[] tggles = ToggleGroup.transform.GetComponentsInChildren<Toggle>();
-        for (int i = 0; i < tggles.Length; i++) {
-            DestroyImmediate(tggles[i].gameObject);
+        Toggle[] toggles = ToggleGroup.transform.GetComponentsInChildren<Toggle>();
+        for (int i = 0; i < toggles.Length; i++) {
+            DestroyImmediate(toggles[i].gameObject);
         }
 
         Carousel.Cleanup();
 
         // Index of each card after sorting. Card 0 gets the active toggle and no offset.
-        int i2 = 0;
+        int cardIndex = 0;
 
         List<ED_HomeCardBase> objects = new List<ED_HomeCardBase>();
 
@@ -910,15 +910,15 @@ public class ED_HomeScreen : ED_Screen {
             card.transform.SetParent(ScrollerContainer, false);
             card.HomeScreen = this;
             card.Initialize();
-            card.SetToggle(i2 == 0);
-            if (i2 > 0) {
+            card.SetToggle(cardIndex == 0);
+            if (cardIndex > 0) {
                 // Each card after the first is shifted right by 1500 units per position. For
                 // example, the card at index 2 moves 3000 units right, and both offsets move so
                 // its width stays the same.
-                card.Rect.offsetMin = new Vector2(card.Rect.offsetMin.x + 1500 * i2, card.Rect.offsetMin.y);
-                card.Rect.offsetMax = new Vector2(card.Rect.offsetMax.x + 1500 * i2, card.Rect.offsetMax.y);
+                card.Rect.offsetMin = new Vector2(card.Rect.offsetMin.x + 1500 * cardIndex, card.Rect.offsetMin.y);
+                card.Rect.offsetMax = new Vector2(card.Rect.offsetMax.x + 1500 * cardIndex, card.Rect.offsetMax.y);
             }
-            i2++;
+            cardIndex++;
         }
 
         Carousel.RefreshAfterRemovingItem();
@@ -1286,10 +1286,10 @@ public class ED_HomeScreen : ED_Screen {
         DestroyImmediate(card.gameObject);
         Carousel.RefreshAfterRemovingItem();
 
-        TournamentContextType sck = new TournamentContextType();
-        sck.TournmanetContextTypeId = (byte)Id;
+        TournamentContextType contextType = new TournamentContextType();
+        contextType.TournmanetContextTypeId = (byte)Id;
 
-        string jsonString = JsonConvert.SerializeObject(sck);
+        string jsonString = JsonConvert.SerializeObject(contextType);
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/TournamentContext/"), HTTPMethods.Put, OnSwitchComplete);
 
