@@ -785,96 +785,96 @@ public class ED_HomeScreen : ED_Screen {
         // Only the first three businesses fill rows. Any beyond that are skipped. Rows 2 and 3 are
         // activated only when a business exists for them. Tips are enabled only when the card has
         // two businesses or fewer.
-        foreach (BusinessTileInfo driversCardInfo in jsonData.BusinessTiles)
+        foreach (BusinessTileInfo businessTileInfo in jsonData.BusinessTiles)
         {
-            ED_BusinessTile driversCard = Instantiate(BusinessTilePrefab);
-            driversCard.RandomNum = driversCardInfo.Priority;
+            ED_BusinessTile businessTile = Instantiate(BusinessTilePrefab);
+            businessTile.RandomNum = businessTileInfo.Priority;
 
-            driversCard.HeaderLine1.text = driversCardInfo.HeaderLine1;
-            driversCard.HeaderLine2.text = driversCardInfo.HeaderLine2;
+            businessTile.HeaderLine1.text = businessTileInfo.HeaderLine1;
+            businessTile.HeaderLine2.text = businessTileInfo.HeaderLine2;
 
-            driversCard.Description.text = driversCardInfo.Type;
+            businessTile.Description.text = businessTileInfo.Type;
 
             int row = 1;
-            foreach (BusinessTileBusinessInfo driverCardBusinessInfo in driversCardInfo.Businesses)
+            foreach (BusinessTileBusinessInfo businessInfo in businessTileInfo.Businesses)
             {
                 if (row == 1) {
-                    driversCard.Row1.BusinessId = driverCardBusinessInfo.Id;
-                    driversCard.Row1.Name.text = driverCardBusinessInfo.Name;
-                    driversCard.Row1.Location.text = driverCardBusinessInfo.Location;
-                    driversCard.Row1.Description.text = driverCardBusinessInfo.Description;
-                    driversCard.Row1.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
-                    driversCard.Row1.Screen = this;
+                    businessTile.Row1.BusinessId = businessInfo.Id;
+                    businessTile.Row1.Name.text = businessInfo.Name;
+                    businessTile.Row1.Location.text = businessInfo.Location;
+                    businessTile.Row1.Description.text = businessInfo.Description;
+                    businessTile.Row1.TimeRemaining = businessInfo.EndTime.ToLocalTime();
+                    businessTile.Row1.Screen = this;
                 }
 
                 if (row == 2) {
-                    driversCard.Row2.BusinessId = driverCardBusinessInfo.Id;
-                    driversCard.Row2.Name.text = driverCardBusinessInfo.Name;
-                    driversCard.Row2.Location.text = driverCardBusinessInfo.Location;
-                    driversCard.Row2.Description.text = driverCardBusinessInfo.Description;
-                    driversCard.Row2.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
-                    driversCard.Row2.Screen = this;
-                    driversCard.Row2.gameObject.SetActive(true);
+                    businessTile.Row2.BusinessId = businessInfo.Id;
+                    businessTile.Row2.Name.text = businessInfo.Name;
+                    businessTile.Row2.Location.text = businessInfo.Location;
+                    businessTile.Row2.Description.text = businessInfo.Description;
+                    businessTile.Row2.TimeRemaining = businessInfo.EndTime.ToLocalTime();
+                    businessTile.Row2.Screen = this;
+                    businessTile.Row2.gameObject.SetActive(true);
                 }
 
                 if (row == 3) {
-                    driversCard.Row3.BusinessId = driverCardBusinessInfo.Id;
-                    driversCard.Row3.Name.text = driverCardBusinessInfo.Name;
-                    driversCard.Row3.Location.text = driverCardBusinessInfo.Location;
-                    driversCard.Row3.Description.text = driverCardBusinessInfo.Description;
-                    driversCard.Row3.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
-                    driversCard.Row3.Screen = this;
-                    driversCard.Row3.gameObject.SetActive(true);
+                    businessTile.Row3.BusinessId = businessInfo.Id;
+                    businessTile.Row3.Name.text = businessInfo.Name;
+                    businessTile.Row3.Location.text = businessInfo.Location;
+                    businessTile.Row3.Description.text = businessInfo.Description;
+                    businessTile.Row3.TimeRemaining = businessInfo.EndTime.ToLocalTime();
+                    businessTile.Row3.Screen = this;
+                    businessTile.Row3.gameObject.SetActive(true);
                 }
 
                 row++;
             }
 
-            driversCard.Tips.enabled = driversCardInfo.Businesses.Count <= 2;
-            objects.Add(driversCard);
+            businessTile.Tips.enabled = businessTileInfo.Businesses.Count <= 2;
+            objects.Add(businessTile);
 
         }
 
         // Same row filling as the business tiles above, using the follow-tile prefab.
-        foreach (BusinessTileInfo driversCardInfo in jsonData.BusinessFollowTiles)
+        foreach (BusinessTileInfo businessTileInfo in jsonData.BusinessFollowTiles)
         {
             ED_BusinessTile followCard = Instantiate(BusinessFollowTilePrefab);
-            followCard.RandomNum = driversCardInfo.Priority;
+            followCard.RandomNum = businessTileInfo.Priority;
 
-            followCard.HeaderLine1.text = driversCardInfo.HeaderLine1;
-            followCard.HeaderLine2.text = driversCardInfo.HeaderLine2;
+            followCard.HeaderLine1.text = businessTileInfo.HeaderLine1;
+            followCard.HeaderLine2.text = businessTileInfo.HeaderLine2;
 
-            followCard.Description.text = driversCardInfo.Type;
+            followCard.Description.text = businessTileInfo.Type;
 
             int row = 1;
-            foreach (BusinessTileBusinessInfo driverCardBusinessInfo in driversCardInfo.Businesses)
+            foreach (BusinessTileBusinessInfo businessInfo in businessTileInfo.Businesses)
             {
 
                 if (row == 1) {
-                    followCard.Row1.BusinessId = driverCardBusinessInfo.Id;
-                    followCard.Row1.Name.text = driverCardBusinessInfo.Name;
-                    followCard.Row1.Location.text = driverCardBusinessInfo.Location;
-                    followCard.Row1.Description.text = driverCardBusinessInfo.Description;
-                    followCard.Row1.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
+                    followCard.Row1.BusinessId = businessInfo.Id;
+                    followCard.Row1.Name.text = businessInfo.Name;
+                    followCard.Row1.Location.text = businessInfo.Location;
+                    followCard.Row1.Description.text = businessInfo.Description;
+                    followCard.Row1.TimeRemaining = businessInfo.EndTime.ToLocalTime();
                     followCard.Row1.Screen = this;
                 }
 
                 if (row == 2) {
-                    followCard.Row2.BusinessId = driverCardBusinessInfo.Id;
-                    followCard.Row2.Name.text = driverCardBusinessInfo.Name;
-                    followCard.Row2.Location.text = driverCardBusinessInfo.Location;
-                    followCard.Row2.Description.text = driverCardBusinessInfo.Description;
-                    followCard.Row2.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
+                    followCard.Row2.BusinessId = businessInfo.Id;
+                    followCard.Row2.Name.text = businessInfo.Name;
+                    followCard.Row2.Location.text = businessInfo.Location;
+                    followCard.Row2.Description.text = businessInfo.Description;
+                    followCard.Row2.TimeRemaining = businessInfo.EndTime.ToLocalTime();
                     followCard.Row2.Screen = this;
                     followCard.Row2.gameObject.SetActive(true);
                 }
 
                 if (row == 3) {
-                    followCard.Row3.BusinessId = driverCardBusinessInfo.Id;
-                    followCard.Row3.Name.text = driverCardBusinessInfo.Name;
-                    followCard.Row3.Location.text = driverCardBusinessInfo.Location;
-                    followCard.Row3.Description.text = driverCardBusinessInfo.Description;
-                    followCard.Row3.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
+                    followCard.Row3.BusinessId = businessInfo.Id;
+                    followCard.Row3.Name.text = businessInfo.Name;
+                    followCard.Row3.Location.text = businessInfo.Location;
+                    followCard.Row3.Description.text = businessInfo.Description;
+                    followCard.Row3.TimeRemaining = businessInfo.EndTime.ToLocalTime();
                     followCard.Row3.Screen = this;
                     followCard.Row3.gameObject.SetActive(true);
                 }
@@ -883,7 +883,7 @@ public class ED_HomeScreen : ED_Screen {
 
             }
 
-            followCard.Tips.enabled = driversCardInfo.Businesses.Count <= 2;
+            followCard.Tips.enabled = businessTileInfo.Businesses.Count <= 2;
             objects.Add(followCard);
 
         }
