@@ -1037,34 +1037,34 @@ public class ED_HomeScreen : ED_Screen {
     }
 
     /// <summary>
-    /// Fills one player slot of a tournament card. playerId must be below both item.Players.Count
+    /// Fills one player slot of a tournament card. slot must be below both item.Players.Count
     /// and card.Players length.
     /// </summary>
-    private static void loadPlayerData(HomeCardTournamentCard item, ED_HomeTournamentCard card, int playerId) {
+    private static void loadPlayerData(HomeCardTournamentCard item, ED_HomeTournamentCard card, int slot) {
 
-        card.Players[playerId].Alias.text = item.Players[playerId].Alias;
-        card.Players[playerId].UserId = item.Players[playerId].UserId;
+        card.Players[slot].Alias.text = item.Players[slot].Alias;
+        card.Players[slot].UserId = item.Players[slot].UserId;
         // Credits of zero or more are green with a "+" sign, and negative credits are red. The
         // singular form is used only for exactly 1.
-        if (item.Players[playerId].Credits >= 0) card.Players[playerId].Credits.text = string.Format("<color=#00FF43FF>+{0} {1}</color>", item.Players[playerId].Credits, item.Players[playerId].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
-        else card.Players[playerId].Credits.text = string.Format("<color=red>{0} {1}</color>", item.Players[playerId].Credits, item.Players[playerId].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
+        if (item.Players[slot].Credits >= 0) card.Players[slot].Credits.text = string.Format("<color=#00FF43FF>+{0} {1}</color>", item.Players[slot].Credits, item.Players[slot].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
+        else card.Players[slot].Credits.text = string.Format("<color=red>{0} {1}</color>", item.Players[slot].Credits, item.Players[slot].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
         // Zero is then rewritten without the "+" sign and always uses the plural form.
-        if (item.Players[playerId].Credits == 0) card.Players[playerId].Credits.text = string.Format("<color=#00FF43FF>{0} {1}</color>", 0, Language.Get("credits", "HOME"));
-        card.Players[playerId].Message.text = item.Players[playerId].Message;
-        card.Players[playerId].Rank.text = string.Format("{0}<size=45>{1}</size>", item.Players[playerId].Rank.ToString(), ED_Helper.OrdinalOnly(item.Players[playerId].Rank));
-        card.Players[playerId].Card = item.Players[playerId];
+        if (item.Players[slot].Credits == 0) card.Players[slot].Credits.text = string.Format("<color=#00FF43FF>{0} {1}</color>", 0, Language.Get("credits", "HOME"));
+        card.Players[slot].Message.text = item.Players[slot].Message;
+        card.Players[slot].Rank.text = string.Format("{0}<size=45>{1}</size>", item.Players[slot].Rank.ToString(), ED_Helper.OrdinalOnly(item.Players[slot].Rank));
+        card.Players[slot].Card = item.Players[slot];
 
-        if (item.Players[playerId].ProfileURL != null) {
-            if (item.Players[playerId].ProfileURL.Contains("graph.facebook.com"))
-                item.Players[playerId].GetFacebookImage();
+        if (item.Players[slot].ProfileURL != null) {
+            if (item.Players[slot].ProfileURL.Contains("graph.facebook.com"))
+                item.Players[slot].GetFacebookImage();
             else {
-                item.Players[playerId].ProfileTexture = new Texture2D(128, 128);
-                HTTPRequest request = new HTTPRequest(new System.Uri(item.Players[playerId].ProfileURL), ED_Helper.ImageDownloaded);
-                request.Tag = item.Players[playerId].ProfileTexture;
+                item.Players[slot].ProfileTexture = new Texture2D(128, 128);
+                HTTPRequest request = new HTTPRequest(new System.Uri(item.Players[slot].ProfileURL), ED_Helper.ImageDownloaded);
+                request.Tag = item.Players[slot].ProfileTexture;
                 request.Send();
             }
         }
-        card.Players[playerId].LoadThumbnail();
+        card.Players[slot].LoadThumbnail();
     }
 
     /// <summary>
