@@ -443,8 +443,8 @@ public class ED_GreedCityManager : MonoBehaviour
     {
         // 0xff000000 is opaque black in ARGB.
         var systemNavigationBarColor = 0xff000000;
-        ApplicationChrome.navigationBarColor = (uint)systemNavigationBarColor;
-        ApplicationChrome.statusBarColor = (uint)systemNavigationBarColor;
+        ApplicationChrome.navigationBarColor = systemNavigationBarColor;
+        ApplicationChrome.statusBarColor = systemNavigationBarColor;
     }   
 
     private void AssignProperties()
