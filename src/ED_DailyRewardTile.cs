@@ -104,9 +104,9 @@ public class ED_DailyRewardTile : ED_HomeCardBase
 
         if(!loaded)
         { 
-            HTTPRequest rqst = new HTTPRequest(new Uri(string.Format("{0}{1}", "https://cdn.example/home-icons/", imageName)),
+            HTTPRequest request = new HTTPRequest(new Uri(string.Format("{0}{1}", "https://cdn.example/home-icons/", imageName)),
                 ImageDownloaded);
-            rqst.Send();
+            request.Send();
         }
     }
 

@@ -105,17 +105,17 @@ public class ED_HomeCard : ED_HomeCardBase {
 
     public void LoadImage(string imageName)
     {
-        bool diamonds = false;
+        bool loaded = false;
        
         // This name uses a sprite already held by HomeScreen and needs no download.
         if (imageName == "DiamondHiRes")
         {
             Image.sprite = HomeScreen.DiamondsIcon;
-            diamonds = true;
+            loaded = true;
             FinishedLoadingImage();
         }
 
-        if (!diamonds)
+        if (!loaded)
         {
 
             string url = string.Format("{0}{1}", "https://assets.example/home-icons/", imageName);
