@@ -16,7 +16,7 @@ using VacuumShaders.TextureExtensions;
 public class ED_ProfilePicture : ED_Screen {
 
     private Image ProfileImage;
-    private ED_LoadProfileImage profileImage;
+    private ED_LoadProfileImage profileImageLoader;
 
     public ED_ContextMenu ContextMenu;
 
@@ -24,12 +24,12 @@ public class ED_ProfilePicture : ED_Screen {
     protected override void Awake() {
         base.Awake();
 
-        profileImage = GetComponent<ED_LoadProfileImage>();
+        profileImageLoader = GetComponent<ED_LoadProfileImage>();
         ProfileImage = transform.Find("Image").GetComponent<Image>();
 
         // The handler is attached before the load starts, so the completion callback is not
         // missed.
-        profileImage.OnImageLoaded += ProfileImage_OnImageLoaded;
+        profileImageLoader.OnImageLoaded += ProfileImage_OnImageLoaded;
 
         ScreenData = new ScreenStack();
         ScreenData.Screen = ScreenName.ProfilePicture;
@@ -45,7 +45,7 @@ public class ED_ProfilePicture : ED_Screen {
         String profileURL;
         if (ED_GreedCityManager.Params.TryGetValue("ProfileURL", out profileURL)) {
             Debug.Log("URL: " + profileURL);
-            profileImage.GetProfileImage(profileURL);
+            profileImageLoader.GetProfileImage(profileURL);
         }
         else {
             Debug.Log("NO KEY");
@@ -178,7 +178,7 @@ public class ED_ProfilePicture : ED_Screen {
     }
 
     public void SavePhoto() {
-        NPBinding.MediaLibrary.SaveImageToGallery(profileImage.ProfileTexture, SaveImageToGalleryFinished);
+        NPBinding.MediaLibrary.SaveImageToGallery(profileImageLoader.ProfileTexture, SaveImageToGalleryFinished);
     }
 
     private void SaveImageToGalleryFinished(Boolean _saved) {
