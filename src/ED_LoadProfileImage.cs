@@ -78,7 +78,7 @@ public class ED_LoadProfileImage : MonoBehaviour
             case HTTPRequestStates.Finished:
                 if (resp.IsSuccess)
                 {
-                    var Profile = req.Tag as Texture2D;
+                    var texture = req.Tag as Texture2D;
 
                     var isValid = false;
 
@@ -93,10 +93,10 @@ public class ED_LoadProfileImage : MonoBehaviour
                     // LoadImage resizes the 128x128 texture to the decoded image, so the sprite
                     // rect must read width and height afterwards. A body it cannot decode raises
                     // nothing.
-                    if (isValid && Profile.LoadImage(resp.Data))
+                    if (isValid && texture.LoadImage(resp.Data))
                     {
-                        OnImageLoaded(Sprite.Create(Profile,
-                            new Rect(0, 0, Profile.width, Profile.height), new Vector2(0.5f, 0.5f)));
+                        OnImageLoaded(Sprite.Create(texture,
+                            new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));
                     }
                 }
                 else
