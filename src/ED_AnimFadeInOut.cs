@@ -17,7 +17,7 @@ public class ED_AnimFadeInOut : MonoBehaviour
 	public AnimationCurve HideCurve;
 
 	private Transform scale;
-	private float delayTime = 0;
+	private float elapsedTime = 0;
 	[Range(0.0f, 1.0f)]
 	public float DelayStartTime = 0;
 
@@ -33,9 +33,9 @@ public class ED_AnimFadeInOut : MonoBehaviour
 	void Update()
 	{
 		// Counts up every frame, so the delay only holds back the first fade after Awake.
-		delayTime += Time.deltaTime;
+		elapsedTime += Time.deltaTime;
 
-		if (delayTime < DelayStartTime)
+		if (elapsedTime < DelayStartTime)
 			return;
 
 		if(isFadeIn)

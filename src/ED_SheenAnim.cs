@@ -13,7 +13,7 @@ public class ED_SheenAnim : MonoBehaviour
     FadeTimer timer = new FadeTimer();
     public float OffsetY = 100;
 
-    float delayTime = 0;
+    float elapsedTime = 0;
     #endregion
 
     #region Lifecycle
@@ -26,14 +26,14 @@ public class ED_SheenAnim : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        delayTime += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
         // While idle at 0, wait until DelayTime seconds have passed since the last sweep began,
         // then start a new sweep.
         if (timer.TransitionPosition == 0)
         {
-            if (delayTime >= DelayTime)
-                delayTime = 0;
+            if (elapsedTime >= DelayTime)
+                elapsedTime = 0;
             else
                 return;
         }
