@@ -6,19 +6,19 @@ public class ED_TutorialText : MonoBehaviour
     public float TimeBetweenCharacters = 0.2f;
     float elapsedTime = 0;
     Text Text;
-    string text;
+    string pendingText;
 	void Awake ()
     {
         // The lookup is scene-wide by name, not limited to children, so it binds the first object
         // named "Text".
         Text = GameObject.Find("Text").GetComponent<Text>();
-        text = Text.text;
+        pendingText = Text.text;
         Text.text = "";
 	}
 
     void Update()
     {
-        if (text.Length == 0) return;
+        if (pendingText.Length == 0) return;
 
         elapsedTime += Time.deltaTime;
         if (elapsedTime >= TimeBetweenCharacters)
@@ -26,8 +26,8 @@ public class ED_TutorialText : MonoBehaviour
             elapsedTime -= TimeBetweenCharacters;
             // The first character moves from the pending text into the label, one character each
             // TimeBetweenCharacters.
-            string newText = text.Remove(1, text.Length - 1);
-            text = text.Remove(0, 1);
+            string newText = pendingText.Remove(1, pendingText.Length - 1);
+            pendingText = pendingText.Remove(0, 1);
             Text.text += newText;
         }
     }
