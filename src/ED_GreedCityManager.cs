@@ -205,14 +205,14 @@ public class ED_GreedCityManager : MonoBehaviour
         ScreenStack.RemoveAt(ScreenStack.Count - 1);
     }
 
-    public static void AddScreenSetting(string settings, string value)
+    public static void AddScreenSetting(string setting, string value)
     {
         if (Settings == null) Settings = new Dictionary<string, string>();
 
-        if (Settings.ContainsKey(settings))
-            Settings[settings] = value;
+        if (Settings.ContainsKey(setting))
+            Settings[setting] = value;
         else
-            Settings.Add(settings, value);
+            Settings.Add(setting, value);
     }
 
     /// <summary>
