@@ -645,12 +645,12 @@ public class ED_HomeScreen : ED_Screen {
             tournamentCard.lastUsedId = item.TypeId;
             tournamentCard.RandomNum = 5;
 
-            loadPlayerData(item, tournamentCard, 0);
+            LoadPlayerData(item, tournamentCard, 0);
 
             // Player 0 is always loaded, so each tournament card needs at least one player. Slots
             // 1 and 2 are hidden when the server sends fewer players.
-            if (item.Players.Count > 1) loadPlayerData(item, tournamentCard, 1); else tournamentCard.Players[1].Hide();
-            if (item.Players.Count > 2) loadPlayerData(item, tournamentCard, 2); else tournamentCard.Players[2].Hide();
+            if (item.Players.Count > 1) LoadPlayerData(item, tournamentCard, 1); else tournamentCard.Players[1].Hide();
+            if (item.Players.Count > 2) LoadPlayerData(item, tournamentCard, 2); else tournamentCard.Players[2].Hide();
 
             objects.Add(tournamentCard);
         }
@@ -1040,7 +1040,7 @@ public class ED_HomeScreen : ED_Screen {
     /// Fills one player slot of a tournament card. slot must be below both item.Players.Count
     /// and card.Players length.
     /// </summary>
-    private static void loadPlayerData(HomeCardTournamentCard item, ED_HomeTournamentCard card, int slot) {
+    private static void LoadPlayerData(HomeCardTournamentCard item, ED_HomeTournamentCard card, int slot) {
 
         card.Players[slot].Alias.text = item.Players[slot].Alias;
         card.Players[slot].UserId = item.Players[slot].UserId;
