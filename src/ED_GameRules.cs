@@ -42,8 +42,7 @@ public class ED_GameRules : ED_Screen
             {
                 // The body is a JSON-encoded string, so it is deserialized to unescape it, not
                 // shown raw.
-                string resultModel = JsonConvert.DeserializeObject<string>(response.DataAsText);
-                Rules.text = resultModel;
+                Rules.text = JsonConvert.DeserializeObject<string>(response.DataAsText);
 
             }
             catch (Exception ex)
