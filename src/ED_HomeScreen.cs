@@ -572,15 +572,15 @@ public class ED_HomeScreen : ED_Screen {
 
         // The old toggles and cards are destroyed before new ones are added. DestroyImmediate
         // removes them right away, so later child lookups this frame do not find them.
-        Toggle[] tggles = ToggleGroup.transform.GetComponentsInChildren<Toggle>();
-        for (int i = 0; i < tggles.Length; i++) {
-            DestroyImmediate(tggles[i].gameObject);
+        Toggle[] toggles = ToggleGroup.transform.GetComponentsInChildren<Toggle>();
+        for (int i = 0; i < toggles.Length; i++) {
+            DestroyImmediate(toggles[i].gameObject);
         }
 
         Carousel.Cleanup();
 
         // Index of each card after sorting. Card 0 gets the active toggle and no offset.
-        int i2 = 0;
+        int cardIndex = 0;
 
         List<ED_HomeCardBase> objects = new List<ED_HomeCardBase>();
 
@@ -645,12 +645,12 @@ public class ED_HomeScreen : ED_Screen {
             tournamentCard.lastUsedId = item.TypeId;
             tournamentCard.RandomNum = 5;
 
-            loadPlayerData(item, tournamentCard, 0);
+            LoadPlayerData(item, tournamentCard, 0);
 
             // Player 0 is always loaded, so each tournament card needs at least one player. Slots
             // 1 and 2 are hidden when the server sends fewer players.
-            if (item.Players.Count > 1) loadPlayerData(item, tournamentCard, 1); else tournamentCard.Players[1].Hide();
-            if (item.Players.Count > 2) loadPlayerData(item, tournamentCard, 2); else tournamentCard.Players[2].Hide();
+            if (item.Players.Count > 1) LoadPlayerData(item, tournamentCard, 1); else tournamentCard.Players[1].Hide();
+            if (item.Players.Count > 2) LoadPlayerData(item, tournamentCard, 2); else tournamentCard.Players[2].Hide();
 
             objects.Add(tournamentCard);
         }
@@ -785,96 +785,96 @@ public class ED_HomeScreen : ED_Screen {
         // Only the first three businesses fill rows. Any beyond that are skipped. Rows 2 and 3 are
         // activated only when a business exists for them. Tips are enabled only when the card has
         // two businesses or fewer.
-        foreach (BusinessTileInfo driversCardInfo in jsonData.BusinessTiles)
+        foreach (BusinessTileInfo businessTileInfo in jsonData.BusinessTiles)
         {
-            ED_BusinessTile driversCard = Instantiate(BusinessTilePrefab);
-            driversCard.RandomNum = driversCardInfo.Priority;
+            ED_BusinessTile businessTile = Instantiate(BusinessTilePrefab);
+            businessTile.RandomNum = businessTileInfo.Priority;
 
-            driversCard.HeaderLine1.text = driversCardInfo.HeaderLine1;
-            driversCard.HeaderLine2.text = driversCardInfo.HeaderLine2;
+            businessTile.HeaderLine1.text = businessTileInfo.HeaderLine1;
+            businessTile.HeaderLine2.text = businessTileInfo.HeaderLine2;
 
-            driversCard.Description.text = driversCardInfo.Type;
+            businessTile.Description.text = businessTileInfo.Type;
 
             int row = 1;
-            foreach (BusinessTileBusinessInfo driverCardBusinessInfo in driversCardInfo.Businesses)
+            foreach (BusinessTileBusinessInfo businessInfo in businessTileInfo.Businesses)
             {
                 if (row == 1) {
-                    driversCard.Row1.BusinessId = driverCardBusinessInfo.Id;
-                    driversCard.Row1.Name.text = driverCardBusinessInfo.Name;
-                    driversCard.Row1.Location.text = driverCardBusinessInfo.Location;
-                    driversCard.Row1.Description.text = driverCardBusinessInfo.Description;
-                    driversCard.Row1.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
-                    driversCard.Row1.Screen = this;
+                    businessTile.Row1.BusinessId = businessInfo.Id;
+                    businessTile.Row1.Name.text = businessInfo.Name;
+                    businessTile.Row1.Location.text = businessInfo.Location;
+                    businessTile.Row1.Description.text = businessInfo.Description;
+                    businessTile.Row1.TimeRemaining = businessInfo.EndTime.ToLocalTime();
+                    businessTile.Row1.Screen = this;
                 }
 
                 if (row == 2) {
-                    driversCard.Row2.BusinessId = driverCardBusinessInfo.Id;
-                    driversCard.Row2.Name.text = driverCardBusinessInfo.Name;
-                    driversCard.Row2.Location.text = driverCardBusinessInfo.Location;
-                    driversCard.Row2.Description.text = driverCardBusinessInfo.Description;
-                    driversCard.Row2.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
-                    driversCard.Row2.Screen = this;
-                    driversCard.Row2.gameObject.SetActive(true);
+                    businessTile.Row2.BusinessId = businessInfo.Id;
+                    businessTile.Row2.Name.text = businessInfo.Name;
+                    businessTile.Row2.Location.text = businessInfo.Location;
+                    businessTile.Row2.Description.text = businessInfo.Description;
+                    businessTile.Row2.TimeRemaining = businessInfo.EndTime.ToLocalTime();
+                    businessTile.Row2.Screen = this;
+                    businessTile.Row2.gameObject.SetActive(true);
                 }
 
                 if (row == 3) {
-                    driversCard.Row3.BusinessId = driverCardBusinessInfo.Id;
-                    driversCard.Row3.Name.text = driverCardBusinessInfo.Name;
-                    driversCard.Row3.Location.text = driverCardBusinessInfo.Location;
-                    driversCard.Row3.Description.text = driverCardBusinessInfo.Description;
-                    driversCard.Row3.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
-                    driversCard.Row3.Screen = this;
-                    driversCard.Row3.gameObject.SetActive(true);
+                    businessTile.Row3.BusinessId = businessInfo.Id;
+                    businessTile.Row3.Name.text = businessInfo.Name;
+                    businessTile.Row3.Location.text = businessInfo.Location;
+                    businessTile.Row3.Description.text = businessInfo.Description;
+                    businessTile.Row3.TimeRemaining = businessInfo.EndTime.ToLocalTime();
+                    businessTile.Row3.Screen = this;
+                    businessTile.Row3.gameObject.SetActive(true);
                 }
 
                 row++;
             }
 
-            driversCard.Tips.enabled = driversCardInfo.Businesses.Count <= 2;
-            objects.Add(driversCard);
+            businessTile.Tips.enabled = businessTileInfo.Businesses.Count <= 2;
+            objects.Add(businessTile);
 
         }
 
         // Same row filling as the business tiles above, using the follow-tile prefab.
-        foreach (BusinessTileInfo driversCardInfo in jsonData.BusinessFollowTiles)
+        foreach (BusinessTileInfo businessTileInfo in jsonData.BusinessFollowTiles)
         {
             ED_BusinessTile followCard = Instantiate(BusinessFollowTilePrefab);
-            followCard.RandomNum = driversCardInfo.Priority;
+            followCard.RandomNum = businessTileInfo.Priority;
 
-            followCard.HeaderLine1.text = driversCardInfo.HeaderLine1;
-            followCard.HeaderLine2.text = driversCardInfo.HeaderLine2;
+            followCard.HeaderLine1.text = businessTileInfo.HeaderLine1;
+            followCard.HeaderLine2.text = businessTileInfo.HeaderLine2;
 
-            followCard.Description.text = driversCardInfo.Type;
+            followCard.Description.text = businessTileInfo.Type;
 
             int row = 1;
-            foreach (BusinessTileBusinessInfo driverCardBusinessInfo in driversCardInfo.Businesses)
+            foreach (BusinessTileBusinessInfo businessInfo in businessTileInfo.Businesses)
             {
 
                 if (row == 1) {
-                    followCard.Row1.BusinessId = driverCardBusinessInfo.Id;
-                    followCard.Row1.Name.text = driverCardBusinessInfo.Name;
-                    followCard.Row1.Location.text = driverCardBusinessInfo.Location;
-                    followCard.Row1.Description.text = driverCardBusinessInfo.Description;
-                    followCard.Row1.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
+                    followCard.Row1.BusinessId = businessInfo.Id;
+                    followCard.Row1.Name.text = businessInfo.Name;
+                    followCard.Row1.Location.text = businessInfo.Location;
+                    followCard.Row1.Description.text = businessInfo.Description;
+                    followCard.Row1.TimeRemaining = businessInfo.EndTime.ToLocalTime();
                     followCard.Row1.Screen = this;
                 }
 
                 if (row == 2) {
-                    followCard.Row2.BusinessId = driverCardBusinessInfo.Id;
-                    followCard.Row2.Name.text = driverCardBusinessInfo.Name;
-                    followCard.Row2.Location.text = driverCardBusinessInfo.Location;
-                    followCard.Row2.Description.text = driverCardBusinessInfo.Description;
-                    followCard.Row2.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
+                    followCard.Row2.BusinessId = businessInfo.Id;
+                    followCard.Row2.Name.text = businessInfo.Name;
+                    followCard.Row2.Location.text = businessInfo.Location;
+                    followCard.Row2.Description.text = businessInfo.Description;
+                    followCard.Row2.TimeRemaining = businessInfo.EndTime.ToLocalTime();
                     followCard.Row2.Screen = this;
                     followCard.Row2.gameObject.SetActive(true);
                 }
 
                 if (row == 3) {
-                    followCard.Row3.BusinessId = driverCardBusinessInfo.Id;
-                    followCard.Row3.Name.text = driverCardBusinessInfo.Name;
-                    followCard.Row3.Location.text = driverCardBusinessInfo.Location;
-                    followCard.Row3.Description.text = driverCardBusinessInfo.Description;
-                    followCard.Row3.TimeRemaining = driverCardBusinessInfo.EndTime.ToLocalTime();
+                    followCard.Row3.BusinessId = businessInfo.Id;
+                    followCard.Row3.Name.text = businessInfo.Name;
+                    followCard.Row3.Location.text = businessInfo.Location;
+                    followCard.Row3.Description.text = businessInfo.Description;
+                    followCard.Row3.TimeRemaining = businessInfo.EndTime.ToLocalTime();
                     followCard.Row3.Screen = this;
                     followCard.Row3.gameObject.SetActive(true);
                 }
@@ -883,7 +883,7 @@ public class ED_HomeScreen : ED_Screen {
 
             }
 
-            followCard.Tips.enabled = driversCardInfo.Businesses.Count <= 2;
+            followCard.Tips.enabled = businessTileInfo.Businesses.Count <= 2;
             objects.Add(followCard);
 
         }
@@ -910,15 +910,15 @@ public class ED_HomeScreen : ED_Screen {
             card.transform.SetParent(ScrollerContainer, false);
             card.HomeScreen = this;
             card.Initialize();
-            card.SetToggle(i2 == 0);
-            if (i2 > 0) {
+            card.SetToggle(cardIndex == 0);
+            if (cardIndex > 0) {
                 // Each card after the first is shifted right by 1500 units per position. For
                 // example, the card at index 2 moves 3000 units right, and both offsets move so
                 // its width stays the same.
-                card.Rect.offsetMin = new Vector2(card.Rect.offsetMin.x + 1500 * i2, card.Rect.offsetMin.y);
-                card.Rect.offsetMax = new Vector2(card.Rect.offsetMax.x + 1500 * i2, card.Rect.offsetMax.y);
+                card.Rect.offsetMin = new Vector2(card.Rect.offsetMin.x + 1500 * cardIndex, card.Rect.offsetMin.y);
+                card.Rect.offsetMax = new Vector2(card.Rect.offsetMax.x + 1500 * cardIndex, card.Rect.offsetMax.y);
             }
-            i2++;
+            cardIndex++;
         }
 
         Carousel.RefreshAfterRemovingItem();
@@ -1037,34 +1037,34 @@ public class ED_HomeScreen : ED_Screen {
     }
 
     /// <summary>
-    /// Fills one player slot of a tournament card. playerId must be below both item.Players.Count
+    /// Fills one player slot of a tournament card. slot must be below both item.Players.Count
     /// and card.Players length.
     /// </summary>
-    private static void loadPlayerData(HomeCardTournamentCard item, ED_HomeTournamentCard card, int playerId) {
+    private static void LoadPlayerData(HomeCardTournamentCard item, ED_HomeTournamentCard card, int slot) {
 
-        card.Players[playerId].Alias.text = item.Players[playerId].Alias;
-        card.Players[playerId].UserId = item.Players[playerId].UserId;
+        card.Players[slot].Alias.text = item.Players[slot].Alias;
+        card.Players[slot].UserId = item.Players[slot].UserId;
         // Credits of zero or more are green with a "+" sign, and negative credits are red. The
         // singular form is used only for exactly 1.
-        if (item.Players[playerId].Credits >= 0) card.Players[playerId].Credits.text = string.Format("<color=#00FF43FF>+{0} {1}</color>", item.Players[playerId].Credits, item.Players[playerId].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
-        else card.Players[playerId].Credits.text = string.Format("<color=red>{0} {1}</color>", item.Players[playerId].Credits, item.Players[playerId].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
+        if (item.Players[slot].Credits >= 0) card.Players[slot].Credits.text = string.Format("<color=#00FF43FF>+{0} {1}</color>", item.Players[slot].Credits, item.Players[slot].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
+        else card.Players[slot].Credits.text = string.Format("<color=red>{0} {1}</color>", item.Players[slot].Credits, item.Players[slot].Credits == 1 ? Language.Get("credit", "HOME") : Language.Get("credits", "HOME"));
         // Zero is then rewritten without the "+" sign and always uses the plural form.
-        if (item.Players[playerId].Credits == 0) card.Players[playerId].Credits.text = string.Format("<color=#00FF43FF>{0} {1}</color>", 0, Language.Get("credits", "HOME"));
-        card.Players[playerId].Message.text = item.Players[playerId].Message;
-        card.Players[playerId].Rank.text = string.Format("{0}<size=45>{1}</size>", item.Players[playerId].Rank.ToString(), ED_Helper.OrdinalOnly(item.Players[playerId].Rank));
-        card.Players[playerId].Card = item.Players[playerId];
+        if (item.Players[slot].Credits == 0) card.Players[slot].Credits.text = string.Format("<color=#00FF43FF>{0} {1}</color>", 0, Language.Get("credits", "HOME"));
+        card.Players[slot].Message.text = item.Players[slot].Message;
+        card.Players[slot].Rank.text = string.Format("{0}<size=45>{1}</size>", item.Players[slot].Rank.ToString(), ED_Helper.OrdinalOnly(item.Players[slot].Rank));
+        card.Players[slot].Card = item.Players[slot];
 
-        if (item.Players[playerId].ProfileURL != null) {
-            if (item.Players[playerId].ProfileURL.Contains("graph.facebook.com"))
-                item.Players[playerId].GetFacebookImage();
+        if (item.Players[slot].ProfileURL != null) {
+            if (item.Players[slot].ProfileURL.Contains("graph.facebook.com"))
+                item.Players[slot].GetFacebookImage();
             else {
-                item.Players[playerId].ProfileTexture = new Texture2D(128, 128);
-                HTTPRequest request = new HTTPRequest(new System.Uri(item.Players[playerId].ProfileURL), ED_Helper.ImageDownloaded);
-                request.Tag = item.Players[playerId].ProfileTexture;
+                item.Players[slot].ProfileTexture = new Texture2D(128, 128);
+                HTTPRequest request = new HTTPRequest(new System.Uri(item.Players[slot].ProfileURL), ED_Helper.ImageDownloaded);
+                request.Tag = item.Players[slot].ProfileTexture;
                 request.Send();
             }
         }
-        card.Players[playerId].LoadThumbnail();
+        card.Players[slot].LoadThumbnail();
     }
 
     /// <summary>
@@ -1286,10 +1286,10 @@ public class ED_HomeScreen : ED_Screen {
         DestroyImmediate(card.gameObject);
         Carousel.RefreshAfterRemovingItem();
 
-        TournamentContextType sck = new TournamentContextType();
-        sck.TournmanetContextTypeId = (byte)Id;
+        TournamentContextType contextType = new TournamentContextType();
+        contextType.TournmanetContextTypeId = (byte)Id;
 
-        string jsonString = JsonConvert.SerializeObject(sck);
+        string jsonString = JsonConvert.SerializeObject(contextType);
 
         HTTPRequest request = new HTTPRequest(new Uri(ED_Globals.GreedURL + "API/TournamentContext/"), HTTPMethods.Put, OnSwitchComplete);
 
