@@ -114,9 +114,9 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
             lastVisibleItemIndex = _VisibleItems[_VisibleItemsCount - 1].ItemIndex;
 
         int _remainingUnfetchedItemsCount = (_Params.data.Count - 1) - lastVisibleItemIndex; // this will be > 0 if an item above the list top is removed (including out of view). In this case
-                                                                                                    // if <_remainingUnfetchedItemsCount> isn't 0, we need to add more items at the end of the list, so that it's always kept full. We do this only for the case above. The others (see further below)
-                                                                                                    // won't be kept full, because more items exist at the end of the list, but not yet fetched. Only this is the situation
-                                                                                                    // where the list looks "entirely" fetched, but it should be "filled" with more items, because the top ones were removed
+                                                                                             // if <_remainingUnfetchedItemsCount> isn't 0, we need to add more items at the end of the list, so that it's always kept full. We do this only for the case above. The others (see further below)
+                                                                                             // won't be kept full, because more items exist at the end of the list, but not yet fetched. Only this is the situation
+                                                                                             // where the list looks "entirely" fetched, but it should be "filled" with more items, because the top ones were removed
 
         if (_remainingUnfetchedItemsCount < _Params.preFetchedItemsCount)
         {
