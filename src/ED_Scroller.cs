@@ -337,12 +337,12 @@ public class ED_Scroller : MonoBehaviour
                 {
                     if (List[topIndex].Prefab == null)
                     {
-                        var obj = Instantiate(List[topIndex].InstancePrefab);
-                        obj.SetData(List[topIndex]);
-                        obj.transform.SetParent(content, false);
-                        obj.transform.SetAsFirstSibling();
-                        obj.SetHeight();
-                        List[topIndex].Prefab = obj;
+                        var newCell = Instantiate(List[topIndex].InstancePrefab);
+                        newCell.SetData(List[topIndex]);
+                        newCell.transform.SetParent(content, false);
+                        newCell.transform.SetAsFirstSibling();
+                        newCell.SetHeight();
+                        List[topIndex].Prefab = newCell;
                     }
                 }
 
@@ -409,12 +409,12 @@ public class ED_Scroller : MonoBehaviour
                     // A row not yet measured gets its view when its measurement places it.
                     if (List[bottomIndex].Prefab == null && List[bottomIndex].CellHeight > 0)
                     {
-                        var obj = Instantiate(List[bottomIndex].InstancePrefab);
-                        obj.SetData(List[bottomIndex]);
-                        obj.transform.SetParent(content, false);
-                        obj.transform.SetAsLastSibling();
-                        obj.SetHeight();
-                        List[bottomIndex].Prefab = obj;
+                        var newCell = Instantiate(List[bottomIndex].InstancePrefab);
+                        newCell.SetData(List[bottomIndex]);
+                        newCell.transform.SetParent(content, false);
+                        newCell.transform.SetAsLastSibling();
+                        newCell.SetHeight();
+                        List[bottomIndex].Prefab = newCell;
                     }
 
                     if (bottomIndex + 1 < List.Count)
