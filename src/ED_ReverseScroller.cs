@@ -69,10 +69,10 @@ public class ED_ReverseScroller : MonoBehaviour {
 
         // Offscreen clone where new rows are laid out and measured before they join the visible
         // content.
-        var g = Instantiate(content.gameObject);
-        g.name = "ED_SizeCalculator";
-        g.transform.SetParent(transform.Find("Viewport"), false);
-        sizeCalculator = g.transform;
+        var go = Instantiate(content.gameObject);
+        go.name = "ED_SizeCalculator";
+        go.transform.SetParent(transform.Find("Viewport"), false);
+        sizeCalculator = go.transform;
         sizeCalculator.localPosition = new Vector3(-10000, 0, 0);
         sizeCalculator.gameObject.AddComponent<VerticalLayoutGroup>();
         VerticalLayoutGroup sizeCalculatorVLG = sizeCalculator.gameObject.GetComponent<VerticalLayoutGroup>();
