@@ -31,7 +31,7 @@ public class ED_AchievementBadge
     public Button Button;
     public bool isVisible = true;
     private float startDelay;
-    private float delay;
+    private float elapsedTime;
     /// <summary>
     /// Hides the badge at zero scale and picks a random 0 to 0.15 s stagger so the badges in a row
     /// do not all appear at once. Unearned badges start at 30% opacity.
@@ -67,10 +67,10 @@ public class ED_AchievementBadge
             return;
         }
 
-        delay += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
         // Hold the badge until its stagger has elapsed.
-        if (delay < startDelay) return;
+        if (elapsedTime < startDelay) return;
 
         Timer.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(0.25), true);
         float scale = AnimCurve.Evaluate(Timer.TransitionPosition);
