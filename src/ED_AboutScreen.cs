@@ -17,8 +17,7 @@ public class ED_AboutScreen : ED_Screen {
 		if(NPBinding.Sharing.IsMailServiceAvailable())
 		{
 			VoxelBusters.NativePlugins.MailShareComposer composer	= new VoxelBusters.NativePlugins.MailShareComposer();
-			string subject = "Greed City Android Support";
-			composer.Subject									= subject;
+			composer.Subject									= "Greed City Android Support";
 			// The alias identifies the player to support, and the trailing newline puts the
 			// player's own text on a fresh line.
 			composer.Body										= "Hi, my Alias is " + ED_GreedCityManager.Player.Alias + " and I need help with the following: " + System.Environment.NewLine;
