@@ -162,7 +162,7 @@ public class ED_HomeCard : ED_HomeCardBase {
                 Debug.LogWarning("Request Aborted!");
                 break;
 
-            // Ceonnecting to the server is timed out.
+            // Connecting to the server is timed out.
             case HTTPRequestStates.ConnectionTimedOut:
                 Debug.LogError("Connection Timed Out!");
                 break;
