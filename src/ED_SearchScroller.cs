@@ -253,13 +253,13 @@ public class ED_SearchScroller : SRIA<ED_SearchParams, ED_SearchViewHolder>
             return;
 
 
-        int i = -1;
+        int lastVisibleItemIndex = -1;
         if (_VisibleItemsCount > 0)
-            i = _VisibleItems[_VisibleItemsCount - 1].ItemIndex;
+            lastVisibleItemIndex = _VisibleItems[_VisibleItemsCount - 1].ItemIndex;
 
         // Number of loaded items beyond the last visible one; for example 30 loaded with item 25
         // last visible leaves 4.
-        var itemsAfterLastVisible = _Params.Data.Count - (i + 1);
+        var itemsAfterLastVisible = _Params.Data.Count - (lastVisibleItemIndex + 1);
         
         // A fetch starts only when fewer than preFetchedItemsCount loaded items remain below the
         // view and the capacity still allows more.
