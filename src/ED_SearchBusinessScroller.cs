@@ -103,8 +103,8 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
             return;
         }
         int start = _Params.Data.Count;
-        foreach (var r in page.SearchResults)
-            _Params.Data.Add(new ED_SearchItemModel { UserId = r.Id, Name = r.Alias, ImageURL = r.Image, Location = r.Location });
+        foreach (var result in page.SearchResults)
+            _Params.Data.Add(new ED_SearchItemModel { UserId = result.Id, Name = result.Alias, ImageURL = result.Image, Location = result.Location });
         InsertItems(start, page.SearchResults.Count);
         _pageNumber += 1;
         _Fetching = false;
@@ -123,8 +123,8 @@ public class ED_SearchBusinessScroller : SRIA<ED_SearchParams, ED_SearchBusiness
         if (_Fetching)
             return;
 
-        int last = _VisibleItemsCount > 0 ? _VisibleItems[_VisibleItemsCount - 1].ItemIndex : -1;
-        if (_Params.Data.Count - (last + 1) < _Params.preFetchedItemsCount && Mathf.Min(_Params.Data.Count + _Params.preFetchedItemsCount, _Params.totalCapacity) > _Params.Data.Count)
+        int lastVisibleItemIndex = _VisibleItemsCount > 0 ? _VisibleItems[_VisibleItemsCount - 1].ItemIndex : -1;
+        if (_Params.Data.Count - (lastVisibleItemIndex + 1) < _Params.preFetchedItemsCount && Mathf.Min(_Params.Data.Count + _Params.preFetchedItemsCount, _Params.totalCapacity) > _Params.Data.Count)
             GetFromServer();
     }
 
