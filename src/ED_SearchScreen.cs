@@ -51,10 +51,10 @@ public class ED_SearchScreen : ED_ScreenV2
 
 		if(!string.IsNullOrEmpty(ED_GreedCityManager.ScreenData))
 		{
-			var actionType = ED_GreedCityManager.GetScreenSettings("SelectedType");
+			var savedType = ED_GreedCityManager.GetScreenSettings("SelectedType");
 			Input.text = ED_GreedCityManager.GetScreenSettings("SearchName");
 			// Restores the last search: switches the dropdown, then reloads the matching list.
-			if(actionType == "Player")
+			if(savedType == "Player")
 			{
 				SearchDropDown_ItemClicked(1, "Player");
 				PlayerScroller.gameObject.SetActive(true);
@@ -64,7 +64,7 @@ public class ED_SearchScreen : ED_ScreenV2
 				PlayerScroller.Load();
 			}
 			
-			if(actionType == "Business")
+			if(savedType == "Business")
 			{
 				SearchDropDown_ItemClicked(2, "Business");
 				Input.text = ED_GreedCityManager.GetScreenSettings("SearchName");
