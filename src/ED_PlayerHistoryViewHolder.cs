@@ -60,7 +60,7 @@ public class ED_PlayerHistoryViewHolder : BaseItemViewsHolder
         contentSizeFitter = root.GetComponent<ContentSizeFitter>();
         // Only the dummy entry re-enables its fitter. Other rows take their height from the
         // adapter's measurements.
-        contentSizeFitter.enabled = false; // The adapter will constantly do the forced rebuid for the dummy entry, use only 'manual' layout
+        contentSizeFitter.enabled = false; // The adapter will constantly do the forced rebuild for the dummy entry, use only 'manual' layout
 
 
         root.GetComponentAtPath("RightPanel/Who", out Who);
