@@ -163,11 +163,11 @@ public class ED_BusinessHistoryScreen : ED_ScreenOverlay
             // The culture uses the language code for both parts, e.g. FR gives "fr-FR". English is
             // paired with the US region instead. If the constructor throws, the caller logs it and
             // the rest of the page is dropped, but rows already added stay.
-            var languageCodeA = Language.CurrentLanguage().ToString();
-            var languageCodeB = Language.CurrentLanguage().ToString();
-            if (Language.CurrentLanguage() == LanguageCode.EN) languageCodeB = "US";
+            var language = Language.CurrentLanguage().ToString();
+            var country = Language.CurrentLanguage().ToString();
+            if (Language.CurrentLanguage() == LanguageCode.EN) country = "US";
 
-            CultureInfo culture = new CultureInfo(languageCodeA.ToLower() + "-" + languageCodeB.ToUpper());
+            CultureInfo culture = new CultureInfo(language.ToLower() + "-" + country.ToUpper());
             item.DayOfWeek = items[i].DateTime.ToString("dddd", culture);
             item.DateString = items[i].DateTime.ToString("d MMM yyyy", culture);
             item.TimeString = items[i].DateTime.ToString("h:mm tt", culture);
