@@ -146,11 +146,11 @@ public class ED_Card : ED_Screen
                 // loaded. The card then eases between the two offset pairs over 1.5 s.
                 fadeIn.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(1.5), isAnimating);
 
-                float bottom = Mathf.SmoothStep(-1975f, -19.5f, fadeIn.TransitionPosition);
-                float top = Mathf.SmoothStep(-1758.45f, 150f, fadeIn.TransitionPosition);
+                float top = Mathf.SmoothStep(-1975f, -19.5f, fadeIn.TransitionPosition);
+                float bottom = Mathf.SmoothStep(-1758.45f, 150f, fadeIn.TransitionPosition);
 
-                CardRect.offsetMax = new Vector2(CardRect.offsetMax.x, bottom);
-                CardRect.offsetMin = new Vector2(CardRect.offsetMin.x, top);
+                CardRect.offsetMax = new Vector2(CardRect.offsetMax.x, top);
+                CardRect.offsetMin = new Vector2(CardRect.offsetMin.x, bottom);
                 break;
             case ScreenType.PickCard:
                 fadeIn.UpdateTransition(Time.deltaTime, TimeSpan.FromSeconds(0.5), isAnimating);
