@@ -58,23 +58,23 @@ public class ED_BusinessCustomers : ED_LongListScreen
         {
             try
             {
-                var retVal = JsonConvert.DeserializeObject<List<Customer>>(response.DataAsText);
+                var customers = JsonConvert.DeserializeObject<List<Customer>>(response.DataAsText);
 
                 // An empty page marks the end, and no more pages will be fetched.
-                if (retVal.Count == 0)
+                if (customers.Count == 0)
                 {
                     isEnd = true;
                     return;
                 }
 
-                for (int i = 0; i < retVal.Count; ++i)
+                for (int i = 0; i < customers.Count; ++i)
                 {
                     ED_PlayerInfoItem dataItem = new ED_PlayerInfoItem();
 
-                    dataItem.UserId = retVal[i].Id;
-                    dataItem.Alias = retVal[i].Alias;
-                    dataItem.ProfileURL = retVal[i].Thumbnail;
-                    dataItem.Message = String.Format("checked in {0}", ED_RelativeTimeConverter.GetLocalRelativeTime(retVal[i].DateTime));
+                    dataItem.UserId = customers[i].Id;
+                    dataItem.Alias = customers[i].Alias;
+                    dataItem.ProfileURL = customers[i].Thumbnail;
+                    dataItem.Message = String.Format("checked in {0}", ED_RelativeTimeConverter.GetLocalRelativeTime(customers[i].DateTime));
                     dataItem.Screen = this;
                     dataItem.Prefab = RowPrefab;
 
