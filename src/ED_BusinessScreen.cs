@@ -417,10 +417,10 @@ public class ED_BusinessScreen : ED_LongListScreen
 		// amount that includes card bonuses.
 		if (businessInfo.RewardOwnerList.Count > 0)
 		{
-			int num = businessInfo.RewardOwnerAmount;
+			int defaultAmount = businessInfo.RewardOwnerAmount;
 			for (int i = 0; i < businessInfo.RewardOwnerList.Count; i++)
 			{
-				num -= businessInfo.RewardOwnerList [i].Value;
+				defaultAmount -= businessInfo.RewardOwnerList [i].Value;
 				ED_RewardsCardRowItem rewardCard = new ED_RewardsCardRowItem ();
 				rewardCard.Prefab = RewardCardPrefab;
 				rewardCard.Card = businessInfo.RewardOwnerList[i].CardName.ToUpper();
@@ -429,7 +429,7 @@ public class ED_BusinessScreen : ED_LongListScreen
 			}
 
 			rewardItem.Value = string.Format(" +{0}*", businessInfo.RewardOwnerAmount);
-			rewardItem.DefaultValue = string.Format (Language.Get ("DefaultIs", "BUSINESS"), num<0 ? "-" : "+", num);
+			rewardItem.DefaultValue = string.Format (Language.Get ("DefaultIs", "BUSINESS"), defaultAmount<0 ? "-" : "+", defaultAmount);
 		}
 		else 
 		{
@@ -445,10 +445,10 @@ public class ED_BusinessScreen : ED_LongListScreen
 
 		if (businessInfo.RewardCustomerList.Count > 0)
 		{
-			int num = businessInfo.RewardCustomerAmount;
+			int defaultAmount = businessInfo.RewardCustomerAmount;
 			for (int i = 0; i < businessInfo.RewardCustomerList.Count; i++)
 			{
-				num -= businessInfo.RewardCustomerList [i].Value;
+				defaultAmount -= businessInfo.RewardCustomerList [i].Value;
 				var rewardCard = new ED_RewardsCardRowItem ();
 				rewardCard.Prefab = RewardCardPrefab;
 				rewardCard.Card = businessInfo.RewardCustomerList[i].CardName.ToUpper();
@@ -458,7 +458,7 @@ public class ED_BusinessScreen : ED_LongListScreen
 			}
 
 			rewardItemCustomer.Value = string.Format(" +{0}*",businessInfo.RewardCustomerAmount);
-			rewardItemCustomer.DefaultValue = string.Format(Language.Get("DefaultIs", "BUSINESS"), num<0 ? "-" : "+", num);
+			rewardItemCustomer.DefaultValue = string.Format(Language.Get("DefaultIs", "BUSINESS"), defaultAmount<0 ? "-" : "+", defaultAmount);
 		}
 		else
 		{
@@ -474,10 +474,10 @@ public class ED_BusinessScreen : ED_LongListScreen
 
 		if (businessInfo.RewardBusinessList.Count > 0)
 		{
-			int num = businessInfo.RewardBusinessAmount;
+			int defaultAmount = businessInfo.RewardBusinessAmount;
 			for (int i = 0; i < businessInfo.RewardBusinessList.Count; i++)
 			{
-				num -= businessInfo.RewardBusinessList [i].Value;
+				defaultAmount -= businessInfo.RewardBusinessList [i].Value;
 				var rewardCard = new ED_RewardsCardRowItem ();
 				rewardCard.Prefab = RewardCardPrefab;
 				rewardCard.Card = businessInfo.RewardBusinessList[i].CardName.ToUpper();
@@ -487,7 +487,7 @@ public class ED_BusinessScreen : ED_LongListScreen
 			}
 
 			rewardItemBusiness.Value = string.Format(" +{0}*",businessInfo.RewardBusinessAmount);
-			rewardItemBusiness.DefaultValue = string.Format(Language.Get("DefaultIs", "BUSINESS"), num<0 ? "-" : "+", num);
+			rewardItemBusiness.DefaultValue = string.Format(Language.Get("DefaultIs", "BUSINESS"), defaultAmount<0 ? "-" : "+", defaultAmount);
 		}
 		else
 		{
