@@ -267,9 +267,9 @@ public class ED_LeaderboardScroller : SRIA<ED_PlayerLeaderboardParams, ED_Player
     /// Appends one page: rows with a Trophy become trophy models, the rest plain models. An empty
     /// page caps totalCapacity at the loaded count, which stops Update from requesting more.
     /// </summary>
-    private List<PlayerLeaderboard> LoadData(string response)
+    private List<PlayerLeaderboard> LoadData(string dataAsText)
     {
-        List<PlayerLeaderboard> players = JsonConvert.DeserializeObject<List<PlayerLeaderboard>>(response);
+        List<PlayerLeaderboard> players = JsonConvert.DeserializeObject<List<PlayerLeaderboard>>(dataAsText);
         allPlayers.AddRange(players);
 
         // Adding the newly create items
