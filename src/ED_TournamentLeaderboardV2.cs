@@ -150,13 +150,13 @@ public class ED_TournamentLeaderboardV2 : ED_ScreenV2
 
     private void LoadSaveScreenInfo()
     {
-        var data = JsonConvert.DeserializeObject<ED_PlayerLeaderboardSaveScreenInfo>(ED_GreedCityManager.ScreenData);
-        tournamentNamesData = data.TournamentSerializedData;
+        var saveInfo = JsonConvert.DeserializeObject<ED_PlayerLeaderboardSaveScreenInfo>(ED_GreedCityManager.ScreenData);
+        tournamentNamesData = saveInfo.TournamentSerializedData;
 
         // The flag tells which JSON shape was saved: a TournamentList array or a single
         // ED_GlobalPosition.
-        if (data.isMonthlyTournament)
-            LoadTournamentNamesFromFile(tournamentNamesData, data.TournamentName, data.TournamentPlaced);
+        if (saveInfo.isMonthlyTournament)
+            LoadTournamentNamesFromFile(tournamentNamesData, saveInfo.TournamentName, saveInfo.TournamentPlaced);
         else
             LoadPlacement(tournamentNamesData);
     }
