@@ -78,27 +78,27 @@ public class ED_LeaderboardTopCountriesScroller :
     {
 
         // allCountries keeps every fetched entry; rows are drawn only from _Params.Data.
-        List<ED_CountryLeaderboard> boards = JsonConvert.DeserializeObject<List<ED_CountryLeaderboard>>(dataAsText);
-        allCountries.AddRange(boards);
+        List<ED_CountryLeaderboard> countries = JsonConvert.DeserializeObject<List<ED_CountryLeaderboard>>(dataAsText);
+        allCountries.AddRange(countries);
 
         List<ED_TournamentTopCountriesItemModel> newItems = new List<ED_TournamentTopCountriesItemModel>();
-        for (int i = 0; i < boards.Count; i++)
+        for (int i = 0; i < countries.Count; i++)
         {
             // The flag URL uses the raw country name, so "France" gives .../France.jpg.
             ED_TournamentTopCountriesItemModel item = new ED_TournamentTopCountriesItemModel
             {
-                Rank = boards[i].Rank.ToString(),
-                Country = boards[i].Country,
-                Value = boards[i].Count.ToString(),
-                ValueType = boards[i].Type,
-                FlagImage = "https://flags.example/flags/" + boards[i].Country + ".jpg",
+                Rank = countries[i].Rank.ToString(),
+                Country = countries[i].Country,
+                Value = countries[i].Count.ToString(),
+                ValueType = countries[i].Type,
+                FlagImage = "https://flags.example/flags/" + countries[i].Country + ".jpg",
             };
             newItems.Add(item);
         }
 
         // An empty page marks the end: capacity is pinned to the current count so Update stops
         // asking for more.
-        if (boards.Count != 0)
+        if (countries.Count != 0)
         {
             OnPreFetchingFinished(newItems);
             _pageNumber++;
