@@ -129,7 +129,7 @@ public class ED_BusinessLeaderboardScroller : SRIA<ED_BusinessLeaderboardParams,
     {
         List<ED_BusinessLeaderboardData> page = JsonConvert.DeserializeObject<List<ED_BusinessLeaderboardData>>(dataAsText);
             allBusinesses.AddRange(page);
-            // Parse the classes to item models
+            // Parse the page to item models
             var models = new List<ED_BusinessLeaderboardItemModel>();
 
             for (int i = 0; i < page.Count; i++)
