@@ -128,9 +128,9 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                 // TournamentTileTypeId is.
                 Description.text = ScreenData.Params["Description"];
 
-                switch (tournamentType)
+                switch ((ED_TournamentTileType)tournamentType)
                 {
-                    case 2:
+                    case ED_TournamentTileType.Tournament:
                         // A missing LeaderboardType is stored as "-1" so the parse below always
                         // finds a value.
                         if (!ScreenData.Params.ContainsKey("LeaderboardType"))
@@ -142,7 +142,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
 
                         break;
 
-                    case 3: //Friends
+                    case ED_TournamentTileType.Friends:
                         searchType = SearchType.Friends;
                         isSearching = true;
                         // Friends and Following come as a single list with paging off, so the
@@ -152,7 +152,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                         ED_Helper.HttpInfoAuthorized(reqFriends);
                         break;
 
-                    case 4: //Following
+                    case ED_TournamentTileType.Following:
                         searchType = SearchType.Following;
                         isSearching = true;
                         isPagingEnabled = false;
@@ -160,7 +160,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                         ED_Helper.HttpInfoAuthorized(reqFollowing);
                         break;
 
-                    case 5: //country
+                    case ED_TournamentTileType.Country:
                         countryId = Convert.ToInt16(ScreenData.Params["CountryId"]);
                         // A country query sends stateId 0; a state query sends the real state id.
                         stateId = 0;
@@ -168,7 +168,7 @@ public class ED_TournamentLeaderboard : ED_ScreenScroller
                         GetTournamentResults(countryId, stateId);
                         break;
 
-                    case 6: //state
+                    case ED_TournamentTileType.State:
                         countryId = Convert.ToInt16(ScreenData.Params["CountryId"]);
                         stateId = Convert.ToInt16(ScreenData.Params["StateId"]);
                         searchType = SearchType.State;

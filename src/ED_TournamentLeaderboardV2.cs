@@ -77,9 +77,9 @@ public class ED_TournamentLeaderboardV2 : ED_ScreenV2
             byte type = Convert.ToByte(ScreenData.Params["TournamentTileTypeId"]);
             if (ScreenData.Params.ContainsKey("Description"))
                 Description.text = ScreenData.Params["Description"];
-            switch (type)
+            switch ((ED_TournamentTileType)type)
             {
-                case 2:
+                case ED_TournamentTileType.Tournament:
 
                     // "-1" marks the monthly tournament list, which is fetched when there is no
                     // saved state.
@@ -98,18 +98,18 @@ public class ED_TournamentLeaderboardV2 : ED_ScreenV2
                     }
 
                     break;
-                case 3:
+                case ED_TournamentTileType.Friends:
                     Scroller.SearchType = SearchType.Friends;
                     break;
-                case 4:
+                case ED_TournamentTileType.Following:
                     Scroller.SearchType = SearchType.Following;
                     break;
-                case 5:
+                case ED_TournamentTileType.Country:
                     break;
-                case 6:
+                case ED_TournamentTileType.State:
                     break;
 
-                case 10:
+                case ED_TournamentTileType.GlobalRichList:
                     Scroller.SearchType = SearchType.GlobalRichList;
                     Description.text = "This is the overall Global Rich List, sorted by each players Net Worth (Empire Value + Credits)" + Environment.NewLine + " ";
                     break;
