@@ -301,8 +301,8 @@ public class ED_AddBusinessWorldMap : ED_Screen
     public void Search()
     {
         // Geocoding completes asynchronously; the loading bar is ended in OnFindLocationComplete.
-        var coordinatesResult = OnlineMapsGoogleGeocoding.Find(inputField.text);
-        coordinatesResult.OnComplete += OnFindLocationComplete;
+        var geocoding = OnlineMapsGoogleGeocoding.Find(inputField.text);
+        geocoding.OnComplete += OnFindLocationComplete;
         MainMenuBar.StartLoading();
     }
 
