@@ -827,11 +827,11 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 
     public void UnlockInstantCheckins()
     {
-        InstantCheckinsUnlock claim = new InstantCheckinsUnlock();
+        InstantCheckinsUnlock unlock = new InstantCheckinsUnlock();
         // The Id is a random value from 0 to 254, because Random.Range with int arguments excludes
         // the upper bound.
-        claim.Id = UnityEngine.Random.Range(0, 255);
-        var json = JsonConvert.SerializeObject(claim);
+        unlock.Id = UnityEngine.Random.Range(0, 255);
+        var json = JsonConvert.SerializeObject(unlock);
 
         BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(ED_Globals.GreedURL + "API/UnlockCheckins/"), BestHTTP.HTTPMethods.Post, (req, response) =>
         {
