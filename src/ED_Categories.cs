@@ -40,11 +40,11 @@ public class Business
 {
     public int SubCategoryId { get; set; }   
     public string Name { get; set; }
-    public double Latitude { get; set; }
-    public double Longitude { get; set; }
     /// <summary>
     /// Coordinates are stored as doubles, latitude first.
     /// </summary>
+    public double Latitude { get; set; }
+    public double Longitude { get; set; }
     public Guid Key { get; set; }
 }
 
