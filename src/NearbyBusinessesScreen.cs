@@ -513,7 +513,7 @@ public class ED_NearbyBusinessesScreen : ED_LongListAutoSizeScreen
 				currentGroup = data.NearbyBusinesses[i].Group;
 				ED_CheckinResultsHeaderItem item = new ED_CheckinResultsHeaderItem();
 				item.Description = data.NearbyBusinesses[i].Group;
-				item.HeaderTypeDescription = Language.Get("tap to check-in", "CHECKIN");;
+				item.HeaderTypeDescription = Language.Get("tap to check-in", "CHECKIN");
 				item.Prefab = HeaderPrefab;
 				list.AddRow(item);
 			}
